@@ -1,0 +1,21 @@
+using System;
+using NorveLor.CommunicationHandlers.Serial;
+
+namespace NorveLor.CommunicationHandlers.Bluetooth
+{
+    /// <summary>
+    /// Serial port variant for Bluetooth links that starts with a possible timeout of 1000.
+    /// </summary>
+    class BluetoothFetcherSerialPort:FetcherSerialPort
+    {
+        public BluetoothFetcherSerialPort(String portName, SerialPortSettings settings)
+            : base(portName, settings)
+        {
+            // Overrides the base value after the base constructor has run; Timeout can change it
+            // later.
+            _possibleTimeout = 1000;
+            
+        }
+                
+    }
+}

@@ -1,0 +1,9 @@
+namespace NorveLor.CommunicationHandlers.SDS
+{
+    /// <summary>
+    /// Holds no members.
+    /// </summary>
+    class SDSManager
+    {
+    }
+}

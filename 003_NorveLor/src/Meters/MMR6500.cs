@@ -1,0 +1,19 @@
+using NorveLor.CommunicationHandlers;
+using NorveLor.CommunicationHandlers.MessageHandlers;
+using NorveLor.Structures.Base;
+using System.IO.Ports;
+
+namespace NorveLor.Meters
+{
+    /// <summary>
+    /// Uses the MMR650 protocol unchanged; only the model and PIN code differ.
+    /// </summary>
+    class MMR6500 : MMR650
+    {
+        public MMR6500()
+        {
+            _model = Meter.MeterModel.MMR6500;
+            _basicInformation.PinCode = "124";
+        }
+    }
+}

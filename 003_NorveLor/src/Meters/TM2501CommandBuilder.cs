@@ -1,0 +1,14 @@
+using NorveLor.CommunicationHandlers;
+using NorveLor.CommunicationHandlers.MessageHandlers;
+
+namespace NorveLor.Meters
+{
+    class TM2501CommandBuilder
+    {
+        public DataFrame VersionFrame()
+        {
+            // Version request: the single byte 0x56 plus CRC, expecting an 18-byte reply.
+            return new DataFrame(Crc.Add(new byte[] { 0x56 }), 18);
+        }
+    }
+}

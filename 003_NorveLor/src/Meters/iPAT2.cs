@@ -1,0 +1,26 @@
+using NorveLor;
+using NorveLor.Structures.MesceLaborElectronica;
+using System.Diagnostics.Eventing.Reader;
+using System.Runtime.Serialization.Formatters;
+using System.Runtime.Serialization.Formatters.Binary;
+using System.Security.Cryptography;
+using System.Xml.Serialization;
+using static NorveLor.Structures.MesceLaborElectronica.iPAT2;
+
+namespace NorveLor.Meters
+{
+    /// <summary>
+    /// The PAT80 protocol with the PIN preset in the constructor.
+    /// </summary>
+    class iPAT2 : PAT80
+    {
+        public iPAT2()
+            : base()
+        {
+            _model = Meter.MeterModel.iPAT2;
+            // Set after the base constructor so that it replaces any PIN the base constructor
+            // assigned.
+            _basicInformation.PinCode = "123";
+        }
+    }
+}
