@@ -25,7 +25,7 @@ namespace NorveLor.CommunicationHandlers.SDS
                     // filePermission is not passed on.
                     status = (DOSStatus)SDS.writeEntry(path, IntPtr.Zero, 0);
 
-                    if (status == DOSStatus.STATUS_SUCCESS)
+                    if (status == DOSStatus.STATUS_OK)
                     {
                         return true;
                     }
@@ -48,7 +48,7 @@ namespace NorveLor.CommunicationHandlers.SDS
                     DOSStatus status;
                     status = (DOSStatus)SDS.removeEntry(path);
 
-                    if (status == DOSStatus.STATUS_SUCCESS)
+                    if (status == DOSStatus.STATUS_OK)
                     {
                         return true;
                     }
@@ -77,7 +77,7 @@ namespace NorveLor.CommunicationHandlers.SDS
                 {
                     DOSStatus status = (DOSStatus)SDS.getEntry(GetFilePath(path), name, out cat1, out cat2, out length);
 
-                    while ((status == DOSStatus.STATUS_SUCCESS) && (name.ToString() != fileName))
+                    while ((status == DOSStatus.STATUS_OK) && (name.ToString() != fileName))
                     {
                         // An empty path continues the listing started by the previous call rather
                         // than starting a new one.
@@ -86,7 +86,7 @@ namespace NorveLor.CommunicationHandlers.SDS
 
                     // Only a successful status here means the loop stopped on a matching name; any
                     // other status means the listing ended or failed first.
-                    if (status == DOSStatus.STATUS_SUCCESS)
+                    if (status == DOSStatus.STATUS_OK)
                     {
                         return true;
                     }
@@ -114,7 +114,7 @@ namespace NorveLor.CommunicationHandlers.SDS
                 {
                     DOSStatus status = (DOSStatus)SDS.getEntry(path, name, out cat1, out cat2, out length);
 
-                    if (status == DOSStatus.STATUS_SUCCESS)
+                    if (status == DOSStatus.STATUS_OK)
                     {
                         // The second category byte of the entry holds the permission value.
                         result = (Permission)cat2;
@@ -161,7 +161,7 @@ namespace NorveLor.CommunicationHandlers.SDS
                     IntPtr unmanagedPointer = Marshal.AllocHGlobal((int)bytesToRead);
                     DOSStatus status = (DOSStatus)SDS.readEntry(path, unmanagedPointer, offset, bytesToRead);
 
-                    if (status == DOSStatus.STATUS_SUCCESS)
+                    if (status == DOSStatus.STATUS_OK)
                     {
                         result = new byte[bytesToRead];
                         Marshal.Copy(unmanagedPointer, result, 0, (int)bytesToRead);
@@ -192,7 +192,7 @@ namespace NorveLor.CommunicationHandlers.SDS
 
                     DOSStatus status = (DOSStatus)SDS.writeEntry(path, unmanagedPointer, (uint)data.Length);
 
-                    if (status == DOSStatus.STATUS_SUCCESS)
+                    if (status == DOSStatus.STATUS_OK)
                     {
                         return true;
                     }
@@ -267,12 +267,12 @@ namespace NorveLor.CommunicationHandlers.SDS
                 {
                     DOSStatus status = (DOSStatus)SDS.getEntry(GetFilePath(path), name, out cat1, out cat2, out length);
 
-                    while ((status == DOSStatus.STATUS_SUCCESS) && (name.ToString() != fileName))
+                    while ((status == DOSStatus.STATUS_OK) && (name.ToString() != fileName))
                     {
                         status = (DOSStatus)SDS.getEntry("", name, out cat1, out cat2, out length);
                     }
 
-                    if (status == DOSStatus.STATUS_SUCCESS)
+                    if (status == DOSStatus.STATUS_OK)
                     {
                         return length;
                     }

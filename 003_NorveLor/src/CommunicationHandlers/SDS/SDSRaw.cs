@@ -26,7 +26,7 @@ namespace NorveLor.CommunicationHandlers.SDS
                 {
                     DOSStatus status = (DOSStatus)SDS.diskInfo(discPath, out pageCount, out pageSize);
 
-                    if (status == DOSStatus.STATUS_SUCCESS)
+                    if (status == DOSStatus.STATUS_OK)
                     {
                         return true;
                     }
@@ -53,7 +53,7 @@ namespace NorveLor.CommunicationHandlers.SDS
                         // value that is returned.
                         DOSStatus status = (DOSStatus)SDS.firstRawPageNumber(discPath, out m_FirstRawPageNumber);
 
-                        if (status == DOSStatus.STATUS_SUCCESS)
+                        if (status == DOSStatus.STATUS_OK)
                         {
                             m_LastDiscPath = discPath;
                         }
@@ -81,7 +81,7 @@ namespace NorveLor.CommunicationHandlers.SDS
 
                     // A CRC error still returns the data so the caller can use or check the
                     // damaged page.
-                    if (status == DOSStatus.STATUS_SUCCESS || DOSStatus.STATUS_CRCERROR == status)
+                    if (status == DOSStatus.STATUS_OK || DOSStatus.STATUS_CRCERROR == status)
                     {
                         result = new byte[length];
                         Marshal.Copy(unmanagedPointer, result, 0, (int)length);
@@ -110,7 +110,7 @@ namespace NorveLor.CommunicationHandlers.SDS
                     // how much of the 1056-byte buffer it fills.
                     DOSStatus status = (DOSStatus)SDS.readRawPage(discPath, pageNumber, unmanagedPointer);
 
-                    if (status == DOSStatus.STATUS_SUCCESS || DOSStatus.STATUS_CRCERROR == status)
+                    if (status == DOSStatus.STATUS_OK || DOSStatus.STATUS_CRCERROR == status)
                     {
                         result = new byte[length];
                         Marshal.Copy(unmanagedPointer, result, 0, (int)length);
@@ -140,7 +140,7 @@ namespace NorveLor.CommunicationHandlers.SDS
                     DOSStatus status = (DOSStatus)SDS.writeRawPage(discPath, pageNumber, unmanagedPointer);
 
                     // A CRC error status is treated as a successful write.
-                    if (status == DOSStatus.STATUS_SUCCESS || DOSStatus.STATUS_CRCERROR == status)
+                    if (status == DOSStatus.STATUS_OK || DOSStatus.STATUS_CRCERROR == status)
                     {
                         return true;
                     }
