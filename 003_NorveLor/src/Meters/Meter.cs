@@ -199,8 +199,8 @@ namespace NorveLor.Meters
         {
             _basicInformation = new MeterBasicInformation();
             // The parent control is captured once, at construction. Meters created before
-            // Fetcher.ParentControl is set hold a null parent, and every Invoke helper that checks
-            // InvokeRequired would then throw.
+            // Fetcher.ParentControl is set hold a null parent, and the Invoke helpers then raise
+            // their events directly on the calling thread.
             _parent = Fetcher.ParentControl;  
         }
         public MeterModel Model
@@ -257,7 +257,7 @@ namespace NorveLor.Meters
         {
             if (RemoteControllReceived != null)
             {
-                if (_parent.InvokeRequired)
+                if (_parent != null && _parent.InvokeRequired)
                 {
                     _parent.Invoke(new InvokeDelegate(RaiseRemoteControllReceived), new object[] { this, args });
                 }
@@ -279,7 +279,7 @@ namespace NorveLor.Meters
         {
             if (SearchFinished != null)
             {
-                if (_parent.InvokeRequired)
+                if (_parent != null && _parent.InvokeRequired)
                 {
                     _parent.Invoke(new InvokeDelegate(RaiseSearchFinished), new object[] { this, args });
                 }
@@ -301,7 +301,7 @@ namespace NorveLor.Meters
         {
             if (SearchBTError != null)
             {
-                if (_parent.InvokeRequired)
+                if (_parent != null && _parent.InvokeRequired)
                 {
                     _parent.Invoke(new InvokeDelegate(RaiseBTFinished), new object[] { this, args });
                 }
@@ -347,7 +347,7 @@ namespace NorveLor.Meters
         {
             if (OperationError != null)
             {
-                if (_parent.InvokeRequired)
+                if (_parent != null && _parent.InvokeRequired)
                 {
                     _parent.Invoke(new InvokeDelegate(RaiseOperationError), new object[] { this, args });
                 }
@@ -368,7 +368,7 @@ namespace NorveLor.Meters
         {
             if (StructureReadingFinished != null)
             {
-                if (_parent.InvokeRequired)
+                if (_parent != null && _parent.InvokeRequired)
                 {
                     _parent.Invoke(new InvokeDelegate(RaiseStructureReadingFinished), new object[] { this, args });
                 }
@@ -389,7 +389,7 @@ namespace NorveLor.Meters
         {
             if (ConfigRetrievingFinished != null)
             {
-                if (_parent.InvokeRequired)
+                if (_parent != null && _parent.InvokeRequired)
                 {
                     _parent.Invoke(new InvokeDelegate(RaiseConfigRetrievingFinished), new object[] { this, args });
                 }
@@ -410,7 +410,7 @@ namespace NorveLor.Meters
         {
             if (InternalDataReceived != null)
             {
-                if (_parent.InvokeRequired)
+                if (_parent != null && _parent.InvokeRequired)
                 {
                     _parent.Invoke(new InvokeDelegate(RaiseInternalDataReceived), new object[] { this, args });
                 }
@@ -431,7 +431,7 @@ namespace NorveLor.Meters
         {
             if (SendingStructureFinished != null)
             {
-                if (_parent.InvokeRequired)
+                if (_parent != null && _parent.InvokeRequired)
                 {
                     _parent.Invoke(new InvokeDelegate(RaiseSendingStructureFinished), new object[] { this, args });
                 }

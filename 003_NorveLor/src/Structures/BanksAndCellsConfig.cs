@@ -1,6 +1,5 @@
 using NorveLor.Meters;
-using NorveLor.Meters.Meter;
-using NorveLor.MPI500;
+using static NorveLor.Meters.Meter;
 using NorveLor.Structures.Base;
 using System.Collections.Generic;
 

@@ -1,5 +1,5 @@
 using NorveLor.Meters;
-using NorveLor.Meters.Meter;
+using static NorveLor.Meters.Meter;
 using NorveLor.Structures.Base;
 using System;
 using System.Collections.Generic;

@@ -1,4 +1,3 @@
-using NorveLor.LoggerProcess;
 using NorveLor.Structures.Base;
 using System.Collections.Generic;
 

@@ -1,4 +1,3 @@
-using NorveLor.CommunicationHandlers.Udp;
 
 
 namespace NorveLor.CommunicationHandlers.MessageHandlers

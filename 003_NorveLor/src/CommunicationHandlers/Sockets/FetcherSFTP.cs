@@ -7,8 +7,6 @@ using System.Threading;
 using SocketXmlServices;
 using NorveLor.CommunicationHandlers.FetcherEventArgs;
 using NorveLor.CommunicationHandlers.MessageHandlers;
-using NorveLor.Exceptions;
-using Brirodor.UI;
 using Renci.SshNet;
 using System.Data;
 

@@ -7,9 +7,7 @@ using System.Threading;
 using SocketXmlServices;
 using NorveLor.CommunicationHandlers.FetcherEventArgs;
 using NorveLor.CommunicationHandlers.MessageHandlers;
-using NorveLor.Exceptions;
 using System.IO;
-using Brirodor.UI;
 
 namespace NorveLor.CommunicationHandlers.Sockets
 {

@@ -5,7 +5,7 @@ using System.IO;
 using System.Text;
 using System.Threading;
 using NorveLor.CommunicationHandlers.FetcherEventArgs;
-using NorveLor.CommunicationHandlers.Sockets.SocketXmlServices;
+using SocketXmlServices;
 
 namespace NorveLor.CommunicationHandlers.Sockets
 {

@@ -1,6 +1,6 @@
 using NorveLor.Meters.MPI.MPI530;
 using System.Collections.Generic;
-using static NorveLor.Structures.MemoryStructure;
+using static NorveLor.Structures.Base.MemoryStructure;
 
 namespace NorveLor.Structures.Base
 {

@@ -1,5 +1,3 @@
-using NorveLor.Meters.MCA.MCA330;
-using NorveLor.Meters.MCA.MCA331;
 using NorveLor.Meters.MPI.MPI530;
 using System.Collections.Generic;
 

@@ -1,4 +1,4 @@
-using static NorveLor.Structures.MemoryStructure;
+using static NorveLor.Structures.Base.MemoryStructure;
 
 namespace NorveLor.Structures.Base
 {
