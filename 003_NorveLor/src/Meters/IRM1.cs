@@ -5,8 +5,6 @@ namespace NorveLor.Meters
     using System.Linq;
     using CommunicationHandlers.FetcherEventArgs;
     using CommunicationHandlers.MessageHandlers;
-    using DataStructures;
-    using DataStructures.ParsedData;
     using Structures;
     using Structures.Base;
     using NorveLor.Meters.IRM.IRM1;

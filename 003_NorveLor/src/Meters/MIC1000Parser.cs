@@ -1,6 +1,5 @@
 using NorveLor.Meters.MIC.MIC1000;
 using NorveLor.Structures.Base;
-using LibLogger;
 using System;
 using System.Globalization;
 using System.Text;

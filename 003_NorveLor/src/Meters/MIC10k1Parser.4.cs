@@ -1,13 +1,9 @@
 using NorveLor.Structures.Base;
 using System;
-using static NorveLor.MeterManager;
-using NorveLor.Structures.LoggedMeasurement;
-using NorveLor.Structures.Prefabs;
 using NorveLor.Meters.MIC.MIC10k1;
 using Microsoft.Win32.SafeHandles;
 using System.Net.NetworkInformation;
-using NorveLor.Structures.Base.MemoryStructure;
-using NorveLor.Structures.Base.GeneratedBrirodor;
+using static NorveLor.Structures.Base.MemoryStructure;
 using NorveLor.Meters;
 
 namespace NorveLor.Meters

@@ -1,7 +1,7 @@
 using System;
 using NorveLor.Meters.MIC.MIC10k1;
 using NorveLor.Structures.Base;
-using NorveLor.Structures.Base.MemoryStructure;
+using static NorveLor.Structures.Base.MemoryStructure;
 
 namespace NorveLor.Meters
 {
@@ -172,10 +172,10 @@ namespace NorveLor.Meters
 			result.Identificator = ResultIdentificator.BURNRISO_AB1;
 			if (!float.IsNaN(data.Wire2.coefficientAb1Dar))
 			{
-				// AB1 and AB2 are shown only when absorption_flag is DAR_OFF, and DAR and PI only
+				// AB1 and AB2 are shown only when absorption_flag is AB1_AB2, and DAR and PI only
 				// when it is DAR_PI. They read the same two coefficient fields, so at most one
 				// pair ever shows numbers.
-				if (data.Wire2.absorption_flag == Absorption_FLAG.DAR_OFF)
+				if (data.Wire2.absorption_flag == Absorption_FLAG.AB1_AB2)
 				{
 					Format = this.Format(Ranges.AbsorptionCoefRanges, data.Wire2.coefficientAb1Dar);
 					result.Value = Format.Value + " " + Format.Unit;
@@ -194,7 +194,7 @@ namespace NorveLor.Meters
 			result.Identificator = ResultIdentificator.BURNRISO_AB2;
 			if (!float.IsNaN(data.Wire2.coefficientAb2Pi))
 			{
-				if (data.Wire2.absorption_flag == Absorption_FLAG.DAR_OFF)
+				if (data.Wire2.absorption_flag == Absorption_FLAG.AB1_AB2)
 				{
 					Format = this.Format(Ranges.AbsorptionCoefRanges, data.Wire2.coefficientAb2Pi);
 					result.Value = Format.Value + " " + Format.Unit;

@@ -1,7 +1,7 @@
 using System;
 using NorveLor.Meters.MIC.MIC10k1;
 using NorveLor.Structures.Base;
-using NorveLor.Structures.Base.MemoryStructure;
+using static NorveLor.Structures.Base.MemoryStructure;
 
 namespace NorveLor.Meters
 {
@@ -263,7 +263,7 @@ namespace NorveLor.Meters
             // number, and the other shows "---".
             if (!float.IsNaN(data.coefficientAb1Dar)) //Ab1
             {
-                if (absorption_FLAG == Absorption_FLAG.NONE)
+                if (absorption_FLAG == Absorption_FLAG.AB1_AB2)
                 {
                     formated = Format(Ranges.AbsorptionCoefRanges, data.coefficientAb1Dar);
                     result.Value = formated.Value + " " + formated.Unit;
@@ -289,7 +289,7 @@ namespace NorveLor.Meters
             // when it is DAR_PI. Any other flag value shows "---" for both.
             if (!float.IsNaN(data.coefficientAb2Pi)) //Ab2
             {
-                if (absorption_FLAG == Absorption_FLAG.NONE)
+                if (absorption_FLAG == Absorption_FLAG.AB1_AB2)
                 {
                     formated = Format(Ranges.AbsorptionCoefRanges, data.coefficientAb2Pi);
                     result.Value = formated.Value + " " + formated.Unit;

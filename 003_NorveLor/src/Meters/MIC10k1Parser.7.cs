@@ -1,7 +1,6 @@
 using System;
-using NorveLor.Calibrator.ZD109;
 using NorveLor.Structures.Base;
-using NorveLor.Structures.Base.MemoryStructure;
+using static NorveLor.Structures.Base.MemoryStructure;
 
 namespace NorveLor.Meters
 {

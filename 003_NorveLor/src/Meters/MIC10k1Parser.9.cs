@@ -1,6 +1,6 @@
 using NorveLor.Meters.MIC.MIC10k1;
 using NorveLor.Structures.Base;
-using NorveLor.Structures.Base.MemoryStructure;
+using static NorveLor.Structures.Base.MemoryStructure;
 using System;
 using System.Globalization;
 using System.Linq;
@@ -83,6 +83,30 @@ namespace NorveLor.Meters
         /// failures (Riso over range or NaN, CISO underflow or NaN, length error) that blank out
         /// RISO_RX at the end.
         /// </summary>
+        /// <summary>
+        /// Each step-voltage section (SV1 to SV5) is a whole RISO record of one step. It gives the
+        /// same rows as a plain or auto-ISO insulation measurement, under an SVRISO function row
+        /// in place of the RISO or AUTOISO one, as the other MIC parsers head their SV groups.
+        /// </summary>
+        private ResultSet Generate_SVnISO(RISO data, ResultSet resultset, SV step, bool supportLength)
+        {
+            Program_Log.LogError("Read Data: " + step.ToString() + " type " + data.Typ_riso.ToString());
+            int first = resultset.Results.Count;
+            if (data.Typ_riso == TYPE_RISO.Wire_2)
+            {
+                resultset = Generate_RISO(data, resultset, supportLength);
+            }
+            else
+            {
+                resultset = Generate_AUTOISO(data, resultset, supportLength);
+            }
+            if (resultset.Results.Count > first)
+            {
+                resultset.Results[first].Identificator = ResultIdentificator.SVRISO;
+            }
+            return resultset;
+        }
+
         private ResultSet Generate_RISO(RISO data, ResultSet resultset, bool supportLength)
         {
             bool overflowFlag = false;
@@ -862,7 +886,7 @@ namespace NorveLor.Meters
             return res;
         }
 
-        static private NumericResultFormat Format(NumericResultRangeFormat[] ranges, float value)
+        private NumericResultFormat Format(NumericResultRangeFormat[] ranges, float value)
         {
             if (float.IsInfinity(value) || float.IsNaN(value))
             {

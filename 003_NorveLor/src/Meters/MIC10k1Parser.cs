@@ -1,8 +1,6 @@
-using NorveLor.CommunicationHandlers.Communication;
 using NorveLor.CommunicationHandlers.SDS;
 using NorveLor.Meters;
 using NorveLor.Meters.MIC.MIC10k1;
-using NorveLor.Meters.MPI.MPI530;
 using NorveLor.Structures.Base;
 using System;
 using System.Collections.Generic;
@@ -16,13 +14,6 @@ namespace NorveLor.Meters
 
         private SDSver2Raw raw;
 
-        /// <summary>
-        /// Each entry pairs with ClientSize at the same index; section i is ClientSize[i] bytes
-        /// starting at ClientOffset[i] in the joined record. The last one ends at 3156 + 1054 =
-        /// 4210, past the 4208-byte buffer.
-        /// </summary>
-        int[] ClientOffset = new int[] { 0, 528, 530, 1024,1532,1536,1540,1544,1548,1552,1556,2104,3156 };
-        int[] ClientSize = new int[] { 262, 2, 4,508,4,4,4,4,4,4,4,948,1054 };
         /// <summary>
         /// Returns null when the frame is shorter than 14 bytes or does not start with "mic-10k1"
         /// in any letter case. Otherwise characters 0-7 are the name, 9-12 the software version and

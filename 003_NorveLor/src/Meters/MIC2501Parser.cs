@@ -1,7 +1,6 @@
 using NorveLor.Meters.MIC.MIC2510;
 using NorveLor.Structures.Base;
-using NorveLor.Structures.Base.MemoryStructure;
-using NorveLor.Utils;
+using static NorveLor.Structures.Base.MemoryStructure;
 using System;
 using System.Collections.Generic;
 using System.Globalization;

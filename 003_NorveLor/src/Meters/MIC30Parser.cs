@@ -4,7 +4,7 @@ using System.Linq;
 using System.Text;
 using NorveLor.Structures.Base;
 using NorveLor.Meters.MIC.MIC30;
-using NorveLor.Structures.Base.MemoryStructure;
+using static NorveLor.Structures.Base.MemoryStructure;
 using System.Globalization;
 
 namespace NorveLor.Meters

@@ -1,9 +1,7 @@
 using NorveLor.CommunicationHandlers.FetcherEventArgs;
 using NorveLor.CommunicationHandlers.MessageHandlers;
-using NorveLor.Loggers;
 using NorveLor.Meters.Exceptions;
 using NorveLor.Meters.MIC;
-using NorveLor.Meters.XmlConfigurationHandlers;
 using NorveLor.Structures;
 using NorveLor.Structures.Base;
 using System.Collections.Generic;

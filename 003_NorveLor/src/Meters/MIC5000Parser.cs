@@ -21,7 +21,7 @@ namespace NorveLor.Meters
 
             MeterBasicInformation meterInfo = new MeterBasicInformation();
             string parserData = Encoding.UTF8.GetString(data);
-            Loggers.Program_Log.LogError("Search: " + parserData.ToString() + ": MIC-5000");
+            Program_Log.LogError("Search: " + parserData.ToString() + ": MIC-5000");
 
             // Any other model name means a different meter replied; null signals no match.
             if (parserData.Substring(0, 8) != "MIC-5000")

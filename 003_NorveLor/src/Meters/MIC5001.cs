@@ -7,7 +7,6 @@ using NorveLor.Meters.Exceptions;
 using NorveLor.Structures;
 using NorveLor.Structures.Base;
 using System.Threading;
-using NorveLor.GeneralFunctions;
 
 namespace NorveLor.Meters
 {
@@ -155,7 +154,7 @@ namespace NorveLor.Meters
             // to and including that index.
             if (CellsCount <= List_CellsInBank[BankCount * 2 + 1])
             {
-                this.Program_Log.LogError("Read Data: Bank - " + List_Banks[BankCount].ToString() + " Cells - " +  CellsCount.ToString());
+                Program_Log.LogError("Read Data: Bank - " + List_Banks[BankCount].ToString() + " Cells - " +  CellsCount.ToString());
                 MIC5001CommandBuilder commandBuilder_Bank = new MIC5001CommandBuilder();
                 DataFrame dataframeRead_Bank = commandBuilder_Bank.ReadSelectedCellFrame(List_Banks[BankCount],CellsCount);
                 if (SearchObject.Type == InterfaceType.SerialPort)
@@ -180,7 +179,7 @@ namespace NorveLor.Meters
                 {
                     CellsCount = List_CellsInBank[BankCount * 2];
                 }
-                this.Program_Log.LogError("Read Data: Bank - " + List_Banks[BankCount].ToString() + " Cells - " + CellsCount.ToString());
+                Program_Log.LogError("Read Data: Bank - " + List_Banks[BankCount].ToString() + " Cells - " + CellsCount.ToString());
                 MIC5001CommandBuilder commandBuilder_Bank = new MIC5001CommandBuilder();
                 DataFrame dataframeRead_Bank = commandBuilder_Bank.ReadSelectedCellFrame(List_Banks[BankCount], CellsCount);
                 if (SearchObject.Type == InterfaceType.SerialPort)
@@ -244,7 +243,7 @@ namespace NorveLor.Meters
         /// </summary>
         private void OnReadBanksAndCellsStructureDataFrameReceived(object sender, FetcherDataReceivedEventArgs e)
         {
-            this.Program_Log.LogError(e.Data,"");
+            Program_Log.LogError(e.Data,"");
             SearchObject.DataManager.DataFrameReceived -= OnReadBanksAndCellsStructureDataFrameReceived;
             MIC5001Parser parser = new MIC5001Parser();
 
@@ -352,7 +351,7 @@ namespace NorveLor.Meters
 
         private void ReadConfig()
         {
-            this.Program_Log.LogError("Read Config: Bank - " + banks.ToString());
+            Program_Log.LogError("Read Config: Bank - " + banks.ToString());
             this.InvokeOperationProgress(this, new OperationProgressEventArgs(banks * 10));
             // Past bank 10, no request is sent.
             if (banks < 11)
@@ -371,7 +370,7 @@ namespace NorveLor.Meters
 
         private void OnRetrieveStructureConfigDataFrameReceived(object sender, FetcherDataReceivedEventArgs e)
         {
-            this.Program_Log.LogError(e.Data,"");
+            Program_Log.LogError(e.Data,"");
             iteratorConfig = 0;
             if (SearchObject.Type == InterfaceType.SerialPort)
             {
@@ -422,7 +421,7 @@ namespace NorveLor.Meters
                 // again by the next send.
                 if (isRepeating) return;
                 isRepeating = true;
-                this.Program_Log.LogError("Error Config~~!!!!!!!");
+                Program_Log.LogError("Error Config~~!!!!!!!");
 
                 iteratorConfig++;
                 if (iteratorConfig > 15)
@@ -430,16 +429,16 @@ namespace NorveLor.Meters
                     this.RaiseCommunicationError(OperationErrorEventArgs.OperationErrorType.ConnectionLost);
                     return;
                 }
-                this.Program_Log.LogError("Error Config~~ 1");
+                Program_Log.LogError("Error Config~~ 1");
                 SearchObject.DataManager.StopCommunication();
-                this.Program_Log.LogError("Error Config~~ 2");
+                Program_Log.LogError("Error Config~~ 2");
                 SearchObject.DataManager.Clear();
                 System.Threading.Thread.Sleep(100);
                 // The reply handler is removed before ReadConfig, which subscribes it again. This
                 // keeps a single subscription.
                 SearchObject.DataManager.DataFrameReceived -= OnRetrieveStructureConfigDataFrameReceived;
                 SearchObject.DataManager.StartCommunication();
-                this.Program_Log.LogError("Error Config~~ 3");
+                Program_Log.LogError("Error Config~~ 3");
                 SearchObject.DataManager.CommunicationErrorOccured += OnCommunicationErrorConfig;
                 this.ReadConfig();
             }
@@ -456,24 +455,24 @@ namespace NorveLor.Meters
                 if (isRepeating) return;
                 isRepeating = true;
                 iteratorRead++;
-                this.Program_Log.LogError("Error Read~~!!!!!!!!!!!!!!!!!!!");
+                Program_Log.LogError("Error Read~~!!!!!!!!!!!!!!!!!!!");
                 if (iteratorRead > 15)
                 {
                     this.RaiseCommunicationError(OperationErrorEventArgs.OperationErrorType.ConnectionLost);
                     return;
                 }
-                this.Program_Log.LogError("Error Cels: " + CellsCount.ToString() + ":  " + e.ErrorType.ToString());
+                Program_Log.LogError("Error Cels: " + CellsCount.ToString() + ":  " + e.ErrorType.ToString());
                 SearchObject.DataManager.StopCommunication();
-                this.Program_Log.LogError("OnCommunicationErrorRead - 1");
+                Program_Log.LogError("OnCommunicationErrorRead - 1");
                 SearchObject.DataManager.Clear();
                 System.Threading.Thread.Sleep(100);
                 // Both handlers are detached before restarting. Readding them afterwards keeps
                 // exactly one subscription each.
                 SearchObject.DataManager.CommunicationErrorOccured -= OnCommunicationErrorRead;
                 SearchObject.DataManager.DataFrameReceived -= OnReadBanksAndCellsStructureDataFrameReceived;
-                this.Program_Log.LogError("OnCommunicationErrorRead - 1");
+                Program_Log.LogError("OnCommunicationErrorRead - 1");
                 SearchObject.DataManager.StartCommunication();
-                this.Program_Log.LogError("OnCommunicationErrorRead - 2");
+                Program_Log.LogError("OnCommunicationErrorRead - 2");
                 System.Threading.Thread.Sleep(50);
                 SearchObject.DataManager.CommunicationErrorOccured += OnCommunicationErrorRead;
                 this.readCellsInBank();

@@ -4,7 +4,7 @@ using System.Collections.Generic;
 using System.Text;
 using NorveLor.Structures.Base;
 using NorveLor.Meters.MIC.MIC2510;
-using NorveLor.Structures.Base.MemoryStructure;
+using static NorveLor.Structures.Base.MemoryStructure;
 
 namespace NorveLor.Meters
 {
@@ -184,7 +184,7 @@ namespace NorveLor.Meters
                 result = new ResultSet();
 
                 //Insulation parameters
-                if (BASIC != null && BASIC.RisoMeasured && RISO.Wires == RISOmain.WiresConfiguration.NORMAL)
+                if (BASIC != null && BASIC.RisoMeasured && RISO.Wires == RisoWiresMIC2510.ISO2500_2WIRE)
                 {
                     resultItem = new Result();
                     resultItem.Identificator = ResultIdentificator.RISO;
@@ -415,7 +415,7 @@ namespace NorveLor.Meters
                 }
 
                 //Riso ramp test parameters
-                if (BASIC != null && BASIC.RampTestMeasured && RISO.Wires == RISOmain.WiresConfiguration.NORMAL)
+                if (BASIC != null && BASIC.RampTestMeasured && RISO.Wires == RisoWiresMIC2510.ISO2500_2WIRE)
                 {
                     resultItem = new Result();
                     resultItem.Identificator = ResultIdentificator.RISORAMP;

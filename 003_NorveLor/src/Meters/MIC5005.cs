@@ -1,9 +1,7 @@
 using System;
 using System.Collections.Generic;
 using NorveLor.CommunicationHandlers.FetcherEventArgs;
-using NorveLor.CommunicationHandlers.InterfaceHandlers;
 using NorveLor.CommunicationHandlers.OR1;
-using NorveLor.PowerLab;
 using NorveLor.Structures;
 using NorveLor.Structures.Base;
 using System.Threading;
@@ -12,7 +10,6 @@ using NorveLor.CommunicationHandlers;
 using System.Management;
 using System.Text;
 using NorveLor.CommunicationHandlers.MessageHandlers;
-using NorveLor.CommunicationHandlers.OR1.OR1ResponseHandlers;
 using System.Runtime.Remoting.Messaging;
 using NorveLor.Meters.Exceptions;
 

@@ -8,7 +8,6 @@ using NorveLor.CommunicationHandlers.MessageHandlers;
 using NorveLor.Meters.Exceptions;
 using NorveLor.Structures;
 using NorveLor.Structures.Base;
-using Syledor.Utility.Logging;
 using OR1 = NorveLor.CommunicationHandlers.OR1;
 
 namespace NorveLor.Meters

@@ -9,7 +9,7 @@ namespace NorveLor.Meters
     class MIC5010Parser
     {
         #region Parsing
-        public MIC5010.uiFlags uiflags;
+        public MIC.MIC5010.uiFlags uiflags;
 
         protected int BASIC_CRC_RESULT_SET_OFFSET;
         protected int RCONT_RESULT_SET_OFFSET;
@@ -114,14 +114,14 @@ namespace NorveLor.Meters
                 {
                     switch (j)
                     {
-                        case (int)MIC5010.DataSlot.Basic:
-                            uiflags = new MIC5010.uiFlags(dataSplitted[j]);
+                        case (int)MIC.MIC5010.DataSlot.Basic:
+                            uiflags = new MIC.MIC5010.uiFlags(dataSplitted[j]);
                             break;
-                        case (int)MIC5010.DataSlot.Rcont:
+                        case (int)MIC.MIC5010.DataSlot.Rcont:
                             if (uiflags != null && uiflags.Rcont)
                                 retval = RCONT(dataSplitted[j], retval);
                             break;
-                        case (int)MIC5010.DataSlot.Riso:
+                        case (int)MIC.MIC5010.DataSlot.Riso:
                             // && binds tighter than ||, so this reads as (uiflags != null &&
                             // !uiflags.Rcont) || (any Riso mode). Only one mode is decoded, and
                             // the order of priority is Riso, then RisoDD, then RisoSV.
@@ -169,15 +169,15 @@ namespace NorveLor.Meters
         /// float, an unused float at 104, nominal voltage ushort at 108). The slot has 110 bytes,
         /// so these offsets reach its end exactly.
         /// </summary>
-        private ResultSet RISO_SV(byte[] data,MIC5010.uiFlags Flags, ResultSet resultset)
+        private ResultSet RISO_SV(byte[] data,MIC.MIC5010.uiFlags Flags, ResultSet resultset)
         {
             float cap = 0;
             UInt16 riso_time = 0;
             float riso = 0;
             float con = 0;
             float un = 0;
-            MIC5010.RISOflags flag = null;
-            MIC5010.RSIOpoint[] points = null;
+            MIC.MIC5010.RISOflags flag = null;
+            MIC.MIC5010.RSIOpoint[] points = null;
             UInt16 time = 0;
             float RcontVoltage = 0;
 
@@ -197,7 +197,7 @@ namespace NorveLor.Meters
             Array.Copy(data, offset, risoCommon, 0, 16);
             if (risoCommon != null &&risoCommon.Length == 16)
             {
-                flag = new MIC5010.RISOflags(BitConverter.ToUInt16(risoCommon, 0));
+                flag = new MIC.MIC5010.RISOflags(BitConverter.ToUInt16(risoCommon, 0));
                 riso_time = BitConverter.ToUInt16(risoCommon, 2);
                 riso = BitConverter.ToSingle(risoCommon, 4);
                 con = BitConverter.ToSingle(risoCommon, 8);
@@ -205,7 +205,7 @@ namespace NorveLor.Meters
 
             }
             pointsCount = 5;
-            points = new MIC5010.RSIOpoint[pointsCount];
+            points = new MIC.MIC5010.RSIOpoint[pointsCount];
             byte[] risoPoint = new byte[16];
             for (int i = 0; i < pointsCount; i++)
             {
@@ -213,8 +213,8 @@ namespace NorveLor.Meters
                 Array.Copy(data, offset + 16 * (i + 1), risoPoint, 0, 16);
 
 
-                MIC5010.RISOmesPoint meas = new MIC5010.RISOmesPoint(risoPoint);
-                points[i] = new MIC5010.RSIOpoint(meas);
+                MIC.MIC5010.RISOmesPoint meas = new MIC.MIC5010.RISOmesPoint(risoPoint);
+                points[i] = new MIC.MIC5010.RSIOpoint(meas);
             }
             RcontVoltage = BitConverter.ToSingle(data, offset + 16 * 6);
             // The offset here is 8 + 96 = 104, which is the float right after RcontVoltage at 100.
@@ -224,7 +224,7 @@ namespace NorveLor.Meters
 
             // The overall resistance is scaled by the nominal test voltage that was stored in the
             // trailer.
-            MIC5010.NumericResultRangeFormat[] ranges = RisoRanges((float)time);
+            MIC.MIC5010.NumericResultRangeFormat[] ranges = RisoRanges((float)time);
             Result res = new Result();
             res.Identificator = MemoryStructure.ResultIdentificator.SVRISO;
             res.Value = MemoryStructure.ResultIdentificator.function.ToString();
@@ -251,7 +251,7 @@ namespace NorveLor.Meters
             res.Identificator = MemoryStructure.ResultIdentificator.RISO_RESISTANCE_LIMIT;
             if (flag.ControlLimit)
             {
-                formatted = Format(MIC5010.Ranges.MIC50XXRiso5000VRanges, RcontVoltage);
+                formatted = Format(MIC.MIC5010.Ranges.MIC50XXRiso5000VRanges, RcontVoltage);
                 res.Value = formatted.Value + " " + formatted.Unit;
             }
             else
@@ -265,12 +265,12 @@ namespace NorveLor.Meters
             resultset.Results.Add(res);
             res = new Result();
             res.Identificator = MemoryStructure.ResultIdentificator.RISO_UISO;
-            formatted = Format(MIC5010.Ranges.MIC50XXUisoVoltageRanges, un);
+            formatted = Format(MIC.MIC5010.Ranges.MIC50XXUisoVoltageRanges, un);
             res.Value = formatted.Value + " " + formatted.Unit;
             resultset.Results.Add(res);
             res = new Result();
             res.Identificator = MemoryStructure.ResultIdentificator.RISO_IL;
-            formatted = Format(MIC5010.Ranges.MIC50XXCurrentRanges, con);
+            formatted = Format(MIC.MIC5010.Ranges.MIC50XXCurrentRanges, con);
             res.Value = formatted.Value + " " + formatted.Unit;
             resultset.Results.Add(res);
             res = new Result();
@@ -282,7 +282,7 @@ namespace NorveLor.Meters
             {
                 if (points[0].Resistance != 0 && points[1].Resistance != 0)
                 {
-                    formatted = Format(MIC5010.Ranges.MIC50XXAbsorptionCoefRanges, points[1].Resistance / points[0].Resistance);
+                    formatted = Format(MIC.MIC5010.Ranges.MIC50XXAbsorptionCoefRanges, points[1].Resistance / points[0].Resistance);
                     res.Value = formatted.Value + " " + formatted.Unit;
                 }
                 else
@@ -300,7 +300,7 @@ namespace NorveLor.Meters
             {
                 if (points[2].Resistance != 0 && points[1].Resistance != 0)
                 {
-                    formatted = Format(MIC5010.Ranges.MIC50XXAbsorptionCoefRanges, points[2].Resistance / points[1].Resistance);
+                    formatted = Format(MIC.MIC5010.Ranges.MIC50XXAbsorptionCoefRanges, points[2].Resistance / points[1].Resistance);
                     res.Value = formatted.Value + " " + formatted.Unit;
                 }
                 else
@@ -318,7 +318,7 @@ namespace NorveLor.Meters
             {
                 if (points[0].Resistance  != 0 && points[1].Resistance != 0)
                 {
-                    formatted = Format(MIC5010.Ranges.MIC50XXAbsorptionCoefRanges, points[1].Resistance / points[0].Resistance);
+                    formatted = Format(MIC.MIC5010.Ranges.MIC50XXAbsorptionCoefRanges, points[1].Resistance / points[0].Resistance);
                     res.Value = formatted.Value + " " + formatted.Unit;
                 }
                 else
@@ -337,7 +337,7 @@ namespace NorveLor.Meters
             {
                 if (points[2].Resistance != 0 && points[1].Resistance != 0)
                 {
-                    formatted = Format(MIC5010.Ranges.MIC50XXAbsorptionCoefRanges, points[2].Resistance / points[1].Resistance);
+                    formatted = Format(MIC.MIC5010.Ranges.MIC50XXAbsorptionCoefRanges, points[2].Resistance / points[1].Resistance);
                     res.Value = formatted.Value + " " + formatted.Unit;
                 }
                 else
@@ -353,7 +353,7 @@ namespace NorveLor.Meters
             res.Identificator = MemoryStructure.ResultIdentificator.RISO_CAP;
             if (Flags.RisoWith)
             {
-                formatted = Format(MIC5010.Ranges.MIC50XXCapRanges, cap);
+                formatted = Format(MIC.MIC5010.Ranges.MIC50XXCapRanges, cap);
 
                 if (formatted.Value == "UFL")
                 {
@@ -377,7 +377,7 @@ namespace NorveLor.Meters
                 res.Value=flag.Noise ? "YES":"NO";
                 resultset.Results.Add(res);
             }
-            formatted = Format(MIC5010.Ranges.MIC50XXRisoTimeRanges, (float)riso_time);
+            formatted = Format(MIC.MIC5010.Ranges.MIC50XXRisoTimeRanges, (float)riso_time);
             // A time of 6000 or more is treated as not available, and the unit is cleared so that
             // only "----" is shown.
             if (riso_time >= 6000)
@@ -434,7 +434,7 @@ namespace NorveLor.Meters
 
                     res.Value = formatted.Value + " " + formatted.Unit;
                     resultset.Results.Add(res);
-                    formatted = Format(MIC5010.Ranges.MIC50XXUisoVoltageRanges, Math.Abs(points[t].Voltage));
+                    formatted = Format(MIC.MIC5010.Ranges.MIC50XXUisoVoltageRanges, Math.Abs(points[t].Voltage));
                     if (formatted.Value == "UFL")
                     {
                         formatted.Value = "----";
@@ -463,7 +463,7 @@ namespace NorveLor.Meters
                     res.Value = formatted.Value + " " + formatted.Unit;
                     resultset.Results.Add(res);
 
-                    formatted = Format(MIC5010.Ranges.MIC50XXCurrentRanges, points[t].Current);
+                    formatted = Format(MIC.MIC5010.Ranges.MIC50XXCurrentRanges, points[t].Current);
                     res = new Result();
                     switch (t)
                     {
@@ -529,7 +529,7 @@ namespace NorveLor.Meters
                     }
                     res.Value = points[t].Flags.LimitI? "YES":"NO";
                     resultset.Results.Add(res);
-                    formatted = Format(MIC5010.Ranges.MIC50XXRisoTimeRanges, points[t].Time);
+                    formatted = Format(MIC.MIC5010.Ranges.MIC50XXRisoTimeRanges, points[t].Time);
                     if (points[t].Time >= 6000)
                     {
                         formatted.Value = "----";
@@ -571,14 +571,14 @@ namespace NorveLor.Meters
         /// common block and trailer layout as RISO_SV, but has no step points. The float at 104 is
         /// used here as the discharge voltage.
         /// </summary>
-        private ResultSet RISO_DD(byte[] data, MIC5010.uiFlags Flags, ResultSet resultset)
+        private ResultSet RISO_DD(byte[] data, MIC.MIC5010.uiFlags Flags, ResultSet resultset)
         {
             float cap = 0;
             UInt16 riso_time = 0;
             float riso = 0;
             float con = 0;
             float un = 0;
-            MIC5010.RISOflags flag = null;
+            MIC.MIC5010.RISOflags flag = null;
             UInt16 time = 0;
             float RcontVoltage = 0;
             if (data == null)
@@ -594,7 +594,7 @@ namespace NorveLor.Meters
             Array.Copy(data, offset, risoCommon, 0, 16);
             if (risoCommon != null && risoCommon.Length == 16)
             {
-                flag = new MIC5010.RISOflags(BitConverter.ToUInt16(risoCommon, 0));
+                flag = new MIC.MIC5010.RISOflags(BitConverter.ToUInt16(risoCommon, 0));
                 riso_time = BitConverter.ToUInt16(risoCommon, 2);
                 riso = BitConverter.ToSingle(risoCommon, 4);
                 con = BitConverter.ToSingle(risoCommon, 8);
@@ -604,7 +604,7 @@ namespace NorveLor.Meters
             RcontVoltage = BitConverter.ToSingle(data, offset + 16 * 6);
             float uiso = BitConverter.ToSingle(data, 8 + 16 * 6);
             time = BitConverter.ToUInt16(data, 12 + 16 * 6);
-            MIC5010.NumericResultRangeFormat[] ranges = RisoRanges((float)time);
+            MIC.MIC5010.NumericResultRangeFormat[] ranges = RisoRanges((float)time);
             Result res = new Result();
             res.Identificator = MemoryStructure.ResultIdentificator.DDRISO;
             res.Value = MemoryStructure.ResultIdentificator.function.ToString();
@@ -628,7 +628,7 @@ namespace NorveLor.Meters
             res = new Result();
             res.Identificator = MemoryStructure.ResultIdentificator.RISO_RESISTANCE_LIMIT;
             if(flag.ControlLimit){
-                formatted = Format(MIC5010.Ranges.MIC50XXRiso5000VRanges, RcontVoltage);
+                formatted = Format(MIC.MIC5010.Ranges.MIC50XXRiso5000VRanges, RcontVoltage);
                 res.Value = formatted.Value + " " + formatted.Unit;
             }else
             {
@@ -641,19 +641,19 @@ namespace NorveLor.Meters
             resultset.Results.Add(res);
             res = new Result();
             res.Identificator = MemoryStructure.ResultIdentificator.RISO_UISO;
-            formatted = Format(MIC5010.Ranges.MIC50XXUisoVoltageRanges, un);
+            formatted = Format(MIC.MIC5010.Ranges.MIC50XXUisoVoltageRanges, un);
             res.Value = formatted.Value + " " + formatted.Unit;
             resultset.Results.Add(res);
             res = new Result();
             res.Identificator = MemoryStructure.ResultIdentificator.RISO_IL;
-            formatted = Format(MIC5010.Ranges.MIC50XXCurrentRanges, con);
+            formatted = Format(MIC.MIC5010.Ranges.MIC50XXCurrentRanges, con);
             res.Value = formatted.Value + " " + formatted.Unit;
             resultset.Results.Add(res);
             res = new Result();
             res.Identificator = MemoryStructure.ResultIdentificator.RISO_CAP;
             if (Flags.RisoWith)
             {
-                formatted = Format(MIC5010.Ranges.MIC50XXCapRanges, cap);
+                formatted = Format(MIC.MIC5010.Ranges.MIC50XXCapRanges, cap);
 
                 if (formatted.Value == "UFL")
                 {
@@ -677,7 +677,7 @@ namespace NorveLor.Meters
             {
                 Ddcoef = (Math.Abs(uiso) / (un * cap)) * 1000f;
             }
-            formatted = Format(MIC5010.Ranges.MIC50XXRisoDDRanges, Ddcoef);
+            formatted = Format(MIC.MIC5010.Ranges.MIC50XXRisoDDRanges, Ddcoef);
             if (formatted.Value == "UFL")
             {
                 formatted.Value = "< 0.001";
@@ -710,7 +710,7 @@ namespace NorveLor.Meters
                 res.Value = flag.Noise ? "YES" : "NO";
                 resultset.Results.Add(res);
             }
-            formatted = Format(MIC5010.Ranges.MIC50XXRisoTimeRanges, (float)riso_time);
+            formatted = Format(MIC.MIC5010.Ranges.MIC50XXRisoTimeRanges, (float)riso_time);
             if (riso_time >= 6000)
             {
                 formatted.Value = "----";
@@ -727,15 +727,15 @@ namespace NorveLor.Meters
         /// the first three 16-byte step points (at 20, 36 and 52) are read, and only when RisoDD is
         /// clear.
         /// </summary>
-        private ResultSet RISO(byte[] data, MIC5010.uiFlags Flags, ResultSet resultset)
+        private ResultSet RISO(byte[] data, MIC.MIC5010.uiFlags Flags, ResultSet resultset)
         {
             float cap = 0;
             UInt16 riso_time = 0;
             float riso = 0;
             float con = 0;
             float un = 0;
-            MIC5010.RISOflags flag = null;
-            MIC5010.RSIOpoint[] points = null;
+            MIC.MIC5010.RISOflags flag = null;
+            MIC.MIC5010.RSIOpoint[] points = null;
             UInt16 time = 0;
             float RcontVoltage = 0;
 
@@ -753,7 +753,7 @@ namespace NorveLor.Meters
             Array.Copy(data, offset, risoCommon, 0, 16);
             if (risoCommon != null &&risoCommon.Length == 16)
             {
-                flag = new MIC5010.RISOflags(BitConverter.ToUInt16(risoCommon, 0));
+                flag = new MIC.MIC5010.RISOflags(BitConverter.ToUInt16(risoCommon, 0));
                 riso_time = BitConverter.ToUInt16(risoCommon, 2);
                 riso = BitConverter.ToSingle(risoCommon, 4);
                 con = BitConverter.ToSingle(risoCommon, 8);
@@ -765,7 +765,7 @@ namespace NorveLor.Meters
             if (!Flags.RisoDD)
             {
                 pointsCount = 3;
-                points = new MIC5010.RSIOpoint[pointsCount];
+                points = new MIC.MIC5010.RSIOpoint[pointsCount];
                 byte[] risoPoint = new byte[16];
                 for (int i = 0; i < pointsCount; i++)
                 {
@@ -773,15 +773,15 @@ namespace NorveLor.Meters
                     Array.Copy(data, offset + 16 * (i + 1), risoPoint, 0, 16);
 
 
-                    MIC5010.RISOmesPoint meas = new MIC5010.RISOmesPoint(risoPoint);
-                    points[i] = new MIC5010.RSIOpoint(meas);
+                    MIC.MIC5010.RISOmesPoint meas = new MIC.MIC5010.RISOmesPoint(risoPoint);
+                    points[i] = new MIC.MIC5010.RSIOpoint(meas);
                 }
             }
             RcontVoltage = BitConverter.ToSingle(data, offset + 16 * 6);
             float dummy = BitConverter.ToSingle(data, 8 + 16 * 6);
             time = BitConverter.ToUInt16(data, 12 + 16 * 6);
 
-            MIC5010.NumericResultRangeFormat[] ranges = RisoRanges((float)time);
+            MIC.MIC5010.NumericResultRangeFormat[] ranges = RisoRanges((float)time);
             Result res = new Result();
             res.Identificator = MemoryStructure.ResultIdentificator.RISO;
             res.Value = MemoryStructure.ResultIdentificator.function.ToString();
@@ -806,7 +806,7 @@ namespace NorveLor.Meters
             res.Identificator = MemoryStructure.ResultIdentificator.RISO_RESISTANCE_LIMIT;
             if (flag.ControlLimit)
             {
-                formatted = Format(MIC5010.Ranges.MIC50XXRiso5000VRanges, RcontVoltage);
+                formatted = Format(MIC.MIC5010.Ranges.MIC50XXRiso5000VRanges, RcontVoltage);
                 res.Value = formatted.Value + " " + formatted.Unit;
             }
             else
@@ -820,12 +820,12 @@ namespace NorveLor.Meters
             resultset.Results.Add(res);
             res = new Result();
             res.Identificator = MemoryStructure.ResultIdentificator.RISO_UISO;
-            formatted = Format(MIC5010.Ranges.MIC50XXUisoVoltageRanges, un);
+            formatted = Format(MIC.MIC5010.Ranges.MIC50XXUisoVoltageRanges, un);
             res.Value = formatted.Value + " " + formatted.Unit;
             resultset.Results.Add(res);
             res = new Result();
             res.Identificator = MemoryStructure.ResultIdentificator.RISO_IL;
-            formatted = Format(MIC5010.Ranges.MIC50XXCurrentRanges, con);
+            formatted = Format(MIC.MIC5010.Ranges.MIC50XXCurrentRanges, con);
             res.Value = formatted.Value + " " + formatted.Unit;
             resultset.Results.Add(res);
             res = new Result();
@@ -834,7 +834,7 @@ namespace NorveLor.Meters
             {
                 if (points[0].Resistance != 0 && points[1].Resistance != 0)
                 {
-                    formatted = Format(MIC5010.Ranges.MIC50XXAbsorptionCoefRanges, points[1].Resistance / points[0].Resistance);
+                    formatted = Format(MIC.MIC5010.Ranges.MIC50XXAbsorptionCoefRanges, points[1].Resistance / points[0].Resistance);
                     res.Value = formatted.Value + " " + formatted.Unit;
                 }
                 else
@@ -852,7 +852,7 @@ namespace NorveLor.Meters
             {
                 if (points[2].Resistance != 0 && points[1].Resistance != 0)
                 {
-                    formatted = Format(MIC5010.Ranges.MIC50XXAbsorptionCoefRanges, points[2].Resistance / points[1].Resistance);
+                    formatted = Format(MIC.MIC5010.Ranges.MIC50XXAbsorptionCoefRanges, points[2].Resistance / points[1].Resistance);
                     res.Value = formatted.Value + " " + formatted.Unit;
                 }
                 else
@@ -870,7 +870,7 @@ namespace NorveLor.Meters
             {
                 if (points[0].Resistance  != 0 && points[1].Resistance != 0)
                 {
-                    formatted = Format(MIC5010.Ranges.MIC50XXAbsorptionCoefRanges, points[1].Resistance / points[0].Resistance);
+                    formatted = Format(MIC.MIC5010.Ranges.MIC50XXAbsorptionCoefRanges, points[1].Resistance / points[0].Resistance);
                     res.Value = formatted.Value + " " + formatted.Unit;
                 }else{
                     res.Value = "---";}
@@ -886,7 +886,7 @@ namespace NorveLor.Meters
             {
                 if (points[2].Resistance != 0 && points[1].Resistance != 0)
                 {
-                    formatted = Format(MIC5010.Ranges.MIC50XXAbsorptionCoefRanges, points[2].Resistance / points[1].Resistance);
+                    formatted = Format(MIC.MIC5010.Ranges.MIC50XXAbsorptionCoefRanges, points[2].Resistance / points[1].Resistance);
                     res.Value = formatted.Value + " " + formatted.Unit;
                 }
                 else
@@ -902,7 +902,7 @@ namespace NorveLor.Meters
             res.Identificator = MemoryStructure.ResultIdentificator.RISO_CAP;
             if (Flags.RisoWith)
             {
-                formatted = Format(MIC5010.Ranges.MIC50XXCapRanges, cap);
+                formatted = Format(MIC.MIC5010.Ranges.MIC50XXCapRanges, cap);
 
                 if (formatted.Value == "UFL")
                 {
@@ -926,7 +926,7 @@ namespace NorveLor.Meters
                 res.Value=flag.Noise ? "YES":"NO";
                 resultset.Results.Add(res);
             }
-            formatted = Format(MIC5010.Ranges.MIC50XXRisoTimeRanges, (float)riso_time);
+            formatted = Format(MIC.MIC5010.Ranges.MIC50XXRisoTimeRanges, (float)riso_time);
             if (riso_time >= 6000)
             {
                 formatted.Value = "----";
@@ -978,7 +978,7 @@ namespace NorveLor.Meters
 
                     res.Value = formatted.Value + " " + formatted.Unit;
                     resultset.Results.Add(res);
-                    formatted = Format(MIC5010.Ranges.MIC50XXUisoVoltageRanges, Math.Abs(points[t].Voltage));
+                    formatted = Format(MIC.MIC5010.Ranges.MIC50XXUisoVoltageRanges, Math.Abs(points[t].Voltage));
                     if (formatted.Value == "UFL")
                     {
                         formatted.Value = "----";
@@ -1007,7 +1007,7 @@ namespace NorveLor.Meters
                     res.Value = formatted.Value + " " + formatted.Unit;
                     resultset.Results.Add(res);
 
-                    formatted = Format(MIC5010.Ranges.MIC50XXCurrentRanges, points[t].Current);
+                    formatted = Format(MIC.MIC5010.Ranges.MIC50XXCurrentRanges, points[t].Current);
                     res = new Result();
                     switch (t)
                     {
@@ -1068,7 +1068,7 @@ namespace NorveLor.Meters
                     }
                     res.Value = points[t].Flags.LimitI? "YES":"NO";
                     resultset.Results.Add(res);
-                    formatted = Format(MIC5010.Ranges.MIC50XXRisoTimeRanges, points[t].Time);
+                    formatted = Format(MIC.MIC5010.Ranges.MIC50XXRisoTimeRanges, points[t].Time);
                     if (points[t].Time >= 6000)
                     {
                         formatted.Value = "----";
@@ -1133,10 +1133,10 @@ namespace NorveLor.Meters
             }
             res = new Result();
             res.Identificator = MemoryStructure.ResultIdentificator.RCONT_RESISTANCE_LIMIT;
-            MIC5010.NumericResultFormat formatted;
+            MIC.MIC5010.NumericResultFormat formatted;
             if (RContWith)
             {
-                formatted = Format(MIC5010.Ranges.MIC50XXRcontRanges, RContLimit);
+                formatted = Format(MIC.MIC5010.Ranges.MIC50XXRcontRanges, RContLimit);
                 res.Value = formatted.Value + " " + formatted.Unit;
             }
             else
@@ -1169,7 +1169,7 @@ namespace NorveLor.Meters
             // as negative.
             if (rcont < 0)
             {
-                formatted = Format(MIC5010.Ranges.MIC50XXRcontRanges, -rcont);
+                formatted = Format(MIC.MIC5010.Ranges.MIC50XXRcontRanges, -rcont);
                 if (formatted.Value != "OFL" && formatted.Value != "0.00")
                 {
                     formatted.Value = "-" + formatted.Value;
@@ -1177,7 +1177,7 @@ namespace NorveLor.Meters
             }
             else
             {
-                formatted = Format(MIC5010.Ranges.MIC50XXRcontRanges, rcont);
+                formatted = Format(MIC.MIC5010.Ranges.MIC50XXRcontRanges, rcont);
                 if (formatted.Value == "OFL")
                 {
                     // An overflow on a positive reading is shown as a bound. This text assumes the
@@ -1198,12 +1198,12 @@ namespace NorveLor.Meters
         /// NaN give "error". The returned Multiplicity lets callers turn the text back into base
         /// units.
         /// </summary>
-        public static MIC5010.NumericResultFormat Format(MIC5010.NumericResultRangeFormat[] ranges, float value)
+        public static MIC.MIC5010.NumericResultFormat Format(MIC.MIC5010.NumericResultRangeFormat[] ranges, float value)
         {
 
             if ((float.IsInfinity(value)) || (float.IsNaN(value)))
             {
-                return new MIC5010.NumericResultFormat("error", "unknown", 0f);
+                return new MIC.MIC5010.NumericResultFormat("error", "unknown", 0f);
             }
             int num = 0;
             float minValue = ranges[0].MinValue;
@@ -1230,78 +1230,78 @@ namespace NorveLor.Meters
                 {
                     // The multiplicity 1 returned here, and in the over-range case, is what the
                     // callers later multiply against.
-                    return new MIC5010.NumericResultFormat("UFL", "", 1f);
+                    return new MIC.MIC5010.NumericResultFormat("UFL", "", 1f);
                 }
                 else
                 {
-                    MIC5010.NumericResultRangeFormat rangeFormat5 = ranges[ranges.Length - 1];
+                    MIC.MIC5010.NumericResultRangeFormat rangeFormat5 = ranges[ranges.Length - 1];
                     float num3 = 0.5f / ((float)Math.Pow(10.0, rangeFormat5.Resolution));
-                    return new MIC5010.NumericResultFormat(">" + (rangeFormat5.MaxValue / rangeFormat5.Multiplicity - num3).ToString("N" + rangeFormat5.Resolution.ToString(), cult), rangeFormat5.Unit, 1f);
+                    return new MIC.MIC5010.NumericResultFormat(">" + (rangeFormat5.MaxValue / rangeFormat5.Multiplicity - num3).ToString("N" + rangeFormat5.Resolution.ToString(), cult), rangeFormat5.Unit, 1f);
                 }
             }
             value /= ranges[num].Multiplicity;
-            return new MIC5010.NumericResultFormat(value.ToString("N" + ranges[num].Resolution.ToString(), cult), ranges[num].Unit, ranges[num].Multiplicity);
+            return new MIC.MIC5010.NumericResultFormat(value.ToString("N" + ranges[num].Resolution.ToString(), cult), ranges[num].Unit, ranges[num].Multiplicity);
         }
         /// <summary>
         /// Chooses the insulation resistance range table by test voltage. Each branch covers a
         /// half-open band, [100, 250) for example, and anything from 5000 upward uses the 5000 V
         /// table. A NaN voltage fails every comparison and yields null.
         /// </summary>
-        private MIC5010.NumericResultRangeFormat[] RisoRanges(float Up)
+        private MIC.MIC5010.NumericResultRangeFormat[] RisoRanges(float Up)
         {
-            MIC5010.NumericResultRangeFormat[] ranges = null;
+            MIC.MIC5010.NumericResultRangeFormat[] ranges = null;
             if (Up < 100)
             {
-                ranges = MIC5010.Ranges.MIC50XXRiso50VRanges;
+                ranges = MIC.MIC5010.Ranges.MIC50XXRiso50VRanges;
             }
             else if (Up < 250)
             {
-                ranges = MIC5010.Ranges.MIC50XXRiso100VRanges;
+                ranges = MIC.MIC5010.Ranges.MIC50XXRiso100VRanges;
             }
             else if (Up < 500)
             {
-                ranges = MIC5010.Ranges.MIC50XXRiso250VRanges;
+                ranges = MIC.MIC5010.Ranges.MIC50XXRiso250VRanges;
             }
             else if (Up < 750)
             {
 
-                ranges = MIC5010.Ranges.MIC50XXRiso500VRanges;
+                ranges = MIC.MIC5010.Ranges.MIC50XXRiso500VRanges;
             }
             else if (Up < 1000)
             {
-                ranges = MIC5010.Ranges.MIC50XXRiso750VRanges;
+                ranges = MIC.MIC5010.Ranges.MIC50XXRiso750VRanges;
             }
             else if (Up < 1500)
             {
-                ranges = MIC5010.Ranges.MIC50XXRiso1000VRanges;
+                ranges = MIC.MIC5010.Ranges.MIC50XXRiso1000VRanges;
             }
             else if (Up < 2000)
             {
-                ranges = MIC5010.Ranges.MIC50XXRiso1500VRanges;
+                ranges = MIC.MIC5010.Ranges.MIC50XXRiso1500VRanges;
             }
             else if (Up < 2500)
             {
-                ranges = MIC5010.Ranges.MIC50XXRiso2000VRanges;
+                ranges = MIC.MIC5010.Ranges.MIC50XXRiso2000VRanges;
             }
             else if (Up < 3000)
             {
-                ranges = MIC5010.Ranges.MIC50XXRiso2500VRanges;
+                ranges = MIC.MIC5010.Ranges.MIC50XXRiso2500VRanges;
             }
             else if (Up < 3500)
             {
-                ranges = MIC5010.Ranges.MIC50XXRiso3000VRanges;
+                ranges = MIC.MIC5010.Ranges.MIC50XXRiso3000VRanges;
             }
             else if (Up < 4000)
             {
-                ranges = MIC5010.Ranges.MIC50XXRiso3500VRanges;
+                ranges = MIC.MIC5010.Ranges.MIC50XXRiso3500VRanges;
             }
             else if (Up < 5000)
             {
-                ranges = MIC5010.Ranges.MIC50XXRiso4000VRanges;
+                ranges = MIC.MIC5010.Ranges.MIC50XXRiso4000VRanges;
             }
             else if (Up >= 5000)
             {
-                ranges = MIC5010.Ranges.MIC50XXRiso5000VRanges;
+                ranges = MIC.MIC5010.Ranges.MIC50XXRiso5000VRanges;
             }
             else
             {

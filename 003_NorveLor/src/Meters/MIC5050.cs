@@ -1,7 +1,5 @@
 using NorveLor.CommunicationHandlers;
-using NorveLor.CommunicationHandlers.Commands;
 using NorveLor.CommunicationHandlers.MessageHandlers;
-using NorveLor.CommunicationHandlers.ResponseAnalysers;
 
 namespace NorveLor.Meters
 {

@@ -1,6 +1,6 @@
 using NorveLor.CommunicationHandlers.SDS;
-using NorveLor.Meters.MIC.MIC10k1;
 using NorveLor.Meters.MPI.MPI530;
+using NorveLor.Meters.MIC.MIC10k1;
 using NorveLor.Structures;
 using NorveLor.Structures.Base;
 using System;
@@ -331,7 +331,7 @@ namespace NorveLor.Meters
 
                     Program_Log.LogError("Config Tree: Tree Page Lenght = " + buffer.Length);
 
-                    MPI530.StringConventer stringConventer = new MPI530.StringConventer();
+                    StringConventer stringConventer = new StringConventer();
                     uint id = BitConverter.ToUInt16(buffer, 0);
                     uint Page = BitConverter.ToUInt16(buffer, 2);
                     // This counter resets on every entry, so the 11-customer limit below never

@@ -14,11 +14,11 @@ namespace NorveLor.Meters
         /// adds nothing and returns resultset as passed in. "---" is the placeholder for a reading
         /// that is NaN, hidden by a flag, or below range where the code maps UFL to a dash.
         /// </summary>
-        private ResultSet Generate_DDISO(MIC10k1.DD_RISO data, ResultSet resultset)
+        private ResultSet Generate_DDISO(MIC.MIC10k1.DD_RISO data, ResultSet resultset)
         {
 			// format is reused for every reading. Each block assigns it again before reading Value
 			// and Unit, so nothing carries from one block to the next.
-			MIC10k1.NumericResultFormat format;
+			MIC.MIC10k1.NumericResultFormat format;
 			// A new Result is created before every Add, so each entry in Results is its own
 			// object. Setting fields on a result that was already added would change that entry.
 			Result result;
@@ -27,10 +27,10 @@ namespace NorveLor.Meters
 			string message;
 
 
-			MIC10k1.NumericResultRangeFormat[] risoRanges;
+			MIC.MIC10k1.NumericResultRangeFormat[] risoRanges;
 			switch (data.Typ_riso)
             {
-				case MIC10k1.TYPE_RISO.Wire_2:
+				case MIC.MIC10k1.TYPE_RISO.Wire_2:
 					Program_Log.LogError("Read Data: DD ISO" );
 					message = null;
 					// RisoRanges picks the resistance range table and the out-of-range message for
@@ -63,10 +63,10 @@ namespace NorveLor.Meters
 						{
 							// Only OK and NOT_OK turn into words. Any other Verdict value falls to
 							// the default and shows "---".
-							case MIC10k1.Verdict.OK:
+							case MIC.MIC10k1.Verdict.OK:
 								result.Value = "GOOD";
 								break;
-							case MIC10k1.Verdict.NOT_OK:
+							case MIC.MIC10k1.Verdict.NOT_OK:
 								result.Value = "BAD";
 								break;
 							default:
@@ -86,7 +86,7 @@ namespace NorveLor.Meters
 					result.Identificator = MemoryStructure.ResultIdentificator.DD_DDISO;
 					if (!float.IsNaN(data.DD_0))
 					{
-						format = Format(MIC10k1.Ranges.CoefficientDDRanges, data.DD_0);
+						format = Format(MIC.MIC10k1.Ranges.CoefficientDDRanges, data.DD_0);
 						result.Value = format.Value + " " + format.Unit;
 					}
                     else
@@ -143,7 +143,7 @@ namespace NorveLor.Meters
 					{
 						// The measured test voltage is scaled with RisoUisoRanges, which does not
 						// depend on Un.
-						format = Format(MIC10k1.Ranges.RisoUisoRanges, data.Wire2.Uiso);
+						format = Format(MIC.MIC10k1.Ranges.RisoUisoRanges, data.Wire2.Uiso);
 						result.Value = format.Value + " " + format.Unit;
 					}
 					else
@@ -222,9 +222,9 @@ namespace NorveLor.Meters
 					// active.
 					if (!float.IsNaN(data.Wire2.coefficientAb1Dar))
 					{
-						if (data.Wire2.absorption_flag == MIC10k1.Absorption_FLAG.OFF)
+						if (data.Wire2.absorption_flag == MIC.MIC10k1.Absorption_FLAG.AB1_AB2)
 						{
-							format = Format(MIC10k1.Ranges.AbsorptionCoefRanges, data.Wire2.coefficientAb1Dar);
+							format = Format(MIC.MIC10k1.Ranges.AbsorptionCoefRanges, data.Wire2.coefficientAb1Dar);
 							result.Value = format.Value + " " + format.Unit;
 						}
 						else
@@ -243,9 +243,9 @@ namespace NorveLor.Meters
 					// absorption_flag is OFF. PI takes the same number when the flag is DAR_PI.
 					if (!float.IsNaN(data.Wire2.coefficientAb2Pi))
 					{
-						if (data.Wire2.absorption_flag == MIC10k1.Absorption_FLAG.OFF)
+						if (data.Wire2.absorption_flag == MIC.MIC10k1.Absorption_FLAG.AB1_AB2)
 						{
-							format = Format(MIC10k1.Ranges.AbsorptionCoefRanges, data.Wire2.coefficientAb2Pi);
+							format = Format(MIC.MIC10k1.Ranges.AbsorptionCoefRanges, data.Wire2.coefficientAb2Pi);
 							result.Value = format.Value + " " + format.Unit;
 						}
 						else
@@ -264,9 +264,9 @@ namespace NorveLor.Meters
 					// with DAR_PI, the case where AB1 showed "---".
 					if (!float.IsNaN(data.Wire2.coefficientAb1Dar))
 					{
-						if (data.Wire2.absorption_flag == MIC10k1.Absorption_FLAG.DAR_PI)
+						if (data.Wire2.absorption_flag == MIC.MIC10k1.Absorption_FLAG.DAR_PI)
 						{
-							format = Format(MIC10k1.Ranges.AbsorptionCoefRanges, data.Wire2.coefficientAb1Dar);
+							format = Format(MIC.MIC10k1.Ranges.AbsorptionCoefRanges, data.Wire2.coefficientAb1Dar);
 							result.Value = format.Value + " " + format.Unit;
 						}
 						else
@@ -285,9 +285,9 @@ namespace NorveLor.Meters
 					// with DAR_PI, the case where AB2 showed "---".
 					if (!float.IsNaN(data.Wire2.coefficientAb2Pi))
 					{
-						if(data.Wire2.absorption_flag == MIC10k1.Absorption_FLAG.DAR_PI)
+						if(data.Wire2.absorption_flag == MIC.MIC10k1.Absorption_FLAG.DAR_PI)
 						{
-							format = Format(MIC10k1.Ranges.AbsorptionCoefRanges, data.Wire2.coefficientAb2Pi);
+							format = Format(MIC.MIC10k1.Ranges.AbsorptionCoefRanges, data.Wire2.coefficientAb2Pi);
 							result.Value = format.Value + " " + format.Unit;
 						}
 						else
@@ -305,7 +305,7 @@ namespace NorveLor.Meters
 					if (!float.IsNaN(data.Wire2.IISO))
                     {
                         // The leakage current is scaled with CurrentRanges. NaN gives "---".
-                        format = Format(MIC10k1.Ranges.CurrentRanges, data.Wire2.IISO);
+                        format = Format(MIC.MIC10k1.Ranges.CurrentRanges, data.Wire2.IISO);
 						result.Value = format.Value + " " + format.Unit;
 					}
                     else
@@ -320,7 +320,7 @@ namespace NorveLor.Meters
                         // A capacitance below the table's lowest range is shown as "< 1 nF"
                         // instead of a dash. Both Value and Unit are overwritten, so the text
                         // stays fixed whatever Format returned alongside UFL.
-                        format = Format(MIC10k1.Ranges.CapRanges, data.Wire2.CISO);
+                        format = Format(MIC.MIC10k1.Ranges.CapRanges, data.Wire2.CISO);
                         if (format.Value == "UFL")
                         {
                             format.Value = "< 1";
@@ -339,7 +339,7 @@ namespace NorveLor.Meters
                     {
 						// A wire length below range is shown as "< 1 m". Value and Unit are both
 						// replaced, as with CISO.
-						format = Format(MIC10k1.Ranges.RisoWireLengthRanges, data.Wire2.LISO);
+						format = Format(MIC.MIC10k1.Ranges.RisoWireLengthRanges, data.Wire2.LISO);
 						if (format.Value == "UFL")
 						{
 							format.Value = "< 1";
@@ -358,7 +358,7 @@ namespace NorveLor.Meters
                     {
                         // TISO and TMEAS share RisoTimeRanges, so both durations are shown on the
                         // same scale.
-                        format = Format(MIC10k1.Ranges.RisoTimeRanges, data.Wire2.TISO);
+                        format = Format(MIC.MIC10k1.Ranges.RisoTimeRanges, data.Wire2.TISO);
                         result.Value = format.Value + " " + format.Unit;
 					}
                     else
@@ -375,7 +375,7 @@ namespace NorveLor.Meters
 						// the unit of the shown text comes from the chosen table.
 						if (data.Wire2.Temp_Flag)
 						{
-							format = Format(data.Wire2.isFahrenheit ? MIC10k1.Ranges.TemperatureFahrenheitRanges : MIC10k1.Ranges.TemperatureCelsiusRanges, data.Wire2.TPISO);
+							format = Format(data.Wire2.isFahrenheit ? MIC.MIC10k1.Ranges.TemperatureFahrenheitRanges : MIC.MIC10k1.Ranges.TemperatureCelsiusRanges, data.Wire2.TPISO);
 							result.Value = format.Value + " " + format.Unit;
 						}
 						else
@@ -394,7 +394,7 @@ namespace NorveLor.Meters
                     {
 						// Unlike CISO and LISO, an underflowing UNISO is shown as a plain "---"
 						// rather than a "< 1" bound.
-						format = Format(MIC10k1.Ranges.RisoUnRanges, data.Wire2.UNISO);
+						format = Format(MIC.MIC10k1.Ranges.RisoUnRanges, data.Wire2.UNISO);
 						if (format.Value == "UFL")
 						{
 							result.Value = "---";
@@ -413,7 +413,7 @@ namespace NorveLor.Meters
 					result.Identificator = MemoryStructure.ResultIdentificator.DDRISO_TMEAS;
 					// The measurement time comes from T0_Riso and uses RisoTimeRanges, the same
 					// table as TISO. This entry is added even when TISO is "---".
-					format = Format(MIC10k1.Ranges.RisoTimeRanges, data.Wire2.T0_Riso);
+					format = Format(MIC.MIC10k1.Ranges.RisoTimeRanges, data.Wire2.T0_Riso);
 					result.Value = format.Value + " " + format.Unit;
 					resultset.Results.Add(result);
 					result = new Result();
@@ -469,7 +469,7 @@ namespace NorveLor.Meters
 					result.Identificator = MemoryStructure.ResultIdentificator.DDRISO_CAPACITY;
 					// Capacity is scaled with CxRanges, a separate table from the CapRanges used
 					// for CISO. Below range it becomes "---", not "< 1 nF".
-					format = Format(MIC10k1.Ranges.CxRanges, data.Wire2.Capacity);
+					format = Format(MIC.MIC10k1.Ranges.CxRanges, data.Wire2.Capacity);
 					if (format.Value == "UFL")
 					{
 						result.Value = "---";
@@ -495,7 +495,7 @@ namespace NorveLor.Meters
                 // and DD_2. Each case opens with the test marker and the limit flag, then the
                 // pairs, then capacity, cable label and time. The later cable and wire cases
                 // follow the same layout.
-                case MIC10k1.TYPE_RISO.AutoISO_5000_3Cable:
+                case MIC.MIC10k1.TYPE_RISO.AutoISO_5000_3Cable:
 					result = new Result();
 					// Each automatic case opens with the DDAUTOISO marker, just as the two-wire
 					// case opens with DDRISO. Its Value is the text of
@@ -544,7 +544,7 @@ namespace NorveLor.Meters
 					// after all the pairs.
 					result = new Result();
 					result.Identificator = MemoryStructure.ResultIdentificator.DDAUTOISO_CAPACITY;
-					format = Format(MIC10k1.Ranges.CxRanges, data.Auto_3Cable.Capacity);
+					format = Format(MIC.MIC10k1.Ranges.CxRanges, data.Auto_3Cable.Capacity);
 					if (format.Value == "UFL")
 					{
 						result.Value = "---";
@@ -568,7 +568,7 @@ namespace NorveLor.Meters
 					resultset.Results.Add(result);
 					break;
 				// The four-cable case is the three-cable layout with NG added, and NG reads DD_3.
-				case MIC10k1.TYPE_RISO.AutoISO_5000_4Cable:
+				case MIC.MIC10k1.TYPE_RISO.AutoISO_5000_4Cable:
 					result = new Result();
 					result.Identificator = MemoryStructure.ResultIdentificator.DDAUTOISO;
 					result.Value = MemoryStructure.ResultIdentificator.function.ToString();
@@ -609,7 +609,7 @@ namespace NorveLor.Meters
 
 					result = new Result();
 					result.Identificator = MemoryStructure.ResultIdentificator.DDAUTOISO_CAPACITY;
-					format = Format(MIC10k1.Ranges.CxRanges, data.Auto_4Cable.Capacity);
+					format = Format(MIC.MIC10k1.Ranges.CxRanges, data.Auto_4Cable.Capacity);
 					if (format.Value == "UFL")
 					{
 						result.Value = "---";
@@ -629,7 +629,7 @@ namespace NorveLor.Meters
 					resultset.Results.Add(result);
 					break;
 				// The five-cable case adds PEG after NG, and PEG reads DD_4.
-				case MIC10k1.TYPE_RISO.AutoISO_5000_5Cable:
+				case MIC.MIC10k1.TYPE_RISO.AutoISO_5000_5Cable:
 					result = new Result();
 					result.Identificator = MemoryStructure.ResultIdentificator.DDAUTOISO;
 					result.Value = MemoryStructure.ResultIdentificator.function.ToString();
@@ -677,7 +677,7 @@ namespace NorveLor.Meters
 
 					result = new Result();
 					result.Identificator = MemoryStructure.ResultIdentificator.DDAUTOISO_CAPACITY;
-					format = Format(MIC10k1.Ranges.CxRanges, data.Auto_5Cable.Capacity);
+					format = Format(MIC.MIC10k1.Ranges.CxRanges, data.Auto_5Cable.Capacity);
 					if (format.Value == "UFL")
 					{
 						result.Value = "---";
@@ -701,7 +701,7 @@ namespace NorveLor.Meters
 				// DD_0, L1N takes DD_2 and L1PE takes DD_1. The same pair takes the same DD field
 				// in every test kind where it occurs. If you reorder these calls, move each DD
 				// argument with its own pair.
-				case MIC10k1.TYPE_RISO.AutoISO_5000_3Wire:
+				case MIC.MIC10k1.TYPE_RISO.AutoISO_5000_3Wire:
 					result = new Result();
 					result.Identificator = MemoryStructure.ResultIdentificator.DDAUTOISO;
 					result.Value = MemoryStructure.ResultIdentificator.function.ToString();
@@ -734,7 +734,7 @@ namespace NorveLor.Meters
 
 					result = new Result();
 					result.Identificator = MemoryStructure.ResultIdentificator.DDAUTOISO_CAPACITY;
-					format = Format(MIC10k1.Ranges.CxRanges, data.Auto_3Wire.Capacity);
+					format = Format(MIC.MIC10k1.Ranges.CxRanges, data.Auto_3Wire.Capacity);
 					if (format.Value == "UFL")
 					{
 						result.Value = "---";
@@ -756,7 +756,7 @@ namespace NorveLor.Meters
 				// The four-wire automatic test has six pairs and none of them involve PE. L1N,
 				// L2N, L3N, L1L2, L1L3 and L2L3 take DD_2 to DD_7 in call order. DD_0 and DD_1 are
 				// not read in this case.
-				case MIC10k1.TYPE_RISO.AutoISO_5000_4Wire:
+				case MIC.MIC10k1.TYPE_RISO.AutoISO_5000_4Wire:
 					result = new Result();
 					result.Identificator = MemoryStructure.ResultIdentificator.DDAUTOISO;
 					result.Value = MemoryStructure.ResultIdentificator.function.ToString();
@@ -804,7 +804,7 @@ namespace NorveLor.Meters
 						MemoryStructure.ResultIdentificator.DDAUTOISO_RL2L3_LIMITI, MemoryStructure.ResultIdentificator.DDAUTOISO_RL2L3_HILE, MemoryStructure.ResultIdentificator.DDAUTOISO_RL2L3_ACDC, MemoryStructure.ResultIdentificator.DD_DDL2L3, false, data.DD_7, false);
 					result = new Result();
 					result.Identificator = MemoryStructure.ResultIdentificator.DDAUTOISO_CAPACITY;
-					format = Format(MIC10k1.Ranges.CxRanges, data.Auto_4Wire.Capacity);
+					format = Format(MIC.MIC10k1.Ranges.CxRanges, data.Auto_4Wire.Capacity);
 					if (format.Value == "UFL")
 					{
 						result.Value = "---";
@@ -829,7 +829,7 @@ namespace NorveLor.Meters
 				// DD_2, DD_1, DD_5, DD_3, DD_8, DD_6, DD_7, DD_4 and DD_9. The output follows the
 				// call order, not the DD index. Each pair uses the same identifier set and DD
 				// field as in the three- and four-wire cases.
-				case MIC10k1.TYPE_RISO.AutoISO_5000_5Wire:
+				case MIC.MIC10k1.TYPE_RISO.AutoISO_5000_5Wire:
 					result = new Result();
 					result.Identificator = MemoryStructure.ResultIdentificator.DDAUTOISO;
 					result.Value = MemoryStructure.ResultIdentificator.function.ToString();
@@ -904,7 +904,7 @@ namespace NorveLor.Meters
 
 					result = new Result();
 					result.Identificator = MemoryStructure.ResultIdentificator.DDAUTOISO_CAPACITY;
-					format = Format(MIC10k1.Ranges.CxRanges, data.Auto_5Wire.Capacity);
+					format = Format(MIC.MIC10k1.Ranges.CxRanges, data.Auto_5Wire.Capacity);
 					if (format.Value == "UFL")
 					{
 						result.Value = "---";

@@ -2,8 +2,8 @@ using System;
 using System.Net.NetworkInformation;
 using NorveLor;
 using NorveLor.Structures.Base;
-using NorveLor.Structures.Base.MemoryStructure;
-using static NorveLor.Meters.MIC.MIC10k1;
+using static NorveLor.Structures.Base.MemoryStructure;
+using NorveLor.Meters.MIC.MIC10k1;
 
 namespace NorveLor.Meters
 {

@@ -1,9 +1,6 @@
-using NorveLor.Meters.MIC.Dispersity;
-using NorveLor.Meters.MIC.M;
 using NorveLor.Meters.MIC.MIC10k1;
 using NorveLor.Structures.Base;
-using NorveLor.Structures.Base.MemoryStructure;
-using NorveLor.Structures.Dispersity;
+using static NorveLor.Structures.Base.MemoryStructure;
 using System;
 using System.Linq;
 
@@ -169,7 +166,7 @@ namespace NorveLor.Meters
             // a record fills either AB1/AB2 or DAR/PI, never both.
             if (!float.IsNaN(data.Wire2.coefficientAb1Dar))
             {
-                if (data.Wire2.absorption_flag == Absorption_FLAG.K)
+                if (data.Wire2.absorption_flag == Absorption_FLAG.AB1_AB2)
                 {
                     value = Format(Ranges.AbsorptionCoefRanges, data.Wire2.coefficientAb1Dar);
                     result.Value = value.Value + " " + value.Unit;
@@ -185,7 +182,7 @@ namespace NorveLor.Meters
             result.Identificator = ResultIdentificator.BURNRISO_AB2;
             if (!float.IsNaN(data.Wire2.coefficientAb2Pi))
             {
-                if (data.Wire2.absorption_flag == Absorption_FLAG.K)
+                if (data.Wire2.absorption_flag == Absorption_FLAG.AB1_AB2)
                 {
                     value = Format(Ranges.AbsorptionCoefRanges, data.Wire2.coefficientAb2Pi);
                     result.Value = value.Value + " " + value.Unit;
@@ -539,7 +536,7 @@ namespace NorveLor.Meters
             // DAR_PI flag; the pair that does not match always shows "---".
             if (!float.IsNaN(data.coefficientAb1Dar))
             {
-                if (absorption_FLAG == Absorption_FLAG.K)
+                if (absorption_FLAG == Absorption_FLAG.AB1_AB2)
                 {
                     value2 = Format(Ranges.AbsorptionCoefRanges, data.coefficientAb1Dar);
                     result.Value = value2.Value + " " + value2.Unit;
@@ -555,7 +552,7 @@ namespace NorveLor.Meters
             result.Identificator = AB2_IDN;
             if (!float.IsNaN(data.coefficientAb2Pi))
             {
-                if (absorption_FLAG == Absorption_FLAG.K)
+                if (absorption_FLAG == Absorption_FLAG.AB1_AB2)
                 {
                     value2 = Format(Ranges.AbsorptionCoefRanges, data.coefficientAb2Pi);
                     result.Value = value2.Value + " " + value2.Unit;

@@ -1,11 +1,6 @@
 using System;
 using NorveLor;
-using NorveLor.Meters.MIC.MIC10k1.Structures.Results.RealTime;
-using NorveLor.Meters.MIC.MIC5050.Structures.Results.RealTime;
-using NorveLor.Meters.MIC.Structures.Results.Saved.Header;
-using NorveLor.Meters.MIC.Structures.Results.Saved.Point;
 using NorveLor.Structures.Base;
-using NorveLor.Autotest;
 using NorveLor.Structures;
 using static NorveLor.Structures.Base.MemoryStructure;
 

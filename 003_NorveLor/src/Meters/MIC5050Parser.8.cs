@@ -13,9 +13,9 @@ namespace NorveLor.Meters
         /// callers that rely on position must keep this order.
         /// </summary>
         private ResultSet Gererate_AUTOISO_POINT(
-            MIC10k1.RISOpoint data,
+            MIC.MIC10k1.RISOpoint data,
             ResultSet resultset,
-            MIC10k1.Absorption_FLAG absorption_FLAG,
+            MIC.MIC10k1.Absorption_FLAG absorption_FLAG,
             ushort UN,
             float RA,
             bool limit,
@@ -43,8 +43,8 @@ namespace NorveLor.Meters
             ResultIdentificator HILE_IDN,
             ResultIdentificator ACDC_IDN)
         {
-            MIC10k1.NumericResultFormat t;
-            var title = ""; var r = new MIC10k1.NumericResultRangeFormat[] { };
+            MIC.MIC10k1.NumericResultFormat t;
+            var title = ""; var r = new MIC.MIC10k1.NumericResultRangeFormat[] { };
             // The resistance range table and its overflow title both depend on the nominal voltage
             // UN. Every resistance row below (Riso, RA, Rt1..Rt3) is formatted against this one
             // table, so a different UN changes both scaling and the overflow text.
@@ -57,10 +57,10 @@ namespace NorveLor.Meters
             {
                 switch (data.verdict)
                 {
-                    case MIC10k1.Verdict.OK:
+                    case MIC.MIC10k1.Verdict.OK:
                         result.Value = "GOOD";
                         break;
-                    case MIC10k1.Verdict.NOT_OK:
+                    case MIC.MIC10k1.Verdict.NOT_OK:
                         result.Value = "BAD";
                         break;
                     default:
@@ -111,7 +111,7 @@ namespace NorveLor.Meters
             result.Identificator = Uiso_IDN;
             if (float.IsNaN(data.Uiso) == false)
             {
-                t = Format(MIC10k1.Ranges.RisoUisoRanges, data.Uiso);
+                t = Format(MIC.MIC10k1.Ranges.RisoUisoRanges, data.Uiso);
                 result.Value = t.Value + " " + t.Unit;
             }
             else { result.Value = "---"; }
@@ -156,9 +156,9 @@ namespace NorveLor.Meters
             // shows a number.
             if (float.IsNaN(data.coefficientAb1Dar) == false)
             {
-                if (absorption_FLAG == MIC10k1.Absorption_FLAG.AB1_AB2)
+                if (absorption_FLAG == MIC.MIC10k1.Absorption_FLAG.AB1_AB2)
                 {
-                    t = Format(MIC10k1.Ranges.AbsorptionCoefRanges, data.coefficientAb1Dar);
+                    t = Format(MIC.MIC10k1.Ranges.AbsorptionCoefRanges, data.coefficientAb1Dar);
                     result.Value = t.Value + " " + t.Unit;
                 }
                 else { result.Value = "---"; }
@@ -171,9 +171,9 @@ namespace NorveLor.Meters
             // coefficientAb2Pi is shared the same way, between the AB2 row and the PI row.
             if (float.IsNaN(data.coefficientAb2Pi) == false)
             {
-                if (absorption_FLAG == MIC10k1.Absorption_FLAG.AB1_AB2)
+                if (absorption_FLAG == MIC.MIC10k1.Absorption_FLAG.AB1_AB2)
                 {
-                    t = Format(MIC10k1.Ranges.AbsorptionCoefRanges, data.coefficientAb2Pi);
+                    t = Format(MIC.MIC10k1.Ranges.AbsorptionCoefRanges, data.coefficientAb2Pi);
                     result.Value = t.Value + " " + t.Unit;
                 }
                 else { result.Value = "---"; }
@@ -184,9 +184,9 @@ namespace NorveLor.Meters
             result.Identificator = DAR_IDN;
             if (float.IsNaN(data.coefficientAb1Dar) == false)
             {
-                if (absorption_FLAG == MIC10k1.Absorption_FLAG.DAR_PI)
+                if (absorption_FLAG == MIC.MIC10k1.Absorption_FLAG.DAR_PI)
                 {
-                    t = Format(MIC10k1.Ranges.AbsorptionCoefRanges, data.coefficientAb1Dar);
+                    t = Format(MIC.MIC10k1.Ranges.AbsorptionCoefRanges, data.coefficientAb1Dar);
                     result.Value = t.Value + " " + t.Unit;
                 }
                 else { result.Value = "---"; }
@@ -197,9 +197,9 @@ namespace NorveLor.Meters
             result.Identificator = PI_IDN;
             if (float.IsNaN(data.coefficientAb2Pi) == false)
             {
-                if (absorption_FLAG == MIC10k1.Absorption_FLAG.DAR_PI)
+                if (absorption_FLAG == MIC.MIC10k1.Absorption_FLAG.DAR_PI)
                 {
-                    t = Format(MIC10k1.Ranges.AbsorptionCoefRanges, data.coefficientAb2Pi);
+                    t = Format(MIC.MIC10k1.Ranges.AbsorptionCoefRanges, data.coefficientAb2Pi);
                     result.Value = t.Value + " " + t.Unit;
                 }
                 else { result.Value = "---"; }
@@ -210,7 +210,7 @@ namespace NorveLor.Meters
             result.Identificator = Iiso_IDN;
             if (float.IsNaN(data.Iiso) == false)
             {
-                t = Format(MIC10k1.Ranges.CurrentRanges, data.Iiso);
+                t = Format(MIC.MIC10k1.Ranges.CurrentRanges, data.Iiso);
                 result.Value = t.Value + " " + t.Unit;
             }
             else { result.Value = "---"; }
@@ -219,7 +219,7 @@ namespace NorveLor.Meters
             result.Identificator = Ciso_IDN;
             if (float.IsNaN(data.Ciso) == false)
             {
-                t = Format(MIC10k1.Ranges.CapRanges, data.Ciso);
+                t = Format(MIC.MIC10k1.Ranges.CapRanges, data.Ciso);
                 // A capacitance below range is shown as "< 1 nF" rather than as the underflow
                 // marker.
                 if (t.Value == "UFL") { t.Value = "< 1"; t.Unit = "nF"; }
@@ -231,7 +231,7 @@ namespace NorveLor.Meters
             result.Identificator = Liso_IDN;
             if (float.IsNaN(data.Liso) == false)
             {
-                t = Format(MIC10k1.Ranges.RisoWireLengthRanges, data.Liso);
+                t = Format(MIC.MIC10k1.Ranges.RisoWireLengthRanges, data.Liso);
                 // A cable length below range is shown as "< 1 m".
                 if (t.Value == "UFL") { t.Value = "< 1"; t.Unit = "m"; }
                 result.Value = t.Value + " " + t.Unit;
@@ -242,7 +242,7 @@ namespace NorveLor.Meters
             result.Identificator = Tiso_IDN;
             if (float.IsNaN(data.Tiso) == false)
             {
-                t = Format(MIC10k1.Ranges.RisoTimeRanges, data.Tiso);
+                t = Format(MIC.MIC10k1.Ranges.RisoTimeRanges, data.Tiso);
                 result.Value = t.Value + " " + t.Unit;
             }
             else { result.Value = "---"; }
@@ -256,7 +256,7 @@ namespace NorveLor.Meters
                 // Celsius range table.
                 if (data.Temp_Flag == true)
                 {
-                    t = Format(data.isFahrenhaitTemp == true ? MIC10k1.Ranges.TemperatureFahrenheitRanges : MIC10k1.Ranges.TemperatureCelsiusRanges, data.TPiso);
+                    t = Format(data.isFahrenhaitTemp == true ? MIC.MIC10k1.Ranges.TemperatureFahrenheitRanges : MIC.MIC10k1.Ranges.TemperatureCelsiusRanges, data.TPiso);
                     result.Value = t.Value + " " + t.Unit;
                 }
                 else { result.Value = "---"; }
@@ -267,7 +267,7 @@ namespace NorveLor.Meters
             result.Identificator = UNiso_IDN;
             if (float.IsNaN(data.UNiso) == false)
             {
-                t = Format(MIC10k1.Ranges.RisoUnRanges, data.UNiso);
+                t = Format(MIC.MIC10k1.Ranges.RisoUnRanges, data.UNiso);
                 // Unlike capacitance and length, an underflowed UNiso is treated as missing and
                 // shown as "---".
                 if (t.Value == "UFL")
@@ -284,7 +284,7 @@ namespace NorveLor.Meters
             result = new Result();
             result.Identificator = Tmeas_IDN;
             // Tmeas has no NaN check, so every value goes through Format.
-            t = Format(MIC10k1.Ranges.RisoTimeRanges, data.Tmeas);
+            t = Format(MIC.MIC10k1.Ranges.RisoTimeRanges, data.Tmeas);
             result.Value = t.Value + " " + t.Unit;
             resultset.Results.Add(result);
             result = new Result();
@@ -315,10 +315,34 @@ namespace NorveLor.Meters
         /// also writes a function header, a limit row, and trailing capacity and timestamp rows, so
         /// this set is longer and in a different order.
         /// </summary>
-        private ResultSet Generate_RISO(MIC10k1.RISO data, ResultSet resultset)
+        /// <summary>
+        /// Each step-voltage section (SV1 to SV5) is a whole RISO record of one step. It gives the
+        /// same rows as a plain or auto-ISO insulation measurement, under an SVRISO function row
+        /// in place of the RISO or AUTOISO one, as the other MIC parsers head their SV groups.
+        /// </summary>
+        private ResultSet Generate_SVnISO(MIC.MIC10k1.RISO data, ResultSet resultset, SV step)
         {
-            MIC10k1.NumericResultFormat t;
-            var title = ""; var r = new MIC10k1.NumericResultRangeFormat[] { };
+            Program_Log.LogError("Read Data: " + step.ToString() + " type " + data.Typ_riso.ToString());
+            int first = resultset.Results.Count;
+            if (data.Typ_riso == MIC.MIC10k1.TYPE_RISO.Wire_2)
+            {
+                resultset = Generate_RISO(data, resultset);
+            }
+            else
+            {
+                resultset = Generate_AUTOISO(data, resultset);
+            }
+            if (resultset.Results.Count > first)
+            {
+                resultset.Results[first].Identificator = ResultIdentificator.SVRISO;
+            }
+            return resultset;
+        }
+
+        private ResultSet Generate_RISO(MIC.MIC10k1.RISO data, ResultSet resultset)
+        {
+            MIC.MIC10k1.NumericResultFormat t;
+            var title = ""; var r = new MIC.MIC10k1.NumericResultRangeFormat[] { };
             // The range table is chosen by Wire2.Un; see the note in the auto-point method.
             r = RisoRanges(data.Wire2.Un,out title );
             var result = new Result();
@@ -339,10 +363,10 @@ namespace NorveLor.Meters
             {
                 switch (data.Wire2.verdict)
                 {
-                    case MIC10k1.Verdict.OK:
+                    case MIC.MIC10k1.Verdict.OK:
                         result.Value = "GOOD";
                         break;
-                    case MIC10k1.Verdict.NOT_OK:
+                    case MIC.MIC10k1.Verdict.NOT_OK:
                         result.Value = "BAD";
                         break;
                     default:
@@ -384,7 +408,7 @@ namespace NorveLor.Meters
             result.Identificator = (ResultIdentificator.RISO_UISO);
             if (float.IsNaN(data.Wire2.Uiso) == false)
             {
-                t = Format(MIC10k1.Ranges.RisoUisoRanges, data.Wire2.Uiso);
+                t = Format(MIC.MIC10k1.Ranges.RisoUisoRanges, data.Wire2.Uiso);
                 result.Value = t.Value + " " + t.Unit;
             }
             else { result.Value = "---"; }
@@ -426,9 +450,9 @@ namespace NorveLor.Meters
             result.Identificator = (ResultIdentificator.RISO_AB1);
             if (float.IsNaN(data.Wire2.coefficientAb1Dar) == false)
             {
-                if (data.Wire2.absorption_flag == MIC10k1.Absorption_FLAG.AB1_AB2)
+                if (data.Wire2.absorption_flag == MIC.MIC10k1.Absorption_FLAG.AB1_AB2)
                 {
-                    t = Format(MIC10k1.Ranges.AbsorptionCoefRanges, data.Wire2.coefficientAb1Dar);
+                    t = Format(MIC.MIC10k1.Ranges.AbsorptionCoefRanges, data.Wire2.coefficientAb1Dar);
                     result.Value = t.Value + " " + t.Unit;
                 }
                 else { result.Value = "---"; }
@@ -440,9 +464,9 @@ namespace NorveLor.Meters
             result.Identificator = (ResultIdentificator.RISO_AB2);
             if (float.IsNaN(data.Wire2.coefficientAb2Pi) == false)
             {
-                if (data.Wire2.absorption_flag == MIC10k1.Absorption_FLAG.AB1_AB2)
+                if (data.Wire2.absorption_flag == MIC.MIC10k1.Absorption_FLAG.AB1_AB2)
                 {
-                    t = Format(MIC10k1.Ranges.AbsorptionCoefRanges, data.Wire2.coefficientAb2Pi);
+                    t = Format(MIC.MIC10k1.Ranges.AbsorptionCoefRanges, data.Wire2.coefficientAb2Pi);
                     result.Value = t.Value + " " + t.Unit;
                 }
                 else { result.Value = "---"; }
@@ -453,9 +477,9 @@ namespace NorveLor.Meters
             result.Identificator = (ResultIdentificator.RISO_DAR);
             if (float.IsNaN(data.Wire2.coefficientAb1Dar) == false)
             {
-                if (data.Wire2.absorption_flag == MIC10k1.Absorption_FLAG.DAR_PI)
+                if (data.Wire2.absorption_flag == MIC.MIC10k1.Absorption_FLAG.DAR_PI)
                 {
-                    t = Format(MIC10k1.Ranges.AbsorptionCoefRanges, data.Wire2.coefficientAb1Dar);
+                    t = Format(MIC.MIC10k1.Ranges.AbsorptionCoefRanges, data.Wire2.coefficientAb1Dar);
                     result.Value = t.Value + " " + t.Unit;
                 }
                 else { result.Value = "---"; }
@@ -466,9 +490,9 @@ namespace NorveLor.Meters
             result.Identificator = (ResultIdentificator.RISO_PI);
             if (float.IsNaN(data.Wire2.coefficientAb2Pi) == false)
             {
-                if (data.Wire2.absorption_flag == MIC10k1.Absorption_FLAG.DAR_PI)
+                if (data.Wire2.absorption_flag == MIC.MIC10k1.Absorption_FLAG.DAR_PI)
                 {
-                    t = Format(MIC10k1.Ranges.AbsorptionCoefRanges, data.Wire2.coefficientAb2Pi);
+                    t = Format(MIC.MIC10k1.Ranges.AbsorptionCoefRanges, data.Wire2.coefficientAb2Pi);
                     result.Value = t.Value + " " + t.Unit;
                 }
                 else { result.Value = "---"; }
@@ -479,7 +503,7 @@ namespace NorveLor.Meters
             result.Identificator = (ResultIdentificator.RISO_IISO);
             if (float.IsNaN(data.Wire2.IISO) == false)
             {
-                t = Format(MIC10k1.Ranges.CurrentRanges, data.Wire2.IISO);
+                t = Format(MIC.MIC10k1.Ranges.CurrentRanges, data.Wire2.IISO);
                 result.Value = t.Value + " " + t.Unit;
             }
             else { result.Value = "---"; }
@@ -488,7 +512,7 @@ namespace NorveLor.Meters
             result.Identificator = (ResultIdentificator.RISO_CISO);
             if (float.IsNaN(data.Wire2.CISO) == false)
             {
-                t = Format(MIC10k1.Ranges.CapRanges, data.Wire2.CISO);
+                t = Format(MIC.MIC10k1.Ranges.CapRanges, data.Wire2.CISO);
                 if (t.Value == "UFL") { t.Value = "< 1"; t.Unit = "nF"; }
                 result.Value = t.Value + " " + t.Unit;
             }
@@ -498,7 +522,7 @@ namespace NorveLor.Meters
             result.Identificator = (ResultIdentificator.RISO_LISO);
             if (float.IsNaN(data.Wire2.LISO) == false)
             {
-                t = Format(MIC10k1.Ranges.RisoWireLengthRanges, data.Wire2.LISO);
+                t = Format(MIC.MIC10k1.Ranges.RisoWireLengthRanges, data.Wire2.LISO);
                 if (t.Value == "UFL") { t.Value = "< 1"; t.Unit = "m"; }
                 result.Value = t.Value + " " + t.Unit;
             }
@@ -508,7 +532,7 @@ namespace NorveLor.Meters
             result.Identificator = (ResultIdentificator.RISO_TISO);
             if (float.IsNaN(data.Wire2.TISO) == false)
             {
-                t = Format(MIC10k1.Ranges.RisoTimeRanges, data.Wire2.TISO);
+                t = Format(MIC.MIC10k1.Ranges.RisoTimeRanges, data.Wire2.TISO);
                 result.Value = t.Value + " " + t.Unit;
             }
             else { result.Value = "---"; }
@@ -519,7 +543,7 @@ namespace NorveLor.Meters
             {
                 if (data.Wire2.Temp_Flag == true)
                 {
-                    t = Format(data.Wire2.isFahrenheit == true ? MIC10k1.Ranges.TemperatureFahrenheitRanges : MIC10k1.Ranges.TemperatureCelsiusRanges, data.Wire2.TPISO);
+                    t = Format(data.Wire2.isFahrenheit == true ? MIC.MIC10k1.Ranges.TemperatureFahrenheitRanges : MIC.MIC10k1.Ranges.TemperatureCelsiusRanges, data.Wire2.TPISO);
                     result.Value = t.Value + " " + t.Unit;
                 }
                 else { result.Value = "---"; }
@@ -530,7 +554,7 @@ namespace NorveLor.Meters
             result.Identificator = (ResultIdentificator.RISO_UNISO);
             if (float.IsNaN(data.Wire2.UNISO) == false)
             {
-                t = Format(MIC10k1.Ranges.RisoUnRanges, data.Wire2.UNISO);
+                t = Format(MIC.MIC10k1.Ranges.RisoUnRanges, data.Wire2.UNISO);
                 if (t.Value == "UFL")
                 {
                     result.Value = "---";
@@ -545,7 +569,7 @@ namespace NorveLor.Meters
             result = new Result();
             result.Identificator = (ResultIdentificator.RISO_TMEAS);
             // The measurement-time row comes from T0_Riso and, like Tmeas, is not checked for NaN.
-            t = Format(MIC10k1.Ranges.RisoTimeRanges, data.Wire2.T0_Riso);
+            t = Format(MIC.MIC10k1.Ranges.RisoTimeRanges, data.Wire2.T0_Riso);
             result.Value = t.Value + " " + t.Unit;
             resultset.Results.Add(result);
             result = new Result();
@@ -573,7 +597,7 @@ namespace NorveLor.Meters
             result.Identificator = (ResultIdentificator.RISO_CAPACITY);
             // Capacity is not checked for NaN. An underflow from CxRanges is shown as "---", and
             // it uses a different range table from CISO.
-            t = Format(MIC10k1.Ranges.CxRanges, data.Wire2.Capacity);
+            t = Format(MIC.MIC10k1.Ranges.CxRanges, data.Wire2.Capacity);
             if (t.Value == "UFL")
             {
                 result.Value = "---";
@@ -599,9 +623,9 @@ namespace NorveLor.Meters
         /// temperature, time. All four resistances use RcontRanges, and none of them has overflow
         /// substitution.
         /// </summary>
-        private ResultSet Generate_RCONT(MIC10k1.RCONT data, ResultSet resultset)
+        private ResultSet Generate_RCONT(MIC.MIC10k1.RCONT data, ResultSet resultset)
         {
-            MIC10k1.NumericResultFormat t;
+            MIC.MIC10k1.NumericResultFormat t;
             var result = new Result();
             result.Identificator = (ResultIdentificator.RCONT);
             result.Value = (ResultIdentificator.function.ToString());
@@ -617,10 +641,10 @@ namespace NorveLor.Meters
             {
                 switch (data.verdict)
                 {
-                    case MIC10k1.Verdict.OK:
+                    case MIC.MIC10k1.Verdict.OK:
                         result.Value = "GOOD";
                         break;
-                    case MIC10k1.Verdict.NOT_OK:
+                    case MIC.MIC10k1.Verdict.NOT_OK:
                         result.Value = "BAD";
                         break;
                     default:
@@ -635,7 +659,7 @@ namespace NorveLor.Meters
             result.Identificator = (ResultIdentificator.RCONT_R);
             if (float.IsNaN(data.R) == false)
             {
-                t = Format(MIC10k1.Ranges.RcontRanges, data.R);
+                t = Format(MIC.MIC10k1.Ranges.RcontRanges, data.R);
                 result.Value = t.Value + " " + t.Unit;
             }
             else { result.Value = "---"; }
@@ -644,7 +668,7 @@ namespace NorveLor.Meters
             result.Identificator = (ResultIdentificator.RCONT_RA);
             if (float.IsNaN(data.RA) == false)
             {
-                t = Format(MIC10k1.Ranges.RcontRanges, data.RA);
+                t = Format(MIC.MIC10k1.Ranges.RcontRanges, data.RA);
                 result.Value = t.Value + " " + t.Unit;
             }
             else { result.Value = "---"; }
@@ -653,7 +677,7 @@ namespace NorveLor.Meters
             result.Identificator = (ResultIdentificator.RCONT_RF);
             if (float.IsNaN(data.RF) == false)
             {
-                t = Format(MIC10k1.Ranges.RcontRanges, data.RF);
+                t = Format(MIC.MIC10k1.Ranges.RcontRanges, data.RF);
                 result.Value = t.Value + " " + t.Unit;
             }
             else { result.Value = "---"; }
@@ -662,7 +686,7 @@ namespace NorveLor.Meters
             result.Identificator = (ResultIdentificator.RCONT_RR);
             if (float.IsNaN(data.RR) == false)
             {
-                t = Format(MIC10k1.Ranges.RcontRanges, data.RR);
+                t = Format(MIC.MIC10k1.Ranges.RcontRanges, data.RR);
                 result.Value = t.Value + " " + t.Unit;
             }
             else { result.Value = "---"; }
@@ -677,7 +701,7 @@ namespace NorveLor.Meters
             // "---".
             if (data.Temp_Flag == true)
             {
-                t = Format(data.TEMP_IN_FAHRENHEIR == true ? MIC10k1.Ranges.TemperatureFahrenheitRanges : MIC10k1.Ranges.TemperatureCelsiusRanges, data.TEMP);
+                t = Format(data.TEMP_IN_FAHRENHEIR == true ? MIC.MIC10k1.Ranges.TemperatureFahrenheitRanges : MIC.MIC10k1.Ranges.TemperatureCelsiusRanges, data.TEMP);
                 result.Value = t.Value + " " + t.Unit;
             }
             else { result.Value = "---"; }

@@ -2,8 +2,6 @@ using System;
 using System.Globalization;
 using NorveLor.CommunicationHandlers.SDS;
 using static NorveLor.Meters.MIC.MIC10k1.NumericResultRangeFormat;
-using NorveLor.Meters.MPI;
-using NorveLor.Meters.MPI.MPI530;
 using NorveLor.Structures.Base;
 using NorveLor.Structures;
 

@@ -1,8 +1,6 @@
 using NorveLor.CommunicationHandlers.SDS;
 using NorveLor.Meters.MIC.MIC10k1;
-using NorveLor.Meters.MPI.MPI530;
 using NorveLor.Structures.Base;
-using NorveLor.Structures.XML;
 using System;
 using System.Collections.Generic;
 using System.Linq;

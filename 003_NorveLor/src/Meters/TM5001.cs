@@ -1,5 +1,4 @@
 using NorveLor.CommunicationHandlers;
-using NorveLor.CommunicationHandlers.ConnectionStateMachine;
 using NorveLor.CommunicationHandlers.MessageHandlers;
 using NorveLor.Structures;
 using NorveLor.Structures.Base;

@@ -17,7 +17,7 @@ namespace NorveLor.Meters
         /// resistance float followed by a leakage float. BitConverter reads them in the machine's
         /// byte order.
         /// </summary>
-        private ResultSet GenerateOscylo(byte[] data, uint pageNR, uint FirstPage, string pathLogger, ResultSet resultset, MIC10k1.TYPE_RISO type, MemoryStructure.ResultIdentificator RISO_IDN, MemoryStructure.ResultIdentificator IL_IDN)
+        private ResultSet GenerateOscylo(byte[] data, uint pageNR, uint FirstPage, string pathLogger, ResultSet resultset, MIC.MIC10k1.TYPE_RISO type, MemoryStructure.ResultIdentificator RISO_IDN, MemoryStructure.ResultIdentificator IL_IDN)
         {
             Int32 idxLoggerStruct = -1; //-1 jeżeli nie można znaleźć danych znajdujących się w Loggerze (nie było zapisane w bazie danych)
             // Holds the leakage entries in their final order so they can be appended as one block
@@ -67,7 +67,7 @@ namespace NorveLor.Meters
                 // Single series taken from this page only. No logger pages are read, no per-pair
                 // markers are added, and the count comes from a header field rather than a NaN
                 // terminator.
-                case MIC10k1.TYPE_RISO.Wire_2:
+                case MIC.MIC10k1.TYPE_RISO.Wire_2:
                     switch (RISO_IDN)
                     {
                         // All four recognised identifiers are parsed the same way. The only
@@ -171,7 +171,7 @@ namespace NorveLor.Meters
                     break;
                 // Three series in fixed order: L1G, L2G, L3G. The flat sample list is cut into
                 // three equal parts in that order.
-                case MIC10k1.TYPE_RISO.AutoISO_5000_3Cable:
+                case MIC.MIC10k1.TYPE_RISO.AutoISO_5000_3Cable:
                     {
                         // Reads this page from byte 32 until a record whose two halves are both
                         // NaN, or until the page ends. The leakage half at x + 4 is read whenever
@@ -442,7 +442,7 @@ namespace NorveLor.Meters
                     }
                     break;
                 // Four series in fixed order: L1G, L2G, L3G, NG.
-                case MIC10k1.TYPE_RISO.AutoISO_5000_4Cable:
+                case MIC.MIC10k1.TYPE_RISO.AutoISO_5000_4Cable:
                     {
                         // Reads this page from byte 32 until a record has both halves NaN or the
                         // page ends. The page length minus 32 must be a multiple of 8.
@@ -728,7 +728,7 @@ namespace NorveLor.Meters
                     }
                     break;
                 // Five series in fixed order: L1G, L2G, L3G, NG, PEG.
-                case MIC10k1.TYPE_RISO.AutoISO_5000_5Cable:
+                case MIC.MIC10k1.TYPE_RISO.AutoISO_5000_5Cable:
                     {
                         // Reads this page from byte 32 until a record has both halves NaN or the
                         // page ends.
@@ -1058,7 +1058,7 @@ namespace NorveLor.Meters
                     break;
                 // Three series in fixed order: NPE, L1N, L1PE. The count matches 3Cable, but the
                 // pairs differ.
-                case MIC10k1.TYPE_RISO.AutoISO_5000_3Wire:
+                case MIC.MIC10k1.TYPE_RISO.AutoISO_5000_3Wire:
                     {
                         // Reads this page from byte 32 until a record has both halves NaN or the
                         // page ends.
@@ -1293,7 +1293,7 @@ namespace NorveLor.Meters
                     break;
                 // Six series in fixed order: L1N, L1L2, L2N, L1L3, L2L3, L3N. The type name says 4
                 // but the divisor is 6.
-                case MIC10k1.TYPE_RISO.AutoISO_5000_4Wire:
+                case MIC.MIC10k1.TYPE_RISO.AutoISO_5000_4Wire:
                     {
                         // Reads this page from byte 32 until a record has both halves NaN or the
                         // page ends.
@@ -1667,7 +1667,7 @@ namespace NorveLor.Meters
                     break;
                 // Ten series in fixed order: NPE, L1N, L1PE, L1L2, L2N, L2PE, L1L3, L2L3, L3N,
                 // L3PE.
-                case MIC10k1.TYPE_RISO.AutoISO_5000_5Wire:
+                case MIC.MIC10k1.TYPE_RISO.AutoISO_5000_5Wire:
                     {
                         // Reads this page from byte 32 until a record has both halves NaN or the
                         // page ends.
