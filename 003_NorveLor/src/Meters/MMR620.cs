@@ -1,3 +1,4 @@
+using NorveLor.CommunicationHandlers;
 using NorveLor.CommunicationHandlers.FetcherEventArgs;
 using NorveLor.CommunicationHandlers.MessageHandlers;
 using NorveLor.Meters;
@@ -295,7 +296,7 @@ namespace NorveLor.Meters
 			SearchObject.DataManager.DataFrameReceived -= this.EnableMeter;
 			// Only the first reply byte is checked for ACK. Any other reply triggers a resend, up
 			// to three more tries, before the link is reported lost.
-			if (e.Data[0] == (byte)ACSII.ACK)
+			if (e.Data[0] == (byte)ResponseControlCodes.ACK)
 			{
 				ReadConfig();
 			}

@@ -9,8 +9,6 @@ using NorveLor.Structures;
 using NorveLor.Structures.Base;
 using System.IO;
 using SocketXmlServices;
-using NorveLor.DataBuilder;
-using NorveLor.DataParser;
 using MMRXmlParser = SocketXmlServices.MMRXmlParser;
 
 

@@ -1,4 +1,3 @@
-using NorveLor.ApplicationConfiguration;
 using NorveLor.Meters.MRP.MRP120;
 using NorveLor.Structures;
 using NorveLor.Structures.Base;

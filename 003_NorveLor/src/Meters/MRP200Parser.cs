@@ -122,9 +122,9 @@ namespace NorveLor.Meters
             ushort flagi = BitConverter.ToUInt16(data, 4);
             BitVector32 flagiVariable = new BitVector32(flagi);
 
-            MRP200.RS results1 = null;
-            MRP200.RCDIA results2 = null;
-            MRP200.RCDTA results3 = null;
+            MRP.MRP200.RS results1 = null;
+            MRP.MRP200.RCDIA results2 = null;
+            MRP.MRP200.RCDTA results3 = null;
 
             int timeMultiplicity = 0;
             // Each section reads back as 0 or 1, and joining them gives a text key with the
@@ -237,19 +237,19 @@ namespace NorveLor.Meters
             switch (flagiVariable[Flaga3] + "" + flagiVariable[Flaga2] + "" + flagiVariable[Flaga1])
             {
                 case "001":
-                    results1 = new MRP200.RS(data, funcMultiplicity, timeMultiplicity);
+                    results1 = new MRP.MRP200.RS(data, funcMultiplicity, timeMultiplicity);
                     break;
                 case "010":
-                    results2 = new MRP200.RCDIA(data, funcMultiplicity, timeMultiplicity, idn, shape, selective, ubSonda);
+                    results2 = new MRP.MRP200.RCDIA(data, funcMultiplicity, timeMultiplicity, idn, shape, selective, ubSonda);
                     break;
                 case "100":
-                    results3 = new MRP200.RCDTA(data, funcMultiplicity, timeMultiplicity, idn, shape, selective, ubSonda, 1);
+                    results3 = new MRP.MRP200.RCDTA(data, funcMultiplicity, timeMultiplicity, idn, shape, selective, ubSonda, 1);
                     break;
                 case "101":
-                    results3 = new MRP200.RCDTA(data, funcMultiplicity, timeMultiplicity, idn, shape, selective, ubSonda, 2);
+                    results3 = new MRP.MRP200.RCDTA(data, funcMultiplicity, timeMultiplicity, idn, shape, selective, ubSonda, 2);
                     break;
                 case "110":
-                    results3 = new MRP200.RCDTA(data, funcMultiplicity, timeMultiplicity, idn, shape, selective, ubSonda, 5);
+                    results3 = new MRP.MRP200.RCDTA(data, funcMultiplicity, timeMultiplicity, idn, shape, selective, ubSonda, 5);
                     break;
                 default:
                     break;
@@ -272,7 +272,7 @@ namespace NorveLor.Meters
                 // written in its place. Only a null marker uses the float fields.
                 if (results1.valueRS == null)
                 {
-                    MRP200.NumericResultFormat nrf = MRP200Parser.Format(MRP200.Ranges.MRP200RsRanges, results1.rs);
+                    MRP.MRP200.NumericResultFormat nrf = MRP200Parser.Format(MRP.MRP200.Ranges.MRP200RsRanges, results1.rs);
                     result.Value = nrf.Value + " " + nrf.Unit;
                 }
                 else
@@ -285,7 +285,7 @@ namespace NorveLor.Meters
                 result.Identificator = MemoryStructure.ResultIdentificator.RS_IK;
                 if (results1.valueIK == null)
                 {
-                    MRP200.NumericResultFormat nrf = MRP200Parser.Format(MRP200.Ranges.MRP200IkRanges, results1.ik);
+                    MRP.MRP200.NumericResultFormat nrf = MRP200Parser.Format(MRP.MRP200.Ranges.MRP200IkRanges, results1.ik);
                     result.Value = nrf.Value + " " + nrf.Unit;
                 }
                 else
@@ -324,31 +324,31 @@ namespace NorveLor.Meters
                             {
                                 case 10:
                                     {
-                                        NumericResultFormat nrf = MRP200Parser.Format(MRP200.Ranges.MRP200RCDIaSin10mARanges, results2.ia);
+                                        NumericResultFormat nrf = MRP200Parser.Format(MRP.MRP200.Ranges.MRP200RCDIaSin10mARanges, results2.ia);
                                         result.Value = nrf.Value + " " + nrf.Unit;
                                     }
                                     break;
                                 case 30:
                                     {
-                                        NumericResultFormat nrf = MRP200Parser.Format(MRP200.Ranges.MRP200RCDIaSin30mARanges, results2.ia);
+                                        NumericResultFormat nrf = MRP200Parser.Format(MRP.MRP200.Ranges.MRP200RCDIaSin30mARanges, results2.ia);
                                         result.Value = nrf.Value + " " + nrf.Unit;
                                     }
                                     break;
                                 case 100:
                                     {
-                                        NumericResultFormat nrf = MRP200Parser.Format(MRP200.Ranges.MRP200RCDIaSin100mARanges, results2.ia);
+                                        NumericResultFormat nrf = MRP200Parser.Format(MRP.MRP200.Ranges.MRP200RCDIaSin100mARanges, results2.ia);
                                         result.Value = nrf.Value + " " + nrf.Unit;
                                     }
                                     break;
                                 case 300:
                                     {
-                                        NumericResultFormat nrf = MRP200Parser.Format(MRP200.Ranges.MRP200RCDIaSin300mARanges, results2.ia);
+                                        NumericResultFormat nrf = MRP200Parser.Format(MRP.MRP200.Ranges.MRP200RCDIaSin300mARanges, results2.ia);
                                         result.Value = nrf.Value + " " + nrf.Unit;
                                     }
                                     break;
                                 case 500:
                                     {
-                                        NumericResultFormat nrf = MRP200Parser.Format(MRP200.Ranges.MRP200RCDIaSin500mARanges, results2.ia);
+                                        NumericResultFormat nrf = MRP200Parser.Format(MRP.MRP200.Ranges.MRP200RCDIaSin500mARanges, results2.ia);
                                         result.Value = nrf.Value + " " + nrf.Unit;
                                     }
                                     break;
@@ -394,25 +394,25 @@ namespace NorveLor.Meters
                             {
                                 case 10:
                                     {
-                                        NumericResultFormat nrf = MRP200Parser.Format(MRP200.Ranges.MRP200RCDIaPuls10mARanges, results2.ia);
+                                        NumericResultFormat nrf = MRP200Parser.Format(MRP.MRP200.Ranges.MRP200RCDIaPuls10mARanges, results2.ia);
                                         result.Value = nrf.Value + " " + nrf.Unit;
                                     }
                                     break;
                                 case 30:
                                     {
-                                        NumericResultFormat nrf = MRP200Parser.Format(MRP200.Ranges.MRP200RCDIaPuls30mARanges, results2.ia);
+                                        NumericResultFormat nrf = MRP200Parser.Format(MRP.MRP200.Ranges.MRP200RCDIaPuls30mARanges, results2.ia);
                                         result.Value = nrf.Value + " " + nrf.Unit;
                                     }
                                     break;
                                 case 100:
                                     {
-                                        NumericResultFormat nrf = MRP200Parser.Format(MRP200.Ranges.MRP200RCDIaPuls100mARanges, results2.ia);
+                                        NumericResultFormat nrf = MRP200Parser.Format(MRP.MRP200.Ranges.MRP200RCDIaPuls100mARanges, results2.ia);
                                         result.Value = nrf.Value + " " + nrf.Unit;
                                     }
                                     break;
                                 case 300:
                                     {
-                                        NumericResultFormat nrf = MRP200Parser.Format(MRP200.Ranges.MRP200RCDIaPuls300mARanges, results2.ia);
+                                        NumericResultFormat nrf = MRP200Parser.Format(MRP.MRP200.Ranges.MRP200RCDIaPuls300mARanges, results2.ia);
                                         result.Value = nrf.Value + " " + nrf.Unit;
                                     }
                                     break;
@@ -447,25 +447,25 @@ namespace NorveLor.Meters
                             {
                                 case 10:
                                     {
-                                        NumericResultFormat nrf = MRP200Parser.Format(MRP200.Ranges.MRP200RCDIaDC10mARanges, results2.ia);
+                                        NumericResultFormat nrf = MRP200Parser.Format(MRP.MRP200.Ranges.MRP200RCDIaDC10mARanges, results2.ia);
                                         result.Value = nrf.Value + " " + nrf.Unit;
                                     }
                                     break;
                                 case 30:
                                     {
-                                        NumericResultFormat nrf = MRP200Parser.Format(MRP200.Ranges.MRP200RCDIaDC30mARanges, results2.ia);
+                                        NumericResultFormat nrf = MRP200Parser.Format(MRP.MRP200.Ranges.MRP200RCDIaDC30mARanges, results2.ia);
                                         result.Value = nrf.Value + " " + nrf.Unit;
                                     }
                                     break;
                                 case 100:
                                     {
-                                        NumericResultFormat nrf = MRP200Parser.Format(MRP200.Ranges.MRP200RCDIaDC100mARanges, results2.ia);
+                                        NumericResultFormat nrf = MRP200Parser.Format(MRP.MRP200.Ranges.MRP200RCDIaDC100mARanges, results2.ia);
                                         result.Value = nrf.Value + " " + nrf.Unit;
                                     }
                                     break;
                                 case 300:
                                     {
-                                        NumericResultFormat nrf = MRP200Parser.Format(MRP200.Ranges.MRP200RCDIaDC300mARanges, results2.ia);
+                                        NumericResultFormat nrf = MRP200Parser.Format(MRP.MRP200.Ranges.MRP200RCDIaDC300mARanges, results2.ia);
                                         result.Value = nrf.Value + " " + nrf.Unit;
                                     }
                                     break;
@@ -552,31 +552,31 @@ namespace NorveLor.Meters
                     {
                         case 10:
                             {
-                                NumericResultFormat nrf = MRP200Parser.Format(MRP200.Ranges.MRP200RCDRe10mARanges, results2.re);
+                                NumericResultFormat nrf = MRP200Parser.Format(MRP.MRP200.Ranges.MRP200RCDRe10mARanges, results2.re);
                                 result.Value = nrf.Value + " " + nrf.Unit;
                             }
                             break;
                         case 30:
                             {
-                                NumericResultFormat nrf = MRP200Parser.Format(MRP200.Ranges.MRP200RCDRe30mARanges, results2.re);
+                                NumericResultFormat nrf = MRP200Parser.Format(MRP.MRP200.Ranges.MRP200RCDRe30mARanges, results2.re);
                                 result.Value = nrf.Value + " " + nrf.Unit;
                             }
                             break;
                         case 100:
                             {
-                                NumericResultFormat nrf = MRP200Parser.Format(MRP200.Ranges.MRP200RCDRe100mARanges, results2.re);
+                                NumericResultFormat nrf = MRP200Parser.Format(MRP.MRP200.Ranges.MRP200RCDRe100mARanges, results2.re);
                                 result.Value = nrf.Value + " " + nrf.Unit;
                             }
                             break;
                         case 300:
                             {
-                                NumericResultFormat nrf = MRP200Parser.Format(MRP200.Ranges.MRP200RCDRe300mARanges, results2.re);
+                                NumericResultFormat nrf = MRP200Parser.Format(MRP.MRP200.Ranges.MRP200RCDRe300mARanges, results2.re);
                                 result.Value = nrf.Value + " " + nrf.Unit;
                             }
                             break;
                         case 500:
                             {
-                                NumericResultFormat nrf = MRP200Parser.Format(MRP200.Ranges.MRP200RCDRe500mARanges, results2.re);
+                                NumericResultFormat nrf = MRP200Parser.Format(MRP.MRP200.Ranges.MRP200RCDRe500mARanges, results2.re);
                                 result.Value = nrf.Value + " " + nrf.Unit;
                             }
                             break;
@@ -624,7 +624,7 @@ namespace NorveLor.Meters
                         }
                         if (results3.valueta == null)
                         {
-                            NumericResultFormat nrf = MRP200Parser.Format(MRP200.Ranges.MRP200RCDtaRanges, results3.ta);
+                            NumericResultFormat nrf = MRP200Parser.Format(MRP.MRP200.Ranges.MRP200RCDtaRanges, results3.ta);
                             result.Value = nrf.Value + " " + nrf.Unit;
                         }
                         else
@@ -653,7 +653,7 @@ namespace NorveLor.Meters
                             }
                             if (results3.valueta == null)
                             {
-                                NumericResultFormat nrf = MRP200Parser.Format(MRP200.Ranges.MRP200RCDtaRanges, results3.ta);
+                                NumericResultFormat nrf = MRP200Parser.Format(MRP.MRP200.Ranges.MRP200RCDtaRanges, results3.ta);
                                 result.Value = nrf.Value + " " + nrf.Unit;
                             }
                             else
@@ -682,7 +682,7 @@ namespace NorveLor.Meters
                             }
                             if (results3.valueta == null)
                             {
-                                NumericResultFormat nrf = MRP200Parser.Format(MRP200.Ranges.MRP200RCDtaRanges, results3.ta);
+                                NumericResultFormat nrf = MRP200Parser.Format(MRP.MRP200.Ranges.MRP200RCDtaRanges, results3.ta);
                                 result.Value = nrf.Value + " " + nrf.Unit;
                             }
                             else
@@ -711,7 +711,7 @@ namespace NorveLor.Meters
                             }
                             if (results3.valueta == null)
                             {
-                                NumericResultFormat nrf = MRP200Parser.Format(MRP200.Ranges.MRP200RCDtaRanges, results3.ta);
+                                NumericResultFormat nrf = MRP200Parser.Format(MRP.MRP200.Ranges.MRP200RCDtaRanges, results3.ta);
                                 result.Value = nrf.Value + " " + nrf.Unit;
                             }
                             else
@@ -740,7 +740,7 @@ namespace NorveLor.Meters
                             }
                             if (results3.valueta == null)
                             {
-                                NumericResultFormat nrf = MRP200Parser.Format(MRP200.Ranges.MRP200RCDtaRanges, results3.ta);
+                                NumericResultFormat nrf = MRP200Parser.Format(MRP.MRP200.Ranges.MRP200RCDtaRanges, results3.ta);
                                 result.Value = nrf.Value + " " + nrf.Unit;
                             }
                             else
@@ -769,7 +769,7 @@ namespace NorveLor.Meters
                             }
                             if (results3.valueta == null)
                             {
-                                NumericResultFormat nrf = MRP200Parser.Format(MRP200.Ranges.MRP200RCDtaRanges, results3.ta);
+                                NumericResultFormat nrf = MRP200Parser.Format(MRP.MRP200.Ranges.MRP200RCDtaRanges, results3.ta);
                                 result.Value = nrf.Value + " " + nrf.Unit;
                             }
                             else
@@ -798,7 +798,7 @@ namespace NorveLor.Meters
                             }
                             if (results3.valueta == null)
                             {
-                                NumericResultFormat nrf = MRP200Parser.Format(MRP200.Ranges.MRP200RCDtaRanges, results3.ta);
+                                NumericResultFormat nrf = MRP200Parser.Format(MRP.MRP200.Ranges.MRP200RCDtaRanges, results3.ta);
                                 result.Value = nrf.Value + " " + nrf.Unit;
                             }
                             else
@@ -827,7 +827,7 @@ namespace NorveLor.Meters
                             }
                             if (results3.valueta == null)
                             {
-                                NumericResultFormat nrf = MRP200Parser.Format(MRP200.Ranges.MRP200RCDtaRanges, results3.ta);
+                                NumericResultFormat nrf = MRP200Parser.Format(MRP.MRP200.Ranges.MRP200RCDtaRanges, results3.ta);
                                 result.Value = nrf.Value + " " + nrf.Unit;
                             }
                             else
@@ -902,7 +902,7 @@ namespace NorveLor.Meters
                 if (results3.valueub == null)
                 {
                     {
-                        NumericResultFormat nrf = MRP200Parser.Format(MRP200.Ranges.MRP200RCDUbRanges, results3.Ub);
+                        NumericResultFormat nrf = MRP200Parser.Format(MRP.MRP200.Ranges.MRP200RCDUbRanges, results3.Ub);
                         result.Value = nrf.Value + " " + nrf.Unit;
                     }
                 }

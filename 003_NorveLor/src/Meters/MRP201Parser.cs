@@ -2,7 +2,7 @@ using System;
 using System.Linq;
 using System.Windows;
 using System.Collections.Generic;
-using NorveLor.Structures.Base.MemoryStructure;
+using static NorveLor.Structures.Base.MemoryStructure;
 
 using NorveLor;
 using NorveLor.Structures.Base;
@@ -77,7 +77,7 @@ namespace NorveLor.Meters
             result.Identificator = MemoryStructure.ResultIdentificator.RCD_AUTORESULT;
             // In manual mode there is no automatic verdict, so "NO" is stored instead of GOOD or
             // BAD.
-            if(RCD_Frame.Mode == MRP.MRP201.RCD.MODE.MANUAL)
+            if(RCD_Frame.Mode == MRP.MRP201.RCD.WA.Manual)
             {
                 result.Value = "NO"; 
             }
@@ -204,7 +204,7 @@ namespace NorveLor.Meters
 			resultset.Results.Add(result);
             // The device kind is added only outside manual mode, so the number of results depends
             // on the mode.
-            if(RCD_Frame.Mode != MRP.MRP201.RCD.MODE.MANUAL)
+            if(RCD_Frame.Mode != MRP.MRP201.RCD.WA.Manual)
             {
                 result = new Result();
                 result.Identificator = ResultIdentificator.RCD_KIND;

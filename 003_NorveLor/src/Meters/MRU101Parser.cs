@@ -1,7 +1,6 @@
 using System;
 using System.Text;
 using NorveLor.Structures;
-using NorveLor.Structures.Base.ResultStructures;
 
 namespace NorveLor.Meters
 {

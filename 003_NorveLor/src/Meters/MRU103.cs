@@ -2,15 +2,9 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using NorveLor.CommunicationHandlers;
-using NorveLor.CommunicationHandlers.ConnectionGroup;
 using NorveLor.CommunicationHandlers.MessageHandlers;
-using NorveLor.Logger;
 using NorveLor.Structures;
-using NorveLor.Structures.Attributes;
 using NorveLor.Structures.Base;
-using NorveLor.Structures.Base.Configs;
-using NorveLor.Structures.Base.ResultStructures;
-using NorveLor.Structures.DataTypes.TypeParser;
 
 namespace NorveLor.Meters
 {

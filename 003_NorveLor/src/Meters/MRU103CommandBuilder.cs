@@ -1,13 +1,8 @@
 using System.Threading;
 using NorveLor.CommunicationHandlers;
-using NorveLor.CommunicationHandlers.ConnectionGroup;
 using NorveLor.CommunicationHandlers.MessageHandlers;
 using NorveLor.Structures;
-using NorveLor.Structures.Attributes;
 using NorveLor.Structures.Base;
-using NorveLor.Structures.Base.Configs;
-using NorveLor.Structures.Base.ResultStructures;
-using NorveLor.Structures.DataTypes.TypeParser;
 using Renci.SshNet;
 
 namespace NorveLor.Meters

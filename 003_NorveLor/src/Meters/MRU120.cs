@@ -1,4 +1,3 @@
-using NorveLor.Arguments;
 using NorveLor.CommunicationHandlers.MessageHandlers;
 using NorveLor.CommunicationHandlers.OR1;
 using NorveLor.Meters.Exceptions;

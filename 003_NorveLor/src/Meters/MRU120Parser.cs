@@ -1,6 +1,6 @@
 using NorveLor.Structures;
 using NorveLor.Structures.Base;
-using NorveLor.Structures.Base.MemoryStructure;
+using static NorveLor.Structures.Base.MemoryStructure;
 using NorveLor.Meters.MRU.MRU120;
 using System;
 using System.Linq;
@@ -121,19 +121,19 @@ namespace NorveLor.Meters
 
                 buffer = new Result();
                 buffer.Identificator = ResultIdentificator.RCONT_R;
-                var r = Format(RANGES.Ranges.Re3p4pRcontRanges, d_Rcont.R);
+                var r = Format(MRU.MRU120.RANGES.Ranges.Re3p4pRcontRanges, d_Rcont.R);
                 buffer.Value = r.Value + " " + r.Unit;
                 result.Results.Add(buffer);
 
                 buffer = new Result();
                 buffer.Identificator = ResultIdentificator.RCONT_UN;
-                var un = Format(RANGES.Ranges.NoiseVoltage, d_Rcont.UN);
+                var un = Format(MRU.MRU120.RANGES.Ranges.NoiseVoltage, d_Rcont.UN);
                 buffer.Value = un.Value + " " + un.Unit;
                 result.Results.Add(buffer);
 
                 buffer = new Result();
                 buffer.Identificator = ResultIdentificator.RCONT_FN;
-                var fn = Format(RANGES.Ranges.NoiseFrequency, d_Rcont.FN);
+                var fn = Format(MRU.MRU120.RANGES.Ranges.NoiseFrequency, d_Rcont.FN);
                 buffer.Value = fn.Value + " " + fn.Unit;
                 result.Results.Add(buffer);
                 buffer = new Result();
@@ -194,39 +194,39 @@ namespace NorveLor.Meters
                 buffer.Identificator = ResultIdentificator.RESISTIVITY_RO;
                 // The resistivity and the electrode distance each carry their own unit. Each picks
                 // the metre or feet range table separately, so the two units can differ.
-                var ro = d_Rho.ResultUnit == NorveLor.Meters.MRU.MRU120.Unit.m ?
-                    Format(RANGES.Ranges.RoMetersRanges, d_Rho.p) : Format(RANGES.Ranges.RoFeetRanges, d_Rho.p);
+                var ro = d_Rho.ResultUnit == NorveLor.Meters.MRU.MRU120.RESISTIVITY.Unit.m ?
+                    Format(MRU.MRU120.RANGES.Ranges.RoMetersRanges, d_Rho.p) : Format(MRU.MRU120.RANGES.Ranges.RoFeetRanges, d_Rho.p);
                 buffer.Value = ro.Value + " " + ro.Unit;
                 result.Results.Add(buffer);
 
                 buffer = new Result();
                 buffer.Identificator = ResultIdentificator.RESISTIVITY_DISTANCE;
-                var l = d_Rho.DistanceUnit == MRU.MRU120.Unit.m ?
-                    Format(RANGES.Ranges.ElectrodeDistanceMeters, d_Rho.L) : Format(RANGES.Ranges.ElectrodeDistanceFeet, d_Rho.L);
+                var l = d_Rho.DistanceUnit == MRU.MRU120.RESISTIVITY.Unit.m ?
+                    Format(MRU.MRU120.RANGES.Ranges.ElectrodeDistanceMeters, d_Rho.L) : Format(MRU.MRU120.RANGES.Ranges.ElectrodeDistanceFeet, d_Rho.L);
                 buffer.Value = l.Value + " " + l.Unit;
                 result.Results.Add(buffer);
 
                 buffer = new Result();
                 buffer.Identificator = ResultIdentificator.RE_RH;
-                var rh = Format(RANGES.Ranges.RHRSRanges, d_Rho.RH);
+                var rh = Format(MRU.MRU120.RANGES.Ranges.RHRSRanges, d_Rho.RH);
                 buffer.Value = rh.Value + " " + rh.Unit;
                 result.Results.Add(buffer);
 
                 buffer = new Result();
                 buffer.Identificator = ResultIdentificator.RE_RS;
-                var rs = Format(RANGES.Ranges.RHRSRanges, d_Rho.RS);
+                var rs = Format(MRU.MRU120.RANGES.Ranges.RHRSRanges, d_Rho.RS);
                 buffer.Value = rs.Value + " " + rs.Unit;
                 result.Results.Add(buffer);
 
                 buffer = new Result();
                 buffer.Identificator = ResultIdentificator.RE_UN;
-                var un = Format(RANGES.Ranges.NoiseVoltage, d_Rho.un);
+                var un = Format(MRU.MRU120.RANGES.Ranges.NoiseVoltage, d_Rho.un);
                 buffer.Value = un.Value + " " + un.Unit;
                 result.Results.Add(buffer);
 
                 buffer = new Result();
                 buffer.Identificator = ResultIdentificator.RE_FN;
-                var fn = Format(RANGES.Ranges.NoiseFrequency, d_Rho.fn);
+                var fn = Format(MRU.MRU120.RANGES.Ranges.NoiseFrequency, d_Rho.fn);
                 buffer.Value = fn.Value + " " + fn.Unit;
                 result.Results.Add(buffer);
 
@@ -292,13 +292,13 @@ namespace NorveLor.Meters
                 buffer.Identificator = ResultIdentificator.RE_RE;
                 // The double-clamp measurement uses its own range table and reports only RE, the
                 // noise frequency, the test frequency, the noise flag and the time.
-                var re = Format(RANGES.Ranges.DoubleClampsRanges, d_Re2p2cl.RE);
+                var re = Format(MRU.MRU120.RANGES.Ranges.DoubleClampsRanges, d_Re2p2cl.RE);
                 buffer.Value = re.Value + " " + re.Unit;
                 result.Results.Add(buffer);
 
                 buffer = new Result();
                 buffer.Identificator = ResultIdentificator.RE_FN;
-                var fn = Format(RANGES.Ranges.NoiseFrequency, d_Re2p2cl.fn);
+                var fn = Format(MRU.MRU120.RANGES.Ranges.NoiseFrequency, d_Re2p2cl.fn);
                 buffer.Value = fn.Value + " " + fn.Unit;
                 result.Results.Add(buffer);
                 buffer = new Result();
@@ -344,31 +344,31 @@ namespace NorveLor.Meters
 
                 buffer = new Result();
                 buffer.Identificator = ResultIdentificator.RE_RE;
-                var re = Format(RANGES.Ranges.Re3p4pRcontRanges, d_Re4p.RE);
+                var re = Format(MRU.MRU120.RANGES.Ranges.Re3p4pRcontRanges, d_Re4p.RE);
                 buffer.Value = re.Value + " " + re.Unit;
                 result.Results.Add(buffer);
 
                 buffer = new Result();
                 buffer.Identificator = ResultIdentificator.RE_RH;
-                var rh = Format(RANGES.Ranges.RHRSRanges, d_Re4p.RH);
+                var rh = Format(MRU.MRU120.RANGES.Ranges.RHRSRanges, d_Re4p.RH);
                 buffer.Value = rh.Value + " " + rh.Unit;
                 result.Results.Add(buffer);
 
                 buffer = new Result();
                 buffer.Identificator = ResultIdentificator.RE_RS;
-                var rs = Format(RANGES.Ranges.RHRSRanges, d_Re4p.RS);
+                var rs = Format(MRU.MRU120.RANGES.Ranges.RHRSRanges, d_Re4p.RS);
                 buffer.Value = rs.Value + " " + rs.Unit;
                 result.Results.Add(buffer);
 
                 buffer = new Result();
                 buffer.Identificator = ResultIdentificator.RE_UN;
-                var un = Format(RANGES.Ranges.NoiseVoltage, d_Re4p.UN);
+                var un = Format(MRU.MRU120.RANGES.Ranges.NoiseVoltage, d_Re4p.UN);
                 buffer.Value = un.Value + " " + un.Unit;
                 result.Results.Add(buffer);
 
                 buffer = new Result();
                 buffer.Identificator = ResultIdentificator.RE_FN;
-                var fn = Format(RANGES.Ranges.NoiseFrequency, d_Re4p.FN);
+                var fn = Format(MRU.MRU120.RANGES.Ranges.NoiseFrequency, d_Re4p.FN);
                 buffer.Value = fn.Value + " " + fn.Unit;
                 result.Results.Add(buffer);
 
@@ -435,31 +435,31 @@ namespace NorveLor.Meters
 
                 buffer = new Result();
                 buffer.Identificator = ResultIdentificator.RE_RE;
-                var re = Format(RANGES.Ranges.Re3p4pRcontRanges, d_Re3p4p.RE);
+                var re = Format(MRU.MRU120.RANGES.Ranges.Re3p4pRcontRanges, d_Re3p4p.RE);
                 buffer.Value = re.Value + " " + re.Unit;
                 result.Results.Add(buffer);
 
                 buffer = new Result();
                 buffer.Identificator = ResultIdentificator.RE_RH;
-                var rh = Format(RANGES.Ranges.RHRSRanges, d_Re3p4p.RH);
+                var rh = Format(MRU.MRU120.RANGES.Ranges.RHRSRanges, d_Re3p4p.RH);
                 buffer.Value = rh.Value + " " + rh.Unit;
                 result.Results.Add(buffer);
 
                 buffer = new Result();
                 buffer.Identificator = ResultIdentificator.RE_RS;
-                var rs = Format(RANGES.Ranges.RHRSRanges, d_Re3p4p.RS);
+                var rs = Format(MRU.MRU120.RANGES.Ranges.RHRSRanges, d_Re3p4p.RS);
                 buffer.Value = rs.Value + " " + rs.Unit;
                 result.Results.Add(buffer);
 
                 buffer = new Result();
                 buffer.Identificator = ResultIdentificator.RE_UN;
-                var un = Format(RANGES.Ranges.NoiseVoltage, d_Re3p4p.UN);
+                var un = Format(MRU.MRU120.RANGES.Ranges.NoiseVoltage, d_Re3p4p.UN);
                 buffer.Value = un.Value + " " + un.Unit;
                 result.Results.Add(buffer);
 
                 buffer = new Result();
                 buffer.Identificator = ResultIdentificator.RE_FN;
-                var fn = Format(RANGES.Ranges.NoiseFrequency, d_Re3p4p.FN);
+                var fn = Format(MRU.MRU120.RANGES.Ranges.NoiseFrequency, d_Re3p4p.FN);
                 buffer.Value = fn.Value + " " + fn.Unit;
                 result.Results.Add(buffer);
 
@@ -535,13 +535,13 @@ namespace NorveLor.Meters
                     // CalculationRE is used.
                     if (float.IsNaN(d_Re3p.R6) == false && float.IsInfinity(d_Re3p.R6) == false)
                     {
-                        var re = Format(RANGES.Ranges.Re3pClampsRanges, d_Re3p.R6);
+                        var re = Format(MRU.MRU120.RANGES.Ranges.Re3pClampsRanges, d_Re3p.R6);
                         buffer.Value = re.Value + " " + re.Unit;
                         result.Results.Add(buffer);
                     }
                     else
                     {
-                        var re = Format(RANGES.Ranges.Re3pClampsRanges, d_Re3p.CalculationRE);
+                        var re = Format(MRU.MRU120.RANGES.Ranges.Re3pClampsRanges, d_Re3p.CalculationRE);
                         buffer.Value = re.Value + " " + re.Unit;
                         result.Results.Add(buffer);
                     }
@@ -551,13 +551,13 @@ namespace NorveLor.Meters
                     // In this layout the fields named RE, UN, FN and IL carry the R1 to R4
                     // readings. All four use the clamp range table, not the noise or current
                     // tables.
-                    var r1 = Format(RANGES.Ranges.Re3pClampsRanges, d_Re3p.RE);
+                    var r1 = Format(MRU.MRU120.RANGES.Ranges.Re3pClampsRanges, d_Re3p.RE);
                     buffer.Value = r1.Value + " " + r1.Unit;
                     result.Results.Add(buffer);
 
                     buffer = new Result();
                     buffer.Identificator = ResultIdentificator.RE_R2;
-                    var r2 = Format(RANGES.Ranges.Re3pClampsRanges, d_Re3p.UN);
+                    var r2 = Format(MRU.MRU120.RANGES.Ranges.Re3pClampsRanges, d_Re3p.UN);
                     buffer.Value = r2.Value + " " + r2.Unit;
                     result.Results.Add(buffer);
 
@@ -568,7 +568,7 @@ namespace NorveLor.Meters
                     // same entries.
                     if (d_Re3p.ilosc_nog > 2)
                     {
-                        var r3 = Format(RANGES.Ranges.Re3pClampsRanges, d_Re3p.FN);
+                        var r3 = Format(MRU.MRU120.RANGES.Ranges.Re3pClampsRanges, d_Re3p.FN);
                         buffer.Value = r3.Value + " " + r3.Unit;
                     }
                     else
@@ -581,7 +581,7 @@ namespace NorveLor.Meters
                     buffer.Identificator = ResultIdentificator.RE_R4;
                     if (d_Re3p.ilosc_nog > 3)
                     {
-                        var r4 = Format(RANGES.Ranges.Re3pClampsRanges, d_Re3p.IL);
+                        var r4 = Format(MRU.MRU120.RANGES.Ranges.Re3pClampsRanges, d_Re3p.IL);
                         buffer.Value = r4.Value + " " + r4.Unit;
                     }
                     else
@@ -592,13 +592,13 @@ namespace NorveLor.Meters
 
                     buffer = new Result();
                     buffer.Identificator = ResultIdentificator.RE_RH;
-                    var rh = Format(RANGES.Ranges.RHRSRanges, d_Re3p.RH);
+                    var rh = Format(MRU.MRU120.RANGES.Ranges.RHRSRanges, d_Re3p.RH);
                     buffer.Value = rh.Value + " " + rh.Unit;
                     result.Results.Add(buffer);
 
                     buffer = new Result();
                     buffer.Identificator = ResultIdentificator.RE_RS;
-                    var rs = Format(RANGES.Ranges.RHRSRanges, d_Re3p.RS);
+                    var rs = Format(MRU.MRU120.RANGES.Ranges.RHRSRanges, d_Re3p.RS);
                     buffer.Value = rs.Value + " " + rs.Unit;
                     result.Results.Add(buffer);
                 }
@@ -609,37 +609,37 @@ namespace NorveLor.Meters
                     buffer = new Result();
                     buffer.Identificator = ResultIdentificator.RE_RE;
 
-                    var re = Format(RANGES.Ranges.Re3pClampsRanges, d_Re3p.RE);
+                    var re = Format(MRU.MRU120.RANGES.Ranges.Re3pClampsRanges, d_Re3p.RE);
                     buffer.Value = re.Value + " " + re.Unit;
                     result.Results.Add(buffer);
 
                     buffer = new Result();
                     buffer.Identificator = ResultIdentificator.RE_RH;
-                    var rh = Format(RANGES.Ranges.RHRSRanges, d_Re3p.RH);
+                    var rh = Format(MRU.MRU120.RANGES.Ranges.RHRSRanges, d_Re3p.RH);
                     buffer.Value = rh.Value + " " + rh.Unit;
                     result.Results.Add(buffer);
 
                     buffer = new Result();
                     buffer.Identificator = ResultIdentificator.RE_RS;
-                    var rs = Format(RANGES.Ranges.RHRSRanges, d_Re3p.RS);
+                    var rs = Format(MRU.MRU120.RANGES.Ranges.RHRSRanges, d_Re3p.RS);
                     buffer.Value = rs.Value + " " + rs.Unit;
                     result.Results.Add(buffer);
 
                     buffer = new Result();
                     buffer.Identificator = ResultIdentificator.RE_UN;
-                    var un = Format(RANGES.Ranges.NoiseVoltage, d_Re3p.UN);
+                    var un = Format(MRU.MRU120.RANGES.Ranges.NoiseVoltage, d_Re3p.UN);
                     buffer.Value = un.Value + " " + un.Unit;
                     result.Results.Add(buffer);
 
                     buffer = new Result();
                     buffer.Identificator = ResultIdentificator.RE_FN;
-                    var fn = Format(RANGES.Ranges.NoiseFrequency, d_Re3p.FN);
+                    var fn = Format(MRU.MRU120.RANGES.Ranges.NoiseFrequency, d_Re3p.FN);
                     buffer.Value = fn.Value + " " + fn.Unit;
                     result.Results.Add(buffer);
 
                     buffer = new Result();
                     buffer.Identificator = ResultIdentificator.RE_IL;
-                    var il = Format(RANGES.Ranges.IlRanges, d_Re3p.IL);
+                    var il = Format(MRU.MRU120.RANGES.Ranges.IlRanges, d_Re3p.IL);
                     buffer.Value = il.Value + " " + il.Unit;
                     result.Results.Add(buffer);
                 }

@@ -1,8 +1,6 @@
 using System.Text;
 using NorveLor.CommunicationHandlers.MessageHandlers;
-using NorveLor.Frames;
 using NorveLor.Meters;
-using NorveLor.Models.Meter;
 
 namespace NorveLor.Meters
 {

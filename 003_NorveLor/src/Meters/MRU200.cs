@@ -1,5 +1,4 @@
 using NorveLor.CommunicationHandlers;
-using NorveLor.CommunicationHandlers.ForMRU200Commands;
 using NorveLor.CommunicationHandlers.MessageHandlers;
 using NorveLor.CommunicationHandlers.OR1;
 using NorveLor.Meters.Exceptions;

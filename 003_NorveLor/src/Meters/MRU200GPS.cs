@@ -1,5 +1,3 @@
-using NorveLor.CommunicationHandlers.SerialPort;
-using NorveLor.CommunicationHandlers.Socket;
 using NorveLor.Meters.Exceptions;
 using NorveLor.Structures;
 using NorveLor.Structures.Base;

@@ -115,41 +115,41 @@ namespace NorveLor.Meters
             if (empty)
                 return new ResultSet();
 
-            MRU200GPS.RCONT rcont = null;
-            MRU200GPS.RESISTIVITY resistivity = null;
-            MRU200GPS.Clampsx2 rclampsre = null;
-            MRU200GPS.R4p re4p = null;
-            MRU200GPS.R4p re3p = null;
-            MRU200GPS.R3p_Clamps re3pclamps = null;
-            MRU200GPS.IMPACT reimpact = null;
+            MRU.MRU200GPS.RCONT rcont = null;
+            MRU.MRU200GPS.RESISTIVITY resistivity = null;
+            MRU.MRU200GPS.Clampsx2 rclampsre = null;
+            MRU.MRU200GPS.R4p re4p = null;
+            MRU.MRU200GPS.R4p re3p = null;
+            MRU.MRU200GPS.R3p_Clamps re3pclamps = null;
+            MRU.MRU200GPS.IMPACT reimpact = null;
 
             Typ typ = (Typ)(data[0] & 0x0F);
             switch (typ)
             {
                 case Typ.Re3p_Clamps:
-                    re3pclamps = new MRU200GPS.R3p_Clamps(data);
+                    re3pclamps = new MRU.MRU200GPS.R3p_Clamps(data);
                     break;
                 // The 3p mode uses the same R4p layout as 4p. The two differ here only by the
                 // RE_MODE text written below.
                 case Typ.Re3p:
-                    re3p = new MRU200GPS.R4p(data);
+                    re3p = new MRU.MRU200GPS.R4p(data);
                     break;
                 case Typ.Re4p:
-                    re4p = new MRU200GPS.R4p(data);
+                    re4p = new MRU.MRU200GPS.R4p(data);
                     break;
                 case Typ.Re_Clamps_Re:
-                    rclampsre = new MRU200GPS.Clampsx2(data);
+                    rclampsre = new MRU.MRU200GPS.Clampsx2(data);
                     break;
                 case Typ.RE3p_Impact:
-                    reimpact = new MRU200GPS.IMPACT(data);
+                    reimpact = new MRU.MRU200GPS.IMPACT(data);
                     break;
                 case Typ.J:
                     return new ResultSet();
                 case Typ.RESISTIVITY:
-                    resistivity = new MRU200GPS.RESISTIVITY(data);
+                    resistivity = new MRU.MRU200GPS.RESISTIVITY(data);
                     break;
                 case Typ.Rcont:
-                    rcont = new MRU200GPS.RCONT(data);
+                    rcont = new MRU.MRU200GPS.RCONT(data);
                     break;
             }
 
@@ -183,16 +183,16 @@ namespace NorveLor.Meters
                 result.Identificator = MemoryStructure.ResultIdentificator.RCONT_FP;
                 switch (rcont.Fp)
                 {
-                    case MRU200GPS.FP.F16_2_3:
+                    case MRU.MRU200GPS.FP.F16_2_3:
                         result.Value = "16.66 Hz";
                         break;
-                    case MRU200GPS.FP.F50:
+                    case MRU.MRU200GPS.FP.F50:
                         result.Value = "50 Hz";
                         break;
-                    case MRU200GPS.FP.F60:
+                    case MRU.MRU200GPS.FP.F60:
                         result.Value = "60 Hz";
                         break;
-                    case MRU200GPS.FP.F400:
+                    case MRU.MRU200GPS.FP.F400:
                         result.Value = "400 Hz";
                         break;
                     default:
@@ -203,17 +203,17 @@ namespace NorveLor.Meters
 
                 result = new Result(); 
                 result.Identificator = MemoryStructure.ResultIdentificator.RCONT_AUTO_ZERO;
-                result.Value = rcont.AutoZero == MRU200GPS.Detected.YES ? "YES" : "NO";
+                result.Value = rcont.AutoZero == MRU.MRU200GPS.Detected.YES ? "YES" : "NO";
                 resultSet.Results.Add(result);
 
                 result = new Result();
                 result.Identificator = MemoryStructure.ResultIdentificator.RCONT_NOISE;
-                result.Value = rcont.Noise == MRU200GPS.Detected.YES ? "YES" : "NO";
+                result.Value = rcont.Noise == MRU.MRU200GPS.Detected.YES ? "YES" : "NO";
                 resultSet.Results.Add(result);
 
                 result = new Result();
                 result.Identificator = MemoryStructure.ResultIdentificator.RCONT_LIMIT;
-                result.Value = rcont.Limit == MRU200GPS.Detected.YES ? "YES" : "NO";
+                result.Value = rcont.Limit == MRU.MRU200GPS.Detected.YES ? "YES" : "NO";
                 resultSet.Results.Add(result);
 
                 result = new Result();
@@ -259,7 +259,7 @@ namespace NorveLor.Meters
                 result = new Result();
                 result.Identificator = MemoryStructure.ResultIdentificator.RESISTIVITY_RO;
                 NumericResultFormat resultRo;
-                if (resistivity.ResultUnit == MRU200GPS.Units.Meters)
+                if (resistivity.ResultUnit == MRU.MRU200GPS.RESISTIVITY.Unit.m)
                     resultRo = Format(Ranges.RoMetersRanges, resistivity.p);
                 else
                     resultRo = Format(Ranges.RoFeetRanges, resistivity.p);
@@ -269,7 +269,7 @@ namespace NorveLor.Meters
                 result = new Result();
                 result.Identificator = MemoryStructure.ResultIdentificator.RESISTIVITY_DISTANCE;
                 NumericResultFormat resultL;
-                if (resistivity.DistanceUnit == MRU200GPS.Units.Meters)
+                if (resistivity.DistanceUnit == MRU.MRU200GPS.RESISTIVITY.Unit.m)
                     resultL = Format(Ranges.ElectrodeDistanceMeters, resistivity.L);
                 else
                     resultL = Format(Ranges.ElectrodeDistanceFeet, resistivity.L);
@@ -302,23 +302,23 @@ namespace NorveLor.Meters
 
                 result = new Result(); 
                 result.Identificator = MemoryStructure.ResultIdentificator.RE_UP;
-                result.Value = (resistivity.up == MRU200GPS.UP.V25)?"25 V":"50 V";
+                result.Value = (resistivity.up == MRU.MRU200GPS.Up._25V)?"25 V":"50 V";
                 resultSet.Results.Add(result);
 
                 result = new Result();
                 result.Identificator = MemoryStructure.ResultIdentificator.RE_FP;
                 switch (resistivity.fp)
                 {
-                    case MRU200GPS.FP.F16_2_3:
+                    case MRU.MRU200GPS.FP.F16_2_3:
                         result.Value = "16.66 Hz";
                         break;
-                    case MRU200GPS.FP.F50:
+                    case MRU.MRU200GPS.FP.F50:
                         result.Value = "50 Hz";
                         break;
-                    case MRU200GPS.FP.F60:
+                    case MRU.MRU200GPS.FP.F60:
                         result.Value = "60 Hz";
                         break;
-                    case MRU200GPS.FP.F400:
+                    case MRU.MRU200GPS.FP.F400:
                         result.Value = "400 Hz";
                         break;
                     default:
@@ -334,12 +334,12 @@ namespace NorveLor.Meters
 
                 result = new Result();
                 result.Identificator = MemoryStructure.ResultIdentificator.RE_NOISE;
-                result.Value = resistivity.Noise == MRU200GPS.Detected.YES ? "YES" : "NO";
+                result.Value = resistivity.Noise == MRU.MRU200GPS.Detected.YES ? "YES" : "NO";
                 resultSet.Results.Add(result);
 
                 result = new Result();
                 result.Identificator = MemoryStructure.ResultIdentificator.RE_LIMIT;
-                result.Value = resistivity.Limit == MRU200GPS.Detected.YES ? "YES" : "NO";
+                result.Value = resistivity.Limit == MRU.MRU200GPS.Detected.YES ? "YES" : "NO";
                 resultSet.Results.Add(result);
 
                 result = new Result();
@@ -400,16 +400,16 @@ namespace NorveLor.Meters
                 result.Identificator = MemoryStructure.ResultIdentificator.RE_FP;
                 switch (rclampsre.fp)
                 {
-                    case MRU200GPS.FP.F16_2_3:
+                    case MRU.MRU200GPS.FP.F16_2_3:
                         result.Value = "16.66 Hz";
                         break;
-                    case MRU200GPS.FP.F50:
+                    case MRU.MRU200GPS.FP.F50:
                         result.Value = "50 Hz";
                         break;
-                    case MRU200GPS.FP.F60:
+                    case MRU.MRU200GPS.FP.F60:
                         result.Value = "60 Hz";
                         break;
-                    case MRU200GPS.FP.F400:
+                    case MRU.MRU200GPS.FP.F400:
                         result.Value = "400 Hz";
                         break;
                     default:
@@ -420,7 +420,7 @@ namespace NorveLor.Meters
 
                 result = new Result();
                 result.Identificator = MemoryStructure.ResultIdentificator.RE_NOISE;
-                result.Value = rclampsre.Noise == MRU200GPS.Detected.YES ? "YES" : "NO";
+                result.Value = rclampsre.Noise == MRU.MRU200GPS.Detected.YES ? "YES" : "NO";
                 resultSet.Results.Add(result);
 
                 result = new Result();
@@ -496,23 +496,23 @@ namespace NorveLor.Meters
 
                 result = new Result();
                 result.Identificator = MemoryStructure.ResultIdentificator.RE_UP;
-                result.Value = (re4p.up == MRU200GPS.UP.V25) ? "25 V" : "50 V";
+                result.Value = (re4p.up == MRU.MRU200GPS.Up._25V) ? "25 V" : "50 V";
                 resultSet.Results.Add(result);
 
                 result = new Result();
                 result.Identificator = MemoryStructure.ResultIdentificator.RE_FP;
                 switch (re4p.fp)
                 {
-                    case MRU200GPS.FP.F16_2_3:
+                    case MRU.MRU200GPS.FP.F16_2_3:
                         result.Value = "16.66 Hz";
                         break;
-                    case MRU200GPS.FP.F50:
+                    case MRU.MRU200GPS.FP.F50:
                         result.Value = "50 Hz";
                         break;
-                    case MRU200GPS.FP.F60:
+                    case MRU.MRU200GPS.FP.F60:
                         result.Value = "60 Hz";
                         break;
-                    case MRU200GPS.FP.F400:
+                    case MRU.MRU200GPS.FP.F400:
                         result.Value = "400 Hz";
                         break;
                     default:
@@ -528,12 +528,12 @@ namespace NorveLor.Meters
 
                 result = new Result();
                 result.Identificator = MemoryStructure.ResultIdentificator.RE_NOISE;
-                result.Value = re4p.Noise == MRU200GPS.Detected.YES ? "YES" : "NO";
+                result.Value = re4p.Noise == MRU.MRU200GPS.Detected.YES ? "YES" : "NO";
                 resultSet.Results.Add(result);
 
                 result = new Result();
                 result.Identificator = MemoryStructure.ResultIdentificator.RE_LIMIT;
-                result.Value = re4p.Limit == MRU200GPS.Detected.YES ? "YES" : "NO";
+                result.Value = re4p.Limit == MRU.MRU200GPS.Detected.YES ? "YES" : "NO";
                 resultSet.Results.Add(result);
 
                 result = new Result();
@@ -609,23 +609,23 @@ namespace NorveLor.Meters
 
                 result = new Result();
                 result.Identificator = MemoryStructure.ResultIdentificator.RE_UP;
-                result.Value = (re3p.up == MRU200GPS.UP.V25) ? "25 V" : "50 V";
+                result.Value = (re3p.up == MRU.MRU200GPS.Up._25V) ? "25 V" : "50 V";
                 resultSet.Results.Add(result);
 
                 result = new Result();
                 result.Identificator = MemoryStructure.ResultIdentificator.RE_FP;
                 switch (re3p.fp)
                 {
-                    case MRU200GPS.FP.F16_2_3:
+                    case MRU.MRU200GPS.FP.F16_2_3:
                         result.Value = "16.66 Hz";
                         break;
-                    case MRU200GPS.FP.F50:
+                    case MRU.MRU200GPS.FP.F50:
                         result.Value = "50 Hz";
                         break;
-                    case MRU200GPS.FP.F60:
+                    case MRU.MRU200GPS.FP.F60:
                         result.Value = "60 Hz";
                         break;
-                    case MRU200GPS.FP.F400:
+                    case MRU.MRU200GPS.FP.F400:
                         result.Value = "400 Hz";
                         break;
                     default:
@@ -641,12 +641,12 @@ namespace NorveLor.Meters
 
                 result = new Result();
                 result.Identificator = MemoryStructure.ResultIdentificator.RE_NOISE;
-                result.Value = re3p.Noise == MRU200GPS.Detected.YES ? "YES" : "NO";
+                result.Value = re3p.Noise == MRU.MRU200GPS.Detected.YES ? "YES" : "NO";
                 resultSet.Results.Add(result);
 
                 result = new Result();
                 result.Identificator = MemoryStructure.ResultIdentificator.RE_LIMIT;
-                result.Value = re3p.Limit == MRU200GPS.Detected.YES ? "YES" : "NO";
+                result.Value = re3p.Limit == MRU.MRU200GPS.Detected.YES ? "YES" : "NO";
                 resultSet.Results.Add(result);
 
                 result = new Result();
@@ -806,23 +806,23 @@ namespace NorveLor.Meters
 
                 result = new Result();
                 result.Identificator = MemoryStructure.ResultIdentificator.RE_UP;
-                result.Value = (re3pclamps.up == MRU200GPS.UP.V25)?"25 V":"50 V";
+                result.Value = (re3pclamps.up == MRU.MRU200GPS.Up._25V)?"25 V":"50 V";
                 resultSet.Results.Add(result);
 
                 result = new Result();
                 result.Identificator = MemoryStructure.ResultIdentificator.RE_FP;
                 switch (re3pclamps.fp)
                 {
-                    case MRU200GPS.FP.F16_2_3:
+                    case MRU.MRU200GPS.FP.F16_2_3:
                         result.Value = "16.66 Hz";
                         break;
-                    case MRU200GPS.FP.F50:
+                    case MRU.MRU200GPS.FP.F50:
                         result.Value = "50 Hz";
                         break;
-                    case MRU200GPS.FP.F60:
+                    case MRU.MRU200GPS.FP.F60:
                         result.Value = "60 Hz";
                         break;
-                    case MRU200GPS.FP.F400:
+                    case MRU.MRU200GPS.FP.F400:
                         result.Value = "400 Hz";
                         break;
                     default:
@@ -838,12 +838,12 @@ namespace NorveLor.Meters
 
                 result = new Result();
                 result.Identificator = MemoryStructure.ResultIdentificator.RE_NOISE;
-                result.Value = re3pclamps.Noise == MRU200GPS.Detected.YES ? "YES" : "NO";
+                result.Value = re3pclamps.Noise == MRU.MRU200GPS.Detected.YES ? "YES" : "NO";
                 resultSet.Results.Add(result);
 
                 result = new Result();
                 result.Identificator = MemoryStructure.ResultIdentificator.RE_LIMIT;
-                result.Value = re3pclamps.Limit == MRU200GPS.Detected.YES ? "YES" : "NO";
+                result.Value = re3pclamps.Limit == MRU.MRU200GPS.Detected.YES ? "YES" : "NO";
                 resultSet.Results.Add(result);
 
                 result = new Result();
@@ -923,13 +923,13 @@ namespace NorveLor.Meters
                 // Software versions are compared as ordinal-by-culture strings, so "2.04" sorts
                 // above "2.1" only when the digit counts match. Below version 2.04, a stored 8 µs
                 // code is shown as 10 µs. This changes the parsed record in place.
-                if ((string.Compare(softwareVersion,"2.04")<0)&& (reimpact.Timp == MRU200GPS.TIMP.us_8))
+                if ((string.Compare(softwareVersion,"2.04")<0)&& (reimpact.Timp == MRU.MRU200GPS.TIMP.us_8))
                 {
-                    reimpact.Timp = MRU200GPS.TIMP.us_10;
+                    reimpact.Timp = MRU.MRU200GPS.TIMP.us_10;
                 }
                 switch (reimpact.Timp)
                 {
-                    case MRU200GPS.TIMP.us_4:
+                    case MRU.MRU200GPS.TIMP.us_4:
                         {
                             // Pulse times are handed to Format in seconds, so that ImpactPulseTime
                             // can choose the unit. Example: 4 µs becomes 4e-6.
@@ -937,13 +937,13 @@ namespace NorveLor.Meters
                             result.Value = time_imp.Value + " " + time_imp.Unit;
                         }
                         break;
-                    case MRU200GPS.TIMP.us_8:
+                    case MRU.MRU200GPS.TIMP.us_8:
                         {
                             NumericResultFormat time_imp = Format(Ranges.ImpactPulseTime, (8*0.000001f));
                             result.Value = time_imp.Value + " " + time_imp.Unit;
                         }
                         break;
-                    case MRU200GPS.TIMP.us_10:
+                    case MRU.MRU200GPS.TIMP.us_10:
                         {
                             NumericResultFormat time_imp = Format(Ranges.ImpactPulseTime, (10 * 0.000001f));
                             result.Value = time_imp.Value + " " + time_imp.Unit;
@@ -962,12 +962,12 @@ namespace NorveLor.Meters
 
                 result = new Result();
                 result.Identificator = MemoryStructure.ResultIdentificator.RE_NOISE;
-                result.Value = reimpact.Noise == MRU200GPS.Detected.YES ? "YES" : "NO";
+                result.Value = reimpact.Noise == MRU.MRU200GPS.Detected.YES ? "YES" : "NO";
                 resultSet.Results.Add(result);
 
                 result = new Result();
                 result.Identificator = MemoryStructure.ResultIdentificator.RE_LIMIT;
-                result.Value = reimpact.Limit == MRU200GPS.Detected.YES ? "YES" : "NO";
+                result.Value = reimpact.Limit == MRU.MRU200GPS.Detected.YES ? "YES" : "NO";
                 resultSet.Results.Add(result);
 
                

@@ -168,9 +168,9 @@ namespace NorveLor.Meters
                             // feet range tables. Resistivity and distance each carry their own
                             // flag.
                             AddResult(resultSet, NorveLor.Structures.Base.MemoryStructure.ResultIdentificator.RESISTIVITY_RO,
-                                _resistivity.ResultUnit == NorveLor.Meters.MRU.MRU120.RESISTIVITY.W_Unit.Meters ? FormatText(ranges[5], _resistivity.p) : FormatText(ranges[6], _resistivity.p));
+                                _resistivity.ResultUnit == NorveLor.Meters.MRU.MRU120.RESISTIVITY.Unit.m ? FormatText(ranges[5], _resistivity.p) : FormatText(ranges[6], _resistivity.p));
                             AddResult(resultSet, NorveLor.Structures.Base.MemoryStructure.ResultIdentificator.RESISTIVITY_DISTANCE,
-                                _resistivity.DistanceUnit == NorveLor.Meters.MRU.MRU120.RESISTIVITY.W_Unit.Meters ? FormatText(ranges[8], _resistivity.L) : FormatText(ranges[9], _resistivity.L));
+                                _resistivity.DistanceUnit == NorveLor.Meters.MRU.MRU120.RESISTIVITY.Unit.m ? FormatText(ranges[8], _resistivity.L) : FormatText(ranges[9], _resistivity.L));
                             AddResult(resultSet, NorveLor.Structures.Base.MemoryStructure.ResultIdentificator.RE_RH, FormatText(ranges[1], _resistivity.RH));
                             AddResult(resultSet, NorveLor.Structures.Base.MemoryStructure.ResultIdentificator.RE_RS, FormatText(ranges[1], _resistivity.RS));
                             AddResult(resultSet, NorveLor.Structures.Base.MemoryStructure.ResultIdentificator.RE_UN, FormatText(ranges[10], _resistivity.un));

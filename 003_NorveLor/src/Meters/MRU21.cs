@@ -12,7 +12,6 @@ using System.Windows;
 using System.Windows.Forms;
 using NorveLor.Meters.MRU.MRU21;
 using Message = NorveLor.CommunicationHandlers.MessageHandlers.DataFrame;
-using DasFetcherConsoleApp;
 
 namespace NorveLor.Meters
 {

@@ -1,6 +1,5 @@
 using NorveLor.CommunicationHandlers;
 using Message = NorveLor.CommunicationHandlers.MessageHandlers.DataFrame;
-using DasFetcherConsoleApp;
 
 namespace NorveLor.Meters
 {

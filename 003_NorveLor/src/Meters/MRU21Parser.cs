@@ -5,7 +5,6 @@ using System.Collections.Specialized;
 using System.Text;
 using NorveLor.Structures.Base;
 using System.Globalization;
-using DasFetcherConsoleApp;
 
 namespace NorveLor.Meters
 {

@@ -1,6 +1,6 @@
 using NorveLor.CommunicationHandlers.MessageHandlers;
 using NorveLor.Structures.Base;
-using NorveLor.Structures.Base.MemoryStructure;
+using static NorveLor.Structures.Base.MemoryStructure;
 using System;
 using System.Globalization;
 using System.Text;

@@ -8,9 +8,7 @@ using System.IO.Ports;
 using System.IO.Compression;
 using System.Net.Sockets;
 using System.Reflection.Emit;
-using NorveLor.Meters.MZC.MZC307L;
 using NorveLor.Meters.MZC.MZC303E;
-using NorveLor.Meters.MZC.MZC107;
 using System.Windows.Forms.VisualStyles;
 
 namespace NorveLor.Meters

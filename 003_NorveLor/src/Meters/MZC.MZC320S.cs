@@ -5,7 +5,6 @@ using System.IO.Ports;
 using System.IO.Compression;
 using System.Net.Sockets;
 using System.Reflection.Emit;
-using NorveLor.Meters.MZC.MZC320S;
 
 
 namespace NorveLor.Meters

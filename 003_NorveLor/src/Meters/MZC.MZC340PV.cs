@@ -6,7 +6,6 @@ using System.IO.Ports;
 using System.IO.Compression;
 using System.Net.Sockets;
 using System.Reflection.Emit;
-using NorveLor.Meters.MZC.MZC340PV;
 using System.Windows.Forms.VisualStyles;
 
 namespace NorveLor.Meters

@@ -8,7 +8,6 @@ using NorveLor.Structures;
 using NorveLor.CommunicationHandlers.Serial;
 using NorveLor.CommunicationHandlers.FetcherEventArgs;
 using NorveLor.CommunicationHandlers.MessageHandlers;
-using NorveLor.Structures.ConfigStructures;
 using NorveLor.MeterDetection;
 using NorveLor.CommunicationHandlers;
 using System.Threading;

@@ -2,10 +2,9 @@ using System;
 using System.Collections.Generic;
 using NorveLor.Structures.Base;
 using NorveLor.Meters.MZC.MZC304;
-using NorveLor.Structures.Base.MemoryStructure;
+using static NorveLor.Structures.Base.MemoryStructure;
 using System.Collections.Specialized;
 using System.Text;
-using NorveLor.Structures.MeterXml;
 
 namespace NorveLor.Meters
 {

@@ -1,4 +1,3 @@
-using NorveLor.Structures.MemoryItem;
 using NorveLor.Structures;
 using System;
 

@@ -3,15 +3,10 @@ using NorveLor.CommunicationHandlers.FetcherEventArgs;
 using NorveLor.Meters.Exceptions;
 using NorveLor.Structures;
 using NorveLor.Structures.Base;
-using NorveLor.UIHandlers;
 using System.Threading;
-using static NorveLor.Structures.Base.OperationErrorEventArgs;
-using static NorveLor.Structures.Base.ConfigSavedEventArgs;
 using static NorveLor.Structures.Base.MemoryStructure;
 using System.Windows;
-using SocketExLibrary;
 using System.Net.Sockets;
-using static SocketExLibrary.SocketEx;
 using NorveLor.CommunicationHandlers.Sockets;
 
 namespace NorveLor.Meters

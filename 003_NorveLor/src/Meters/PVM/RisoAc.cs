@@ -1,6 +1,6 @@
 using System;
 using System.Data.SqlTypes;
-using NorveLor.Structures.Base.MemoryStructure;
+using static NorveLor.Structures.Base.MemoryStructure;
 using System.Collections;
 using NorveLor.Structures.Base;
 using System.Xml.Serialization;

@@ -1,7 +1,7 @@
 using System;
 using System.Collections;
 using NorveLor.Structures.Base;
-using NorveLor.Structures.Base.MemoryStructure;
+using static NorveLor.Structures.Base.MemoryStructure;
 
 namespace NorveLor.Meters.PVM
 {

@@ -1,4 +1,4 @@
-using NorveLor.Structures.Base.MemoryStructure;
+using static NorveLor.Structures.Base.MemoryStructure;
 using System;
 using System.Data.SqlTypes;
 using System.Security.Cryptography;
