@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using NorveLor.CommunicationHandlers;
+using NorveLor.CommunicationHandlers.FetcherEventArgs;
 using NorveLor.CommunicationHandlers.MessageHandlers;
 using NorveLor.Structures;
 using NorveLor.Structures.Base;
@@ -116,7 +117,7 @@ namespace NorveLor.Meters
                 InvokeStructureReadingFinished(this, new StructureReadEventArgs(_currentStructure));
             }
         }
-        void OnRetrieveReadDataFrameReceived(object sender, FetcherEventArgs.FetcherDataReceivedEventArgs e)
+        void OnRetrieveReadDataFrameReceived(object sender, FetcherDataReceivedEventArgs e)
         {
             data.AddRange(e.Data);
             // Equality rather than a minimum, so a chunk that overshoots 16 bytes never completes
@@ -176,7 +177,7 @@ namespace NorveLor.Meters
 
             SearchObject.DataManager.Send(cmd);
         } 
-        void Enable(object sender, FetcherEventArgs.FetcherDataReceivedEventArgs e)
+        void Enable(object sender, FetcherDataReceivedEventArgs e)
         {
             SearchObject.DataManager.DataFrameReceived -= Enable;
             MRU105Parser p = new MRU105Parser();
@@ -248,7 +249,7 @@ namespace NorveLor.Meters
             InvokeConfigRetrievingFinished(this, ee);
         }
 
-        private void OnCommunicationErrorOccured(object sender, FetcherEventArgs.FetcherCommunicationErrorEventArgs e)
+        private void OnCommunicationErrorOccured(object sender, FetcherCommunicationErrorEventArgs e)
         {
             RaiseCommunicationError(OperationErrorEventArgs.OperationErrorType.ConnectionLost);
         }
