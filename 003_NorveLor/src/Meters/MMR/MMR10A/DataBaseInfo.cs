@@ -7,10 +7,10 @@ namespace NorveLor.Meters.MMR.MMR10A
     public class DataBaseInfo
     {
         /// <summary>
-        /// Numeric values 0 and 1 are fixed explicitly, so reordering the members does not change
+        /// Numeric values 0, 1 and 2 are fixed explicitly, so reordering the members does not change
         /// them.
         /// </summary>
-        public enum Type { Clients = 0, Settings = 1 };
+        public enum Type { Clients = 0, Settings = 1, Default = 2 };
 
         public DataBaseInfo(Type typeFile, string fileName, string description)
         {
