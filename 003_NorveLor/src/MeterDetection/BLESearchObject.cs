@@ -1,4 +1,5 @@
 using NorveLor.CommunicationHandlers;
+using NorveLor.CommunicationHandlers.BLE;
 using NorveLor.Meters;
 
 namespace NorveLor.MeterDetection
@@ -15,10 +16,9 @@ namespace NorveLor.MeterDetection
 
         public override Meter.InterfaceType Type { get { return Meter.InterfaceType.BLE; } }
 
-        // BLEManager is not in the build yet (its other half and the WinRT stand-in are missing).
         protected override ICommunicationManager CreateDataManager(Meter.MeterModel model)
         {
-            return null;
+            return new BLEManager();
         }
     }
 }
