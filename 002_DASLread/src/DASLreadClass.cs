@@ -5,7 +5,6 @@ using System.Runtime.InteropServices;
 
 using NorveLor;
 using NorveLor.DataProviders;
-using NorveLor.Devices;
 using NorveLor.Meters;
 using NorveLor.Structures;
 using NorveLor.Structures.Base;
@@ -199,12 +198,8 @@ namespace DASLread
                 _fetcher.MeterSearchFinished += new EventHandler(OnMeterSearchFinished);
                 _fetcher.SearchUpdated += new EventHandler(OnSearchUpdated);
 
-                // The result of this call is not used here.
-                _fetcher.ListOfMeterModels();
-                // Here we trying to search for MeterModel.NNC always, because
-                // this model supports all the functions.
-                List<Meter.MeterModel> metersModels = new List<Meter.MeterModel>();
-                metersModels.Add(Meter.MeterModel.NNC);
+                // Here we search for every meter model the library knows.
+                List<Meter.MeterModel> metersModels = _fetcher.ListOfMeterModels();
                 _fetcher.SearchMeters(metersModels);
             }
             catch (Exception ex)
@@ -275,9 +270,9 @@ namespace DASLread
             }
             // download first device
             _selectedMeter = this._availableMeters[0];
-            // The Tree layout is always requested here. The other cases in
-            // OnStructureReadingFinished run only if the fetcher returns another structure type.
-            DoDownload(MemoryStructure.MemoryType.Tree);
+            // The first memory type the meter lists is requested; OnStructureReadingFinished
+            // writes tree, banks-and-cells and cells memories.
+            DoDownload(_selectedMeter.SupportedStructures[0]);
         }
 
         /// <summary>
@@ -413,7 +408,7 @@ namespace DASLread
 
                     switch (e.Structure.StructureType)
                     {
-                        case MemoryStructure.MemoryType.BanksAndCells:
+                        case MemoryStructure.MemoryType.BANKSANDCELLS:
                             dumpWrite("BANKSANDCELLS:");
 
                             x = 0;
@@ -462,7 +457,7 @@ namespace DASLread
                             }
                             break;
 
-                        case MemoryStructure.MemoryType.CompletePartSrc:
+                        case MemoryStructure.MemoryType.CELLS:
                             dumpWrite("CELLS:");
 
                             y = 0;
@@ -495,7 +490,7 @@ namespace DASLread
                             break;
 
 
-                        case MemoryStructure.MemoryType.Tree:
+                        case MemoryStructure.MemoryType.TREE:
                             dumpWrite("TREE:");
                             // For Tree structure, there's no cells
                             x = 0;
