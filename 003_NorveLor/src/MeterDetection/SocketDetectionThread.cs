@@ -1,9 +1,11 @@
 using System;
 using System.Collections.Generic;
 using System.Reflection;
+using System.Text;
 using NorveLor.CommunicationHandlers.FetcherEventArgs;
 using NorveLor.CommunicationHandlers.Sockets;
 using NorveLor.Meters;
+using SocketXmlServices;
 
 namespace NorveLor.MeterDetection
 {
@@ -54,10 +56,32 @@ namespace NorveLor.MeterDetection
 
 		private static MeterBasicInformation ParseVersionFrame(Meter.MeterModel model, byte[] data)
 		{
-			Type parserType = Assembly.GetExecutingAssembly().GetType("NorveLor.Meters." + model.ToString() + "Parser");
-			MethodInfo parseVersionFrame = parserType == null ? null : parserType.GetMethod("ParseVersionFrame", new Type[] { typeof(byte[]) });
-			if (parseVersionFrame == null) return null;
-			return (MeterBasicInformation)parseVersionFrame.Invoke(Activator.CreateInstance(parserType), new object[] { data });
+			try
+			{
+				Type parserType = Assembly.GetExecutingAssembly().GetType("NorveLor.Meters." + model.ToString() + "Parser");
+				MethodInfo parseVersionFrame = parserType == null ? null : parserType.GetMethod("ParseVersionFrame", new Type[] { typeof(byte[]) });
+				MeterBasicInformation info = parseVersionFrame == null ? null : (MeterBasicInformation)parseVersionFrame.Invoke(Activator.CreateInstance(parserType), new object[] { data });
+				if (info != null) return info;
+
+				// A model with no parser for the broadcast reply (the PAT815 group, or a parser that
+				// reads only its serial version frame) is known by the name in the reply, as the
+				// catalogue gives it.
+				XmlParser parser = new XmlParser(Encoding.UTF8.GetString(data));
+				string name, version, serialNumber;
+				parser.Parameters.TryGetValue("meterName", out name);
+				parser.Parameters.TryGetValue("meterVersion", out version);
+				parser.Parameters.TryGetValue("meterSerialNumber", out serialNumber);
+				if (parser.Command != "BROADCASTRESPONSE" || name != new MetersXmlHandler(true).GetNameMeter(model)) return null;
+				info = new MeterBasicInformation();
+				info.MeterName = name;
+				info.SoftwareVersion = version;
+				info.SerialNumber = serialNumber;
+				return info;
+			}
+			catch (Exception)
+			{
+				return null;
+			}
 		}
 	}
 }
