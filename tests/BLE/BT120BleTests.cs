@@ -1,6 +1,8 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Threading;
 using NorveLor.CommunicationHandlers.BLE;
 using NorveLor.MeterDetection;
 using NorveLor.Meters;
@@ -44,12 +46,21 @@ namespace Tests.BLE
             File.Delete(_deviceFile);
         }
 
-        private static BT120 Connect(ulong address, out bool connected)
+        /// <summary>
+        /// Runs the BLE detection thread for BT120; returns the meter it found, or null.
+        /// </summary>
+        private static BT120 Search()
         {
             BLESearchObject searchObject = new BLESearchObject();
-            searchObject.Initialize(Meter.MeterModel.BT120);
-            connected = ((BLEManager)searchObject.DataManager).tryConnectToBluetooth(address, BT120.SERWICE_INTRFACE, BT120.WRITE_CHAR, BT120.READ_CHAR).Result;
-            return new BT120 { SearchObject = searchObject };
+            BT120 meter = new BT120 { SearchObject = searchObject };
+            BLEDetectionThread thread = new BLEDetectionThread(searchObject, new List<Meter> { meter });
+            List<Meter> found = new List<Meter>();
+            ManualResetEvent finished = new ManualResetEvent(false);
+            thread.DetectedMeters += (s, e) => found.AddRange(e.DetectedMeters);
+            thread.SearchFinished += (s, e) => finished.Set();
+            thread.StartThread();
+            Assert.True(finished.WaitOne(15000));
+            return (BT120)found.SingleOrDefault();
         }
 
         private static TreeConfig RetrieveConfig(BT120 meter)
@@ -59,11 +70,12 @@ namespace Tests.BLE
         }
 
         [Fact]
-        public void BT120ReadsItsTreeFromTheDevice()
+        public void SearchFindsTheDeviceAndBT120ReadsItsTree()
         {
-            bool connected;
-            BT120 meter = Connect(Address, out connected);
-            Assert.True(connected);
+            BT120 meter = Search();
+            Assert.NotNull(meter);
+            Assert.Equal("BT00042", meter.BasicInformation.SerialNumber);
+            Assert.Equal(Address, BT120.BluetoothAddress);
 
             TreeConfig config = RetrieveConfig(meter);
             StructureReadEventArgs read = MeterRun.Until<StructureReadEventArgs>(meter, h => meter.StructureReadingFinished += h, h => meter.StructureReadingFinished -= h,
@@ -82,14 +94,15 @@ namespace Tests.BLE
         }
 
         [Fact]
-        public void DeviceThatDoesNotAnswerIsNotConnectedOrEndsTheReadWithAnError()
+        public void DeviceThatDoesNotAnswerIsNotFoundOrEndsTheReadWithAnError()
         {
-            bool connected;
-            Connect(0x001A7DDA7114, out connected);
-            Assert.False(connected);
+            string[] lines = File.ReadAllLines(_deviceFile);
+            File.WriteAllLines(_deviceFile, lines.Where(l => !l.StartsWith("idn")));
+            Assert.Null(Search());
 
-            BT120 meter = Connect(Address, out connected);
-            Assert.True(connected);
+            File.WriteAllLines(_deviceFile, lines);
+            BT120 meter = Search();
+            Assert.NotNull(meter);
             File.Delete(_deviceFile);
             InvalidOperationException error = Assert.Throws<InvalidOperationException>(() => RetrieveConfig(meter));
             Assert.Contains("ConnectionLost", error.Message);

@@ -4,8 +4,9 @@ using NorveLor.Meters;
 namespace NorveLor.MeterDetection
 {
 	/// <summary>
-	/// SDS disc search. The SDS link classes are not in the build yet, so this thread finds no
-	/// disc and ends at once; the SDS part fills in the probing.
+	/// SDS disc search. The native disc driver is not here: its managed replacement serves only
+	/// disc images, which the caller hands to the meter that reads them (MIC10k1.DiscA/DiscB), so
+	/// there is no disc to find and this thread ends at once.
 	/// </summary>
 	internal class SDSDetectionThread : DetectionThread
 	{
