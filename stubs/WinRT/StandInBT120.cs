@@ -5,7 +5,6 @@
 //
 // Device file: one item a line, '#' starts a comment, fields of a record separated by ','.
 //   address 00:11:22:33:44:55        Bluetooth address
-//   name BT-120                      advertised name
 //   idn Telbetor,BT-120,SN,1.00,A,0  the six fields answering *idn?
 //   string 1,Bank A                  a string: index, name (and up to 10 more fields)
 //   meter-ohm f1,f2,f3,f4,f5,f6      a meter impedance record (impedance f3, voltage f4,
@@ -32,7 +31,6 @@ namespace Windows.Devices.Bluetooth
 
         public string FileName;
         public ulong Address;
-        public string Name;
         public Action<byte[]> Notify;
         private List<byte> _command = new List<byte>();
 
@@ -55,10 +53,6 @@ namespace Windows.Devices.Bluetooth
                         if (item[0] == "address")
                         {
                             device.Address = Convert.ToUInt64(item[1].Replace(":", ""), 16);
-                        }
-                        else if (item[0] == "name")
-                        {
-                            device.Name = item[1];
                         }
                     }
                     devices.Add(device);

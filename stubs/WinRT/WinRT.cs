@@ -105,15 +105,9 @@ namespace Windows.Devices.Bluetooth.Advertisement
         Active = 1,
     }
 
-    public class BluetoothLEAdvertisement
-    {
-        public string LocalName { get; set; }
-    }
-
     public class BluetoothLEAdvertisementReceivedEventArgs
     {
         public ulong BluetoothAddress { get; internal set; }
-        public BluetoothLEAdvertisement Advertisement { get; internal set; }
     }
 
     /// <summary>
@@ -124,7 +118,7 @@ namespace Windows.Devices.Bluetooth.Advertisement
         private CancellationTokenSource _stop;
 
         public BluetoothLEScanningMode ScanningMode { get; set; }
-        public BluetoothSignalStrengthFilter SignalStrengthFilter { get; set; } = new BluetoothSignalStrengthFilter();
+        public BluetoothSignalStrengthFilter SignalStrengthFilter { get; } = new BluetoothSignalStrengthFilter();
 
         public event Windows.Foundation.TypedEventHandler<BluetoothLEAdvertisementWatcher, BluetoothLEAdvertisementReceivedEventArgs> Received;
 
@@ -141,11 +135,7 @@ namespace Windows.Devices.Bluetooth.Advertisement
                     {
                         return;
                     }
-                    Received?.Invoke(this, new BluetoothLEAdvertisementReceivedEventArgs
-                    {
-                        BluetoothAddress = device.Address,
-                        Advertisement = new BluetoothLEAdvertisement { LocalName = device.Name }
-                    });
+                    Received?.Invoke(this, new BluetoothLEAdvertisementReceivedEventArgs { BluetoothAddress = device.Address });
                 }
             });
         }

@@ -28,7 +28,6 @@ namespace Tests.BLE
             File.WriteAllLines(_deviceFile, new[]
             {
                 "address 00:1A:7D:DA:71:13",
-                "name BT-120",
                 "idn Telbetor,BT-120,BT00042,1.07,B,2025",
                 "string 1,Bank A",
                 "meter-ohm 1,M1,0.512,13.2,25.0,2025-01-02 10:00",
