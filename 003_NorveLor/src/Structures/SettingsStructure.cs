@@ -23,7 +23,7 @@ namespace NorveLor.Structures
         }
 
         public SettingsStructure(SettingsConfig config)
-            : base(MemoryType.BANKSANDCELLS)
+            : base(MemoryType.Settings)
         {
             _structure = new List<Dictionary<string, Base.ResultSet>>();
             _config = config;

@@ -11,9 +11,9 @@ namespace NorveLor.CommunicationHandlers.Bluetooth
         public BluetoothFetcherSerialPort(String portName, SerialPortSettings settings)
             : base(portName, settings)
         {
-            // Overrides the base value after the base constructor has run; Timeout can change it
-            // later.
-            _possibleTimeout = 1000;
+            // Overrides the base value (and the timer's delay) after the base constructor has run;
+            // Timeout can change it later.
+            possibleTimeout = 1000;
             
         }
                 

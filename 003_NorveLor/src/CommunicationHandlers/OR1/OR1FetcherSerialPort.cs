@@ -10,8 +10,9 @@ namespace NorveLor.CommunicationHandlers.OR1
         public OR1FetcherSerialPort(string portName, SerialPortSettings settings)
             : base(portName, settings)
         {
-            // Response timeout of 1000, set before any call to Timeout can change it.
-            _possibleTimeout = 1000;
+            // Response timeout of 1000, set before any call to Timeout can change it; the setter
+            // also moves the timeout timer the base constructor made.
+            possibleTimeout = 1000;
         }
     }
 }

@@ -81,6 +81,8 @@ namespace NorveLor.CommunicationHandlers.Serial
             _errorRepeatCount = 0;
             //Initialize events.
             this.DataReceived += OnSerialPortDataReceived;
+            this.ErrorReceived += OnSerialPortError;
+            this.PinChanged += OnSerialPortPinChanged;
             _timeoutErrorHandler = new TimerHandler(_possibleTimeout);
             _timeoutErrorHandler.TimerElapsed += OnTimeoutTimeElapsed;
             _status = PortStatus.NotConnected;
@@ -375,7 +377,7 @@ namespace NorveLor.CommunicationHandlers.Serial
 
         /// <summary>
         /// Waits one second longer than the reply timeout, then closes the port if CTS is still
-        /// low. This handler is not attached to the port event here.
+        /// low.
         /// </summary>
         private void OnSerialPortPinChanged(object sender, SerialPinChangedEventArgs e)
         {
