@@ -11,13 +11,13 @@ namespace NorveLor
     /// </summary>
     static class Program_Log
     {
-        private static readonly Queue<string> _queue = new Queue<string>();
+        private static readonly Queue<Action> _queue = new Queue<Action>();
         private static Thread _dequeueThread;
         private static bool _isDequeuing;
 
         public static void LogError(string text)
         {
-            Enqueue("ERROR: " + text);
+            Enqueue(() => CommunicationLogger.WriteError(text));
         }
 
         public static void LogError(byte[] data)
@@ -30,12 +30,13 @@ namespace NorveLor
         /// </summary>
         public static void LogError(byte[] data, string prefix)
         {
-            Enqueue("ERROR: " + prefix + " " + (data == null ? "" : BitConverter.ToString(data).Replace("-", " ")));
+            string text = prefix + " " + (data == null ? "" : BitConverter.ToString(data).Replace("-", " "));
+            Enqueue(() => CommunicationLogger.WriteError(text));
         }
 
         public static void LogInfo(string text)
         {
-            Enqueue("INFO: " + text);
+            Enqueue(() => CommunicationLogger.LogInfo(text));
         }
 
         public static void StartDequeue()
@@ -65,7 +66,7 @@ namespace NorveLor
             }
         }
 
-        private static void Enqueue(string record)
+        private static void Enqueue(Action record)
         {
             lock (_queue)
             {
@@ -76,14 +77,14 @@ namespace NorveLor
                     return;
                 }
             }
-            CommunicationLogger.WriteError(record);
+            record();
         }
 
         private static void Dequeue()
         {
             while (true)
             {
-                string record;
+                Action record;
                 lock (_queue)
                 {
                     while (_queue.Count == 0 && _isDequeuing)
@@ -96,7 +97,7 @@ namespace NorveLor
                     }
                     record = _queue.Dequeue();
                 }
-                CommunicationLogger.WriteError(record);
+                record();
             }
         }
     }

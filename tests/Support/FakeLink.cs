@@ -37,6 +37,8 @@ namespace Tests.Support
         public List<byte[]> Sent { get; } = new List<byte[]>();
         public int NackByte { get; set; }
         public int LastTimeout { get; private set; }
+        /// <summary>The last exception a DataFrameReceived handler threw (the real link swallows it).</summary>
+        public Exception HandlerException { get; private set; }
 
         public event EventHandler<FetcherCommunicationErrorEventArgs> CommunicationErrorOccured;
         public event EventHandler<FetcherDataReceivedEventArgs> DataFrameReceived;
@@ -124,7 +126,15 @@ namespace Tests.Support
             if (handler != null)
             {
                 _errorRepeatCount = 0;
-                handler(this, new FetcherDataReceivedEventArgs(received));
+                try
+                {
+                    handler(this, new FetcherDataReceivedEventArgs(received));
+                }
+                catch (Exception e)
+                {
+                    // The real link swallows what a handler throws; it is kept here for the test.
+                    HandlerException = e;
+                }
             }
             return true;
         }
