@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using NorveLor.CommunicationHandlers;
@@ -107,6 +108,55 @@ namespace Tests.MIC
             }
             measurement.CopyTo(page, 7);
             return Reply(page);
+        }
+
+        /// <summary>
+        /// Where MIC10k1Parser finds the sections of the joined 4 x 1052-byte record.
+        /// </summary>
+        public const int Mic10k1Riso = 70;
+        public const int Mic10k1Sv1 = 1103;
+
+        /// <summary>
+        /// A MIC-10k1 record as its four disc pages (1056 bytes, tagged 0xA000 + place at 1052):
+        /// the description, no waveforms, and every section erased (0xFF) but the ones given.
+        /// </summary>
+        public static List<byte[]> Mic10k1Record(string description, params KeyValuePair<int, byte[]>[] sections)
+        {
+            byte[] record = Enumerable.Repeat((byte)0xFF, 4 * 1052).ToArray();
+            byte[] text = new byte[38];
+            Ascii(description).CopyTo(text, 0);
+            text.CopyTo(record, 0);
+            foreach (KeyValuePair<int, byte[]> section in sections)
+            {
+                section.Value.CopyTo(record, section.Key);
+            }
+            List<byte[]> pages = new List<byte[]>();
+            for (int i = 0; i < 4; i++)
+            {
+                byte[] page = new byte[1056];
+                Array.Copy(record, i * 1052, page, 0, 1052);
+                Put(page, 1052, (ushort)(0xA000 + i));
+                pages.Add(page);
+            }
+            return pages;
+        }
+
+        /// <summary>
+        /// A MIC-10k1 insulation section (484 bytes) at 1000 V: its type (TYPE_RISO) and
+        /// absorption flag (Absorption_FLAG) in byte 12, Riso 2.5 GΩ and R(t1..t3) 1, 1.5 and
+        /// 3 GΩ in the 2-wire layout; the auto-ISO layouts read their pairs from byte 44 on.
+        /// </summary>
+        public static byte[] Mic10k1Insulation(int type, int absorption)
+        {
+            byte[] section = new byte[484];
+            Put(section, 4, (ushort)1000);
+            section[12] = (byte)(type | absorption << 4);
+            Put(section, 44, 2.5e9f);
+            Put(section, 48, 1000f);
+            Put(section, 52, 1e9f);
+            Put(section, 56, 1.5e9f);
+            Put(section, 60, 3e9f);
+            return section;
         }
     }
 }

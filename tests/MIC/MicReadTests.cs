@@ -16,13 +16,13 @@ namespace Tests.MIC
     /// </summary>
     public class MicReadTests
     {
-        private static StructureConfig Config(Meter meter, MemoryStructure.MemoryType type)
+        internal static StructureConfig Config(Meter meter, MemoryStructure.MemoryType type)
         {
             return MeterRun.Until<ConfigRetrievedEventArgs>(meter, h => meter.ConfigRetrievingFinished += h,
                 h => meter.ConfigRetrievingFinished -= h, () => meter.RetrieveStructureConfig(type)).Config;
         }
 
-        private static MemoryStructure Read(Meter meter, StructureConfig config)
+        internal static MemoryStructure Read(Meter meter, StructureConfig config)
         {
             return MeterRun.Until<StructureReadEventArgs>(meter, h => meter.StructureReadingFinished += h,
                 h => meter.StructureReadingFinished -= h, () => meter.ReadStructure(config)).Structure;
