@@ -25,7 +25,7 @@ namespace Tests.Fetcher
         /// <summary>Starts the network; standInArgs are LanMeter's arguments, none for a network with no meter.</summary>
         public ClosedNetwork(params string[] standInArgs)
         {
-            string here = Path.GetDirectoryName(typeof(ClosedNetwork).Assembly.Location);
+            string here = AppDomain.CurrentDomain.BaseDirectory;
             string root = here;
             while (!File.Exists(Path.Combine(root, "Meters.sln"))) root = Path.GetDirectoryName(root);
             _name = "fetchtest" + Process.GetCurrentProcess().Id + "x" + Interlocked.Increment(ref _count);
