@@ -55,7 +55,7 @@ namespace Tests.Fetcher
         }
 
         [Fact]
-        public void AbortSearchEndsTheSearchAndFreesTheLink()
+        public void AbortSearchEndsTheSearchAtOnce()
         {
             MeterFetcher.ParentControl = null;
             using (ClosedNetwork network = new ClosedNetwork("MZC310S", "MZC-310S", "1.05", "B7654", MzcData("1 1 2P 230 230 229.5 50.0 512 0.45 0.41 0.18")))
@@ -68,7 +68,7 @@ namespace Tests.Fetcher
                     fetcher.AbortSearch();
                     Assert.Equal(1, finished);
 
-                    // The aborted threads have let go of the broadcast port: the next search works.
+                    // Nothing more comes from the aborted search, and a new one still finds the meter.
                     Thread.Sleep(500);
                     Assert.Single(Search(new MeterFetcher()));
                     Assert.Equal(1, finished);

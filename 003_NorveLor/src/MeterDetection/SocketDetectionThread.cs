@@ -11,8 +11,9 @@ namespace NorveLor.MeterDetection
 {
 	/// <summary>
 	/// LAN search: sends the UDP BROADCAST frame from the search object's interface and, for a
-	/// while, reads every BROADCASTRESPONSE through each listed model's ParseVersionFrame. The
-	/// model that accepts the reply is found at the address that sent it.
+	/// while, reads every BROADCASTRESPONSE through each listed model's ParseVersionFrame (or, for
+	/// a model without one for this reply, by the meter name the catalogue gives it). The model
+	/// that accepts the reply is found at the address that sent it.
 	/// </summary>
 	internal class SocketDetectionThread : DetectionThread
 	{
