@@ -14,6 +14,15 @@ using Xunit;
 namespace Tests.BLE
 {
     /// <summary>
+    /// The stand-in devices are named in the process environment, where every search would see
+    /// them, so the BLE tests run while no other test does.
+    /// </summary>
+    [CollectionDefinition("BLE radio", DisableParallelization = true)]
+    public class BleRadioCollection
+    {
+    }
+
+    /// <summary>
     /// BT120 over Bluetooth LE: BLEManager on the WinRT stand-in, with the stand-in BT120 device
     /// (stubs/WinRT/StandInBT120.cs) reading its identity and records from a device file.
     /// </summary>
