@@ -2,7 +2,6 @@ using NorveLor.CommunicationHandlers;
 using NorveLor.CommunicationHandlers.MessageHandlers;
 using NorveLor.Structures;
 using NorveLor.Structures.Base;
-using NorveLor.Structures.MemoryStructure;
 using Renci.SshNet;
 using System.Data;
 using System.Diagnostics.Eventing.Reader;
@@ -17,7 +16,6 @@ using System.Security.Principal;
 using System.Text;
 using System.Windows.Forms;
 using System.Xml.Serialization;
-using static NorveLor.Structures.MemoryStructure.EasiPAT10;
 
 namespace NorveLor.Meters
 {

@@ -1,7 +1,5 @@
 using NorveLor.CommunicationHandlers.MessageHandlers;
-using static NorveLor.Structures.MesceLaborElectronica.MetroIPAT;
 using NorveLor.CommunicationHandlers;
-using NorveLor.Structures.MesceLaborElectronica;
 using System.Windows.Forms;
 using System.Net.Sockets;
 using System.Runtime.Serialization.Formatters.Binary;

@@ -1,13 +1,9 @@
-using NorveLor.CommunicationHandlers.PortInitializer;
 using NorveLor.CommunicationHandlers.FetcherEventArgs;
 using NorveLor.Structures;
 using NorveLor.Structures.Base;
-using NorveLor.Structures.IntervalData;
 using System;
 using System.Collections.Generic;
-using NorveLor.UserDefined;
 using NorveLor.CommunicationHandlers.MessageHandlers;
-using NorveLor.Structures.MemoryImage;
 using NorveLor.Meters.Exceptions;
 
 

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;
-using NorveLor.CommunicationHandlers.DataManagers;
 using NorveLor.CommunicationHandlers.MessageHandlers;
 using NorveLor.CommunicationHandlers.FetcherEventArgs;
 using NorveLor.Meters.Exceptions;

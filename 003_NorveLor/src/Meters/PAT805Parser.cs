@@ -5,10 +5,9 @@ using System.Globalization;
 using System.Text;
 using NorveLor;
 using NorveLor.Meters.PAT.PAT805;
-using NorveLor.Protocol;
 using NorveLor.Structures;
 using NorveLor.Structures.Base;
-using NorveLor.Structures.Base.MemoryStructure;
+using static NorveLor.Structures.Base.MemoryStructure;
 using Type = NorveLor.Meters.PAT.PAT805.Type;
 
 namespace NorveLor.Meters

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Text;
 using NorveLor.CommunicationHandlers;
-using NorveLor.CommunicationHandlers.Exceptions;
 using NorveLor.CommunicationHandlers.FetcherEventArgs;
 using NorveLor.CommunicationHandlers.MessageHandlers;
 using NorveLor.Meters.Exceptions;
@@ -10,7 +9,6 @@ using NorveLor.Meters.PAT;
 using NorveLor.Meters.PAT.PAT806;
 using NorveLor.Structures;
 using NorveLor.Structures.Base;
-using NorveLor.Structures.Enums;
 using Renci.SshNet;
 
 namespace NorveLor.Meters

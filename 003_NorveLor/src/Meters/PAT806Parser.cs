@@ -940,7 +940,7 @@ namespace NorveLor.Meters
                 PomImp = new Result();
                 PomImp.Identificator = ResultIdentificator.BARCODE;
                 // The barcode frame is read only when the status says a barcode is present.
-                if (status.barcode == BarcodePresent.BARCODE_IS_PRESENT)
+                if (status.barcode == Barcode.BarCode)
                 {
                     string Barcode2Str = "";
                     foreach (byte ch in dataFrames[14])

@@ -3,14 +3,8 @@ using NorveLor.CommunicationHandlers.FetcherEventArgs;
 using NorveLor.Meters.Exceptions;
 using NorveLor.Structures;
 using NorveLor.Structures.Base;
-using NorveLor.UIHandlers;
-using static NorveLor.Structures.Base.OperationErrorEventArgs;
-using static NorveLor.Structures.Base.ConfigSavedEventArgs;
 using static NorveLor.Structures.Base.MemoryStructure;
-using System.Windows;
-using SocketExLibrary;
 using System.Net.Sockets;
-using static SocketExLibrary.SocketEx;
 
 namespace NorveLor.Meters
 {

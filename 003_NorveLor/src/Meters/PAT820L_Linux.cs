@@ -1,4 +1,3 @@
-using NorveLor.Structures.Base.MeterCommands;
 
 namespace NorveLor.Meters
 {

@@ -1,5 +1,4 @@
 using NorveLor.Structures.Base;
-using NorveLor.Meters.Telbetor;
 
 namespace NorveLor.Meters
 {

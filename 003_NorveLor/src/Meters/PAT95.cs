@@ -1,5 +1,4 @@
 using System.Threading;
-using NorveLor.Meters.Telbetor;
 
 namespace NorveLor.Meters
 {

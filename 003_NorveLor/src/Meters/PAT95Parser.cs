@@ -1,5 +1,4 @@
 using SocketXmlServices;
-using NorveLor.Structures.Base.MemoryFunctions;
 
 namespace NorveLor.Meters
 {

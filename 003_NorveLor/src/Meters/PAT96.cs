@@ -1,7 +1,6 @@
 using System.Threading;
 using NorveLor.Meters.MZC.MZC310S;
 using NorveLor.Structures.Base;
-using NorveLor.Meters.Telbetor;
 
 namespace NorveLor.Meters
 {

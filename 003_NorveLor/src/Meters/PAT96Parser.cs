@@ -1,7 +1,6 @@
 using System;
 using System.Text;
 using SocketXmlServices;
-using NorveLor.Structures.Base.MemoryFunctions;
 
 namespace NorveLor.Meters
 {

@@ -10,7 +10,6 @@ using NorveLor.Structures;
 using NorveLor.Structures.Base;
 using static NorveLor.Structures.Base.MemoryStructure;
 using static NorveLor.Structures.FilesStructure;
-using static NorveLor.Structures.PATWifiStructure;
 namespace NorveLor.Meters
 {
     /// <summary>
@@ -117,7 +116,7 @@ namespace NorveLor.Meters
         }
         private void readConfig()
         {
-            PATMobileCommandBuilder builder = new PATMobileCommandBuilder();
+            PATMOBILECommandBuilder builder = new PATMOBILECommandBuilder();
             ((SocketsManager)SearchObject.DataManager).Send(builder.fileConfig().Data);
         }
 
@@ -206,7 +205,7 @@ namespace NorveLor.Meters
             fileDestinition = ((FilesConfig)_config).SelectedFileDestinition + ToLocalFileName(((FilesConfig)_config).SelectedFile.Description) + ".client";
             fileStream = new FileStream(fileDestinition, FileMode.Create);
 
-            PATMobileCommandBuilder builder = new PATMobileCommandBuilder();
+            PATMOBILECommandBuilder builder = new PATMOBILECommandBuilder();
             SearchObject.DataManager.DataFrameReceived += OnRetrieveFileDataFrameReceivedFromSocket;
             // Parts are numbered from 0; each received part asks for the next one until the meter
             // answers "PartNotExist".
@@ -257,7 +256,7 @@ namespace NorveLor.Meters
                 // following part.
                 part = part + 1;
                 fileStream.Write(e.Data, 0, e.Data.Length);
-                PATMobileCommandBuilder builder = new PATMobileCommandBuilder();
+                PATMOBILECommandBuilder builder = new PATMOBILECommandBuilder();
                 ((SocketsManager)SearchObject.DataManager).Send(builder.fileDownload(((FilesConfig)_config).SelectedFile.Description, ((FilesConfig)_config).SelectedFile.Path, part).Data);
             }
             catch (Exception ex)
@@ -294,7 +293,7 @@ namespace NorveLor.Meters
                 return;
             }
             fileStream = new FileStream(_currentStructure.FileInformation.Path, FileMode.Open);
-            PATMobileCommandBuilder builder = new PATMobileCommandBuilder();
+            PATMOBILECommandBuilder builder = new PATMOBILECommandBuilder();
             SearchObject.DataManager.DataFrameReceived += OnRetrieveFileSendDataFrameReceivedFromSocket;
             InvokeOperationProgress(this, new OperationProgressEventArgs(0));
 
@@ -331,7 +330,7 @@ namespace NorveLor.Meters
                         Array.Copy(fileData, temp, dataread);
                         fileData = temp;
                     }
-                    PATMobileCommandBuilder builder = new PATMobileCommandBuilder();
+                    PATMOBILECommandBuilder builder = new PATMOBILECommandBuilder();
                     ((SocketsManager)SearchObject.DataManager).Send(builder.fileUpload(fileData).Data);
                 }
             }

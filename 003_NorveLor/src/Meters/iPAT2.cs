@@ -1,11 +1,9 @@
 using NorveLor;
-using NorveLor.Structures.MesceLaborElectronica;
 using System.Diagnostics.Eventing.Reader;
 using System.Runtime.Serialization.Formatters;
 using System.Runtime.Serialization.Formatters.Binary;
 using System.Security.Cryptography;
 using System.Xml.Serialization;
-using static NorveLor.Structures.MesceLaborElectronica.iPAT2;
 
 namespace NorveLor.Meters
 {

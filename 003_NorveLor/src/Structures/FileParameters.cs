@@ -42,6 +42,7 @@ namespace NorveLor.Structures
             UsersAutotestsConfig = 5,
             ClientsDirectory = 6,
             MeterConfiguration = 7,
+            Default = 8,
         }
     }
 }

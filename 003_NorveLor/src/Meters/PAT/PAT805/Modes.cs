@@ -1,5 +1,5 @@
 using NorveLor.Structures.Base;
-using NorveLor.Structures.Base.MemoryStructure;
+using static NorveLor.Structures.Base.MemoryStructure;
 using System;
 using System.Collections.Generic;
 using System.Collections.Specialized;

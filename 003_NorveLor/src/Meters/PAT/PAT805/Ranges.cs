@@ -1,4 +1,3 @@
-using NorveLor.Presenters.Main;
 using System;
 
 namespace NorveLor.Meters.PAT.PAT805

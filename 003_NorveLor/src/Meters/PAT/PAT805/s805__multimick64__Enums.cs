@@ -3,6 +3,7 @@ namespace NorveLor.Meters.PAT.PAT805
     internal enum BadIEC
     {
         OK = 0,
+        NO_FAULT = OK,
         L_OPEN = 0x14, //L open
         N_OPEN = 0x15, //N open
         L_N_SHORT = 0x16, //L-N short
@@ -11,7 +12,8 @@ namespace NorveLor.Meters.PAT.PAT805
     internal enum Barcode
     {
         YES = 0,
-        NO = 1
+        NO = 1,
+        GOOD = YES
     }
     internal enum Metod
     {
@@ -28,6 +30,7 @@ namespace NorveLor.Meters.PAT.PAT805
     internal enum Type
     {
         EMPTY,
+        NOTHING = EMPTY,
         AUTO,
         IEC,
         SINGLE

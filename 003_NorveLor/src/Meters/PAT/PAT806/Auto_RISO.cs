@@ -4,8 +4,6 @@ using System.Collections.Generic;
 using System.Xml.Serialization;
 using static NorveLor.Structures.Base.MemoryStructure;
 using NorveLor.Structures.Base;
-using NorveLor.Structures.Nexus;
-using NorveLor.DeviceController;
 using System.Collections.Concurrent;
 
 namespace NorveLor.Meters.PAT.PAT806

@@ -2,8 +2,6 @@ using NorveLor.Structures;
 using System.Xml.Serialization;
 using static NorveLor.Structures.Base.MemoryStructure;
 using NorveLor.Structures.Base;
-using NorveLor.Structures.Nexus;
-using NorveLor.DeviceController;
 using System.Collections.Concurrent;
 
 namespace NorveLor.Meters.PAT.PAT806

@@ -1,5 +1,5 @@
 using System;
-using NorveLor.Structures.Base.MemoryStructure;
+using static NorveLor.Structures.Base.MemoryStructure;
 using System.Collections.Generic;
 using System.Data.SqlTypes;
 using System.Collections.Specialized;

@@ -1,9 +1,8 @@
 using System;
 using System.Collections.Generic;
 
-using NorveLor.Presenters.Main;
 using NorveLor.Structures.Base;
-using NorveLor.Structures.Base.MemoryStructure;
+using static NorveLor.Structures.Base.MemoryStructure;
 
 namespace NorveLor.Meters.PAT.PAT806
 {

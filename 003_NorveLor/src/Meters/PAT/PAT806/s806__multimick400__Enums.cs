@@ -14,7 +14,9 @@ namespace NorveLor.Meters.PAT.PAT806
     internal enum Barcode
     {
         YES = 0,
-        NO = 1
+        NO = 1,
+        BarCode = YES,
+        NoBarCode = NO
     }
     internal enum InomMetod
     {
@@ -38,6 +40,7 @@ namespace NorveLor.Meters.PAT.PAT806
     internal enum Type
     {
         EMPTY,
+        NODATA = EMPTY,
         AUTO,
         IEC,
         SINGLE
@@ -45,6 +48,8 @@ namespace NorveLor.Meters.PAT.PAT806
     internal enum Verdict
     {
         PASS,
-        FAIL
+        FAIL,
+        OK = PASS,
+        Error = FAIL
     }
 }

@@ -1,4 +1,4 @@
-namespace NorveLor.Meters.PAT.PAT806IT
+namespace NorveLor.Meters
 {
     using System.Text;
 

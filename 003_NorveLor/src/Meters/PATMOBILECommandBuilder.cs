@@ -3,7 +3,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;
-using static NorveLor.Structures.PATWifiStructure;
 
 namespace NorveLor.Meters
 {
@@ -11,7 +10,7 @@ namespace NorveLor.Meters
     /// Builds the ASCII text commands of the mobile tester; every frame ends in ";END_FRAME" except
     /// the config request.
     /// </summary>
-    class PATMobileCommandBuilder
+    class PATMOBILECommandBuilder
     {
         public DataFrame fileConfig()
         {
