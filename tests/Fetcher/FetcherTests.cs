@@ -20,7 +20,7 @@ namespace Tests.Fetcher
             return file;
         }
 
-        static List<Meter> Search(MeterFetcher fetcher)
+        internal static List<Meter> Search(MeterFetcher fetcher)
         {
             ManualResetEvent finished = new ManualResetEvent(false);
             fetcher.MeterSearchFinished += (s, e) => finished.Set();
