@@ -2,15 +2,10 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using NorveLor.CommunicationHandlers;
-using NorveLor.CommunicationHandlers.ConnectionGroup;
+using NorveLor.CommunicationHandlers.FetcherEventArgs;
 using NorveLor.CommunicationHandlers.MessageHandlers;
-using NorveLor.Logger;
 using NorveLor.Structures;
-using NorveLor.Structures.Attributes;
 using NorveLor.Structures.Base;
-using NorveLor.Structures.Base.Configs;
-using NorveLor.Structures.Base.ResultStructures;
-using NorveLor.Structures.DataTypes.TypeParser;
 
 namespace NorveLor.Meters
 {
@@ -122,7 +117,7 @@ namespace NorveLor.Meters
                 InvokeStructureReadingFinished(this, new StructureReadEventArgs(_currentStructure));
             }
         }
-        void OnRetrieveReadDataFrameReceived(object sender, FetcherEventArgs.FetcherDataReceivedEventArgs e)
+        void OnRetrieveReadDataFrameReceived(object sender, FetcherDataReceivedEventArgs e)
         {
             data.AddRange(e.Data);
             // Equality rather than a minimum, so a chunk that overshoots 16 bytes never completes
@@ -182,7 +177,7 @@ namespace NorveLor.Meters
 
             SearchObject.DataManager.Send(cmd);
         } 
-        void Enable(object sender, FetcherEventArgs.FetcherDataReceivedEventArgs e)
+        void Enable(object sender, FetcherDataReceivedEventArgs e)
         {
             SearchObject.DataManager.DataFrameReceived -= Enable;
             MRU105Parser p = new MRU105Parser();
@@ -254,7 +249,7 @@ namespace NorveLor.Meters
             InvokeConfigRetrievingFinished(this, ee);
         }
 
-        private void OnCommunicationErrorOccured(object sender, FetcherEventArgs.FetcherCommunicationErrorEventArgs e)
+        private void OnCommunicationErrorOccured(object sender, FetcherCommunicationErrorEventArgs e)
         {
             RaiseCommunicationError(OperationErrorEventArgs.OperationErrorType.ConnectionLost);
         }
