@@ -108,11 +108,11 @@ namespace NorveLor.Meters
             // shows "---".
             switch (data.tryb)
             {
-                case RCD.Tryb.NOAUTO:
+                case RCD.Tryb.Manual:
                     Resultrecord.Value = "NOAUTO";
                     break;
-                case RCD.Tryb.AUTO:
-                case RCD.Tryb.GEN:
+                case RCD.Tryb.Auto_std:
+                case RCD.Tryb.Auto_Full:
                     if(data.AGB == true)
                         Resultrecord.Value = "GOOD";
                     else
@@ -225,11 +225,11 @@ namespace NorveLor.Meters
             // The RCD kind (AC or A) is reported only in automatic or generator modes.
             switch (data.tryb)
             {
-                case RCD.Tryb.NOAUTO:
+                case RCD.Tryb.Manual:
                     Resultrecord.Value = $"---";
                     break;
-                case RCD.Tryb.AUTO:
-                case RCD.Tryb.GEN:
+                case RCD.Tryb.Auto_std:
+                case RCD.Tryb.Auto_Full:
                     switch (data.KIND)
                     {
                         case RCD.Kind.AC:
@@ -529,7 +529,7 @@ namespace NorveLor.Meters
         private ResultSet Generate_ZLL_LL(ZLN_LL data, ResultSet resultset)
         {
             Result Resultrecord = new Result();
-            if (data.Typ == TypPomiaru_ZLL_LL.ZLL)
+            if (data.Typ == TypPomiaru.LL)
             {
                 Resultrecord = new Result();
                 Resultrecord.Identificator = MemoryStructure.ResultIdentificator.ZLL;
@@ -900,7 +900,7 @@ namespace NorveLor.Meters
                 Resultrecord.Identificator = MemoryStructure.ResultIdentificator.ZLPERCD_NOISE;
                 switch (data.noise)
                 {
-                    case Noise.NO:
+                    case Noise.DETECTED:
                         Resultrecord.Value = $"YES";
                         break;
                     default:
@@ -984,7 +984,7 @@ namespace NorveLor.Meters
             Resultrecord.Identificator = MemoryStructure.ResultIdentificator.RCONT_NOISE;
             switch (data.noise)
             {
-                case Noise.NO:
+                case Noise.DETECTED:
                     Resultrecord.Value = $"YES";
                     break;
                 default:

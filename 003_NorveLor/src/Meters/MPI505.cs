@@ -1,6 +1,5 @@
 using _CFEA = NorveLor.CommunicationHandlers.FetcherEventArgs;
 using NorveLor.CommunicationHandlers.MessageHandlers;
-using NorveLor.Meters.MeterSearch;
 using NorveLor.Meters.Exceptions;
 using NorveLor.Structures.Base;
 using NorveLor.Structures;

@@ -4,7 +4,7 @@ using NorveLor.Meters.MPI.MPI505.RISO;
 using NorveLor.Meters.MPI.MPI505.RCD;
 using NorveLor.Meters.MPI.MPI505.RCONT;
 using NorveLor.Structures.Base;
-using NorveLor.Structures.Base.MemoryStructure;
+using static NorveLor.Structures.Base.MemoryStructure;
 using System.Collections.Generic;
 using System.Text;
 using System.Linq;
@@ -673,7 +673,7 @@ namespace NorveLor.Meters
             // Any UL value other than 12.5 V or 25 V is reported as "50 V".
             switch (dane.ulvoltage)
             {
-                case ULVoltage.UL12e5V: result.Value = "12,5 V"; break;
+                case ULVoltage.UL12_5: result.Value = "12,5 V"; break;
                 case ULVoltage.UL25V: result.Value = "25 V"; break;
                 default: result.Value = "50 V"; break;
             }

@@ -264,7 +264,7 @@ namespace NorveLor.Meters
         /// Only a 7-byte reply is taken as a type mask. Other lengths leave the handler attached
         /// and wait for another frame.
         /// </summary>
-        private void ReceivedMesType(object sender, FetcherEventArgs.FetcherDataReceivedEventArgs e)
+        private void ReceivedMesType(object sender, FetcherDataReceivedEventArgs e)
         {
             if (e.Data.Length == 7)
             {
@@ -399,7 +399,7 @@ namespace NorveLor.Meters
         /// Reply fragments are gathered until exactly 18 bytes have arrived. That full frame is the
         /// data for one measurement type of the current cell.
         /// </summary>
-        private void ReceivedData(object sender, FetcherEventArgs.FetcherDataReceivedEventArgs e)
+        private void ReceivedData(object sender, FetcherDataReceivedEventArgs e)
         {
             DataTemp.AddRange(e.Data);
             if (DataTemp.Count == 18)
@@ -489,7 +489,7 @@ namespace NorveLor.Meters
         /// The status reply chooses the block layout. Status 0 has one sample per block. Status 1
         /// and 2 have four samples per block. Status 3 means the logger is empty.
         /// </summary>
-        private void ReceivedStatusLogger(object sender, FetcherEventArgs.FetcherDataReceivedEventArgs e)
+        private void ReceivedStatusLogger(object sender, FetcherDataReceivedEventArgs e)
         {
             SearchObject.DataManager.DataFrameReceived -= ReceivedStatusLogger;
             MPI510Parser parser = new MPI510Parser();
@@ -603,7 +603,7 @@ namespace NorveLor.Meters
         /// Each reply is one block. ReadFrom moves forward by the samples consumed, and the next
         /// block is requested.
         /// </summary>
-        private void ReceivedDataLogger(object sender, FetcherEventArgs.FetcherDataReceivedEventArgs e)
+        private void ReceivedDataLogger(object sender, FetcherDataReceivedEventArgs e)
         {
             Program_Log.LogError("Read Logger: Block "+ start_logger_block.ToString());
             Program_Log.LogError(e.Data, "");
@@ -690,7 +690,7 @@ namespace NorveLor.Meters
             SearchObject.DataManager.Send(outgoingFrame);
         }
 
-        private void ReceivedConfigLogger(object sender, FetcherEventArgs.FetcherDataReceivedEventArgs e)
+        private void ReceivedConfigLogger(object sender, FetcherDataReceivedEventArgs e)
         {
             Program_Log.LogError(e.Data, "");
             // The sample count is read as Data[6] high byte and Data[7] low byte. The two bytes
@@ -740,7 +740,7 @@ namespace NorveLor.Meters
             }
 
         }
-        private void ReceivedConfigBanks(object sender, FetcherEventArgs.FetcherDataReceivedEventArgs e)
+        private void ReceivedConfigBanks(object sender, FetcherDataReceivedEventArgs e)
         {
             Program_Log.LogError(e.Data, "");
 
@@ -750,7 +750,7 @@ namespace NorveLor.Meters
             bank = bank + 1;
             ReadConfig();
         }
-        private void OnCommunicationErrorOccured(object sender, FetcherEventArgs.FetcherCommunicationErrorEventArgs e)
+        private void OnCommunicationErrorOccured(object sender, FetcherCommunicationErrorEventArgs e)
         {
             RaiseCommunicationError(OperationErrorEventArgs.OperationErrorType.ConnectionLost);
         }

@@ -3,9 +3,6 @@ using System.Text;
 using System.Threading;
 using NorveLor.CommunicationHandlers;
 using NorveLor.CommunicationHandlers.MessageHandlers;
-using NorveLor.CommunicationHandlers.NetworkHandlers;
-using NorveLor.MeterParsers;
-using NorveLor.Parsers;
 
 namespace NorveLor.Meters
 {

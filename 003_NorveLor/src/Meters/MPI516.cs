@@ -2,9 +2,6 @@ using System;
 using System.Text;
 using System.Threading;
 using NorveLor.CommunicationHandlers.MessageHandlers;
-using NorveLor.CommunicationHandlers.NetworkHandlers;
-using NorveLor.MeterModels;
-using NorveLor.MeterParsers;
 using SocketXmlServices;
 
 namespace NorveLor.Meters

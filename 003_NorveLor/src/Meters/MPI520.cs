@@ -2,7 +2,6 @@ using NorveLor.CommunicationHandlers.FetcherEventArgs;
 using NorveLor.CommunicationHandlers;
 using NorveLor.CommunicationHandlers.MessageHandlers;
 using NorveLor.CommunicationHandlers.OR1;
-using NorveLor.Helpers;
 using NorveLor.Meters;
 using NorveLor.Meters.Exceptions;
 using NorveLor.Structures;

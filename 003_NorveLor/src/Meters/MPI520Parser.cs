@@ -4,7 +4,7 @@ using System.Globalization;
 using NorveLor.Meters.MPI.MPI520;
 using NorveLor.Meters.MPI.MPI520.Z;
 using NorveLor.Structures.Base;
-using NorveLor.Structures.Base.MemoryStructure;
+using static NorveLor.Structures.Base.MemoryStructure;
 using RCD = NorveLor.Meters.MPI.MPI520.RCD;
 using RCONT = NorveLor.Meters.MPI.MPI520.RCONT;
 using RE = NorveLor.Meters.MPI.MPI520.RE;

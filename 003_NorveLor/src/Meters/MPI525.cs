@@ -4,13 +4,10 @@ using System.Linq;
 using System.Text;
 using System.Threading;
 using NorveLor.CommunicationHandlers;
-using NorveLor.CommunicationHandlers.FTPClient;
 using NorveLor.CommunicationHandlers.MessageHandlers;
 using NorveLor.CommunicationHandlers.OR1;
-using NorveLor.Filemanagers;
 using NorveLor.Structures;
 using NorveLor.Structures.Base;
-using NorveLor.Structures.Builders;
 using NorveLor.Meters.Exceptions;
 using System.Net.NetworkInformation;
 

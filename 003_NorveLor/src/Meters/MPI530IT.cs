@@ -2,9 +2,6 @@ using System;
 using System.Text;
 using NorveLor.CommunicationHandlers;
 using NorveLor.CommunicationHandlers.MessageHandlers;
-using NorveLor.CommunicationHandlers.NetworkHandlers;
-using NorveLor.MeterParsers;
-using NorveLor.Parsers;
 
 namespace NorveLor.Meters
 {

@@ -28,7 +28,8 @@ namespace NorveLor.Meters.MPI.MPI502
         {
             GENERAL_PURPOSE,
             SHORT_DELAY,
-            SELECTIVE
+            SELECTIVE,
+            NONE
         };
         
         internal enum ULVoltage

@@ -1,4 +1,3 @@
-using NorveLor.MeasurementTypes;
 namespace NorveLor.Meters.MPI.MPI510
 {
     /// <summary>
