@@ -12,10 +12,10 @@ using NorveLor.CommunicationHandlers.Sockets;
 namespace NorveLor.Meters
 {
     /// <summary>
-    /// Uses the Elvalix behaviour; the two reset events are created unset, so waiting on them
+    /// Uses the Esonel behaviour; the two reset events are created unset, so waiting on them
     /// blocks until they are signalled.
     /// </summary>
-    internal class PVM1530 : Elvalix
+    internal class PVM1530 : Esonel
     {
         public PVM1530()
         {
