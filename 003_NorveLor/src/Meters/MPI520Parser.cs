@@ -857,7 +857,7 @@ namespace NorveLor.Meters
 
             // Only V25 gives 25 V. Every other setting is reported as 50 V. The value goes through
             // the noise voltage ranges only to get consistent unit text.
-            float MeasVoltage = (data.voltage == RE.Voltage.V25) ? 25 : 50;
+            float MeasVoltage = (data.voltage == RE.VOLTAGE.U25V) ? 25 : 50;
             tmp = new Result();
             dataFormatted = Format(Ranges.MPI520NoiseVoltage, MeasVoltage);
             tmp.Identificator = ResultIdentificator.RE_UP;
@@ -1413,7 +1413,7 @@ namespace NorveLor.Meters
             string RCD_TYPE;
             // GENERAL is shown as "[ ]", SHORT_DELAY as "[G]", and every other type falls to
             // "[S]".
-            if (data.rcdtype == RCDType.GENERAL)
+            if (data.rcdtype == RCDType.GENERAL_PURPOSE)
             {
                 RCD_TYPE = "[ ]";
             }
@@ -1440,7 +1440,7 @@ namespace NorveLor.Meters
             #region RCD UL
             tmp = new Result();
             tmp.Identificator = ResultIdentificator.RCD_UL;
-            if (data.ulvoltage == ULVoltage.UL12_5V)
+            if (data.ulvoltage == ULVoltage.UL12_5)
             {
                 // This label uses a decimal comma, unlike the numeric values formatted with '.'.
                 tmp.Value = "12,5 V";
