@@ -437,7 +437,7 @@ namespace NorveLor.Meters
 
             DateTime dt = new DateTime(1970, 1, 1, 0, 0, 0);
             // A snapshot is stamped with its start time only.
-            int DateMode = _data.DateStart;
+            uint DateMode = _data.DateStart;
 
             dt = dt.AddSeconds(Convert.ToDouble(DateMode));
 
@@ -1241,9 +1241,9 @@ namespace NorveLor.Meters
             
             _inner_result = new Result();
             _inner_result.Identificator = MemoryStructure.ResultIdentificator.RCD_AUTORESULT;
-            // With mode OFF no automatic assessment exists, so "NOAUTO" is shown instead of a
+            // In manual mode no automatic assessment exists, so "NOAUTO" is shown instead of a
             // verdict.
-            if (data.mode != Mode.OFF)
+            if (data.mode != Mode.Manual)
             {
                 switch (data.ocena)
                 {
@@ -1294,7 +1294,7 @@ namespace NorveLor.Meters
                 case RCD_TYPE.SELECTIVE:
                     _inner_result.Value = "[S]";
                     break;
-                case RCD_TYPE.GENERAL_SHORT_TIME_DELAY:
+                case RCD_TYPE.SHORT_DELAY:
                     _inner_result.Value = "[G]";
                     break;
                 default:

@@ -83,6 +83,7 @@ namespace NorveLor.Meters.MPI.MPI530
         GENERAL,
         SHORT_DELAY,
         SELECTIVE,
+        NOT_TEST,
     }
 
     internal enum UL
