@@ -607,7 +607,7 @@ namespace NorveLor.Meters
 
                     Thread.Sleep(20);
                     InvokeOperationProgress(this, new OperationProgressEventArgs(0));
-                    this._currentReadingConfig = new BanksAndCellsConfig(MeterModel.MRU200);
+                    this._currentReadingConfig = new BanksAndCellsConfig(MeterModel.MPI525);
                     int invalidPinCount = 0;
                     bool finished = false;
                     // Pairing is retried every 200 ms for up to 80 seconds. Locked or InvalidPin

@@ -11,6 +11,7 @@ namespace NorveLor.Meters.MPI.MPI525
         GENERAL_PURPOSE,       //Ogólnego przeznaczenia
         SHORT_DELAY,           //Zwłoczny krótkotrwale
         SELECTIVE,             //Selektywny
+        ION_UNSEL,
     }
 
     /// <summary>
@@ -25,6 +26,8 @@ namespace NorveLor.Meters.MPI.MPI525
         ISO2500_4Cable,
         ISO2500_5Cable,
         Wire_2wire,
+        Wire_4wire,
+        ISO2500_2Cable,
     }
 
     internal enum ULVoltage
