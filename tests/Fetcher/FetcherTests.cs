@@ -20,11 +20,11 @@ namespace Tests.Fetcher
             return file;
         }
 
-        internal static List<Meter> Search(MeterFetcher fetcher)
+        internal static List<Meter> Search(MeterFetcher fetcher, List<Meter.MeterModel> models = null)
         {
             ManualResetEvent finished = new ManualResetEvent(false);
             fetcher.MeterSearchFinished += (s, e) => finished.Set();
-            fetcher.SearchMeters(fetcher.ListOfMeterModels());
+            fetcher.SearchMeters(models ?? fetcher.ListOfMeterModels());
             Assert.True(finished.WaitOne(20000), "the search did not finish");
             return fetcher.AvailableMeters.ToList();
         }
