@@ -3,8 +3,9 @@
 // - it answers the library's UDP BROADCAST frame with a BROADCASTRESPONSE carrying the meter name,
 //   software version and serial number given on its command line;
 // - it serves TCP as the library's code for the model expects it:
-//   PAT815 group (PAT815, PAT820, METROiPAT): PATDataBuilder XML frames (VERIFY, DATABASEINFO, FILEREQUEST,
-//     FILEINFO, FILE, FILEDELETE), serving and storing the files of a folder that stands for the meter's disc;
+//   PAT815 group (PAT815, PAT820, METROiPAT, and PAT95/96 on the same protocol): PATDataBuilder XML frames
+//     (VERIFY, DATABASEINFO, FILEREQUEST, FILEINFO, FILE, FILEDELETE), serving and storing the files of a
+//     folder that stands for the meter's disc (client databases in Clients\, *.proc files in Autotests\);
 //   MZC310S: its binary bank/cell memory (last cell of a bank, one 34-byte record per cell), with the records
 //     built from a text data file (one line per cell: bank cell 2P|4P 230|220 Un Uz F Ik Zs Rs Xs).
 // Ports come from the library's own catalogue (Meters.xml) unless given; frames are built with the library's
@@ -31,7 +32,7 @@ class LanMeter
 	{
 		if (args.Length < 5)
 		{
-			Console.Error.WriteLine("usage: LanMeter.exe <PAT815|PAT820|METROiPAT|MZC310S> <meter name> <software version> <serial number> <folder (PAT) | data file (MZC310S)> [pin] [udpPort tcpPort]");
+			Console.Error.WriteLine("usage: LanMeter.exe <catalogue model: MZC310S or one of the PAT815 group> <meter name> <software version> <serial number> <data file (MZC310S) | folder (PAT815 group)> [pin] [udpPort tcpPort]");
 			return 2;
 		}
 		_model = args[0]; _meterName = args[1]; _version = args[2]; _serial = args[3]; _data = args[4];
