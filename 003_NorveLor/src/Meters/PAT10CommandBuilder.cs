@@ -6,7 +6,8 @@ namespace NorveLor.Meters
     /// <summary>
     /// Requests of the PAT-10 family (PAT10, EasiPAT10, EasiPAT2, PAT2E): one command byte and its
     /// parameters through Crc.Add; the second DataFrame argument is the reply length, CRC included.
-    /// Upper-case letters read, lower-case ones write, as on the PAT-805/806.
+    /// The settings pages are read with the upper-case letters of the commands that write them
+    /// ('t' test pages, 'u' meter settings), as the PAT-805/806 read with 'H' what 'h' writes.
     /// </summary>
     class PAT10CommandBuilder
     {
@@ -16,11 +17,12 @@ namespace NorveLor.Meters
         }
 
         /// <summary>
-        /// Serial number: the first four ASCII characters of the reply.
+        /// Serial number: the page the PAT-805 reads its serial number from; PAT10 keeps the
+        /// first four ASCII characters of the reply.
         /// </summary>
         public DataFrame getSerial1()
         {
-            return new DataFrame(Crc.Add(new byte[] { (byte)'N' }), 6);
+            return new DataFrame(Crc.Add(new byte[] { (byte)'R', 0x03, 0x00 }), 258);
         }
 
         public DataFrame LastCellInBank(int bank)
