@@ -37,6 +37,8 @@ namespace NorveLor.DataProviders
 
         /// <summary>
         /// Raised each time a link has been searched; AvailableMeters then holds what was found so far.
+        /// Like MeterSearchFinished, it comes on a search thread (or, for AbortSearch and a search with
+        /// no link to search, on the caller's).
         /// </summary>
         public event EventHandler SearchUpdated;
 
