@@ -4,13 +4,10 @@ using System.Linq;
 using System.Text;
 using System.Threading;
 using NorveLor.CommunicationHandlers;
-using NorveLor.CommunicationHandlers.FTPClient;
 using NorveLor.CommunicationHandlers.MessageHandlers;
 using NorveLor.CommunicationHandlers.OR1;
-using NorveLor.Filemanagers;
 using NorveLor.Structures;
 using NorveLor.Structures.Base;
-using NorveLor.Structures.Builders;
 using NorveLor.Meters.Exceptions;
 using System.Net.NetworkInformation;
 
@@ -610,7 +607,7 @@ namespace NorveLor.Meters
 
                     Thread.Sleep(20);
                     InvokeOperationProgress(this, new OperationProgressEventArgs(0));
-                    this._currentReadingConfig = new BanksAndCellsConfig(MeterModel.MRU200);
+                    this._currentReadingConfig = new BanksAndCellsConfig(MeterModel.MPI525);
                     int invalidPinCount = 0;
                     bool finished = false;
                     // Pairing is retried every 200 ms for up to 80 seconds. Locked or InvalidPin
