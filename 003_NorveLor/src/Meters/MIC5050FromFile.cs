@@ -607,7 +607,7 @@ namespace NorveLor.Meters
             return -1;
         }
 
-        private List<ResultSet> GetData(Node node)
+        protected virtual List<ResultSet> GetData(Node node)
         {
             List<ResultSet> resultSet = new List<ResultSet>();
             MIC5050Parser parser = new MIC5050Parser();

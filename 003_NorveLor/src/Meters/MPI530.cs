@@ -1,0 +1,151 @@
+using System;
+using System.Collections.Generic;
+using System.Threading;
+using NorveLor.CommunicationHandlers.SDS;
+using NorveLor.Meters.Exceptions;
+using NorveLor.Meters.MPI.MPI530;
+using NorveLor.Structures;
+using NorveLor.Structures.Base;
+
+namespace NorveLor.Meters
+{
+    /// <summary>
+    /// MPI-530 (and MPI-530-IT built on it) keeps its memory on the SDS disc pair that the version
+    /// reply names as Disc "AB": the customer/object tree and the measurement pages on disc B, the
+    /// settings files on disc A. The tree is read from the two disc images (DiscA, DiscB) and each
+    /// measurement page goes through MPI530Parser; the object and point descriptions are read and
+    /// sent through SettingsMPI530.
+    /// </summary>
+    class MPI530 : Meter
+    {
+        /// <summary>
+        /// The disc image files of discs A and B that the structures are read from.
+        /// </summary>
+        internal string DiscA;
+        internal string DiscB;
+
+        private const string SettingsDisc = "A:/";
+
+        public MPI530() : base()
+        {
+            _model = MeterModel.MPI530;
+        }
+
+        /// <summary>
+        /// Neither memory has a layout to ask the meter for, so the config is handed back at once.
+        /// </summary>
+        public override void RetrieveStructureConfig(MemoryStructure.MemoryType structureType)
+        {
+            switch (structureType)
+            {
+                case MemoryStructure.MemoryType.TREE:
+                    InvokeConfigRetrievingFinished(this, new ConfigRetrievedEventArgs(new TreeConfig(_model)));
+                    break;
+                case MemoryStructure.MemoryType.Settings:
+                    InvokeConfigRetrievingFinished(this, new ConfigRetrievedEventArgs(new SettingsConfig(_model)));
+                    break;
+                default:
+                    throw new OperationIsNotSupportedException();
+            }
+        }
+
+        /// <summary>
+        /// Reads on a thread of its own. A disc that does not mount or a tree that cannot be
+        /// rebuilt ends with a TreeError; settings that cannot be read come back empty.
+        /// </summary>
+        public override void ReadStructure(StructureConfig config)
+        {
+            if (_isOperationInProgress)
+                return;
+            if (config.MemoryType == MemoryStructure.MemoryType.Settings)
+            {
+                SettingsStructure settings = new SettingsStructure((SettingsConfig)config);
+                SDSver2.MountImage(DiscA, 'A');
+                settings.Structure.Add(new SettingsMPI530(_basicInformation.SoftwareVersion, SettingsDisc, new SDSver2File()).Settings);
+                SDSver2.CloseDisc();
+                InvokeStructureReadingFinished(this, new StructureReadEventArgs(settings));
+                return;
+            }
+            if (config.MemoryType != MemoryStructure.MemoryType.TREE)
+                throw new OperationIsNotSupportedException();
+
+            _isOperationInProgress = true;
+            Program_Log.LogError("Meter model:  " + _model.ToString());
+            MPI530FromFile reader = new MPI530FromFile(DiscA, DiscB, _model);
+            reader.StructFromFile += OnStructFromFile;
+            Thread readThread = new Thread(() =>
+            {
+                try
+                {
+                    reader.Read();
+                }
+                catch (Exception ex)
+                {
+                    Program_Log.LogError("Read Data: " + ex.Message);
+                }
+                if (_isOperationInProgress)
+                {
+                    _isOperationInProgress = false;
+                    InvokeOperationError(this, new OperationErrorEventArgs(OperationErrorEventArgs.OperationErrorType.TreeError));
+                }
+            });
+            readThread.IsBackground = true;
+            readThread.Start();
+        }
+
+        private void OnStructFromFile(StructureReadEventArgs structure)
+        {
+            _isOperationInProgress = false;
+            InvokeStructureReadingFinished(this, structure);
+        }
+
+        /// <summary>
+        /// Writes the object and point descriptions of the settings structure back to disc A.
+        /// </summary>
+        public override void SendStructure(MemoryStructure structure)
+        {
+            if (structure.StructureType != MemoryStructure.MemoryType.Settings)
+                throw new OperationIsNotSupportedException();
+            List<Dictionary<string, ResultSet>> settings = ((SettingsStructure)structure).Structure;
+            SDSver2.MountImage(DiscA, 'A');
+            bool sent = settings.Count != 0 && new SettingsMPI530(_basicInformation.SoftwareVersion, SettingsDisc, new SDSver2File(), settings[0]).isSendSettings;
+            SDSver2.CloseDisc();
+            if (sent)
+                InvokeSendingStructureFinished(this, EventArgs.Empty);
+            else
+                InvokeOperationError(this, new OperationErrorEventArgs(OperationErrorEventArgs.OperationErrorType.TransferError));
+        }
+    }
+
+    /// <summary>
+    /// The MPI-530 disc has the tree layout that MIC5050FromFile reads; a stored entry is one page
+    /// holding one or two measurements (its halves), parsed by MPI530Parser.
+    /// </summary>
+    class MPI530FromFile : MIC5050FromFile
+    {
+        private readonly string _discB;
+        private readonly Meter.MeterModel _model;
+        private readonly SDSRaw _raw = new SDSRaw();
+
+        public MPI530FromFile(string discA, string discB, Meter.MeterModel model)
+            : base(discA, discB, model)
+        {
+            _discB = discB;
+            _model = model;
+        }
+
+        protected override List<ResultSet> GetData(Node node)
+        {
+            List<ResultSet> resultSet = new List<ResultSet>();
+            MPI530Parser parser = new MPI530Parser();
+            foreach (Enrty entry in node.MeasEntry)
+            {
+                SDS.MountImage(_discB);
+                byte[] page = _raw.ReadPage("A:/", entry.Page);
+                SDS.CloseDisc();
+                parser.ParseData(page, resultSet, entry.FirstHalf, entry.SecondHalf, _model);
+            }
+            return resultSet;
+        }
+    }
+}
