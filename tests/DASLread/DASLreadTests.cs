@@ -7,8 +7,6 @@ using PROGRES = DASLread.DASLreadClass.DASLreadPROGRES;
 
 namespace Tests.DASLread
 {
-    // A search also scans the BLE stand-in radio, whose devices the BLE tests set: not at the same time.
-    [Collection("BLE radio")]
     public class DASLreadTests
     {
         static int Download(string dataFile)

@@ -8,8 +8,6 @@ using MeterFetcher = NorveLor.DataProviders.Fetcher;
 
 namespace Tests.Fetcher
 {
-    // A search also scans the BLE stand-in radio, whose devices the BLE tests set: not at the same time.
-    [Collection("BLE radio")]
     public class FetcherTests
     {
         /// <summary>A MZC-310S data file for the LanMeter stand-in: bank cell function nominal Un Uz F Ik Zs Rs Xs.</summary>
