@@ -17,7 +17,6 @@ namespace Tests.PAT
     /// broadcast, then the file list (DATABASEINFO), a download (FILEREQUEST) and an upload
     /// (FILEINFO, FILE) over PATDataBuilder frames.
     /// </summary>
-    [Collection("BLE radio")]
     public class Pat815LanTests
     {
         [Fact]
