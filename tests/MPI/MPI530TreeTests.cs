@@ -16,7 +16,8 @@ namespace Tests.MPI
     /// <summary>
     /// The tree memory of the MPI-530: found through its version frame, its tree and one stored
     /// page (two measurements, one per half) read from disc images. The mounted image is shared
-    /// by the process, hence the collection of the SDS tests.
+    /// by the process, hence the collection of the SDS tests. Then the settings memory: object
+    /// and point descriptions sent to disc A and read back.
     /// </summary>
     [Collection("SDS disc")]
     public class MPI530TreeTests : IDisposable
@@ -133,6 +134,32 @@ namespace Tests.MPI
             Assert.Equal("25.0 MΩ", insulation[ResultIdentificator.RISO_RISO]);
             Assert.Equal("GOOD", insulation[ResultIdentificator.RISO_VERDICT]);
             Assert.Equal("NO", insulation[ResultIdentificator.RISO_NOISE]);
+        }
+
+        [Fact]
+        public void Mpi530SettingsSentAreReadBackFromDiscA()
+        {
+            MPI530 meter = new MPI530();
+            meter.DiscA = Path.Combine(_dir, "a.img");
+            new SDSImage(4096, 2048).Save(meter.DiscA);
+
+            ConfigRetrievedEventArgs config = MeterRun.Until<ConfigRetrievedEventArgs>(meter, h => meter.ConfigRetrievingFinished += h, h => meter.ConfigRetrievingFinished -= h,
+                () => meter.RetrieveStructureConfig(MemoryType.Settings));
+            SettingsStructure sent = new SettingsStructure((SettingsConfig)config.Config);
+            ResultSet objects = new ResultSet();
+            objects.Results.Add(new Result { Value = "Kitchen" });
+            objects.Results.Add(new Result { Value = "A name longer than thirty-three characters" });
+            ResultSet points = new ResultSet();
+            points.Results.Add(new Result { Value = "Socket 3" });
+            sent.Structure.Add(new System.Collections.Generic.Dictionary<string, ResultSet> { { "OBJECT", objects }, { "POINT", points } });
+            MeterRun.Until(meter, h => meter.SendingStructureFinished += h, h => meter.SendingStructureFinished -= h, () => meter.SendStructure(sent));
+
+            StructureReadEventArgs read = MeterRun.Until<StructureReadEventArgs>(meter, h => meter.StructureReadingFinished += h, h => meter.StructureReadingFinished -= h,
+                () => meter.ReadStructure(config.Config));
+            var settings = Assert.Single(((SettingsStructure)read.Structure).Structure);
+            Assert.Equal(new[] { "Kitchen", "A name longer than thirty-three ch".Substring(0, 33) }, settings["OBJECT"].Results.Select(r => r.Value));
+            Assert.All(settings["OBJECT"].Results, r => Assert.Equal(ResultIdentificator.FILE, r.Identificator));
+            Assert.Equal("Socket 3", Assert.Single(settings["POINT"].Results).Value);
         }
     }
 }
