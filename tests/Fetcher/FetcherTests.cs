@@ -8,6 +8,8 @@ using MeterFetcher = NorveLor.DataProviders.Fetcher;
 
 namespace Tests.Fetcher
 {
+    // A search also scans the BLE stand-in radio, whose devices the BLE tests set: not at the same time.
+    [Collection("BLE radio")]
     public class FetcherTests
     {
         /// <summary>A MZC-310S data file for the LanMeter stand-in: bank cell function nominal Un Uz F Ik Zs Rs Xs.</summary>
@@ -18,11 +20,11 @@ namespace Tests.Fetcher
             return file;
         }
 
-        static List<Meter> Search(MeterFetcher fetcher)
+        internal static List<Meter> Search(MeterFetcher fetcher, List<Meter.MeterModel> models = null)
         {
             ManualResetEvent finished = new ManualResetEvent(false);
             fetcher.MeterSearchFinished += (s, e) => finished.Set();
-            fetcher.SearchMeters(fetcher.ListOfMeterModels());
+            fetcher.SearchMeters(models ?? fetcher.ListOfMeterModels());
             Assert.True(finished.WaitOne(20000), "the search did not finish");
             return fetcher.AvailableMeters.ToList();
         }
