@@ -17,7 +17,7 @@ namespace Tests.MRU
     /// </summary>
     public class Pvm1020Tests
     {
-        internal class BluetoothLink : SearchObject
+        private class BluetoothLink : SearchObject
         {
             private readonly FakeLink _link;
             public BluetoothLink(FakeLink link) { _link = link; }

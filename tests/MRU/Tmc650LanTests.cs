@@ -35,7 +35,7 @@ namespace Tests.MRU
         private const string ClientFile = "<client name=\"Hall 2\"/>";
 
         /// <summary>A frame as XmlBuilder lays it out, with child elements of its own.</summary>
-        internal static byte[] Frame(string command, Action<XmlDocument, XmlElement> children)
+        private static byte[] Frame(string command, Action<XmlDocument, XmlElement> children)
         {
             XmlDocument document = new XmlDocument();
             XmlElement root = (XmlElement)document.AppendChild(document.CreateElement("XmlFrame"));
@@ -47,7 +47,7 @@ namespace Tests.MRU
             return Encoding.UTF8.GetBytes(document.InnerXml);
         }
 
-        internal static XmlElement Add(XmlDocument document, XmlNode parent, string name, params string[] attributes)
+        private static XmlElement Add(XmlDocument document, XmlNode parent, string name, params string[] attributes)
         {
             XmlElement node = (XmlElement)parent.AppendChild(document.CreateElement(name));
             for (int i = 0; i < attributes.Length; i += 2)
