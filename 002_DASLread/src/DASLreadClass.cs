@@ -270,9 +270,9 @@ namespace DASLread
             }
             // download first device
             _selectedMeter = this._availableMeters[0];
-            // The first memory type the meter lists is requested; OnStructureReadingFinished
-            // writes tree, banks-and-cells and cells memories.
-            DoDownload(_selectedMeter.SupportedStructures[0]);
+            // The Tree layout is always requested here. The other cases in
+            // OnStructureReadingFinished run only if the fetcher returns another structure type.
+            DoDownload(MemoryStructure.MemoryType.TREE);
         }
 
         /// <summary>

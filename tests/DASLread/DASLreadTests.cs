@@ -1,3 +1,4 @@
+using System;
 using System.IO;
 using System.Threading;
 using DASLread;
@@ -7,6 +8,8 @@ using PROGRES = DASLread.DASLreadClass.DASLreadPROGRES;
 
 namespace Tests.DASLread
 {
+    // The search also scans the BLE stand-in radio, whose devices are named in the process environment.
+    [Collection("BLE radio")]
     public class DASLreadTests
     {
         static int Download(string dataFile)
@@ -28,27 +31,45 @@ namespace Tests.DASLread
         }
 
         [Fact]
-        public void DownloadsTheFirstMetersMemoryIntoTheDataFile()
+        public void DownloadsTheFirstMetersTreeIntoTheDataFile()
         {
             NorveLor.DataProviders.Fetcher.ParentControl = null;
             string dataFile = Path.GetTempFileName();
             File.Delete(dataFile);
-            using (ClosedNetwork network = new ClosedNetwork("MZC310S", "MZC-310S", "1.05", "B7654", FetcherTests.MzcData(
-                "1 1 2P 230 230 229.5 50.0 512 0.45 0.41 0.18",
-                "2 1 2P 230 228 227.9 49.9 1020 0.22 0.20 0.09")))
-                network.Run(() => Assert.Equal((int)PROGRES.PROGRES_DATA_OK, Download(dataFile)));
+            string deviceFile = Path.Combine(Path.GetTempPath(), "bt120-" + Guid.NewGuid().ToString("N") + ".txt");
+            File.WriteAllLines(deviceFile, new[]
+            {
+                "address 00:1A:7D:DA:72:04",
+                "idn Telbetor,BT-120,BT00077,1.07,B,2025",
+                "string 1,Bank B",
+                "meter-ohm 1,M1,0.733,12.6,21.0,2025-03-04 09:00",
+                "string-va 1 1,S1,DC,25.1,0.2,2025-03-04 09:01",
+                "round 1 1,R1,x,0.702,x,2025-03-04 09:02",
+            });
+            Environment.SetEnvironmentVariable("NORVELOR_BLE_DEVICES", deviceFile);
+            try
+            {
+                using (ClosedNetwork network = new ClosedNetwork())
+                    network.Run(() => Assert.Equal((int)PROGRES.PROGRES_DATA_OK, Download(dataFile)));
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("NORVELOR_BLE_DEVICES", null);
+                File.Delete(deviceFile);
+            }
 
             string[] lines = File.ReadAllLines(dataFile);
             Assert.Equal("header line", lines[0]);
-            Assert.Contains("\tBank: 2", lines);
-            Assert.Contains("\t\t\tMeas: ID=<ZS_2P_Z> Name=<ZS 2P Z> Value=<0.45 Ω> ", lines);
-            Assert.Contains("\t\t\tMeas: ID=<ZS_2P_IK> Name=<ZS 2P short-circuit current> Value=<1020 A> ", lines);
+            Assert.Contains("\t\t\tMeas: ID=<IMPEDANCE_IMPEDANCE> Name=<IMPEDANCE IMPEDANCE> Value=<0.733> ", lines);
+            Assert.Contains("\t\t\tMeas: ID=<VA_MAINVALUE> Name=<VA MAINVALUE> Value=<25.1> ", lines);
+            Assert.Contains("\t\t\tMeas: ID=<IMPEDANCE_IMPEDANCE> Name=<IMPEDANCE IMPEDANCE> Value=<0.702> ", lines);
         }
 
         [Fact]
         public void WithNoMeterEndsInNoMeter()
         {
             NorveLor.DataProviders.Fetcher.ParentControl = null;
+            Environment.SetEnvironmentVariable("NORVELOR_BLE_DEVICES", null);
             string dataFile = Path.GetTempFileName();
             File.Delete(dataFile);
             using (ClosedNetwork network = new ClosedNetwork())
