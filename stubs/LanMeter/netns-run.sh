@@ -11,7 +11,7 @@
 #   LANMETER_NETNS sets the namespace names (<name>h for the command, <name>m for the meter);
 #   "ready" is printed once the stand-in listens, before the command starts.
 #   LANMETER_EXE is the stand-in (default: its build output); LANMETER_LOG, if set, receives its log.
-# example: netns-run.sh MZC310S MZC-310S 1.05 B7654 cells.txt -- mono DASLreadExample.exe
+# example: netns-run.sh MZC310S MZC-310S 1.05 B7654 cells.txt -- mono NorveLorExample.exe
 set -e
 here=$(cd "$(dirname "$0")" && pwd)
 exe="${LANMETER_EXE:-$here/bin/Debug/net48/LanMeter.exe}"
