@@ -189,7 +189,7 @@ internal static class Logger
             TextWriter streamWriter = new StreamWriter(pathToErrorLog, true);
             streamWriter.WriteLine(DateTime.Now.ToString() + ": " + text);
             streamWriter.Close();
-            NorveLor.hDane.ApplicationDataAndAccesInSystem.SetFileAttributes(pathToErrorLog);
+            ApplicationDataAndAccesInSystem.SetFileAttributes(pathToErrorLog);
          }
          catch (Exception ex)
          {
@@ -225,7 +225,7 @@ internal static class Logger
             binaryWriter.Close();
             fs.Close();
             fs.Dispose();
-            NorveLor.hDane.ApplicationDataAndAccesInSystem.SetFileAttributes(pathToErrorLog);
+            ApplicationDataAndAccesInSystem.SetFileAttributes(pathToErrorLog);
          }
          catch (Exception ex)
          {

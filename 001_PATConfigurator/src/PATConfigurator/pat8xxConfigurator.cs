@@ -117,7 +117,7 @@ namespace PATConfigurator
                             FilesStructure Fs = new FilesStructure();
                             Fs.FileInformation = new FileParameters();
                             Fs.FileInformation.Path = currentFile;
-                            Fs.FileInformation.Type = FileParameters.FileType.AutoProcedure;
+                            Fs.FileInformation.Type = FileParameters.FileType.DefaultAutotestsConfig;
 
                             controlAutoProceduresListViewer1.OpenAutoProcedure(Fs, false);
                         }
@@ -128,7 +128,7 @@ namespace PATConfigurator
                             FilesStructure Fs = new FilesStructure();
                             Fs.FileInformation = new FileParameters();
                             Fs.FileInformation.Path = currentFile;
-                            Fs.FileInformation.Type = FileParameters.FileType.UserProcedure;
+                            Fs.FileInformation.Type = FileParameters.FileType.UsersAutotestsConfig;
 
                             controlAutoProceduresListViewer1.OpenAutoProcedure(Fs, false);
                         }
@@ -144,8 +144,8 @@ namespace PATConfigurator
                             FilesStructure Fs = new FilesStructure();
                             Fs.FileInformation = new FileParameters();
                             Fs.FileInformation.Path = currentFile;
-                            Fs.FileInformation.Type = FileParameters.FileType.ConfigMeter;
-                            Fs.StructureType = MemoryStructure.MemoryType.core;
+                            Fs.FileInformation.Type = FileParameters.FileType.Settings;
+                            Fs.StructureType = MemoryStructure.MemoryType.Files;
 
                             meterSetingControl.OpenFile(Fs);
 
@@ -172,18 +172,18 @@ namespace PATConfigurator
                 for (int cst = 0; cst < _structures.Length; cst++)
                 {
                     FilesStructure Fs = _structures[cst];
-                    if (Fs.FileInformation.Type == FileParameters.FileType.AutoProcedure
-                      || Fs.FileInformation.Type == FileParameters.FileType.UserProcedure)
+                    if (Fs.FileInformation.Type == FileParameters.FileType.DefaultAutotestsConfig
+                      || Fs.FileInformation.Type == FileParameters.FileType.UsersAutotestsConfig)
                     {
                         controlAutoProceduresListViewer1.OpenAutoProcedure(Fs);
                     }
                     else
-                        if (Fs.FileInformation.Type == FileParameters.FileType.ConfigMeter)
+                        if (Fs.FileInformation.Type == FileParameters.FileType.Settings)
                         {
                             meterSetingControl.OpenFile(Fs);
                         }
                         else
-                            if (Fs.FileInformation.Type == FileParameters.FileType.BlueDign)
+                            if (Fs.FileInformation.Type == FileParameters.FileType.MeterConfiguration)
                             {
                                 developerMeterSettingControl.OpenFile(Fs);
                             }

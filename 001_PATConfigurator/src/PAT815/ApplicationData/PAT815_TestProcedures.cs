@@ -1,7 +1,6 @@
 namespace PAT815.ApplicationData
 {
 	#region bazaDanychClass definitions
-     using configuration;
 	using Pomocnicze;
 	using System;
 	using System.Collections.Generic;

@@ -147,7 +147,7 @@ namespace PATConfigurator.MeterSetting
                 _currentElement.Destinition = @"\Storage Card\mainInterface\meterConfiguration.sqlite";
                 _currentElement.FileInformation = new FileParameters();
                 _currentElement.FileInformation.Path = settingObiect.FileName;
-                _currentElement.FileInformation.Type = FileParameters.FileType.SQLite_meterConfiguration;
+                _currentElement.FileInformation.Type = FileParameters.FileType.MeterConfiguration;
                 _currentElement.Overwrite = true;
             }
             else

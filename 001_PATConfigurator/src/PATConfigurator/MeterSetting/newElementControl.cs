@@ -1,6 +1,5 @@
 using ComponentFactory.Krypton.Toolkit;
 using Pomocnicze;
-using PATConfigurator.Pomocnicze;
 using System;
 using System.Windows.Forms;
 

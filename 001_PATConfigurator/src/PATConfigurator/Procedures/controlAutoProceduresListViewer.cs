@@ -1,8 +1,6 @@
 using ComponentFactory.Krypton.Navigator;
 using ComponentFactory.Krypton.Toolkit;
 using NorveLor.Structures;
-using NorveLor.Structures.FileParameters;
-using pat8xxConfigurator;
 using PATConfigurator.Properties;
 using System;
 using System.Collections.Generic;
@@ -96,7 +94,7 @@ namespace PATConfigurator.Procedures
             for (int i = 0; i < kryptonNavigator1.Pages.Count; i++)
                 if (kryptonNavigator1.Pages[i].Controls[0] is controlProcedureBuilder)
                 {
-                    if (((controlProcedureBuilder)kryptonNavigator1.Pages[i].Controls[0]).CurrentElement.FileInformation.Type == FileParameters.FileType.autoProcedure)
+                    if (((controlProcedureBuilder)kryptonNavigator1.Pages[i].Controls[0]).CurrentElement.FileInformation.Type == FileParameters.FileType.DefaultAutotestsConfig)
                     {
                         // Auto procedures are returned only in service mode. Custom procedures are
                         // always returned.
@@ -115,7 +113,7 @@ namespace PATConfigurator.Procedures
         private string DecodeLanguage(FilesStructure currentElement)
         {
             string fileName = "";
-            if (currentElement.FileInformation.Type == FileParameters.FileType.autoProcedure)
+            if (currentElement.FileInformation.Type == FileParameters.FileType.DefaultAutotestsConfig)
             {
                 fileName = Path.GetFileNameWithoutExtension(currentElement.FileInformation.Path);
 
@@ -128,7 +126,7 @@ namespace PATConfigurator.Procedures
                 fileName = fileName.Replace(autoProcedureFileName + "_", null);
             }
             else
-                if (currentElement.FileInformation.Type == FileParameters.FileType.customProcedure)
+                if (currentElement.FileInformation.Type == FileParameters.FileType.UsersAutotestsConfig)
             {
                 fileName = Path.GetFileNameWithoutExtension(currentElement.FileInformation.Path);
                 if (fileName.ToLower() == customProcedureFileName.ToLower())
@@ -147,7 +145,7 @@ namespace PATConfigurator.Procedures
             for (int i = 0; i < kryptonNavigator1.Pages.Count; i++)
                 if (kryptonNavigator1.Pages[i].Controls[0] is controlProcedureBuilder)
                 {
-                    if (((controlProcedureBuilder)kryptonNavigator1.Pages[i].Controls[0]).CurrentElement.FileInformation.Type == FileParameters.FileType.autoProcedure)
+                    if (((controlProcedureBuilder)kryptonNavigator1.Pages[i].Controls[0]).CurrentElement.FileInformation.Type == FileParameters.FileType.DefaultAutotestsConfig)
                     {
                         kryptonNavigator1.Pages[i].Visible = showAuto;
                     }
@@ -241,7 +239,7 @@ namespace PATConfigurator.Procedures
         }
         private void buttonDelete_Click(object sender, EventArgs e)
         {
-            if (KryptonMessageBox.Show(lang.ReadString("controlAutoProceduresListViewer", "confirmDeleteText", "confirmDeleteText"), lang.ReadString("controlAutoProceduresListViewer", "confirmDeleteTitle", "confirmDeleteTitle"), MessageBoxButtons.YesNo) == DialogResult.Yes)
+            if (KryptonMessageBox.Show(pat8xxConfigurator.lang.ReadString("controlAutoProceduresListViewer", "confirmDeleteText", "confirmDeleteText"), pat8xxConfigurator.lang.ReadString("controlAutoProceduresListViewer", "confirmDeleteTitle", "confirmDeleteTitle"), MessageBoxButtons.YesNo) == DialogResult.Yes)
             {
                 if (kryptonNavigator1.SelectedPage != null && kryptonNavigator1.SelectedPage.Controls[0] is controlProcedureBuilder)
                     DeletePage(kryptonNavigator1.SelectedPage.Controls[0] as controlProcedureBuilder);
@@ -314,7 +312,7 @@ namespace PATConfigurator.Procedures
                         currentElement.Overwrite = true;
                         currentElement.FileInformation = new FileParameters();
                         currentElement.FileInformation.Path = Path.GetTempPath() + filename;
-                        currentElement.FileInformation.Type = FileParameters.FileType.autoProcedure;
+                        currentElement.FileInformation.Type = FileParameters.FileType.DefaultAutotestsConfig;
                         // isNew tells the builder to start an empty procedure instead of reading
                         // the file.
                         OpenAutoProcedure(currentElement, true);
@@ -338,7 +336,7 @@ namespace PATConfigurator.Procedures
                     currentElement.Overwrite = true;
                     currentElement.FileInformation = new FileParameters();
                     currentElement.FileInformation.Path = Path.GetTempPath() + filename;
-                    currentElement.FileInformation.Type = FileParameters.FileType.customProcedure;
+                    currentElement.FileInformation.Type = FileParameters.FileType.UsersAutotestsConfig;
                     OpenAutoProcedure(currentElement, true);
                 }
             }
@@ -432,9 +430,9 @@ namespace PATConfigurator.Procedures
                         // file.
                         File.Copy(dlg.FileName, currentElement.FileInformation.Path, true);
                         if (radioAutoProcedure.Checked)
-                            currentElement.FileInformation.Type = FileParameters.FileType.autoProcedure;
+                            currentElement.FileInformation.Type = FileParameters.FileType.DefaultAutotestsConfig;
                         else
-                            currentElement.FileInformation.Type = FileParameters.FileType.customProcedure;
+                            currentElement.FileInformation.Type = FileParameters.FileType.UsersAutotestsConfig;
 
                         // isNew is false here, so the builder reads the copied file.
                         OpenAutoProcedure(currentElement);
