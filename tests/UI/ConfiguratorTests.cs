@@ -1,0 +1,77 @@
+using System;
+using System.IO;
+using System.Linq;
+using NorveLor.Structures;
+using PAT815.ApplicationData;
+using PATConfigurator;
+using Xunit;
+
+namespace Tests.UI
+{
+    public class ConfiguratorTests : IDisposable
+    {
+        private readonly string dir = Path.Combine(Path.GetTempPath(), "ui-tests-" + Guid.NewGuid().ToString("N"));
+
+        public ConfiguratorTests()
+        {
+            Directory.CreateDirectory(dir);
+        }
+
+        public void Dispose()
+        {
+            Directory.Delete(dir, true);
+        }
+
+        private FilesStructure File(string name, FileParameters.FileType type)
+        {
+            FilesStructure fs = new FilesStructure();
+            fs.FileInformation.Path = Path.Combine(dir, name);
+            fs.FileInformation.Type = type;
+            if (name.EndsWith(".proc"))
+            {
+                PAT815_TestProcedures procedures = new PAT815_TestProcedures(fs.FileInformation.Path, true, xmlConfiguration.PAT8XX.NaN);
+                Assert.True(procedures.CreateNew(fs.FileInformation.Path));
+                procedures.Dispose();
+            }
+            return fs;
+        }
+
+        private FilesStructure[] Configuration(bool serviceMode)
+        {
+            FilesStructure[] files =
+            {
+                File("settings.sqlite", FileParameters.FileType.Settings),
+                File("autoProcedure.proc", FileParameters.FileType.DefaultAutotestsConfig),
+                File("userProcedure.proc", FileParameters.FileType.UsersAutotestsConfig),
+            };
+            pat8xxConfigurator configurator = new pat8xxConfigurator(files, "EN");
+            configurator.serviceMode = serviceMode;
+            FilesStructure[] result = configurator.GetConfiguration();
+            configurator.Dispose();
+            return result;
+        }
+
+        [Fact]
+        public void AutoProceduresComeBackOnlyInServiceMode()
+        {
+            FilesStructure[] user = Configuration(false);
+            Assert.Equal(new[] { FileParameters.FileType.Settings, FileParameters.FileType.UsersAutotestsConfig },
+                user.Select(fs => fs.FileInformation.Type).ToArray());
+
+            // In service mode the auto procedures come back too, and the service settings page
+            // adds its file (here a request to delete it on the meter, as none was edited).
+            FilesStructure[] service = Configuration(true);
+            Assert.Equal(new[] { FileParameters.FileType.Settings, FileParameters.FileType.DefaultAutotestsConfig, FileParameters.FileType.UsersAutotestsConfig },
+                service.Where(fs => !fs.Delete).Select(fs => fs.FileInformation.Type).ToArray());
+            Assert.Equal(@"\Storage Card\mainInterface\meterConfiguration.sqlite", service.Single(fs => fs.Delete).Destinition);
+        }
+
+        [Fact]
+        public void AnUnknownLanguageFallsBackToEnglish()
+        {
+            Lang lang = new Lang(Zasoby.LoadLang("XX"));
+            Assert.Equal("EN", lang.WczytajJezyk());
+            Assert.Equal("Add", lang.ReadString("controlAutoProceduresListViewer", "buttonAddNew", null));
+        }
+    }
+}
