@@ -15,8 +15,9 @@ internal class ApplicationDataAndAccesInSystem
     {
         if (!File.Exists(plik)) return;
         Version v = Environment.OSVersion.Version;
-        // Major version 6 and above is required before ACLs are changed.
-        if (v.Major < 6) return; // only vista and higher
+        // Major version 6 and above of Windows is required before ACLs are changed; other systems
+        // (Mono on Linux reports its kernel version here) have no such ACLs.
+        if (v.Major < 6 || Environment.OSVersion.Platform != PlatformID.Win32NT) return; // only vista and higher
         FileSecurity sec = File.GetAccessControl(plik);
         AuthorizationRuleCollection rules = sec.GetAccessRules(false, true, typeof(NTAccount));
         foreach (AuthorizationRule rule in rules)
@@ -31,7 +32,7 @@ internal class ApplicationDataAndAccesInSystem
     {
         if (!Directory.Exists(directory)) return;
         Version v = Environment.OSVersion.Version;
-        if (v.Major < 6) return; // only vista and higher
+        if (v.Major < 6 || Environment.OSVersion.Platform != PlatformID.Win32NT) return; // only vista and higher
         DirectorySecurity sec = Directory.GetAccessControl(directory);
         AuthorizationRuleCollection rules = sec.GetAccessRules(false, true, typeof(NTAccount));
         foreach (AuthorizationRule rule in rules)

@@ -216,7 +216,7 @@ namespace BraroRa.Controls
         /// <summary>
         /// Returns an index into ilSigns. For Metro, expanded nodes get Minus 16/24/32 (4/5/6) and
         /// collapsed nodes get Plus 16/24/32 (7/8/9), matched to Indent. Any other width falls back
-        /// to the 24 image.
+        /// to the 24 image. Otherwise the Vista signs: minus (3) expanded, plus (2) collapsed.
         /// </summary>
         private int GetCollapsIcon(bool expand)
         {
@@ -261,7 +261,7 @@ namespace BraroRa.Controls
                 }
                 else
                 {
-                    return 4;
+                    return 2;
                 }
             }
         }
