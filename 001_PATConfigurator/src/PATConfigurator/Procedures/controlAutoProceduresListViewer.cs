@@ -202,7 +202,11 @@ namespace PATConfigurator.Procedures
                 }
             }
             else
+            {
+                // With no tab selected nothing blocks Add; only the selected custom file does.
                 buttonDelete.Enabled = buttonSave.Enabled = ButtonEnabled.False;
+                buttonAddNew.Enabled = ButtonEnabled.True;
+            }
         }
         /// <summary>
         /// The order matters. The path is read before the builder is disposed. Then the removal is
