@@ -7,7 +7,6 @@ using NorveLor.Meters.Exceptions;
 using NorveLor.Structures;
 using NorveLor.Structures.Base;
 using System.Threading;
-using NorveLor.GeneralFunctions;
 
 namespace NorveLor.Meters
 {

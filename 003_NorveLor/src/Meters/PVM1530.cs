@@ -3,24 +3,19 @@ using NorveLor.CommunicationHandlers.FetcherEventArgs;
 using NorveLor.Meters.Exceptions;
 using NorveLor.Structures;
 using NorveLor.Structures.Base;
-using NorveLor.UIHandlers;
 using System.Threading;
-using static NorveLor.Structures.Base.OperationErrorEventArgs;
-using static NorveLor.Structures.Base.ConfigSavedEventArgs;
 using static NorveLor.Structures.Base.MemoryStructure;
 using System.Windows;
-using SocketExLibrary;
 using System.Net.Sockets;
-using static SocketExLibrary.SocketEx;
 using NorveLor.CommunicationHandlers.Sockets;
 
 namespace NorveLor.Meters
 {
     /// <summary>
-    /// Uses the Elvalix behaviour; the two reset events are created unset, so waiting on them
+    /// Uses the Esonel behaviour; the two reset events are created unset, so waiting on them
     /// blocks until they are signalled.
     /// </summary>
-    internal class PVM1530 : Elvalix
+    internal class PVM1530 : Esonel
     {
         public PVM1530()
         {
