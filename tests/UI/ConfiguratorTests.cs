@@ -8,6 +8,8 @@ using Xunit;
 
 namespace Tests.UI
 {
+    // ApplicationSettingClass keeps its file path in a static field, so these run one at a time.
+    [Collection("PAT configurator files")]
     public class ConfiguratorTests : IDisposable
     {
         private readonly string dir = Path.Combine(Path.GetTempPath(), "ui-tests-" + Guid.NewGuid().ToString("N"));
