@@ -61,8 +61,13 @@ namespace Tests.PAT
                         MeterRun.Until(meter, h => meter.SendingStructureFinished += h, h => meter.SendingStructureFinished -= h, () => meter.SendStructure(upload));
                         // The upload ends when the last byte is sent; the stand-in stores the file when it has read it.
                         string stored = Path.Combine(disc, "Clients", "office.db");
-                        for (int i = 0; i < 50 && !File.Exists(stored); i++) Thread.Sleep(100);
-                        Assert.Equal("new client", File.ReadAllText(stored));
+                        string content = null;
+                        for (int i = 0; i < 50 && content != "new client"; i++)
+                        {
+                            Thread.Sleep(100);
+                            content = File.Exists(stored) ? File.ReadAllText(stored) : null;
+                        }
+                        Assert.Equal("new client", content);
                     });
             }
             finally
