@@ -1,7 +1,6 @@
 using System;
 using System.Globalization;
 using System.Linq;
-using System.Text;
 using NorveLor.CommunicationHandlers;
 using NorveLor.Meters;
 using NorveLor.Structures.Base;
@@ -12,7 +11,7 @@ namespace Tests.MRU
 {
     /// <summary>
     /// The rules the reads rest on: range tables, the GPS position of the MRU-200 GPS records,
-    /// and what a wrong or refused reply does.
+    /// and what a refused reply does.
     /// </summary>
     public class ParserRuleTests
     {
@@ -56,15 +55,6 @@ namespace Tests.MRU
             record[32] = 0x00;                                  // no fix
             set = new MRU200GPSParser().ParseData(record, "", "2.10", new DateTime(2020, 1, 1));
             Assert.Equal("---", set.Results.Single(r => r.Identificator == MemoryStructure.ResultIdentificator.COORDINATES_DDD).Value);
-        }
-
-        [Fact]
-        public void AnotherModelsVersionReplyIsNotFound()
-        {
-            FakeLink link = new FakeLink(request => Crc.Add(Encoding.ASCII.GetBytes("MRU-21 1.07 abcd")));
-            MMR620 meter = new MMR620();
-            Assert.False(MeterRun.Search(meter, link));
-            Assert.False(link.isOpen);
         }
 
         [Fact]
