@@ -67,6 +67,7 @@ namespace NorveLor.Meters.PAT.PAT10
                         _testPrinterAdditionalInfo3 = "PAT-10";
                         break;
             }
+            _testPrinterAdditionalInfo3Temp = _testPrinterAdditionalInfo3;
         }
 
         public ushort uiFlags { get; private set; }
