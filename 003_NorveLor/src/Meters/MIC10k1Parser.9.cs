@@ -79,11 +79,6 @@ namespace NorveLor.Meters
             };
 
         /// <summary>
-        /// Adds the insulation results in a fixed order of identifiers. overflowFlag collects the
-        /// failures (Riso over range or NaN, CISO underflow or NaN, length error) that blank out
-        /// RISO_RX at the end.
-        /// </summary>
-        /// <summary>
         /// Each step-voltage section (SV1 to SV5) is a whole RISO record of one step. It gives the
         /// same rows as a plain or auto-ISO insulation measurement, under an SVRISO function row
         /// in place of the RISO or AUTOISO one, as the other MIC parsers head their SV groups.
@@ -107,6 +102,11 @@ namespace NorveLor.Meters
             return resultset;
         }
 
+        /// <summary>
+        /// Adds the insulation results in a fixed order of identifiers. overflowFlag collects the
+        /// failures (Riso over range or NaN, CISO underflow or NaN, length error) that blank out
+        /// RISO_RX at the end.
+        /// </summary>
         private ResultSet Generate_RISO(RISO data, ResultSet resultset, bool supportLength)
         {
             bool overflowFlag = false;

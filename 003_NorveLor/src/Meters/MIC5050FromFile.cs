@@ -1,6 +1,6 @@
 using NorveLor.CommunicationHandlers.SDS;
-using NorveLor.Meters.MPI.MPI530;
 using NorveLor.Meters.MIC.MIC10k1;
+using NorveLor.Meters.MPI.MPI530;
 using NorveLor.Structures;
 using NorveLor.Structures.Base;
 using System;

@@ -311,11 +311,6 @@ namespace NorveLor.Meters
             return resultset;
         }
         /// <summary>
-        /// Produces the same rows as the auto-point version, but reads them from data.Wire2. It
-        /// also writes a function header, a limit row, and trailing capacity and timestamp rows, so
-        /// this set is longer and in a different order.
-        /// </summary>
-        /// <summary>
         /// Each step-voltage section (SV1 to SV5) is a whole RISO record of one step. It gives the
         /// same rows as a plain or auto-ISO insulation measurement, under an SVRISO function row
         /// in place of the RISO or AUTOISO one, as the other MIC parsers head their SV groups.
@@ -339,6 +334,11 @@ namespace NorveLor.Meters
             return resultset;
         }
 
+        /// <summary>
+        /// Produces the same rows as the auto-point version, but reads them from data.Wire2. It
+        /// also writes a function header, a limit row, and trailing capacity and timestamp rows, so
+        /// this set is longer and in a different order.
+        /// </summary>
         private ResultSet Generate_RISO(MIC.MIC10k1.RISO data, ResultSet resultset)
         {
             MIC.MIC10k1.NumericResultFormat t;
