@@ -15,7 +15,6 @@ namespace NorveLor.Meters.MPI.MPI525
         public uint Idn;
         public float Ub;
         public float Re;
-        public float Uln;
         public RCD_DC rcd_dc;
         public RCD_PULSE rcd_pulse;
         public RCD_PULSE_DC rcd_pulse_dc;
@@ -37,7 +36,6 @@ namespace NorveLor.Meters.MPI.MPI525
             this.Idn = BitConverter.ToUInt16(data, 6);
             this.Ub = BitConverter.ToSingle(data, 8);
             this.Re = BitConverter.ToSingle(data, 12);
-            this.Uln = BitConverter.ToSingle(data, 16);
             // Bytes 1 to 5 (40 bits) hold the per-measurement switched-off flags shared by all
             // four waveform blocks.
             byte[] mask = new byte[5];

@@ -18,7 +18,6 @@ namespace NorveLor.Meters.MPI.MPI525
         public Type Typ;
         public float UN;
         public float Ik;
-        public float f;
         public float R;
         public float X;
         public float Z;
@@ -32,7 +31,6 @@ namespace NorveLor.Meters.MPI.MPI525
             this.Z = (BitConverter.ToSingle(data, 2));
             this.U = (BitConverter.ToSingle(data, 6));
             this.Ik = (BitConverter.ToSingle(data, 10));
-            this.f = (BitConverter.ToSingle(data, 14));
             this.R = (BitConverter.ToSingle(data, 18));
             this.X = (BitConverter.ToSingle(data, 22));
         }

@@ -15,8 +15,6 @@ namespace NorveLor.Meters.MPI.MPI525
         public float UN;
         //ток к.з.
         public float Ik;
-        //частота
-        public float f;
         //активное сопротивление
         public float R;
         //реактивное сопротивление
@@ -37,7 +35,6 @@ namespace NorveLor.Meters.MPI.MPI525
             this.Z = (BitConverter.ToSingle(data, 2));
             this.U = (BitConverter.ToSingle(data, 6));
             this.Ik = (BitConverter.ToSingle(data, 10));
-            this.f = (BitConverter.ToSingle(data, 14));
             this.R = (BitConverter.ToSingle(data, 18));
             this.X = (BitConverter.ToSingle(data, 22));
         }
@@ -51,8 +48,6 @@ namespace NorveLor.Meters.MPI.MPI525
         public float UN;
         //ток к.з.
         public float Ik;
-        //частота
-        public float f;
         //активное сопротивление
         public float R;
         //реактивное сопротивление
@@ -75,7 +70,6 @@ namespace NorveLor.Meters.MPI.MPI525
             this.Z = (BitConverter.ToSingle(data, 2));
             this.U = (BitConverter.ToSingle(data, 6));
             this.Ik = (BitConverter.ToSingle(data, 10));
-            this.f = (BitConverter.ToSingle(data, 14));
             this.R = (BitConverter.ToSingle(data, 18));
             this.X = (BitConverter.ToSingle(data, 22));
         }
