@@ -60,7 +60,6 @@ namespace NorveLor.Meters.MPI.MPI520.RSIO
     class RISO
     {
         public DateTime date_time;
-        public RisoWires wires;
         public Wire2 wire_2wire;
         public UniSchuko unishuko;
         public Iso3Wire iso_3wire;
@@ -70,12 +69,11 @@ namespace NorveLor.Meters.MPI.MPI520.RSIO
         public RISO(byte[] data, DateTime date)
         {
             date_time = date;
-            wires = (RisoWires)data[0];
             ushort up = BitConverter.ToUInt16(data, 1);
             uint flags = (uint)(data[3] | (data[4] << 8) | (data[5] << 16));
             int n = 0;
             Func<RISOpoint> next = () => new RISOpoint(data, n++, flags);
-            switch (wires)
+            switch ((RisoWires)data[0])
             {
                 case RisoWires.WIRE_2WIRE:
                     wire_2wire = new Wire2 { Up = up, WIRE2WIRE = next() };
