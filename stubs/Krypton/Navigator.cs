@@ -122,21 +122,6 @@ namespace ComponentFactory.Krypton.Navigator
             item.Navigator = null;
             _owner.SyncTabs();
         }
-
-        protected override void ClearItems()
-        {
-            foreach (KryptonPage item in this) item.Navigator = null;
-            base.ClearItems();
-            _owner.SyncTabs();
-        }
-
-        protected override void SetItem(int index, KryptonPage item)
-        {
-            this[index].Navigator = null;
-            base.SetItem(index, item);
-            item.Navigator = _owner;
-            _owner.SyncTabs();
-        }
     }
 
     public class NavigatorBar
