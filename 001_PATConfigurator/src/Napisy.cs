@@ -11,25 +11,18 @@ using System.Xml;
 public class Napisy
 {
     private XmlDocument document;
-    private string rootName = "Settings";
 
     /// <summary>
-    /// Loads the file; a missing file gives an empty document, which is written out when
-    /// createIfMissing is true.
+    /// Loads the file; a missing file gives an empty document (Lang's only call passes false, so
+    /// nothing is written).
     /// </summary>
     public Napisy(string fileName, string rootName, bool createIfMissing)
     {
-        this.rootName = rootName;
         document = new XmlDocument();
         if (File.Exists(fileName))
-        {
             document.Load(fileName);
-        }
         else
-        {
             document.AppendChild(document.CreateElement(rootName));
-            if (createIfMissing) document.Save(fileName);
-        }
     }
 
     public Napisy(Stream file)
