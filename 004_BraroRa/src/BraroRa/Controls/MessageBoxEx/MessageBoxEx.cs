@@ -14,11 +14,7 @@ namespace BraroRa.Controls.MessageBoxEx
         Hand = 16,
         Question = 32,
         Exclamation = 48,
-        Asterisk = 64,
-        Stop = Hand,
-        Error = Hand,
-        Warning = Exclamation,
-        Information = Asterisk
+        Asterisk = 64
     }
 
     public static class MessageBoxExManager
