@@ -39,27 +39,22 @@ namespace BraroRaExample
             DoubleBufferedTableLayoutPanel table = new DoubleBufferedTableLayoutPanel();
             table.Dock = DockStyle.Fill;
             table.ColumnCount = 2;
-            table.RowCount = 4;
+            table.RowCount = 3;
             table.CellBorderStyle = TableLayoutPanelCellBorderStyle.Single;
             string[,] cells = { { "Model", "PAT-815" }, { "Serial", "BP0001" }, { "Firmware", "1.00" } };
             for (int r = 0; r < 3; r++)
                 for (int c = 0; c < 2; c++)
                     table.Controls.Add(new Label { Text = cells[r, c], AutoSize = true }, c, r);
-            Button show = new Button { Text = "Show message box", AutoSize = true };
-            show.Click += delegate { ShowBox(); };
-            table.Controls.Add(show, 0, 3);
 
             form.Controls.Add(table);
             form.Controls.Add(tree);
-            form.Shown += delegate { ShowBox(); };
+            form.Shown += delegate
+            {
+                DialogResult result = MessageBoxHelper.Show("Keep the changes?", "BraroRa example", MessageBoxButtons.YesNo,
+                    MessageBoxIcon.Question, null, null);
+                Console.WriteLine("MessageBoxHelper returned " + result);
+            };
             Application.Run(form);
-        }
-
-        static void ShowBox()
-        {
-            DialogResult result = MessageBoxHelper.Show("Keep the changes?", "BraroRa example", MessageBoxButtons.YesNo,
-                MessageBoxIcon.Question, null, null);
-            Console.WriteLine("MessageBoxHelper returned " + result);
         }
     }
 }
