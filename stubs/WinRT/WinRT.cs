@@ -101,7 +101,6 @@ namespace Windows.Devices.Bluetooth.Advertisement
 {
     public enum BluetoothLEScanningMode
     {
-        Passive = 0,
         Active = 1,
     }
 
@@ -153,21 +152,16 @@ namespace Windows.Devices.Bluetooth.GenericAttributeProfile
     {
         Success = 0,
         Unreachable = 1,
-        ProtocolError = 2,
-        AccessDenied = 3,
     }
 
     public enum GattClientCharacteristicConfigurationDescriptorValue
     {
-        None = 0,
         Notify = 1,
-        Indicate = 2,
     }
 
     public enum GattWriteOption
     {
         WriteWithResponse = 0,
-        WriteWithoutResponse = 1,
     }
 
     public class GattDeviceServicesResult

@@ -28,17 +28,13 @@ namespace Tests.Support
         public FakeLink(Func<byte[], byte[]> responder)
         {
             _responder = responder;
-            NackByte = 0x21;
             _meterThread = new Thread(MeterSide) { IsBackground = true, Name = "FakeLink meter side" };
             _meterThread.Start();
         }
 
         /// <summary>Every request frame's bytes, in the order sent.</summary>
         public List<byte[]> Sent { get; } = new List<byte[]>();
-        public int NackByte { get; set; }
-        public int LastTimeout { get; private set; }
-        /// <summary>The last exception a DataFrameReceived handler threw (the real link swallows it).</summary>
-        public Exception HandlerException { get; private set; }
+        private const int NackByte = 0x21;
 
         public event EventHandler<FetcherCommunicationErrorEventArgs> CommunicationErrorOccured;
         public event EventHandler<FetcherDataReceivedEventArgs> DataFrameReceived;
@@ -47,7 +43,7 @@ namespace Tests.Support
         public bool isOpen { get { return _isOpen; } }
         public void StartCommunication() { _isOpen = true; }
         public void StopCommunication() { _isOpen = false; }
-        public void Timeout(int time) { LastTimeout = time; }
+        public void Timeout(int time) { }
 
         public void Clear()
         {
@@ -130,10 +126,9 @@ namespace Tests.Support
                 {
                     handler(this, new FetcherDataReceivedEventArgs(received));
                 }
-                catch (Exception e)
+                catch (Exception)
                 {
-                    // The real link swallows what a handler throws; it is kept here for the test.
-                    HandlerException = e;
+                    // The real link swallows what a handler throws.
                 }
             }
             return true;

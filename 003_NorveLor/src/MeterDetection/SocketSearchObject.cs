@@ -26,9 +26,6 @@ namespace NorveLor.MeterDetection
             Description = interfaceAddress.ToString();
         }
 
-        public bool Remote { get { return _remote; } }
-        public bool Direct { get { return _direct; } }
-
         public override Meter.InterfaceType Type { get { return Meter.InterfaceType.Socket; } }
 
         protected override ICommunicationManager CreateDataManager(Meter.MeterModel model)
