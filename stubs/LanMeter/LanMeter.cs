@@ -8,7 +8,7 @@
 //     folder that stands for the meter's disc (client databases in Clients\, *.proc files in Autotests\);
 //   MZC310S: its binary bank/cell memory (last cell of a bank, one 34-byte record per cell), with the records
 //     built from a text data file (one line per cell: bank cell 2P|4P 230|220 Un Uz F Ik Zs Rs Xs).
-// Ports come from the library's own catalogue (Meters.xml) unless given; frames are built with the library's
+// Ports come from the library's own catalogue (Meters.xml); frames are built with the library's
 // XmlBuilder/XmlParser and CRC. Run it only inside a network namespace (see netns-run.sh).
 using System;
 using System.Collections.Generic;
@@ -32,14 +32,13 @@ class LanMeter
 	{
 		if (args.Length < 5)
 		{
-			Console.Error.WriteLine("usage: LanMeter.exe <catalogue model: MZC310S or one of the PAT815 group> <meter name> <software version> <serial number> <data file (MZC310S) | folder (PAT815 group)> [pin] [udpPort tcpPort]");
+			Console.Error.WriteLine("usage: LanMeter.exe <catalogue model: MZC310S or one of the PAT815 group> <meter name> <software version> <serial number> <data file (MZC310S) | folder (PAT815 group)> [pin]");
 			return 2;
 		}
 		_model = args[0]; _meterName = args[1]; _version = args[2]; _serial = args[3]; _data = args[4];
 		_pin = args.Length > 5 && args[5] != "" ? args[5] : null;
 		int udpPort, tcpPort;
-		if (args.Length > 7) { udpPort = int.Parse(args[6]); tcpPort = int.Parse(args[7]); }
-		else CataloguePorts(_model, out udpPort, out tcpPort);
+		CataloguePorts(_model, out udpPort, out tcpPort);
 
 		new Thread(() => AnswerBroadcasts(udpPort)) { IsBackground = true }.Start();
 		TcpListener listener = new TcpListener(IPAddress.Any, tcpPort);

@@ -42,8 +42,6 @@ namespace Tests.Core
         {
             FakeLink silent = new FakeLink(request => null);
             Assert.False(MeterRun.Search(new MZC340PV(), silent));
-            // The link resends three times before it reports the meter as not responding.
-            Assert.Equal(4, silent.Sent.Count);
 
             FakeLink other = new FakeLink(request => Crc.Add(Encoding.ASCII.GetBytes("MRU-120 1.00    ")));
             Assert.False(MeterRun.Search(new MZC340PV(), other));

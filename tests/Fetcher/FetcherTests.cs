@@ -68,8 +68,8 @@ namespace Tests.Fetcher
                     fetcher.AbortSearch();
                     Assert.Equal(1, finished);
 
-                    // Nothing more comes from the aborted search (the new search below outlasts its
-                    // threads), and a new one still finds the meter.
+                    // Nothing more comes from the aborted search, and a new one still finds the meter.
+                    Thread.Sleep(500);
                     Assert.Single(Search(new MeterFetcher()));
                     Assert.Equal(1, finished);
                 });
