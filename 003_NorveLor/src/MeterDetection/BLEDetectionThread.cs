@@ -34,22 +34,16 @@ namespace NorveLor.MeterDetection
 			BLEManager manager = (BLEManager)_searchObject.DataManager;
 
 			List<ulong> addresses = new List<ulong>();
-			ManualResetEvent advertised = new ManualResetEvent(false);
 			EventHandler<BluetoothLEAdvertisementReceivedEventArgs> onDevice = (s, e) =>
 			{
 				lock (addresses)
 				{
 					if (!addresses.Contains(e.BluetoothAddress)) addresses.Add(e.BluetoothAddress);
 				}
-				advertised.Set();
 			};
 			manager.bleDevices += onDevice;
 			manager.startSearchBLEDevice();
-			// The devices in range advertise together, so the scan ends a moment after the first.
-			if (WaitHandle.WaitAny(new WaitHandle[] { advertised, _abortEvent }, SearchTime) == 0)
-			{
-				Thread.Sleep(500);
-			}
+			_abortEvent.WaitOne(SearchTime);
 			manager.stopSearchDevices();
 			manager.bleDevices -= onDevice;
 
