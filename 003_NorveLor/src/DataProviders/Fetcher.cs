@@ -36,15 +36,14 @@ namespace NorveLor.DataProviders
         public static Control ParentControl { get; set; }
 
         /// <summary>
-        /// Raised each time a link has been searched; AvailableMeters then holds what was found so far.
-        /// Like MeterSearchFinished, it comes on a search thread (or, for AbortSearch and a search with
-        /// no link to search, on the caller's).
+        /// Raised each time a link has been searched, on that link's search thread; AvailableMeters
+        /// then holds what was found so far.
         /// </summary>
         public event EventHandler SearchUpdated;
 
         /// <summary>
-        /// Raised when the search ends: every link searched, the search aborted, or no link to
-        /// search.
+        /// Raised when the search ends: every link searched (on the last search thread), the search
+        /// aborted, or no link to search (on the caller's thread).
         /// </summary>
         public event EventHandler MeterSearchFinished;
 
