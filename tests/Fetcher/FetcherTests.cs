@@ -69,7 +69,6 @@ namespace Tests.Fetcher
                     Assert.Equal(1, finished);
 
                     // Nothing more comes from the aborted search, and a new one still finds the meter.
-                    Thread.Sleep(500);
                     Assert.Single(Search(new MeterFetcher()));
                     Assert.Equal(1, finished);
                 });

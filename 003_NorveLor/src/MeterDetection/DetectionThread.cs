@@ -9,8 +9,9 @@ namespace NorveLor.MeterDetection
 	/// Common part of the &lt;Type&gt;DetectionThread classes that MeterDetector creates by name: one
 	/// worker thread per search object, which probes the given meters and reports each one found.
 	/// IsSearchFinished is set before SearchFinished is raised, because MeterDetector polls every
-	/// thread inside that handler. AbortThread only marks the thread and wakes its waits, so it is
-	/// safe on a finished thread and on the detection thread itself.
+	/// thread inside that handler. AbortThread marks the thread and wakes its waits, then (unless
+	/// called on the detection thread itself) gives it a moment to close its link, so that a search
+	/// started right after the abort finds the port free.
 	/// </summary>
 	internal abstract class DetectionThread : IMeterDetectionThread
 	{
@@ -19,6 +20,11 @@ namespace NorveLor.MeterDetection
 		protected ManualResetEvent _abortEvent = new ManualResetEvent(false);
 		private Thread _thread;
 		private volatile bool _isSearchFinished;
+		/// <summary>
+		/// How long AbortThread waits for the thread to end, in ms; the socket link alone may take
+		/// 500 ms to stop its receiver.
+		/// </summary>
+		private const int AbortWait = 2000;
 		/// <summary>
 		/// Set by ProbeMeter when the meter raised SearchBTError instead of SearchFinished.
 		/// </summary>
@@ -47,6 +53,10 @@ namespace NorveLor.MeterDetection
 		public void AbortThread()
 		{
 			_abortEvent.Set();
+			if (_thread != null && _thread != Thread.CurrentThread)
+			{
+				_thread.Join(AbortWait);
+			}
 		}
 
 		private void Run()
