@@ -16,7 +16,7 @@ namespace Tests.Core
         {
             // The search creates each listed model by name and then reads its serial settings,
             // its name and its software version from the two catalogues: a model missing any of
-            // them makes the search throw. The family section markers must not break the listing.
+            // them makes the search throw.
             MetersXmlHandler catalogue = new MetersXmlHandler();
             MetersXmlHandler versions = new MetersXmlHandler(true);
             List<Meter.MeterModel> models = new MeterDetector().MeterToSearch();

@@ -188,9 +188,8 @@ namespace NorveLor.Meters
             foreach (XmlNode meter in _document.DocumentElement.ChildNodes)
             {
                 // Top-level nodes that are not models are filtered by name substring, so a model
-                // whose enum name contained "Default" or "MeterGroups" would be dropped. Comments
-                // (the family section markers) are skipped.
-                if (meter is XmlElement && !meter.Name.Contains("Default") && !meter.Name.Contains("MeterGroups"))
+                // whose enum name contained "Default" or "MeterGroups" would be dropped.
+                if (!meter.Name.Contains("Default") && !meter.Name.Contains("MeterGroups"))
                 {
                     MeterModel tempModel = (MeterModel)Enum.Parse(typeof(MeterModel), meter.Name);
                     list.Add(tempModel);
