@@ -67,7 +67,9 @@ class Program
 						Console.WriteLine("  {0}: {1}", file.Type, file.Path);
 					files.SelectedFile = files.AvailableFiles.FirstOrDefault(f => f.Type == FileParameters.FileType.Client);
 					if (files.SelectedFile == null) continue;
-					files.SelectedFileDestinition = System.IO.Path.Combine(System.IO.Path.GetTempPath(), System.IO.Path.GetFileName(files.SelectedFile.Path.Replace('\\', '/')));
+					// The PAT815 group writes the file to the path given; the other file meters add its name to the folder given.
+					bool toPath = new[] { Meter.MeterModel.PAT815, Meter.MeterModel.PAT820, Meter.MeterModel.METROiPAT, Meter.MeterModel.PAT95, Meter.MeterModel.PAT96 }.Contains(meter.Model);
+					files.SelectedFileDestinition = System.IO.Path.GetTempPath() + (toPath ? System.IO.Path.GetFileName(files.SelectedFile.Path.Replace('\\', '/')) : "");
 				}
 				meter.ReadStructure(config);
 				if (!Wait(() => structure != null || error != null, 120000) || structure == null) throw new Exception(error ?? "no reply");

@@ -24,7 +24,7 @@ using System.Xml;
 using NorveLor.Meters.DatabaseInfo;
 using SocketXmlServices;
 
-class LanMeter
+partial class LanMeter
 {
 	static string _model, _meterName, _version, _serial, _data, _pin;
 
@@ -89,6 +89,7 @@ class LanMeter
 			using (NetworkStream stream = client.GetStream())
 			{
 				if (_model == "MZC310S") ServeMzc310s(stream);
+				else if (OnMmr650Session()) ServeMmr650(stream);
 				else ServePat815(stream);
 			}
 		}

@@ -834,7 +834,7 @@ namespace NorveLor.CommunicationHandlers.Sockets
 						   }
 
 						   bytesBuffer = new byte[_bufferSize];
-						   xmlBuilder.File.Read(bytesBuffer, 0, _bufferSize);
+						   Array.Resize(ref bytesBuffer, xmlBuilder.File.Read(bytesBuffer, 0, _bufferSize));
 
 						   parameters["PartIndex"] = (i + 1).ToString();
 						   parameters["FileData"] = Convert.ToBase64String(bytesBuffer);
