@@ -4,6 +4,13 @@
 // callers test. One image is mounted at a time; the drive part of a path ("A:/", "B:", "A0:/") is
 // not used to choose it. Writes go straight back into the image file.
 //
+// Connected meters: the NORVELOR_SDS_DEVICES setting (environment variable) lists device files,
+// separated by ';'; a meter is connected while its file exists. Device file: one item a line,
+// '#' starts a comment, paths relative to the device file:
+//   version MIC-10k1 1.05B    the meter's version reply (what its model's ParseVersionFrame reads)
+//   discA mic10k1-a.img       the image file of disc A
+//   discB mic10k1-b.img       the image file of disc B
+//
 // Image file layout (all numbers little endian):
 //   "SDSIMAGE"                8 bytes
 //   uint32 pageCount          pages on the disc (diskInfo)
@@ -420,6 +427,41 @@ namespace NorveLor.CommunicationHandlers.SDS
                 len = (uint)entry.Data.Length;
                 return (int)DOSStatus.STATUS_OK;
             }
+        }
+
+        /// <summary>
+        /// The connected meter number index (counted from 0): its version reply and the image
+        /// files of its discs A and B. STATUS_NOTFOUND past the last one.
+        /// </summary>
+        public static int getDevice(uint index, StringBuilder version, StringBuilder discA, StringBuilder discB)
+        {
+            string[] files = (Environment.GetEnvironmentVariable("NORVELOR_SDS_DEVICES") ?? "").Split(new char[] { ';' }, StringSplitOptions.RemoveEmptyEntries).Where(File.Exists).ToArray();
+            if (index >= files.Length)
+            {
+                return (int)DOSStatus.STATUS_NOTFOUND;
+            }
+            version.Clear();
+            discA.Clear();
+            discB.Clear();
+            string dir = Path.GetDirectoryName(Path.GetFullPath(files[index]));
+            foreach (string line in File.ReadAllLines(files[index]))
+            {
+                string[] item = line.Trim().Split(new char[] { ' ' }, 2);
+                string value = item.Length < 2 ? "" : item[1].Trim();
+                switch (item[0])
+                {
+                    case "version":
+                        version.Append(value);
+                        break;
+                    case "discA":
+                        discA.Append(Path.Combine(dir, value));
+                        break;
+                    case "discB":
+                        discB.Append(Path.Combine(dir, value));
+                        break;
+                }
+            }
+            return (int)DOSStatus.STATUS_OK;
         }
 
         internal static bool IsExist(string path)

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Text;
@@ -7,14 +8,22 @@ using NorveLor.CommunicationHandlers.SDS;
 using NorveLor.Meters;
 using NorveLor.Structures;
 using NorveLor.Structures.Base;
+using Tests.Fetcher;
 using Xunit;
+using MeterFetcher = NorveLor.DataProviders.Fetcher;
 
 namespace Tests.SDS
 {
     /// <summary>
     /// The SDS disc read from disc image files (stubs/SDS). The mounted image is shared by the
-    /// whole process, so these tests run one at a time.
+    /// whole process, and the presented devices are named in its environment, where every search
+    /// would see them, so these tests run while no other test does.
     /// </summary>
+    [CollectionDefinition("SDS disc", DisableParallelization = true)]
+    public class SdsDiscCollection
+    {
+    }
+
     [Collection("SDS disc")]
     public class SdsDiscTests : IDisposable
     {
@@ -27,19 +36,33 @@ namespace Tests.SDS
 
         public void Dispose()
         {
+            Environment.SetEnvironmentVariable("NORVELOR_SDS_DEVICES", null);
             SDSver2.CloseDisc();
             Directory.Delete(_dir, true);
         }
 
-        [Fact]
-        public void Mic10k1ReadsTheTreeAndItsRecordFromDiscImages()
+        /// <summary>
+        /// Presents one device with the given version reply and discs a.img and b.img, and searches
+        /// the SDS models through the Fetcher.
+        /// </summary>
+        private List<Meter> Search(string version)
         {
-            string discA = Mic10k1Disc.Write(Path.Combine(_dir, "a.img"), new SDSImage(4096, 2048));
-            string discB = Mic10k1Disc.Write(Path.Combine(_dir, "b.img"), Mic10k1Disc.Tree("Kowalski", "Warszawa", "Hall 2", "Record 1"));
+            string device = Path.Combine(_dir, "meter.device");
+            File.WriteAllLines(device, new[] { "version " + version, "discA a.img", "discB b.img" });
+            Environment.SetEnvironmentVariable("NORVELOR_SDS_DEVICES", device);
+            MeterFetcher.ParentControl = null;
+            return FetcherTests.Search(new MeterFetcher(), new MetersXmlHandler().ListOfMeterModelsForInterface(Meter.InterfaceType.SDS));
+        }
 
-            MIC10k1 meter = new MIC10k1();
-            meter.DiscA = discA;
-            meter.DiscB = discB;
+        [Fact]
+        public void SearchFindsThePresentedMic10k1AndItReadsTheTreeFromItsDiscs()
+        {
+            Mic10k1Disc.Write(Path.Combine(_dir, "a.img"), new SDSImage(4096, 2048));
+            Mic10k1Disc.Write(Path.Combine(_dir, "b.img"), Mic10k1Disc.Tree("Kowalski", "Warszawa", "Hall 2", "Record 1"));
+
+            Meter meter = Assert.Single(Search("MIC-10k1 1.05B"));
+            Assert.Equal(Meter.MeterModel.MIC10k1, meter.Model);
+            Assert.Equal("1.05", meter.BasicInformation.SoftwareVersion);
             TreeStructure read = null;
             var done = new ManualResetEvent(false);
             meter.StructureReadingFinished += (s, e) => { read = (TreeStructure)e.Structure; done.Set(); };
@@ -56,6 +79,12 @@ namespace Tests.SDS
             Assert.Equal(customer.ID, hall.IDparent);
             ResultSet record = Assert.Single(hall.Value);
             Assert.Equal("Record 1", record.Results.Single(r => r.Identificator == MemoryStructure.ResultIdentificator.DESCRIPTION).Value);
+        }
+
+        [Fact]
+        public void SearchFindsNoMeterWhenNoListedModelAcceptsTheVersionReply()
+        {
+            Assert.Empty(Search("MIC-2510 1.05B"));
         }
 
         [Fact]

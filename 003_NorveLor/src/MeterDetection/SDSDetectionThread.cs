@@ -1,12 +1,16 @@
+using System;
 using System.Collections.Generic;
+using System.Reflection;
+using System.Text;
+using NorveLor.CommunicationHandlers.SDS;
 using NorveLor.Meters;
 
 namespace NorveLor.MeterDetection
 {
 	/// <summary>
-	/// SDS disc search. The native disc driver is not here: its managed replacement serves only
-	/// disc images, which the caller hands to the meter that reads them (MIC10k1.DiscA/DiscB), so
-	/// there is no disc to find and this thread ends at once.
+	/// SDS disc search: asks the disc driver for each connected meter (SDS.getDevice) and reads its
+	/// version reply through each listed model's ParseVersionFrame. The model that accepts the
+	/// reply is handed the image files of the meter's discs A and B, which it reads.
 	/// </summary>
 	internal class SDSDetectionThread : DetectionThread
 	{
@@ -16,6 +20,27 @@ namespace NorveLor.MeterDetection
 
 		protected override void Search()
 		{
+			List<Meter> meters = new List<Meter>(_meters);
+			StringBuilder version = new StringBuilder(), discA = new StringBuilder(), discB = new StringBuilder();
+			for (uint device = 0; !IsAborted && SDS.getDevice(device, version, discA, discB) == (int)DOSStatus.STATUS_OK; device++)
+			{
+				byte[] reply = Encoding.ASCII.GetBytes(version.ToString());
+				foreach (Meter meter in meters)
+				{
+					Type parserType = Assembly.GetExecutingAssembly().GetType("NorveLor.Meters." + meter.Model.ToString() + "Parser");
+					MeterBasicInformation info = (MeterBasicInformation)parserType.InvokeMember("ParseVersionFrame", BindingFlags.InvokeMethod | BindingFlags.Public | BindingFlags.Instance, null, Activator.CreateInstance(parserType), new object[] { reply });
+					if (info == null) continue;
+					MetersXmlHandler x = new MetersXmlHandler(true);
+					info.OldSoftwareVersion = x.CheckSoftwareVersion(meter.Model, info.SoftwareVersion);
+					info.MeterName = x.GetNameMeter(meter.Model);
+					meter.BasicInformation = info;
+					((SDSMeter)meter).DiscA = discA.ToString();
+					((SDSMeter)meter).DiscB = discB.ToString();
+					meters.Remove(meter);
+					OnMeterDetected(meter);
+					break;
+				}
+			}
 		}
 	}
 }

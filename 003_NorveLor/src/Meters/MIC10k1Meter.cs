@@ -12,14 +12,8 @@ namespace NorveLor.Meters
     /// disc B, the waveform logger on disc A. Only the tree memory is offered. MIC10k1FromFile
     /// rebuilds the tree from the two disc images and MIC10k1Parser parses each measurement.
     /// </summary>
-    class MIC10k1 : Meter
+    class MIC10k1 : SDSMeter
     {
-        /// <summary>
-        /// The disc image files of discs A and B that ReadStructure reads.
-        /// </summary>
-        internal string DiscA;
-        internal string DiscB;
-
         public MIC10k1() : base()
         {
             _model = MeterModel.MIC10k1;

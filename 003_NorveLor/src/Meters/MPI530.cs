@@ -16,14 +16,8 @@ namespace NorveLor.Meters
     /// measurement page goes through MPI530Parser; the object and point descriptions are read and
     /// sent through SettingsMPI530.
     /// </summary>
-    class MPI530 : Meter
+    class MPI530 : SDSMeter
     {
-        /// <summary>
-        /// The disc image files of discs A and B that the structures are read from.
-        /// </summary>
-        internal string DiscA;
-        internal string DiscB;
-
         private const string SettingsDisc = "A:/";
 
         public MPI530() : base()
