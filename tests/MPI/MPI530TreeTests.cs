@@ -85,14 +85,11 @@ namespace Tests.MPI
             return image;
         }
 
-        [Fact]
-        public void Mpi530ReadsBothHalvesOfAStoredPageUnderItsObject()
+        /// <summary>
+        /// The stored page: a loop test in its first half, an insulation test in its second.
+        /// </summary>
+        private static byte[] Stored()
         {
-            MPI530 meter = new MPI530();
-            Assert.True(MeterRun.Search(meter, new FakeLink(r => r[0] == 0x01 && r[1] == 0x56 ? Crc.Add(Encoding.ASCII.GetBytes("MPI530 1.05 0000")) : null)));
-            Assert.Equal("1.05", meter.BasicInformation.SoftwareVersion);
-            Assert.Equal("AB", meter.BasicInformation.Disc);
-
             byte[] page = Enumerable.Repeat((byte)0xFF, 1056).ToArray();
             // First half: a ZL-PE loop (verdict OK, fuse C): Z 0.5 Ω, R, X, U, UN 230 V, Ia, In, t.
             Text(page, 0, 38, "Socket 1");
@@ -109,11 +106,21 @@ namespace Tests.MPI
             Floats(page, riso + 11, 25e6f, 520f);
             BitConverter.GetBytes(0u).CopyTo(page, riso + 91);
             Put(page, 1052, 0x9000);
+            return page;
+        }
+
+        [Fact]
+        public void Mpi530ReadsBothHalvesOfAStoredPageUnderItsObject()
+        {
+            MPI530 meter = new MPI530();
+            Assert.True(MeterRun.Search(meter, new FakeLink(r => r[0] == 0x01 && r[1] == 0x56 ? Crc.Add(Encoding.ASCII.GetBytes("MPI530 1.05 0000")) : null)));
+            Assert.Equal("1.05", meter.BasicInformation.SoftwareVersion);
+            Assert.Equal("AB", meter.BasicInformation.Disc);
 
             meter.DiscA = Path.Combine(_dir, "a.img");
             new SDSImage(4096, 2048).Save(meter.DiscA);
             meter.DiscB = Path.Combine(_dir, "b.img");
-            Tree(page).Save(meter.DiscB);
+            Tree(Stored()).Save(meter.DiscB);
 
             ConfigRetrievedEventArgs config = MeterRun.Until<ConfigRetrievedEventArgs>(meter, h => meter.ConfigRetrievingFinished += h, h => meter.ConfigRetrievingFinished -= h,
                 () => meter.RetrieveStructureConfig(MemoryType.TREE));
@@ -134,6 +141,26 @@ namespace Tests.MPI
             Assert.Equal("25.0 MΩ", insulation[ResultIdentificator.RISO_RISO]);
             Assert.Equal("GOOD", insulation[ResultIdentificator.RISO_VERDICT]);
             Assert.Equal("NO", insulation[ResultIdentificator.RISO_NOISE]);
+        }
+
+        [Fact]
+        public void Mpi530OnBluetoothReadsTheTreeFromDiscBOverTheLink()
+        {
+            // The meter's side: each "KD" request (length, 'K', 'D', disc, page, chunk, CRC) gets a
+            // status byte, the page's 132-byte chunk and a CRC.
+            SDSImage discB = Tree(Stored());
+            FakeLink link = new FakeLink(r => r[1] == 'K' && r[2] == 'D' && r[3] == 'B'
+                ? Crc.Add(new byte[] { 6 }.Concat(discB.Pages[BitConverter.ToUInt16(r, 4)].Skip(132 * r[6]).Take(132)).ToArray()) : null);
+            MPI530 meter = new MPI530 { SearchObject = new FakeSearchObject(link, Meter.InterfaceType.Bluetooth) };
+
+            StructureReadEventArgs read = MeterRun.Until<StructureReadEventArgs>(meter, h => meter.StructureReadingFinished += h, h => meter.StructureReadingFinished -= h,
+                () => meter.ReadStructure(new TreeConfig(Meter.MeterModel.MPI530)));
+            NodeTree tree = ((TreeStructure)read.Structure).Structure;
+            Assert.Equal("Kowalski", tree.Results.Single(n => n.Typ == TreeNodeType.Customer).Name);
+            Node hall = tree.Results.Single(n => n.Typ == TreeNodeType.Objects);
+            Assert.Equal("0.500 Ω", hall.Value[0].Results.Single(r => r.Identificator == ResultIdentificator.ZLPE_ZLPE).Value);
+            Assert.Equal(2, hall.Value.Count);
+            Assert.False(link.isOpen);
         }
 
         [Fact]

@@ -74,12 +74,21 @@ namespace NorveLor.Meters
         }
 
         /// <summary>
+        /// Reads the meter's own discs over its Bluetooth link (BluetoothRaw): no image is mounted.
+        /// </summary>
+        public MIC5050FromFile(BluetoothRaw discRaw, Meter.MeterModel model)
+        {
+            raw = discRaw;
+            meterModel = model;
+        }
+
+        /// <summary>
         /// Order matters here. The tree is built from image B, then the logger layout is read from
         /// image A, and only then are results read, switching images for each record.
         /// </summary>
         public void Read()
         {
-            if (SDS.MountImage(DiscB))
+            if (raw is BluetoothRaw || SDS.MountImage(DiscB))
             {
                 RootPageNR = SearchTreeRoot();
                 // 500 is the marker from SearchTreeRoot meaning no usable root page was found.

@@ -14,7 +14,9 @@ namespace NorveLor.Meters
     /// reply names as Disc "AB": the customer/object tree and the measurement pages on disc B, the
     /// settings files on disc A. The tree is read from the two disc images (DiscA, DiscB) and each
     /// measurement page goes through MPI530Parser; the object and point descriptions are read and
-    /// sent through SettingsMPI530.
+    /// sent through SettingsMPI530. On the Bluetooth link the discs are the meter's own, read through
+    /// BluetoothComand on the meter's search object (BluetoothRaw pages, BTver2File files); that
+    /// link has no file write, so settings are sent only to disc images.
     /// </summary>
     class MPI530 : Meter
     {
@@ -60,9 +62,13 @@ namespace NorveLor.Meters
             if (config.MemoryType == MemoryStructure.MemoryType.Settings)
             {
                 SettingsStructure settings = new SettingsStructure((SettingsConfig)config);
+                BluetoothComand discs = BluetoothDiscs();
+                SDSver2File file = discs == null ? new SDSver2File() : new BTver2File();
+                file.ADDSearchobject(discs);
                 SDSver2.MountImage(DiscA, 'A');
-                settings.Structure.Add(new SettingsMPI530(_basicInformation.SoftwareVersion, SettingsDisc, new SDSver2File()).Settings);
+                settings.Structure.Add(new SettingsMPI530(_basicInformation.SoftwareVersion, SettingsDisc, file).Settings);
                 SDSver2.CloseDisc();
+                if (discs != null) discs.BluetoothStopCommunication();
                 InvokeStructureReadingFinished(this, new StructureReadEventArgs(settings));
                 return;
             }
@@ -71,7 +77,8 @@ namespace NorveLor.Meters
 
             _isOperationInProgress = true;
             Program_Log.LogError("Meter model:  " + _model.ToString());
-            MPI530FromFile reader = new MPI530FromFile(DiscA, DiscB, _model);
+            BluetoothComand bluetooth = BluetoothDiscs();
+            MPI530FromFile reader = bluetooth == null ? new MPI530FromFile(DiscA, DiscB, _model) : new MPI530FromFile(new MPI530DiscB(bluetooth), _model);
             reader.StructFromFile += OnStructFromFile;
             Thread readThread = new Thread(() =>
             {
@@ -83,6 +90,7 @@ namespace NorveLor.Meters
                 {
                     Program_Log.LogError("Read Data: " + ex.Message);
                 }
+                if (bluetooth != null) bluetooth.BluetoothStopCommunication();
                 if (_isOperationInProgress)
                 {
                     _isOperationInProgress = false;
@@ -91,6 +99,17 @@ namespace NorveLor.Meters
             });
             readThread.IsBackground = true;
             readThread.Start();
+        }
+
+        /// <summary>
+        /// The meter's discs over the Bluetooth link, opened on the meter's search object; null on
+        /// any other link.
+        /// </summary>
+        private BluetoothComand BluetoothDiscs()
+        {
+            if (SearchObject == null || SearchObject.Type != InterfaceType.Bluetooth)
+                return null;
+            return new BluetoothComand(SearchObject);
         }
 
         private void OnStructFromFile(StructureReadEventArgs structure)
@@ -134,6 +153,13 @@ namespace NorveLor.Meters
             _model = model;
         }
 
+        public MPI530FromFile(BluetoothRaw discRaw, Meter.MeterModel model)
+            : base(discRaw, model)
+        {
+            _raw = discRaw;
+            _model = model;
+        }
+
         protected override List<ResultSet> GetData(Node node)
         {
             List<ResultSet> resultSet = new List<ResultSet>();
@@ -146,6 +172,23 @@ namespace NorveLor.Meters
                 parser.ParseData(page, resultSet, entry.FirstHalf, entry.SecondHalf, _model);
             }
             return resultSet;
+        }
+    }
+
+    /// <summary>
+    /// Disc B over the Bluetooth link: the tree reader names every page's disc "A:/" (the one image
+    /// it mounts), the meter keeps the tree and the measurement pages on disc B.
+    /// </summary>
+    class MPI530DiscB : BluetoothRaw
+    {
+        public MPI530DiscB(BluetoothComand command)
+        {
+            ADDSearchobject(command);
+        }
+
+        public override byte[] ReadPage(string discPath, uint pageNumber)
+        {
+            return base.ReadPage("B:", pageNumber);
         }
     }
 }

@@ -20,6 +20,11 @@ namespace NorveLor.CommunicationHandlers.OR1
         /// Set only by StatusCheckResponse or the Status setter; starts as Unknown.
         /// </summary>
         private OR1Status _status;
+        /// <summary>
+        /// Carries the frames to and from the head: the OR-1 port, or the link given to the second
+        /// constructor (which has no DTR, RTS or CD lines).
+        /// </summary>
+        private ICommunicationManager _link;
 
         /// <summary>
         /// Default constructor.
@@ -32,6 +37,12 @@ namespace NorveLor.CommunicationHandlers.OR1
             SerialPortSettings settings = metersXmlHandler.RetrieveOR1Settings();
 
             _OR1SerialPort = new OR1FetcherSerialPort(portComName, settings);
+            _link = new SerialPortManager(_OR1SerialPort);
+        }
+
+        internal OR1Manager(ICommunicationManager link)
+        {
+            _link = link;
         }
 
         #region Methods
@@ -113,7 +124,7 @@ namespace NorveLor.CommunicationHandlers.OR1
             // The handler removes itself after the first frame, so each CheckStatus reads exactly
             // one reply.
             DataFrameReceived += new EventHandler<FetcherDataReceivedEventArgs>(StatusCheckResponse);
-            _OR1SerialPort.SendMessageFrame(frame);
+            _link.Send(frame);
         }
 
         private void StatusCheckResponse(object sender, FetcherDataReceivedEventArgs e)
@@ -130,7 +141,7 @@ namespace NorveLor.CommunicationHandlers.OR1
         /// </summary>
         public void StartCommunication()
         {
-            _OR1SerialPort.OpenPort();
+            _link.StartCommunication();
         }
 
         /// <summary>
@@ -138,7 +149,7 @@ namespace NorveLor.CommunicationHandlers.OR1
         /// </summary>
         public void StopCommunication()
         {
-            _OR1SerialPort.ClosePort();
+            _link.StopCommunication();
         }
 
         public void Clear()
@@ -147,7 +158,7 @@ namespace NorveLor.CommunicationHandlers.OR1
 
         public void Timeout(int time)
         {
-            _OR1SerialPort.possibleTimeout = time;
+            _link.Timeout(time);
         }
 
         /// <summary>
@@ -160,7 +171,7 @@ namespace NorveLor.CommunicationHandlers.OR1
                     {
                         (byte)'V',
                     }), 18);
-            _OR1SerialPort.SendMessageFrame(frame);
+            _link.Send(frame);
         }
 
         /// <summary>
@@ -174,7 +185,7 @@ namespace NorveLor.CommunicationHandlers.OR1
                         (byte) 'n',
                     }, 7, 8);
             frame.IsCrcCheckEnabled = false;
-            _OR1SerialPort.SendMessageFrame(frame);
+            _link.Send(frame);
         }
 
         /// <summary>
@@ -220,13 +231,13 @@ namespace NorveLor.CommunicationHandlers.OR1
             // No response is expected; the reply is read later by CheckStatus.
             DataFrame frame = new DataFrame(command, 0, 0);
             frame.IsCrcCheckEnabled = false;
-            _OR1SerialPort.SendMessageFrame(frame);
+            _link.Send(frame);
 
             // The pauses let the head take the command before the port is closed and reopened for
             // the status check.
             Thread.Sleep(100);
 
-            _OR1SerialPort.ClosePort();
+            _link.StopCommunication();
 
             Thread.Sleep(100);
 
@@ -259,7 +270,7 @@ namespace NorveLor.CommunicationHandlers.OR1
                 }
                 while (!DCD);
                 Thread.Sleep(10);
-                _OR1SerialPort.SendMessageFrame(frame);
+                _link.Send(frame);
             }
         }
 
@@ -279,7 +290,7 @@ namespace NorveLor.CommunicationHandlers.OR1
         {
             get
             {
-                return _OR1SerialPort.PortName;
+                return _link.PortName;
             }
         }
 
@@ -290,7 +301,7 @@ namespace NorveLor.CommunicationHandlers.OR1
         {
             get
             {
-                return _OR1SerialPort.IsOpen;
+                return _link.isOpen;
             }
         }
 
@@ -300,14 +311,14 @@ namespace NorveLor.CommunicationHandlers.OR1
         /// </summary>
         public event EventHandler<FetcherCommunicationErrorEventArgs> CommunicationErrorOccured
         {
-            add { _OR1SerialPort.CommunicationErrorOccured += value; }
-            remove { _OR1SerialPort.CommunicationErrorOccured -= value; }
+            add { _link.CommunicationErrorOccured += value; }
+            remove { _link.CommunicationErrorOccured -= value; }
         }
 
         public event EventHandler<FetcherDataReceivedEventArgs> DataFrameReceived
         {
-            add { _OR1SerialPort.DataFrameReceived += value; }
-            remove { _OR1SerialPort.DataFrameReceived -= value; }
+            add { _link.DataFrameReceived += value; }
+            remove { _link.DataFrameReceived -= value; }
         }
 
         public event EventHandler<SocketDataReceivedEventArgs> BroadcastResposeReceived;

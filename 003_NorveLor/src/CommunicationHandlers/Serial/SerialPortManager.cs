@@ -18,6 +18,13 @@ namespace NorveLor.CommunicationHandlers.Serial
             _serialPort = new FetcherSerialPort(portComName, serialPortSettings);
             _serialPort.Disposed += _serialPort_Disposed;
         }
+        /// <summary>
+        /// Wraps a port the caller made (the OR-1 head's).
+        /// </summary>
+        public SerialPortManager(FetcherSerialPort serialPort)
+        {
+            _serialPort = serialPort;
+        }
         private void _serialPort_Disposed(object sender, EventArgs e)
         {
           }
