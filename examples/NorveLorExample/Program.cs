@@ -68,6 +68,8 @@ class Program
 					files.SelectedFile = files.AvailableFiles.FirstOrDefault(f => f.Type == FileParameters.FileType.Client);
 					if (files.SelectedFile == null) continue;
 					files.SelectedFileDestinition = System.IO.Path.Combine(System.IO.Path.GetTempPath(), System.IO.Path.GetFileName(files.SelectedFile.Path.Replace('\\', '/')));
+					// PATMOBILE takes a folder and names the file after its description.
+					if (meter.Model == Meter.MeterModel.PATMOBILE) files.SelectedFileDestinition = System.IO.Path.GetTempPath();
 				}
 				meter.ReadStructure(config);
 				if (!Wait(() => structure != null || error != null, 120000) || structure == null) throw new Exception(error ?? "no reply");

@@ -6,6 +6,8 @@
 //   PAT815 group (PAT815, PAT820, METROiPAT, and PAT95/96 on the same protocol): PATDataBuilder XML frames
 //     (VERIFY, DATABASEINFO, FILEREQUEST, FILEINFO, FILE, FILEDELETE), serving and storing the files of a
 //     folder that stands for the meter's disc (client databases in Clients\, *.proc files in Autotests\);
+//     INTERNALDATA comes back as it came, as a loopback device would;
+//   PATMOBILE: its text session over the files of a folder (PatMobile.cs);
 //   MZC310S: its binary bank/cell memory (last cell of a bank, one 34-byte record per cell), with the records
 //     built from a text data file (one line per cell: bank cell 2P|4P 230|220 Un Uz F Ik Zs Rs Xs).
 // Ports come from the library's own catalogue (Meters.xml); frames are built with the library's
@@ -24,7 +26,7 @@ using System.Xml;
 using NorveLor.Meters.DatabaseInfo;
 using SocketXmlServices;
 
-class LanMeter
+partial class LanMeter
 {
 	static string _model, _meterName, _version, _serial, _data, _pin;
 
@@ -89,6 +91,7 @@ class LanMeter
 			using (NetworkStream stream = client.GetStream())
 			{
 				if (_model == "MZC310S") ServeMzc310s(stream);
+				else if (_model == "PATMOBILE") ServePatMobile(stream);
 				else ServePat815(stream);
 			}
 		}
@@ -184,6 +187,10 @@ class LanMeter
 				File.WriteAllBytes(Local(p["fileDestinition"]), file);
 				Console.WriteLine("  stored " + p["fileDestinition"] + " (" + file.Length + " bytes)");
 				break;
+			case "INTERNALDATA":
+				// A loopback: the bytes come back as they came.
+				Send(stream, "INTERNALDATA", p);
+				break;
 			case "FILEDELETE":
 				if (File.Exists(Local(p["fileDestinition"])))
 				{
@@ -198,7 +205,8 @@ class LanMeter
 
 	/// <summary>
 	/// The meter's file layout as DATABASEINFO reports it, from the served folder: every file in
-	/// Clients\ is a client database, every *.proc in Autotests\ a default autotest file.
+	/// Clients\ is a client database, every *.proc in Autotests\ a default autotest file; the
+	/// settings, users and meter configuration files and Update\ only where the folder holds them.
 	/// </summary>
 	static DatabaseInformation DiscLayout()
 	{
@@ -206,14 +214,20 @@ class LanMeter
 		layout.ClientsDirectory = "\\Clients\\";
 		foreach (string path in Directory.Exists(Local("Clients")) ? Directory.GetFiles(Local("Clients")).OrderBy(f => f).ToArray() : new string[0])
 			layout.Clients.Add(new ClientInformation { Path = "\\Clients\\" + Path.GetFileName(path), Description = Path.GetFileNameWithoutExtension(path) });
-		layout.SettingsFilePath = "\\settings.sqlite";
-		layout.UsersFilePath = "\\users.sqlite";
-		layout.UpdateDirectory = "\\Update\\";
-		layout.MeterConfigurationFilePath = "\\meterConfiguration.sqlite";
+		layout.SettingsFilePath = Held("\\settings.sqlite");
+		layout.UsersFilePath = Held("\\users.sqlite");
+		layout.UpdateDirectory = Held("\\Update\\");
+		layout.MeterConfigurationFilePath = Held("\\meterConfiguration.sqlite");
 		layout.DefaultAutotestsFilePaths = (Directory.Exists(Local("Autotests")) ? Directory.GetFiles(Local("Autotests"), "*.proc").OrderBy(f => f).ToArray() : new string[0])
 			.Select(f => "\\Autotests\\" + Path.GetFileName(f)).ToList();
 		layout.UsersAutotestsFilePaths = new List<string>();
 		return layout;
+	}
+
+	/// <summary>The device path if the served folder holds it, else null (not announced).</summary>
+	static string Held(string devicePath)
+	{
+		return File.Exists(Local(devicePath)) || Directory.Exists(Local(devicePath)) ? devicePath : null;
 	}
 
 	#endregion

@@ -1,38 +1,30 @@
 using System.Collections.Generic;
-using System.IO;
-using System.Threading;
 using NorveLor.Meters;
-using Tests.Fetcher;
+using SocketXmlServices;
 using Xunit;
-using MeterFetcher = NorveLor.DataProviders.Fetcher;
 
 namespace Tests.MRU
 {
     /// <summary>
-    /// TMM-540: found on the LAN by its own broadcast-reply check (the stand-in answers as
-    /// "TMM-540", which the MPI-540 check refuses). Its files are read by the MPI-540 session
-    /// unchanged, which Tests.MPI.MPI540FilesTests runs.
+    /// TMM-540: told from the MPI-540 by its own broadcast-reply check (its link is Bluetooth; the
+    /// catalogue offers no LAN, where its code makes no connection). Its files are read by the
+    /// MPI-540 session unchanged, which Tests.MPI.MPI540FilesTests runs.
     /// </summary>
-    [Collection("BLE radio")]
     public class Tmm540Tests
     {
-        [Fact]
-        public void FoundOnTheLanByItsOwnName()
+        private static byte[] Reply(string meterName)
         {
-            MeterFetcher.ParentControl = null;
-            using (ClosedNetwork network = new ClosedNetwork("PAT815", "TMM-540", "1.20", "M5401", Path.GetTempPath()))
-                network.Run(() =>
-                {
-                    MeterFetcher fetcher = new MeterFetcher();
-                    ManualResetEvent finished = new ManualResetEvent(false);
-                    fetcher.MeterSearchFinished += (s, e) => finished.Set();
-                    fetcher.SearchMeters(new List<Meter.MeterModel> { Meter.MeterModel.MPI540, Meter.MeterModel.TMM540 });
-                    Assert.True(finished.WaitOne(20000));
-                    Meter meter = Assert.Single(fetcher.AvailableMeters);
-                    Assert.Equal(Meter.MeterModel.TMM540, meter.Model);
-                    Assert.Equal("M5401", meter.BasicInformation.SerialNumber);
-                    Assert.Equal("1.20", meter.BasicInformation.SoftwareVersion);
-                });
+            return new XmlBuilder { Command = "BROADCASTRESPONSE", Parameters = new Dictionary<string, string> {
+                { "meterName", meterName }, { "meterVersion", "1.20" }, { "meterSerialNumber", "M5401" } } }.Stream.ToArray();
+        }
+
+        [Fact]
+        public void KnownByItsOwnName()
+        {
+            MeterBasicInformation info = new TMM540Parser().ParseVersionFrame(Reply("TMM-540"));
+            Assert.Equal("M5401", info.SerialNumber);
+            Assert.Equal("1.20", info.SoftwareVersion);
+            Assert.Null(new TMM540Parser().ParseVersionFrame(Reply("MPI-540")));
         }
     }
 }

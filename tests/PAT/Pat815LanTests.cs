@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Threading;
+using NorveLor.CommunicationHandlers.FetcherEventArgs;
 using NorveLor.Meters;
 using NorveLor.Structures;
 using NorveLor.Structures.Base;
@@ -14,8 +15,9 @@ namespace Tests.PAT
 {
     /// <summary>
     /// PAT-815 on the LAN, through the LanMeter stand-in in a closed network: found by the
-    /// broadcast, then the file list (DATABASEINFO), a download (FILEREQUEST) and an upload
-    /// (FILEINFO, FILE) over PATDataBuilder frames.
+    /// broadcast, then the file list (DATABASEINFO), two downloads on one connection (FILEREQUEST),
+    /// an upload (FILEINFO, FILE) and internal data sent back (INTERNALDATA) over PATDataBuilder
+    /// frames. PATMOBILE: its file list and a download in parts over its text session.
     /// </summary>
     public class Pat815LanTests
     {
@@ -26,34 +28,26 @@ namespace Tests.PAT
             string local = disc + "local";
             Directory.CreateDirectory(Path.Combine(disc, "Clients"));
             Directory.CreateDirectory(local);
-            File.WriteAllText(Path.Combine(disc, "Clients", "shop.db"), "client records");
+            File.WriteAllText(Path.Combine(disc, "Clients", "shop.db"), "shop records");
+            File.WriteAllText(Path.Combine(disc, "Clients", "yard.db"), "yard records");
             File.WriteAllText(Path.Combine(local, "office.db"), "new client");
             try
             {
                 using (ClosedNetwork network = new ClosedNetwork("PAT815", "PAT-815", "2.01", "AB1234", disc))
                     network.Run(() =>
                     {
-                        MeterFetcher.ParentControl = null;
-                        MeterFetcher fetcher = new MeterFetcher();
-                        ManualResetEvent finished = new ManualResetEvent(false);
-                        fetcher.MeterSearchFinished += (s, e) => finished.Set();
-                        fetcher.SearchMeters(new List<Meter.MeterModel> { Meter.MeterModel.PAT815 });
-                        Assert.True(finished.WaitOne(20000), "the search did not finish");
-                        Meter meter = Assert.Single(fetcher.AvailableMeters);
-                        Assert.Equal(Meter.MeterModel.PAT815, meter.Model);
-                        Assert.Equal("AB1234", meter.BasicInformation.SerialNumber);
+                        Meter meter = Find(Meter.MeterModel.PAT815, "AB1234");
+                        FilesConfig files = FileList(meter);
+                        Assert.Equal(new[] { "\\Clients\\shop.db", "\\Clients\\yard.db" }, files.AvailableFiles.Where(f => f.Type == FileParameters.FileType.Client).Select(f => f.Path));
+                        // The folder holds no settings file, so none is announced.
+                        Assert.Null(files.AvailableFiles.Single(f => f.Type == FileParameters.FileType.Settings).Path);
 
-                        ConfigRetrievedEventArgs config = MeterRun.Until<ConfigRetrievedEventArgs>(meter, h => meter.ConfigRetrievingFinished += h,
-                            h => meter.ConfigRetrievingFinished -= h, () => meter.RetrieveStructureConfig(MemoryStructure.MemoryType.Files));
-                        FilesConfig files = (FilesConfig)config.Config;
-                        FileParameters shop = Assert.Single(files.AvailableFiles, f => f.Type == FileParameters.FileType.Client);
-                        Assert.Equal("\\Clients\\shop.db", shop.Path);
-
-                        files.SelectedFile = shop;
-                        files.SelectedFileDestinition = Path.Combine(local, "shop.db");
-                        StructureReadEventArgs read = MeterRun.Until<StructureReadEventArgs>(meter, h => meter.StructureReadingFinished += h,
-                            h => meter.StructureReadingFinished -= h, () => meter.ReadStructure(files));
-                        Assert.Equal("client records", File.ReadAllText(((FilesStructure)read.Structure).FileInformation.Path));
+                        foreach (string name in new[] { "shop", "yard" })
+                        {
+                            files.SelectedFile = files.AvailableFiles.Single(f => f.Description == name);
+                            files.SelectedFileDestinition = Path.Combine(local, name + ".db");
+                            Assert.Equal(name + " records", File.ReadAllText(Read(meter, files).FileInformation.Path));
+                        }
 
                         FilesStructure upload = new FilesStructure();
                         upload.FileInformation.Path = Path.Combine(local, "office.db");
@@ -68,6 +62,10 @@ namespace Tests.PAT
                             content = File.Exists(stored) ? File.ReadAllText(stored) : null;
                         }
                         Assert.Equal("new client", content);
+
+                        InternalDataEventArgs data = MeterRun.Until<InternalDataEventArgs>(meter, h => meter.InternalDataReceived += h,
+                            h => meter.InternalDataReceived -= h, () => meter.SendInternalData(new byte[] { 0x0A, 0xFF, 0x00 }));
+                        Assert.Equal(new byte[] { 0x0A, 0xFF, 0x00 }, data.Data);
                     });
             }
             finally
@@ -75,6 +73,59 @@ namespace Tests.PAT
                 Directory.Delete(disc, true);
                 Directory.Delete(local, true);
             }
+        }
+
+        [Fact]
+        public void PatMobileListsAndDownloadsInParts()
+        {
+            string disc = Path.Combine(Path.GetTempPath(), "patmobile" + System.Diagnostics.Process.GetCurrentProcess().Id) + Path.DirectorySeparatorChar;
+            Directory.CreateDirectory(disc);
+            byte[] content = Enumerable.Range(0, 2500).Select(i => (byte)('a' + i % 26)).ToArray();
+            File.WriteAllBytes(disc + "Nowak.db", content);
+            try
+            {
+                using (ClosedNetwork network = new ClosedNetwork("PATMOBILE", "PAT-MOBILE", "1.00", "M0001", disc))
+                    network.Run(() =>
+                    {
+                        Meter meter = Find(Meter.MeterModel.PATMOBILE, "M0001");
+                        FilesConfig files = FileList(meter);
+                        files.SelectedFile = Assert.Single(files.AvailableFiles);
+                        Assert.Equal("Nowak.db", files.SelectedFile.Path);
+                        // PATMOBILE takes a folder and names the file after the description.
+                        files.SelectedFileDestinition = disc + "local-";
+                        Assert.Equal(content, File.ReadAllBytes(Read(meter, files).FileInformation.Path));
+                    });
+            }
+            finally
+            {
+                Directory.Delete(disc, true);
+            }
+        }
+
+        private static Meter Find(Meter.MeterModel model, string serialNumber)
+        {
+            MeterFetcher.ParentControl = null;
+            MeterFetcher fetcher = new MeterFetcher();
+            ManualResetEvent finished = new ManualResetEvent(false);
+            fetcher.MeterSearchFinished += (s, e) => finished.Set();
+            fetcher.SearchMeters(new List<Meter.MeterModel> { model });
+            Assert.True(finished.WaitOne(20000), "the search did not finish");
+            Meter meter = Assert.Single(fetcher.AvailableMeters);
+            Assert.Equal(model, meter.Model);
+            Assert.Equal(serialNumber, meter.BasicInformation.SerialNumber);
+            return meter;
+        }
+
+        private static FilesConfig FileList(Meter meter)
+        {
+            return (FilesConfig)MeterRun.Until<ConfigRetrievedEventArgs>(meter, h => meter.ConfigRetrievingFinished += h,
+                h => meter.ConfigRetrievingFinished -= h, () => meter.RetrieveStructureConfig(MemoryStructure.MemoryType.Files)).Config;
+        }
+
+        private static FilesStructure Read(Meter meter, FilesConfig files)
+        {
+            return (FilesStructure)MeterRun.Until<StructureReadEventArgs>(meter, h => meter.StructureReadingFinished += h,
+                h => meter.StructureReadingFinished -= h, () => meter.ReadStructure(files)).Structure;
         }
     }
 }

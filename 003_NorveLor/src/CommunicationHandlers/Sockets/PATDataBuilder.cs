@@ -366,6 +366,7 @@ namespace NorveLor.CommunicationHandlers.Sockets
 
 					memoryStreamLength = Encoding.UTF8.GetString(dataBytes, 83, 12);
 					_receivedFileHandler.ExpectedFileStreamLength = long.Parse(memoryStreamLength);
+					OnIncomingTransferStarted(new StreamTransferStartedEventArgs(StreamTransferFinishedEventArgs.SocketFrameType.FileFrame));
 
 					//ak mam information frame level, je v nom aj trocha dat
 					if (dataBytes.Length > _receivedFileHandler.ExpectedMemoryStreamLength)
@@ -413,7 +414,6 @@ namespace NorveLor.CommunicationHandlers.Sockets
 					{
 						_receivedFileHandler.Stream.Write(dataBytes, 0, dataBytes.Length);
 				    }
-					OnIncomingTransferStarted(new StreamTransferStartedEventArgs(StreamTransferFinishedEventArgs.SocketFrameType.FileFrame));
 				}
 				else
 				{
