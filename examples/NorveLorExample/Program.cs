@@ -67,7 +67,7 @@ class Program
 						Console.WriteLine("  {0}: {1}", file.Type, file.Path);
 					files.SelectedFile = files.AvailableFiles.FirstOrDefault(f => f.Type == FileParameters.FileType.Client);
 					if (files.SelectedFile == null) continue;
-					// The PAT815 group writes the file to the path given; the other file meters add its name to the folder given.
+					// The PAT815 group writes the file to the path given; the other file meters put it into the folder given.
 					bool toPath = new[] { Meter.MeterModel.PAT815, Meter.MeterModel.PAT820, Meter.MeterModel.METROiPAT, Meter.MeterModel.PAT95, Meter.MeterModel.PAT96 }.Contains(meter.Model);
 					files.SelectedFileDestinition = System.IO.Path.GetTempPath() + (toPath ? System.IO.Path.GetFileName(files.SelectedFile.Path.Replace('\\', '/')) : "");
 				}
