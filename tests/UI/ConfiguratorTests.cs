@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Windows.Forms;
 using NorveLor.Structures;
 using PAT815.ApplicationData;
 using PATConfigurator;
@@ -66,6 +67,36 @@ namespace Tests.UI
             Assert.Equal(new[] { FileParameters.FileType.Settings, FileParameters.FileType.DefaultAutotestsConfig, FileParameters.FileType.UsersAutotestsConfig },
                 service.Where(fs => !fs.Delete).Select(fs => fs.FileInformation.Type).ToArray());
             Assert.Equal(@"\Storage Card\mainInterface\meterConfiguration.sqlite", service.Single(fs => fs.Delete).Destinition);
+        }
+
+        [Fact]
+        public void WithNoFileTheSettingsPageReturnsWhatItShows()
+        {
+            // A settings file left in the temp folder by an earlier run, with Wi-Fi on.
+            ApplicationSettingClass stale = new ApplicationSettingClass();
+            stale.customPathToSettingFile = Path.GetTempPath() + "settings.sqlite";
+            Assert.True(stale.Open());
+            stale.Set(ApplicationSettingClass.settingKey.main_WiFi_ON, true);
+            stale.Dispose();
+
+            pat8xxConfigurator configurator = new pat8xxConfigurator(new FilesStructure[0], "EN");
+            Form form = new Form();
+            form.Controls.Add(configurator);
+            form.Show();
+            CheckBox wifi = (CheckBox)configurator.Controls.Find("main_WiFi_ON", true)[0];
+            CheckBox sound = (CheckBox)configurator.Controls.Find("main_SoundMessage", true)[0];
+            Assert.False(wifi.Checked);
+            // The fresh file holds the meter's sound default, so its box shows it, and unchecking turns it off.
+            Assert.True(sound.Checked);
+            sound.Checked = false;
+
+            ApplicationSettingClass returned = new ApplicationSettingClass();
+            returned.customPathToSettingFile = configurator.GetConfiguration()[0].FileInformation.Path;
+            form.Dispose();
+            Assert.True(returned.Open());
+            Assert.Null(returned.Get(ApplicationSettingClass.settingKey.main_WiFi_ON));
+            Assert.False(returned.Get(ApplicationSettingClass.settingKey.main_SoundMessage, true));
+            returned.Dispose();
         }
 
         [Fact]

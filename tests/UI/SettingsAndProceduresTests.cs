@@ -1,6 +1,8 @@
 using System;
 using System.IO;
+using System.Windows.Forms;
 using PAT815.ApplicationData;
+using PATConfigurator;
 using PATDataLink.CommunicationHandlers;
 using Xunit;
 
@@ -95,6 +97,44 @@ namespace Tests.UI
             file.DeleteProcedure(changed);
             Assert.Empty(file.Procedure_GetList(""));
             Assert.Null(file.Procedure_GetDetail(id));
+            file.Dispose();
+        }
+
+        [Fact]
+        public void AWrongTestSettingPutsBackTheOldValueAndARightOneIsSaved()
+        {
+            string path = Path.Combine(dir, "userProcedure.proc");
+            PAT815_TestProcedures file = new PAT815_TestProcedures(path, true, xmlConfiguration.PAT8XX.NaN);
+            Assert.True(file.CreateNew(path));
+            file.Dispose();
+            pat8xxConfigurator configurator = new pat8xxConfigurator(new[] { path }, "EN");
+            Form form = new Form();
+            form.Controls.Add(configurator);
+            form.Show();
+            ((ComboBox)configurator.Controls.Find("comboTestType", true)[0]).SelectedItem = CommunicationHandler.MeasurementType.RPE;
+            ((Button)configurator.Controls.Find("buttonAddTest", true)[0]).PerformClick();
+            DataGridView grid = (DataGridView)configurator.Controls.Find("gridSetting", true)[0];
+            Assert.Equal("time", grid.Rows[2].Cells[0].Value);
+            // Types a value into the time cell and presses Enter, which moves the grid to the next row.
+            Action<string> enter = text =>
+            {
+                grid.CurrentCell = grid.Rows[2].Cells[1];
+                grid.BeginEdit(true);
+                grid.EditingControl.Text = text;
+                Message key = Message.Create(grid.EditingControl.Handle, 0x100, (IntPtr)Keys.Enter, IntPtr.Zero);
+                grid.EditingControl.PreProcessMessage(ref key);
+            };
+            enter("abc");
+            Assert.Equal("5", grid.Rows[2].Cells[1].Value);
+            enter("7");
+            ((Button)configurator.Controls.Find("buttonSaveProcedure", true)[0]).PerformClick();
+            configurator.GetConfiguration();
+            form.Dispose();
+
+            file = new PAT815_TestProcedures(path, true, xmlConfiguration.PAT8XX.NaN);
+            Assert.True(file.Open());
+            PAT815_TestProcedures.Procedure saved = file.Procedure_GetDetail(file.Procedure_GetList("")[0].ID);
+            Assert.Equal(7f, ((ApplicationSettingClass.defaultSettinTestParameterRPE)saved.configuration[0].setting).time);
             file.Dispose();
         }
     }

@@ -97,6 +97,24 @@ namespace PATConfigurator.MeterSetting
             FillControl();
         }
 
+        /// <summary>
+        /// With no file given, the page starts from a fresh file in the temporary folder: one left
+        /// there by an earlier run is deleted first.
+        /// </summary>
+        void OpenFreshFile()
+        {
+            FilesStructure fresh = new FilesStructure();
+            fresh.FileInformation.Path = System.IO.Path.GetTempPath() + "settings.sqlite";
+            System.IO.File.Delete(fresh.FileInformation.Path);
+            OpenFile(fresh);
+        }
+
+        protected override void OnLoad(EventArgs e)
+        {
+            base.OnLoad(e);
+            if (_currentElement == null) OpenFreshFile();
+        }
+
         FilesStructure _currentElement = null;
 
         ApplicationSettingClass settingObiect = null;
@@ -144,15 +162,13 @@ namespace PATConfigurator.MeterSetting
         /// </summary>
         void SaveControl()
         {
-            // A save can run without OpenFile ever being called. In that case the settings go to a
-            // file in the temporary folder.
+            // A save can run without OpenFile ever being called or the page being shown. In that
+            // case the settings go to a fresh file in the temporary folder.
+            if (_currentElement == null) OpenFreshFile();
             if (settingObiect == null)
             {
                 settingObiect = new ApplicationSettingClass();
-                if (_currentElement != null)
-                    settingObiect.customPathToSettingFile = _currentElement.FileInformation.Path;
-                else
-                    settingObiect.customPathToSettingFile = System.IO.Path.GetTempPath() + "settings.sqlite";
+                settingObiect.customPathToSettingFile = _currentElement.FileInformation.Path;
                 if (!settingObiect.Open())
                 {
                     settingObiect = null;

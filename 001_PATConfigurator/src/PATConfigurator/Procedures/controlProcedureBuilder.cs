@@ -259,7 +259,11 @@ namespace PATConfigurator.Procedures
             }
             catch (Exception)
             {
-                ShowSetting();
+                // Only the cell is put back: rebuilding the rows here breaks the grid's move to
+                // the next cell.
+                filling = true;
+                gridSetting.Rows[e.RowIndex].Cells[1].Value = Convert.ToString(field.GetValue(setting), CultureInfo.InvariantCulture);
+                filling = false;
             }
         }
         #endregion
