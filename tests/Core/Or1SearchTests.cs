@@ -24,9 +24,6 @@ namespace Tests.Core
                     byte[] slots = new byte[56];
                     Encoding.ASCII.GetBytes("A12345").CopyTo(slots, 0);
                     return slots;
-                case 'l':
-                    Assert.Equal("lA123450123", Encoding.ASCII.GetString(request));
-                    return null;
                 case 's':
                     return new[] { (byte)'G' };
                 case 'V':
@@ -53,6 +50,7 @@ namespace Tests.Core
             Assert.Equal("A12345", meter.BasicInformation.SerialNumber);
             Assert.Equal("2.11", meter.BasicInformation.SoftwareVersion);
             Assert.Equal("nlsV", new string(link.Sent.Select(f => (char)f[0]).ToArray()));
+            Assert.Equal("lA123450123", Encoding.ASCII.GetString(link.Sent[1]));
             Assert.False(link.isOpen);
         }
     }

@@ -34,6 +34,7 @@ namespace NorveLor.MeterDetection
 			OR1Manager head = (OR1Manager)_searchObject.DataManager;
 			head.StartCommunication();
 			MetersXmlHandler xmlHandler = new MetersXmlHandler();
+			List<Meter> meters = new List<Meter>(_meters);
 			foreach (byte[] entry in Ask(head, 8, head.SendOR1SearchRequest))
 			{
 				string address = Encoding.ASCII.GetString(entry, 0, 6).Trim('\0', ' ');
@@ -49,7 +50,7 @@ namespace NorveLor.MeterDetection
 				List<byte[]> version = Ask(head, 1, head.SendOR1VersionRequest);
 				if (version.Count == 0) continue;
 				Meter.MeterModel model = xmlHandler.RetrieveMeterModel(address);
-				foreach (Meter meter in _meters)
+				foreach (Meter meter in meters)
 				{
 					if (model != Meter.MeterModel.UNKNOWN && meter.Model != model) continue;
 					Type parserType = Assembly.GetExecutingAssembly().GetType("NorveLor.Meters." + meter.Model.ToString() + "Parser");
@@ -57,7 +58,11 @@ namespace NorveLor.MeterDetection
 					if (info == null) continue;
 					info.SerialNumber = address;
 					info.PinCode = meter.BasicInformation.PinCode;
+					MetersXmlHandler x = new MetersXmlHandler(true);
+					info.OldSoftwareVersion = x.CheckSoftwareVersion(meter.Model, info.SoftwareVersion);
+					info.MeterName = x.GetNameMeter(meter.Model);
 					meter.BasicInformation = info;
+					meters.Remove(meter);
 					OnMeterDetected(meter);
 					break;
 				}

@@ -71,13 +71,14 @@ namespace NorveLor.Meters
 
             _isOperationInProgress = true;
             Program_Log.LogError("Meter model:  " + _model.ToString());
-            BluetoothComand bluetooth = BluetoothDiscs();
-            MPI530FromFile reader = bluetooth == null ? new MPI530FromFile(DiscA, DiscB, _model) : new MPI530FromFile(new MPI530DiscB(bluetooth), _model);
-            reader.StructFromFile += OnStructFromFile;
             Thread readThread = new Thread(() =>
             {
+                BluetoothComand bluetooth = null;
                 try
                 {
+                    bluetooth = BluetoothDiscs();
+                    MPI530FromFile reader = bluetooth == null ? new MPI530FromFile(DiscA, DiscB, _model) : new MPI530FromFile(new MPI530DiscB(bluetooth), _model);
+                    reader.StructFromFile += OnStructFromFile;
                     reader.Read();
                 }
                 catch (Exception ex)

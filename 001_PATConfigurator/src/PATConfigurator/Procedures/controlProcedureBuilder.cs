@@ -259,8 +259,7 @@ namespace PATConfigurator.Procedures
             }
             catch (Exception)
             {
-                // Only the cell is put back: rebuilding the rows here breaks the grid's move to
-                // the next cell.
+                // Only the cell is put back.
                 filling = true;
                 gridSetting.Rows[e.RowIndex].Cells[1].Value = Convert.ToString(field.GetValue(setting), CultureInfo.InvariantCulture);
                 filling = false;
