@@ -8,6 +8,7 @@
 //     folder that stands for the meter's disc (client databases in Clients\, *.proc files in Autotests\);
 //     INTERNALDATA comes back as it came, as a loopback device would;
 //   PATMOBILE: its text session over the files of a folder (PatMobile.cs);
+//   MMR650 and the models derived from it: the MMR650 session over the files of a folder (Mmr650.cs);
 //   MZC310S: its binary bank/cell memory (last cell of a bank, one 34-byte record per cell), with the records
 //     built from a text data file (one line per cell: bank cell 2P|4P 230|220 Un Uz F Ik Zs Rs Xs).
 // Ports come from the library's own catalogue (Meters.xml); frames are built with the library's
@@ -34,7 +35,7 @@ partial class LanMeter
 	{
 		if (args.Length < 5)
 		{
-			Console.Error.WriteLine("usage: LanMeter.exe <catalogue model: MZC310S or one of the PAT815 group> <meter name> <software version> <serial number> <data file (MZC310S) | folder (PAT815 group)> [pin]");
+			Console.Error.WriteLine("usage: LanMeter.exe <catalogue model: MZC310S, PATMOBILE, one of the PAT815 group or of the MMR650 session> <meter name> <software version> <serial number> <data file (MZC310S) | folder> [pin]");
 			return 2;
 		}
 		_model = args[0]; _meterName = args[1]; _version = args[2]; _serial = args[3]; _data = args[4];

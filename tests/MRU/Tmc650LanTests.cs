@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Text;
@@ -8,9 +7,9 @@ using NorveLor.Meters;
 using NorveLor.Structures;
 using NorveLor.Structures.Base;
 using Tests.Fetcher;
+using Tests.PAT;
 using Tests.Support;
 using Xunit;
-using MeterFetcher = NorveLor.DataProviders.Fetcher;
 
 namespace Tests.MRU
 {
@@ -26,7 +25,6 @@ namespace Tests.MRU
         [Fact]
         public void ListsDownloadsAndUploadsFiles()
         {
-            MeterFetcher.ParentControl = null;
             string disc = Path.Combine(Path.GetTempPath(), "tmc650-" + Guid.NewGuid().ToString("N"));
             string destination = disc + "local" + Path.DirectorySeparatorChar;
             Directory.CreateDirectory(Path.Combine(disc, "Clients"));
@@ -41,26 +39,14 @@ namespace Tests.MRU
                 using (ClosedNetwork network = new ClosedNetwork("TMC650", "TMC-650", "1.12", "T0042", disc))
                     network.Run(() =>
                     {
-                        MeterFetcher fetcher = new MeterFetcher();
-                        ManualResetEvent finished = new ManualResetEvent(false);
-                        fetcher.MeterSearchFinished += (s, e) => finished.Set();
-                        fetcher.SearchMeters(new List<Meter.MeterModel> { Meter.MeterModel.TMC650 });
-                        Assert.True(finished.WaitOne(20000));
-                        Meter meter = Assert.Single(fetcher.AvailableMeters);
-                        Assert.Equal(Meter.MeterModel.TMC650, meter.Model);
-                        Assert.Equal("T0042", meter.BasicInformation.SerialNumber);
-
-                        ConfigRetrievedEventArgs config = MeterRun.Until<ConfigRetrievedEventArgs>(meter, h => meter.ConfigRetrievingFinished += h,
-                            h => meter.ConfigRetrievingFinished -= h, () => meter.RetrieveStructureConfig(MemoryStructure.MemoryType.Files), 20000);
-                        FilesConfig files = (FilesConfig)config.Config;
+                        Meter meter = Pat815LanTests.Find(Meter.MeterModel.TMC650, "T0042");
+                        FilesConfig files = Pat815LanTests.FileList(meter);
                         Assert.Equal(new[] { "Client hall2.xml hall2", "Settings settings.xml " },
                             files.AvailableFiles.Select(f => f.Type + " " + f.Path + " " + f.Description).ToArray());
 
                         files.SelectedFile = files.AvailableFiles[0];
                         files.SelectedFileDestinition = destination;
-                        StructureReadEventArgs read = MeterRun.Until<StructureReadEventArgs>(meter, h => meter.StructureReadingFinished += h,
-                            h => meter.StructureReadingFinished -= h, () => meter.ReadStructure(files), 20000);
-                        string path = ((FilesStructure)read.Structure).FileInformation.Path;
+                        string path = Pat815LanTests.Read(meter, files).FileInformation.Path;
                         Assert.Equal(destination + "hall2.xml", path);
                         Assert.Equal(hall, File.ReadAllBytes(path));
 

@@ -102,7 +102,7 @@ namespace Tests.PAT
             }
         }
 
-        private static Meter Find(Meter.MeterModel model, string serialNumber)
+        internal static Meter Find(Meter.MeterModel model, string serialNumber)
         {
             MeterFetcher.ParentControl = null;
             MeterFetcher fetcher = new MeterFetcher();
@@ -116,13 +116,13 @@ namespace Tests.PAT
             return meter;
         }
 
-        private static FilesConfig FileList(Meter meter)
+        internal static FilesConfig FileList(Meter meter)
         {
             return (FilesConfig)MeterRun.Until<ConfigRetrievedEventArgs>(meter, h => meter.ConfigRetrievingFinished += h,
                 h => meter.ConfigRetrievingFinished -= h, () => meter.RetrieveStructureConfig(MemoryStructure.MemoryType.Files)).Config;
         }
 
-        private static FilesStructure Read(Meter meter, FilesConfig files)
+        internal static FilesStructure Read(Meter meter, FilesConfig files)
         {
             return (FilesStructure)MeterRun.Until<StructureReadEventArgs>(meter, h => meter.StructureReadingFinished += h,
                 h => meter.StructureReadingFinished -= h, () => meter.ReadStructure(files)).Structure;

@@ -77,15 +77,12 @@ namespace NorveLor.MeterDetection
 			manager.DataFrameReceived -= onData;
 			manager.CommunicationErrorOccured -= onError;
 
-			MeterBasicInformation info = reply == null ? null : new BT120Parser().ParseVersionFrame(reply);
+			MeterBasicInformation info = reply == null ? null : Identify(meter, reply);
 			if (info == null)
 			{
 				manager.closeConnection();
 				return false;
 			}
-			MetersXmlHandler x = new MetersXmlHandler(true);
-			info.OldSoftwareVersion = x.CheckSoftwareVersion(meter.Model, info.SoftwareVersion);
-			info.MeterName = x.GetNameMeter(meter.Model);
 			meter.BasicInformation = info;
 			return true;
 		}

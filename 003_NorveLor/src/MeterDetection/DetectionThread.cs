@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Reflection;
 using System.Threading;
 using NorveLor.Meters;
 
@@ -87,6 +88,21 @@ namespace NorveLor.MeterDetection
 			{
 				DetectedMeters(this, new DetectedMetersEventArgs(new List<Meter> { meter }));
 			}
+		}
+
+		/// <summary>
+		/// Reads a version reply with the meter's model parser. Where the parser accepts it, returns
+		/// the identity read, with the model's catalogue name and old-version flag; else null.
+		/// </summary>
+		protected static MeterBasicInformation Identify(Meter meter, byte[] reply)
+		{
+			Type parserType = Assembly.GetExecutingAssembly().GetType("NorveLor.Meters." + meter.Model.ToString() + "Parser");
+			MeterBasicInformation info = (MeterBasicInformation)parserType.InvokeMember("ParseVersionFrame", BindingFlags.InvokeMethod | BindingFlags.Public | BindingFlags.Instance, null, Activator.CreateInstance(parserType), new object[] { reply });
+			if (info == null) return null;
+			MetersXmlHandler x = new MetersXmlHandler(true);
+			info.OldSoftwareVersion = x.CheckSoftwareVersion(meter.Model, info.SoftwareVersion);
+			info.MeterName = x.GetNameMeter(meter.Model);
+			return info;
 		}
 
 		/// <summary>

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Reflection;
 using System.Text;
 using System.Threading;
 using NorveLor.CommunicationHandlers.FetcherEventArgs;
@@ -53,14 +52,10 @@ namespace NorveLor.MeterDetection
 				foreach (Meter meter in meters)
 				{
 					if (model != Meter.MeterModel.UNKNOWN && meter.Model != model) continue;
-					Type parserType = Assembly.GetExecutingAssembly().GetType("NorveLor.Meters." + meter.Model.ToString() + "Parser");
-					MeterBasicInformation info = (MeterBasicInformation)parserType.InvokeMember("ParseVersionFrame", BindingFlags.InvokeMethod | BindingFlags.Public | BindingFlags.Instance, null, Activator.CreateInstance(parserType), new object[] { version[0] });
+					MeterBasicInformation info = Identify(meter, version[0]);
 					if (info == null) continue;
 					info.SerialNumber = address;
 					info.PinCode = meter.BasicInformation.PinCode;
-					MetersXmlHandler x = new MetersXmlHandler(true);
-					info.OldSoftwareVersion = x.CheckSoftwareVersion(meter.Model, info.SoftwareVersion);
-					info.MeterName = x.GetNameMeter(meter.Model);
 					meter.BasicInformation = info;
 					meters.Remove(meter);
 					OnMeterDetected(meter);

@@ -1,6 +1,4 @@
-using System;
 using System.Collections.Generic;
-using System.Reflection;
 using System.Text;
 using NorveLor.CommunicationHandlers.SDS;
 using NorveLor.Meters;
@@ -27,12 +25,8 @@ namespace NorveLor.MeterDetection
 				byte[] reply = Encoding.ASCII.GetBytes(version.ToString());
 				foreach (Meter meter in meters)
 				{
-					Type parserType = Assembly.GetExecutingAssembly().GetType("NorveLor.Meters." + meter.Model.ToString() + "Parser");
-					MeterBasicInformation info = (MeterBasicInformation)parserType.InvokeMember("ParseVersionFrame", BindingFlags.InvokeMethod | BindingFlags.Public | BindingFlags.Instance, null, Activator.CreateInstance(parserType), new object[] { reply });
+					MeterBasicInformation info = Identify(meter, reply);
 					if (info == null) continue;
-					MetersXmlHandler x = new MetersXmlHandler(true);
-					info.OldSoftwareVersion = x.CheckSoftwareVersion(meter.Model, info.SoftwareVersion);
-					info.MeterName = x.GetNameMeter(meter.Model);
 					meter.BasicInformation = info;
 					((SDSMeter)meter).DiscA = discA.ToString();
 					((SDSMeter)meter).DiscB = discB.ToString();
