@@ -1,6 +1,8 @@
+using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Net;
 using System.Threading;
 using NorveLor.CommunicationHandlers.FetcherEventArgs;
 using NorveLor.Meters;
@@ -17,7 +19,8 @@ namespace Tests.PAT
     /// PAT-815 on the LAN, through the LanMeter stand-in in a closed network: found by the
     /// broadcast, then the file list (DATABASEINFO), two downloads on one connection (FILEREQUEST),
     /// an upload (FILEINFO, FILE) and internal data sent back (INTERNALDATA) over PATDataBuilder
-    /// frames. PATMOBILE: its file list and a download in parts over its text session.
+    /// frames. PATMOBILE: its file list, a download in parts and an upload over its text session, then
+    /// a second listing that leaves no earlier connection open.
     /// </summary>
     public class Pat815LanTests
     {
@@ -76,11 +79,12 @@ namespace Tests.PAT
         }
 
         [Fact]
-        public void PatMobileListsAndDownloadsInParts()
+        public void PatMobileListsDownloadsUploadsAndListsAgain()
         {
             string disc = Path.Combine(Path.GetTempPath(), "patmobile" + System.Diagnostics.Process.GetCurrentProcess().Id) + Path.DirectorySeparatorChar;
             Directory.CreateDirectory(disc);
             byte[] content = Enumerable.Range(0, 2500).Select(i => (byte)('a' + i % 26)).ToArray();
+            string local = Directory.CreateDirectory(disc + "local").FullName + Path.DirectorySeparatorChar;
             File.WriteAllBytes(disc + "Nowak.db", content);
             try
             {
@@ -92,14 +96,33 @@ namespace Tests.PAT
                         files.SelectedFile = Assert.Single(files.AvailableFiles);
                         Assert.Equal("Nowak.db", files.SelectedFile.Path);
                         // PATMOBILE takes a folder and names the file after the description.
-                        files.SelectedFileDestinition = disc + "local-";
+                        files.SelectedFileDestinition = local;
                         Assert.Equal(content, File.ReadAllBytes(Read(meter, files).FileInformation.Path));
+
+                        File.WriteAllText(local + "Kowal.db", "new client");
+                        FilesStructure upload = new FilesStructure();
+                        upload.FileInformation.Path = local + "Kowal.db";
+                        upload.FileInformation.Type = FileParameters.FileType.Client;
+                        MeterRun.Until(meter, h => meter.SendingStructureFinished += h, h => meter.SendingStructureFinished -= h, () => meter.SendStructure(upload));
+                        // Each listing makes a new link: the one it replaces is closed, so one connection stays up.
+                        Assert.Contains("Kowal.db", FileList(meter).AvailableFiles.Select(f => f.Path));
+                        Assert.Equal(1, ConnectionsToMeter());
+                        meter.CloseCommunication();
+                        Assert.Equal(0, ConnectionsToMeter());
                     });
             }
             finally
             {
                 Directory.Delete(disc, true);
             }
+        }
+
+        /// <summary>Established TCP connections to the meter, as this thread's network namespace sees them.</summary>
+        static int ConnectionsToMeter()
+        {
+            string meter = string.Concat(IPAddress.Parse(ClosedNetwork.MeterIp).GetAddressBytes().Reverse().Select(b => b.ToString("X2"))) + ":";
+            return File.ReadAllLines("/proc/thread-self/net/tcp").Skip(1).Select(l => l.Split((char[])null, StringSplitOptions.RemoveEmptyEntries))
+                .Count(f => f[2].StartsWith(meter) && f[3] == "01");
         }
 
         internal static Meter Find(Meter.MeterModel model, string serialNumber)

@@ -1,4 +1,5 @@
 using NorveLor.CommunicationHandlers;
+using NorveLor.CommunicationHandlers.Sockets;
 using NorveLor.Meters;
 
 namespace NorveLor.MeterDetection
@@ -26,12 +27,13 @@ namespace NorveLor.MeterDetection
         }
 
         /// <summary>
-        /// Closes the link made for the previous model, if open, and makes a new one with this
-        /// model's settings from the catalogue.
+        /// Closes the link made for the previous model, if open (a socket link, whose isOpen is
+        /// always false, is always closed), and makes a new one with this model's settings from
+        /// the catalogue.
         /// </summary>
         public void Initialize(Meter.MeterModel model)
         {
-            if (_dataManager != null && _dataManager.isOpen)
+            if (_dataManager != null && (_dataManager.isOpen || _dataManager is SocketsManager))
             {
                 _dataManager.StopCommunication();
             }
