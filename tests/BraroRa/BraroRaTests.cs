@@ -7,6 +7,9 @@ using Xunit;
 
 namespace Tests.BraroRa
 {
+    // The message box is a window: it runs with the configurator's window tests, never beside them on
+    // another thread (Windows Forms and libgdiplus under Mono are not made for two UI threads at once).
+    [Collection("PAT configurator files")]
     public class BraroRaTests
     {
         [Fact]

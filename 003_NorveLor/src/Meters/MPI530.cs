@@ -74,19 +74,23 @@ namespace NorveLor.Meters
             Thread readThread = new Thread(() =>
             {
                 BluetoothComand bluetooth = null;
+                StructureReadEventArgs read = null;
                 try
                 {
                     bluetooth = BluetoothDiscs();
                     MPI530FromFile reader = bluetooth == null ? new MPI530FromFile(DiscA, DiscB, _model) : new MPI530FromFile(new MPI530DiscB(bluetooth), _model);
-                    reader.StructFromFile += OnStructFromFile;
+                    reader.StructFromFile += structure => read = structure;
                     reader.Read();
                 }
                 catch (Exception ex)
                 {
                     Program_Log.LogError("Read Data: " + ex.Message);
                 }
+                // The link is closed before the host hears the tree, so it may go on with the next operation.
                 if (bluetooth != null) bluetooth.BluetoothStopCommunication();
-                if (_isOperationInProgress)
+                if (read != null)
+                    OnStructFromFile(read);
+                else if (_isOperationInProgress)
                 {
                     _isOperationInProgress = false;
                     InvokeOperationError(this, new OperationErrorEventArgs(OperationErrorEventArgs.OperationErrorType.TreeError));
