@@ -38,8 +38,8 @@ internal class BraroRaTools
 
     }
     /// <summary>
-    /// Only A4 sets a size; for any other paper both sizes stay 0 and the factors become infinite
-    /// or NaN.
+    /// A4 uses its nominal size; any other paper takes its size from the PaperSize, which is given
+    /// in hundredths of an inch.
     /// </summary>
     internal static void CorectScale(Graphics gg, PaperSize page, bool landscape)
     {
@@ -52,6 +52,8 @@ internal class BraroRaTools
                 heightInMilimeter = 297;
                 break;
             default:
+                widthInMilimeter = (float)(page.Width * MM_PER_INCH / 100.0);
+                heightInMilimeter = (float)(page.Height * MM_PER_INCH / 100.0);
                 break;
         }
         // In landscape the page's height runs along X, so the long 297 mm side is paired with
