@@ -211,6 +211,8 @@ public class BraroraUnit
     /// </summary>
     internal static bool ParseToDefaultUnit(string valueString, out decimal wynik)
     {
+        wynik = default(decimal);
+        if (string.IsNullOrEmpty(valueString)) return false;
         valueString = NormaliseString(valueString);
         EnumPrefix prefix;
         foreach (EnumUnit uniti in Enum.GetValues(typeof(EnumUnit)))
