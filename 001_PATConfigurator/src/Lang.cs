@@ -211,11 +211,11 @@ public class Lang
                         s = langfile.ReadStringExactValue(nazwaFormy, kontrolka.Name, "Text1", null);
 
                         if (s != null)
-                            ((KryptonHeader)kontrolka).Values.Heading = s;
+                            kontrolka.Text = s;
 
                         s = langfile.ReadStringExactValue(nazwaFormy, kontrolka.Name, "Text2", null);
 
-                        if (s != null)
+                        if (s != null && kontrolka is KryptonHeader)
                             ((KryptonHeader)kontrolka).Values.Description = s;
 
 
@@ -272,9 +272,9 @@ public class Lang
                     KryptonContextMenuItem _item = base2 as KryptonContextMenuItem;
 
                     // Items without a Tag keep their text, but their sub-items are still visited.
-                    // When the item has a Tag, Text receives whatever the lookup returns, with
+                    // When the item and the menu have a Tag, Text receives whatever the lookup returns, with
                     // null as the default.
-                    if (_item.Tag != null)
+                    if (_item.Tag != null && menu.Tag != null)
                         _item.Text = langfile.ReadStringExactValue(menu.Tag.ToString(), _item.Tag.ToString(), "value", null);
                     if (_item.Items.Count > 0)
                     {
@@ -300,7 +300,7 @@ public class Lang
             else if (base2 is KryptonContextMenuItem)
             {
                 KryptonContextMenuItem _item = base2 as KryptonContextMenuItem;
-                if (_item.Tag != null)
+                if (_item.Tag != null && menu.Tag != null)
                     _item.Text = langfile.ReadStringExactValue(menu.Tag.ToString(), _item.Tag.ToString(), "value", null);
                 if (_item.Items.Count > 0)
                 {
@@ -406,6 +406,8 @@ public class Lang
             foreach (System.ComponentModel.Component c in ribbon.QATButtons)
             {
                 var b = ((KryptonRibbonQATButton)c);
+                if (b.Tag == null)
+                    continue;
                 // Quick-access buttons are keyed by Tag. Only the tooltip title is set.
                 b.ToolTipTitle = langfile.ReadStringExactValue(sekcja, b.Tag.ToString(), "Tip");
             }
@@ -459,7 +461,7 @@ public class Lang
 
                         for (int j = 0; j < its.Items.Count; j++)
                         {
-                            if (its.Items[j] is KryptonContextMenuItem)
+                            if (its.Items[j] is KryptonContextMenuItem && ((KryptonContextMenuItem)its.Items[j]).Tag != null)
                             {
                                 tagName = ((KryptonContextMenuItem)its.Items[j]).Tag.ToString();
                                 s = langfile.ReadStringExactValue(sekcja, tagName, "Text1", null);
