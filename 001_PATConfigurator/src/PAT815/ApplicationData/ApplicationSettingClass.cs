@@ -899,7 +899,7 @@ namespace PAT815.ApplicationData
                     break;
                 case CommunicationHandler.MeasurementType.IEC_Complete:
                     {
-                        result = new defaultSettinTestParameterIEC();
+                        result = new defaultSettinTestParameterIEC_Complete();
                     }
                     break;
                 case CommunicationHandler.MeasurementType.IPE:
@@ -1733,9 +1733,9 @@ namespace PAT815.ApplicationData
                 else _dictionary.Add(dictionary, new List<dictionaryItem>());
                 while (rd.Read())
                 {
-                    // Column 0 is DIC_Rate and column 1 is DIC_Value; GetInt64 throws on a NULL
-                    // rate, which is what rows carry after the column was added by UpdateIfNeed.
-                    _dictionary[dictionary].Add(new dictionaryItem(rd.GetInt64(0), rd.GetString(1)));
+                    // Column 0 is DIC_Rate and column 1 is DIC_Value; a NULL rate, which is what
+                    // rows carry after the column was added by UpdateIfNeed, is read as 0.
+                    _dictionary[dictionary].Add(new dictionaryItem(rd.IsDBNull(0) ? 0 : rd.GetInt64(0), rd.GetString(1)));
                 }
                 _dictionary[dictionary].Sort();
             }
