@@ -85,7 +85,7 @@ namespace PAT815.ApplicationData
                
                 CreateStructure();
                 BufforAll();
-                connection.Clone();
+                connection.Close();
                 connection.Dispose();
                 connection = null;
                 return true;
