@@ -702,6 +702,7 @@ namespace PAT815.ApplicationData
                     selected.ShortName = r.GetString(1);
                     selected.Name = r.GetString(2);
                     selected.Description = r.GetString(3);
+                    selected.MultiBoxMode = tryParse.toBool(r["PRO_MultiBoxMode"].ToString(), false);
                 }                
             }
             catch (Exception ex)
@@ -1048,7 +1049,7 @@ namespace PAT815.ApplicationData
             // t ends at -1, 0 or 1: each list adds at most one step because of the break.
             if (proc1.configuration.Count + t != proc2.configuration.Count) return false;
 
-            for (int i = 0; i < proc1.configuration.Count; i++)
+            for (int i = 0; i < proc1.configuration.Count && i < proc2.configuration.Count; i++)
             {
                 // Tests are compared by position, so the same tests in another order make the
                 // procedures differ.
