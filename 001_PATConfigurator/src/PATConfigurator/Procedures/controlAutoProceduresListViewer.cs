@@ -34,8 +34,8 @@ namespace PATConfigurator.Procedures
 
 
         /// <summary>
-        /// This stays null until the first deletion. GetProcedures appends these delete records
-        /// after the open files, and OnHandleDestroyed drops them.
+        /// This stays null until the first deletion. GetProcedures places these delete records
+        /// before the open files, and OnHandleDestroyed drops them.
         /// </summary>
         List<FilesStructure> proceduresToDelete = null;
 
@@ -107,7 +107,7 @@ namespace PATConfigurator.Procedures
                     }
                 }
             if (proceduresToDelete != null)
-                newStructure.AddRange(proceduresToDelete.ToArray());
+                newStructure.InsertRange(0, proceduresToDelete.ToArray());
             return newStructure.ToArray();
         }
         private string DecodeLanguage(FilesStructure currentElement)
@@ -358,6 +358,7 @@ namespace PATConfigurator.Procedures
                     kryptonNavigator1.Pages[i].Controls[0].Dispose();
                     kryptonNavigator1.Pages[i].Controls.Clear();
                 }
+            kryptonNavigator1.Pages.Clear();
             if (proceduresToDelete != null)
             {
                 proceduresToDelete.Clear();
