@@ -389,10 +389,11 @@ namespace DASLread
             try
             {
                 // open the file
+                long prevLength = File.Exists(dataFileName) ? new FileInfo(dataFileName).Length : -1;
                 sw = new StreamWriter(dataFileName, true);
 
                 // The header is written before any reading, so even an empty download creates the
-                // file; it is deleted below when nothing was written.
+                // file; it is taken back below when nothing was written.
                 sw.WriteLine(dataFileHeader);
 
                 try
@@ -554,9 +555,17 @@ namespace DASLread
                 }
                 else
                 {
-                    // With no measurements, the file holding only the header is deleted and
-                    // PROGRES_NO_DATA is reported instead of PROGRES_DATA_OK.
-                    File.Delete(dataFileName);
+                    // With no measurements, the header just appended is removed (a file created by
+                    // this call is deleted) and PROGRES_NO_DATA is reported instead of PROGRES_DATA_OK.
+                    if (prevLength >= 0)
+                    {
+                        using (FileStream fs = new FileStream(dataFileName, FileMode.Open, FileAccess.Write))
+                        {
+                            fs.SetLength(prevLength);
+                        }
+                    }
+                    else
+                        File.Delete(dataFileName);
                     dumpWrite("Download Finished NO DATA.");
                     _progress = (int) DASLreadPROGRES.PROGRES_NO_DATA;
                 }
@@ -593,8 +602,8 @@ namespace DASLread
         private void OnOperationError(object sender, OperationErrorEventArgs e)
         {
             // Every handler that DoDownload or OnConfigRetrievingFinished may have added is
-            // detached here. Removing one that is not attached does nothing. The progress state is
-            // left unchanged and the error is only written to the dump.
+            // detached here. Removing one that is not attached does nothing. The error is written
+            // to the dump and the progress state is set to PROGRES_ERR.
             try
             {
 
@@ -615,6 +624,7 @@ namespace DASLread
             }
 
             dumpWrite(e.ErrorType.ToString());
+            _progress = (int) DASLreadPROGRES.PROGRES_ERR;
 		}
 		#endregion
 
