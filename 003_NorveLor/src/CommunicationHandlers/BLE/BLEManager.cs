@@ -241,7 +241,7 @@ namespace NorveLor.CommunicationHandlers.BLE
 
         private void readTimeoutElapsed(object sender, ElapsedEventArgs e)
         {
-            timeout.Stop();
+            ((System.Timers.Timer)sender).Stop();
             CommunicationErrorOccured(this, new FetcherCommunicationErrorEventArgs(
                                 FetcherCommunicationErrorEventArgs.FetcherCommunicationErrorType.MeterIsNotResponding));
         }
