@@ -250,6 +250,7 @@ namespace NorveLor.CommunicationHandlers.OR1
         public void Disconnect()
         {
             StopCommunication();
+            _status = OR1Status.Unknown;
         }
 
         /// <summary>
