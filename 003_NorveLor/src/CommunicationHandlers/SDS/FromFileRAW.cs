@@ -44,12 +44,19 @@ namespace NorveLor.CommunicationHandlers.SDS
                 try
                 {
                     IntPtr ptr = Marshal.AllocHGlobal((Int32)length);
-                    DOSStatus status = (DOSStatus)SDS.readRawBlock(discPath, pageNumber, ptr, length);
-                    // A CRC error still returns the page so damaged data can be inspected.
-                    if ((status == DOSStatus.STATUS_OK) || (DOSStatus.STATUS_CRCERROR == status))
+                    try
                     {
-                        res = new byte[length];
-                        Marshal.Copy(ptr, res, 0, (Int32)length);
+                        DOSStatus status = (DOSStatus)SDS.readRawBlock(discPath, pageNumber, ptr, length);
+                        // A CRC error still returns the page so damaged data can be inspected.
+                        if ((status == DOSStatus.STATUS_OK) || (DOSStatus.STATUS_CRCERROR == status))
+                        {
+                            res = new byte[length];
+                            Marshal.Copy(ptr, res, 0, (Int32)length);
+                        }
+                    }
+                    finally
+                    {
+                        Marshal.FreeHGlobal(ptr);
                     }
                 }
                 catch (Exception)
@@ -70,12 +77,19 @@ namespace NorveLor.CommunicationHandlers.SDS
                 try
                 {
                     IntPtr ptr = Marshal.AllocHGlobal((Int32)length);
-                    DOSStatus status = (DOSStatus)SDS.readRawPage(discPath, pageNumber, ptr);
-                    // Reads the whole 1056-byte page; a CRC error status still yields the data.
-                    if ((status == DOSStatus.STATUS_OK) || (DOSStatus.STATUS_CRCERROR == status))
+                    try
                     {
-                        res = new byte[length];
-                        Marshal.Copy(ptr, res, 0, (Int32)length);
+                        DOSStatus status = (DOSStatus)SDS.readRawPage(discPath, pageNumber, ptr);
+                        // Reads the whole 1056-byte page; a CRC error status still yields the data.
+                        if ((status == DOSStatus.STATUS_OK) || (DOSStatus.STATUS_CRCERROR == status))
+                        {
+                            res = new byte[length];
+                            Marshal.Copy(ptr, res, 0, (Int32)length);
+                        }
+                    }
+                    finally
+                    {
+                        Marshal.FreeHGlobal(ptr);
                     }
                 }
                 catch (Exception)
@@ -99,11 +113,18 @@ namespace NorveLor.CommunicationHandlers.SDS
                         return false;
                     }
                     IntPtr ptr = Marshal.AllocHGlobal((Int32)length);
-                    Marshal.Copy(data, 0, ptr, data.Length);
-                    DOSStatus status = (DOSStatus)SDS.writeRawPage(discPath, pageNumber, ptr);
-                    if ((status == DOSStatus.STATUS_OK) || (DOSStatus.STATUS_CRCERROR == status))
+                    try
                     {
-                        return true;
+                        Marshal.Copy(data, 0, ptr, data.Length);
+                        DOSStatus status = (DOSStatus)SDS.writeRawPage(discPath, pageNumber, ptr);
+                        if ((status == DOSStatus.STATUS_OK) || (DOSStatus.STATUS_CRCERROR == status))
+                        {
+                            return true;
+                        }
+                    }
+                    finally
+                    {
+                        Marshal.FreeHGlobal(ptr);
                     }
                 }
                 catch (Exception)
