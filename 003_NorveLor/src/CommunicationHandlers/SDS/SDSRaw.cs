@@ -74,9 +74,10 @@ namespace NorveLor.CommunicationHandlers.SDS
 
             if (SDS.OpenDisc(discPath))
             {
+                IntPtr unmanagedPointer = IntPtr.Zero;
                 try
                 {
-                    IntPtr unmanagedPointer = Marshal.AllocHGlobal((int)length);
+                    unmanagedPointer = Marshal.AllocHGlobal((int)length);
                     DOSStatus status = (DOSStatus)SDS.readRawBlock(discPath, pageNumber, unmanagedPointer, length);
 
                     // A CRC error still returns the data so the caller can use or check the
@@ -92,6 +93,10 @@ namespace NorveLor.CommunicationHandlers.SDS
                 {
      
                 }
+                finally
+                {
+                    Marshal.FreeHGlobal(unmanagedPointer);
+                }
             }
             return result;
         }
@@ -103,9 +108,10 @@ namespace NorveLor.CommunicationHandlers.SDS
 
             if (SDS.OpenDisc(discPath))
             {
+                IntPtr unmanagedPointer = IntPtr.Zero;
                 try
                 {
-                    IntPtr unmanagedPointer = Marshal.AllocHGlobal((int)length);
+                    unmanagedPointer = Marshal.AllocHGlobal((int)length);
                     // Unlike readRawBlock, no length is passed here, so the native call decides
                     // how much of the 1056-byte buffer it fills.
                     DOSStatus status = (DOSStatus)SDS.readRawPage(discPath, pageNumber, unmanagedPointer);
@@ -120,6 +126,10 @@ namespace NorveLor.CommunicationHandlers.SDS
                 {
                   
                 }
+                finally
+                {
+                    Marshal.FreeHGlobal(unmanagedPointer);
+                }
             }
 
             return result;
@@ -130,11 +140,16 @@ namespace NorveLor.CommunicationHandlers.SDS
             uint length = 1056; //BlockSize
             if (SDS.OpenDisc(discPath))
             {
+                IntPtr unmanagedPointer = IntPtr.Zero;
                 try
                 {
-                    IntPtr unmanagedPointer = Marshal.AllocHGlobal((int)length);
-                    // Data longer than 1056 bytes would overrun the buffer; shorter data leaves
-                    // the rest of the buffer unset.
+                    unmanagedPointer = Marshal.AllocHGlobal((int)length);
+                    // Data longer than 1056 bytes is refused; shorter data leaves the rest of
+                    // the buffer unset.
+                    if (data.Length > length)
+                    {
+                        return false;
+                    }
                     Marshal.Copy(data, 0, unmanagedPointer, data.Length);
 
                     DOSStatus status = (DOSStatus)SDS.writeRawPage(discPath, pageNumber, unmanagedPointer);
@@ -150,6 +165,10 @@ namespace NorveLor.CommunicationHandlers.SDS
                 catch
                 {
                
+                }
+                finally
+                {
+                    Marshal.FreeHGlobal(unmanagedPointer);
                 }
             }
 
