@@ -96,6 +96,7 @@ namespace NorveLor.CommunicationHandlers.SDS
                         // fewer bytes past offset.
                         Marshal.Copy(ptr, retVal, 0, (int)bytesToRead);
                     }
+                    Marshal.FreeHGlobal(ptr);
                 }
                 catch (Exception)
                 {
@@ -120,6 +121,7 @@ namespace NorveLor.CommunicationHandlers.SDS
                     Marshal.Copy(data, 0, ptr, data.Length);
 
                     DOSStatus res = (DOSStatus)SDSver2.writeEntry(path, ptr, (uint)data.Length);
+                    Marshal.FreeHGlobal(ptr);
 
                     if (res == DOSStatus.STATUS_OK)
                         return true;
@@ -149,7 +151,8 @@ namespace NorveLor.CommunicationHandlers.SDS
                     if (Exists(path))
                     { 
                         byte[] dataOld = ReadAllBytes(path);
-                        streamIn.Write(dataOld, 0, dataOld.Length);
+                        if (dataOld != null)
+                            streamIn.Write(dataOld, 0, dataOld.Length);
                     }
                                
                     BinaryWriter binWriter = new BinaryWriter(streamIn);
@@ -158,11 +161,11 @@ namespace NorveLor.CommunicationHandlers.SDS
                     binWriter.Seek(((int)seek), SeekOrigin.Begin);
                     binWriter.Write(data);
 
-                    // The result of WriteAllBytes is not passed on; the method returns false on
-                    // every path.
-                    WriteAllBytes(path, streamIn.ToArray());
+                    // The result of WriteAllBytes is passed on to the caller.
+                    bool written = WriteAllBytes(path, streamIn.ToArray());
 
                     binWriter.Close();
+                    return written;
                 }
                 catch (Exception)
                 {
