@@ -78,9 +78,10 @@ namespace NorveLor.CommunicationHandlers.SDS
 
             if (SDSver2.OpenDisc(discPath))
             { 
+                IntPtr ptr = IntPtr.Zero;
                 try
                 {
-                    IntPtr ptr = Marshal.AllocHGlobal((int)pageBufSize);
+                    ptr = Marshal.AllocHGlobal((int)pageBufSize);
 
                     DOSStatus result = (DOSStatus)SDSver2.readRawPage(discPath, pageNumber, ptr);
 
@@ -95,6 +96,11 @@ namespace NorveLor.CommunicationHandlers.SDS
                 catch (Exception)
                 {
                 }
+                finally
+                {
+                    if (ptr != IntPtr.Zero)
+                        Marshal.FreeHGlobal(ptr);
+                }
             }
 
             return retVal;
@@ -106,12 +112,17 @@ namespace NorveLor.CommunicationHandlers.SDS
             uint pageBufSize = 1056; // page size is constant size for this flash type (1056 bytes)
             if (SDSver2.OpenDisc(discPath))
             {
+                IntPtr ptr = IntPtr.Zero;
                 try
                 {
-                    IntPtr ptr = Marshal.AllocHGlobal((int)pageBufSize);
-                    // data longer than 1056 bytes overflows the buffer; shorter data leaves the
-                    // rest of the page uninitialised.
-                    Marshal.Copy(data, 0, ptr, data.Length);
+                    ptr = Marshal.AllocHGlobal((int)pageBufSize);
+                    // data longer than 1056 bytes is refused; shorter data is padded with zeros
+                    // to fill the page.
+                    if (data.Length > pageBufSize)
+                        return false;
+                    byte[] page = new byte[pageBufSize];
+                    Array.Copy(data, page, data.Length);
+                    Marshal.Copy(page, 0, ptr, (int)pageBufSize);
 
                     DOSStatus result = (DOSStatus)SDSver2.writeRawPage(discPath, pageNumber, ptr);
 
@@ -121,6 +132,11 @@ namespace NorveLor.CommunicationHandlers.SDS
                 }
                 catch (Exception)
                 {
+                }
+                finally
+                {
+                    if (ptr != IntPtr.Zero)
+                        Marshal.FreeHGlobal(ptr);
                 }
             }
             return false;
