@@ -112,14 +112,17 @@ namespace NorveLor.CommunicationHandlers.Serial
                 ClosePort();
             }
 
-            SafelyAbortThreads();
-       
-            Thread.Sleep(1000);
+            // The events and queues exist only after OpenPort has run.
+            if (_sendEvent != null)
+            {
+                SafelyAbortThreads();
 
-            // These queues exist only after OpenPort has run; before that, this call throws.
-            _receiveMessageQueue.Clear();
-            _sendMessageQueue.Clear();
-            _sendReceiveOrderQueue.Clear();
+                Thread.Sleep(1000);
+
+                _receiveMessageQueue.Clear();
+                _sendMessageQueue.Clear();
+                _sendReceiveOrderQueue.Clear();
+            }
 
             DataReceived -= OnSerialPortDataReceived;
             _timeoutErrorHandler.TimerElapsed -= OnTimeoutTimeElapsed;
@@ -139,7 +142,18 @@ namespace NorveLor.CommunicationHandlers.Serial
             {
                 while (_sendMessageQueue.Count > 0)
                 {
-                    SendMessage(((DataFrame)_sendMessageQueue.Dequeue()).Data);
+                    DataFrame next = null;
+                    lock (_sendMessageQueue.SyncRoot)
+                    {
+                        if (_sendMessageQueue.Count > 0)
+                        {
+                            next = (DataFrame)_sendMessageQueue.Dequeue();
+                        }
+                    }
+                    if (next != null)
+                    {
+                        SendMessage(next.Data);
+                    }
                 }
 
                 // Set comes before Reset, so a frame queued between the drain and the wait is
@@ -190,10 +204,10 @@ namespace NorveLor.CommunicationHandlers.Serial
             _receivedEvent = new ManualResetEvent(false);
 
             _sendMessageThread = new Thread(SendMessageThread);
-            _sendMessageQueue = new Queue();
+            _sendMessageQueue = Queue.Synchronized(new Queue());
             _receiveMessageThread = new Thread(ReceiveMessageThread);
-            _receiveMessageQueue = new Queue();
-            _sendReceiveOrderQueue = new Queue();
+            _receiveMessageQueue = Queue.Synchronized(new Queue());
+            _sendReceiveOrderQueue = Queue.Synchronized(new Queue());
 
             _isThreadRunning = true;
 
@@ -201,7 +215,7 @@ namespace NorveLor.CommunicationHandlers.Serial
             _receiveMessageThread.Start();
 
             // Gives both threads time to start before the port is opened. If Open fails the
-            // threads are left running and false is returned.
+            // threads are stopped and false is returned.
             Thread.Sleep(100);
            
             try
@@ -212,6 +226,7 @@ namespace NorveLor.CommunicationHandlers.Serial
             }
             catch(Exception )
             {
+                SafelyAbortThreads();
                 return false;
             }
 
@@ -532,9 +547,12 @@ namespace NorveLor.CommunicationHandlers.Serial
          
             try
             {
-                // The timer starts before the write, so the time spent writing counts toward the
-                // reply timeout.
-                this._timeoutErrorHandler.Start();
+                // When a reply is expected, the timer starts before the write, so the time spent
+                // writing counts toward the reply timeout.
+                if (_sendReceiveOrderQueue.Count > 0)
+                {
+                    this._timeoutErrorHandler.Start();
+                }
                 this.Write(data, 0, data.Length);
                 // Logs every outgoing frame as ASCII at error level.
                 Program_Log.LogError(System.Text.Encoding.ASCII.GetString(data));
