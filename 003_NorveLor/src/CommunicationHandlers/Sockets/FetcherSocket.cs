@@ -128,11 +128,12 @@ namespace NorveLor.CommunicationHandlers.Sockets
             try
             {
                 // UDP Port
-                _broadcastSocket = new Socket(AddressFamily.InterNetwork, SocketType.Dgram, ProtocolType.Udp);
+                Socket broadcastSocket = new Socket(AddressFamily.InterNetwork, SocketType.Dgram, ProtocolType.Udp);
                 // Binds to the chosen interface and the UDP port, so replies sent to that port
                 // arrive on this same socket. Calling this again without AbortSearch makes Bind
                 // fail on the port that is still in use, and a UDPBroadcastError is reported.
-                _broadcastSocket.Bind(new IPEndPoint(_settings.InterfaceAddress, _settings.UdpPort));
+                broadcastSocket.Bind(new IPEndPoint(_settings.InterfaceAddress, _settings.UdpPort));
+                _broadcastSocket = broadcastSocket;
 
                 IPEndPoint _ipEndPoint = new IPEndPoint(_settings.BroadcastAddress, _settings.UdpPort);
                 // Broadcast message
@@ -212,7 +213,10 @@ namespace NorveLor.CommunicationHandlers.Sockets
 
                 // Reached only after AbortSearch clears the flag. This releases the UDP port for
                 // the next search.
-                _broadcastSocket.Shutdown(SocketShutdown.Both);
+                if (_broadcastSocket.Connected)
+                {
+                    _broadcastSocket.Shutdown(SocketShutdown.Both);
+                }
                 _broadcastSocket.Close();
             }
             catch (Exception ex)
@@ -260,15 +264,19 @@ namespace NorveLor.CommunicationHandlers.Sockets
             {
                 if (_tcpSocket != null)
                 {
-                    _tcpSocket.Shutdown(SocketShutdown.Both);
-                    if (_tcpSocket.Connected)
+                    try
                     {
-                        _tcpSocket.Disconnect(true);
+                        _tcpSocket.Shutdown(SocketShutdown.Both);
+                        if (_tcpSocket.Connected)
+                        {
+                            _tcpSocket.Disconnect(true);
+                        }
+                        else
+                        {
+                            _tcpSocket.Disconnect(false);
+                        }
                     }
-                    else
-                    {
-                        _tcpSocket.Disconnect(false);
-                    }
+                    catch (SocketException) { }
                     _tcpSocket.Close();
                 
                     if (SocketDisconnected != null)
@@ -359,6 +367,14 @@ namespace NorveLor.CommunicationHandlers.Sockets
                         if (DataFrameReceived != null)
                         {
                             DataFrameReceived(this, new FetcherDataReceivedEventArgs(frameHandler));
+                        }
+                    }
+                    else
+                    {
+                        _isReceiveDataThreadRunning = false;
+                        if (SocketDisconnected != null)
+                        {
+                            SocketDisconnected(this, EventArgs.Empty);
                         }
                     }
                 }
