@@ -41,7 +41,7 @@ namespace NorveLor.CommunicationHandlers.Sockets
             _bufferSize = _SFTPManager.BufferSize;
 
             _receivedPacketsParserThread = new Thread(ReceivedFrameParserThreadHandler);
-            _receivedPacketsQueue = new Queue();
+            _receivedPacketsQueue = Queue.Synchronized(new Queue());
 
             _receivedPacketsParserThread.Start();
 
@@ -111,9 +111,9 @@ namespace NorveLor.CommunicationHandlers.Sockets
 
         void ReceivedFrameParserThreadHandler()
         {
+            byte[] leftovers = new byte[0];
             while (_isParserThreadRunning)
             {
-                byte[] leftovers = new byte[0];
                 while (_receivedPacketsQueue.Count > 0)
                 {
                     byte[] packet = (byte[])_receivedPacketsQueue.Dequeue();
@@ -313,6 +313,7 @@ namespace NorveLor.CommunicationHandlers.Sockets
 
                             if (mmrParser.IndexPart == 1)
                             {
+                                if (_fileStream != null) { _fileStream.Close(); }
                                 _fileStream = new FileStream(mmrParser.FileDestination, FileMode.Create);
                             }
 
@@ -334,6 +335,10 @@ namespace NorveLor.CommunicationHandlers.Sockets
                             while (leftovers.Length >= _receivedFileHandler.ExpectedMemoryStreamLength)
                             {
                                 requiredMemoryStreamLength = Encoding.UTF8.GetString(leftovers, 56, 12);
+                                if (leftovers.Length < Int64.Parse(requiredMemoryStreamLength))
+                                {
+                                    break;
+                                }
 
                                 _receivedFileHandler = new StreamTransferFinishedEventArgs();
                                 _receivedFileHandler.ExpectedMemoryStreamLength = Int64.Parse(requiredMemoryStreamLength);
@@ -342,6 +347,11 @@ namespace NorveLor.CommunicationHandlers.Sockets
                                 if (_receivedFileHandler.Stream.Length >= _receivedFileHandler.ExpectedMemoryStreamLength)
                                 {
                                     mmrParser = new SocketXmlServices.MMRXmlParser(_receivedFileHandler.Stream);
+                                    if (mmrParser.IndexPart == 1)
+                                    {
+                                        if (_fileStream != null) { _fileStream.Close(); }
+                                        _fileStream = new FileStream(mmrParser.FileDestination, FileMode.Create);
+                                    }
                                     _fileStream.Write(mmrParser.FileData, 0, mmrParser.FileData.Length);
 
                                     if (mmrParser.IndexPart == mmrParser.IndexCount)
@@ -400,6 +410,8 @@ namespace NorveLor.CommunicationHandlers.Sockets
                     string receivedFileStreamLength = Encoding.UTF8.GetString(dataBytes, 83, 12);
                     _receivedFileHandler.ExpectedFileStreamLength = Int64.Parse(receivedFileStreamLength);
 
+                    OnIncomingTransferStarted(new StreamTransferStartedEventArgs(StreamTransferFinishedEventArgs.SocketFrameType.FileFrame));
+
                     #region Recive frame
                     if (dataBytes.Length > _receivedFileHandler.ExpectedMemoryStreamLength)
                     {
@@ -439,6 +451,7 @@ namespace NorveLor.CommunicationHandlers.Sockets
 
                         if (_receivedFileHandler.File.Length >= _receivedFileHandler.ExpectedFileStreamLength)
                         {
+                            _isFileTransmissionInProgress = false;
                             CommunicationLogger.LogInfo("#04# ParseBeginTransmissionFrame - close and dispose file");
                             _receivedFileHandler.File.Close();
                             _receivedFileHandler.File.Dispose();
@@ -450,8 +463,6 @@ namespace NorveLor.CommunicationHandlers.Sockets
                     {
                         _receivedFileHandler.Stream.Write(dataBytes, 0, dataBytes.Length);
                     }
-
-                    OnIncomingTransferStarted(new StreamTransferStartedEventArgs(StreamTransferFinishedEventArgs.SocketFrameType.FileFrame));
                     #endregion
                 }
                 else
@@ -522,9 +533,10 @@ namespace NorveLor.CommunicationHandlers.Sockets
                     else
                     {
                         #region memory stream filling
-                        if (dataBytes.Length > _receivedFileHandler.ExpectedMemoryStreamLength)
+                        int headerRemaining = (int)_receivedFileHandler.ExpectedMemoryStreamLength - (int)_receivedFileHandler.Stream.Length;
+                        if (dataBytes.Length > headerRemaining)
                         {
-                            _receivedFileHandler.Stream.Write(dataBytes, 0, (int)_receivedFileHandler.ExpectedMemoryStreamLength);
+                            _receivedFileHandler.Stream.Write(dataBytes, 0, headerRemaining);
 
                             _isFileTransmissionInProgress = true;
                             SocketXmlServices.XmlParser reader = new SocketXmlServices.XmlParser(_receivedFileHandler.Stream);
@@ -544,7 +556,7 @@ namespace NorveLor.CommunicationHandlers.Sockets
                             }
 
                             CommunicationLogger.LogInfo("#09# ParseTransmissionFrame - writing to file");
-                            _receivedFileHandler.File.Write(dataBytes, (int)_receivedFileHandler.ExpectedMemoryStreamLength - (int)_receivedFileHandler.Stream.Length, (int)(dataBytes.Length - _receivedFileHandler.ExpectedMemoryStreamLength + _receivedFileHandler.Stream.Length));
+                            _receivedFileHandler.File.Write(dataBytes, headerRemaining, dataBytes.Length - headerRemaining);
 
                             if (_receivedFileHandler.File.Length >= _receivedFileHandler.ExpectedFileStreamLength)
                             {
@@ -588,7 +600,10 @@ namespace NorveLor.CommunicationHandlers.Sockets
                             SocketXmlServices.MMRXmlParser mmrParser = new SocketXmlServices.MMRXmlParser(_receivedFileHandler.Stream);
 
                             if (mmrParser.IndexPart == 1)
+                            {
+                                if (_fileStream != null) { _fileStream.Close(); }
                                 _fileStream = new FileStream(mmrParser.FileDestination, FileMode.Create);
+                            }
 
                             _fileStream.Write(mmrParser.FileData, 0, mmrParser.FileData.Length);
 
@@ -848,7 +863,7 @@ namespace NorveLor.CommunicationHandlers.Sockets
                                 return;
                             }
 
-                            readLength = _bufferSize;
+                            readLength = (int)Math.Min(_bufferSize, xmlBuilder.File.Length - xmlBuilder.File.Position);
 
                             byte[] packet = new byte[readLength];
                             xmlBuilder.File.Read(packet, 0, readLength);
