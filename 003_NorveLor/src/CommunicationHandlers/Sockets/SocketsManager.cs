@@ -126,13 +126,13 @@ namespace NorveLor.CommunicationHandlers.Sockets
             _fetcherSFTP.StartSearchBroadcast();
         }
         /// <summary>
-        /// After aborting the SFTP search this calls Disconnect, which stops the socket fetcher's
-        /// TCP client, not the SFTP one.
+        /// After aborting the SFTP search this calls DisconnectSFTP, which stops the SFTP
+        /// fetcher's TCP client.
         /// </summary>
         public void StopCommunicationSFTP()
         {
             _fetcherSFTP.AbortSearch();
-            Disconnect();
+            DisconnectSFTP();
         }
         public void ConnectSFTP(string address)
         {
