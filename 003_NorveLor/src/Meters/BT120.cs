@@ -186,6 +186,9 @@ namespace NorveLor.Meters
                     ((BLEManager)SearchObject.DataManager).closeConnection();
                 }
                 ((TreeStructure)_currentStructure).Structure = treeNode;
+                SearchObject.DataManager.CommunicationErrorOccured -= OnCommunicationErrorOccured;
+                SearchObject.DataManager.DataFrameReceived -= ReceiverReadData;
+                _isOperationInProgress = false;
                 InvokeStructureReadingFinished(this, new StructureReadEventArgs(_currentStructure));
                 return;
             }
