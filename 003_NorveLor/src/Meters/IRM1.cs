@@ -112,7 +112,7 @@ namespace NorveLor.Meters
         }
 
         /// <summary>
-        /// Detaches both handlers first so that no further frame or error is handled after the
+        /// Detaches all handlers first so that no further frame or error is handled after the
         /// failure is reported.
         /// </summary>
         private void RaiseCommunicationError(OperationErrorEventArgs.OperationErrorType errorType)
@@ -125,6 +125,8 @@ namespace NorveLor.Meters
 
             SearchObject.DataManager.CommunicationErrorOccured -= OnCommunicationErrorOccured;
             SearchObject.DataManager.DataFrameReceived -= OnRetrieveStructureConfigDataFrameReceived;
+            SearchObject.DataManager.DataFrameReceived -= OnReadCellsStructureDataFrameReceived;
+            SearchObject.DataManager.DataFrameReceived -= OnLoggerStructureDataFrameReceived;
 
             // Waits one second before the link is stopped.
             System.Threading.Thread.Sleep(1000);
@@ -152,6 +154,8 @@ namespace NorveLor.Meters
 
                 SearchObject.DataManager.StartCommunication();
                 _currentReadingConfig = config;
+                results.Clear();
+                LoggerResults.Clear();
 
                 if (config.MemoryType == MemoryStructure.MemoryType.CELLS)
                 {
@@ -229,7 +233,7 @@ namespace NorveLor.Meters
 
                 // Records are sorted by the meter timestamp before they are copied in, so the
                 // finished set is in time order whatever order the pages came back in. A record
-                // that failed to parse carries DateTime.MinValue and sorts first.
+                // that failed to parse is not stored.
                 LoggerResults.Sort((x, y) => x.Key.CompareTo(y.Key));
                 foreach (var pair in LoggerResults)
                 {
@@ -262,7 +266,7 @@ namespace NorveLor.Meters
             int parsedProgress;
             // Results[1] is the recording number; -1 marks the end of the logger data. Jumping
             // past the last page finishes the read without storing that record.
-            if (int.TryParse(parsedData.Value.Results[1].Value, out int recordingNumber) && recordingNumber == -1)
+            if (parsedData.Value != null && int.TryParse(parsedData.Value.Results[1].Value, out int recordingNumber) && recordingNumber == -1)
             {
                 parsedProgress = 100;
                 _currentPageIndex = _lastAvailableBank + 1;
@@ -271,7 +275,8 @@ namespace NorveLor.Meters
                 return;
             }
 
-            LoggerResults.Add(parsedData);
+            if (parsedData.Value != null)
+                LoggerResults.Add(parsedData);
             _currentPageIndex++;
 
             if (_lastAvailableBank == 0)
@@ -332,9 +337,10 @@ namespace NorveLor.Meters
         {
             NorveLor.Program_Log.LogInfo("Recived Data " + string.Join(",", e.Data));
             IRM1Parser irm1Parser = new IRM1Parser();
-            // Every reply is stored, even a failed parse, which becomes an empty pair with a null
-            // ResultSet.
-            results.Add(irm1Parser.ParseData(e.Data));
+            // A failed parse becomes an empty pair with a null ResultSet and is not stored.
+            var parsedCell = irm1Parser.ParseData(e.Data);
+            if (parsedCell.Value != null)
+                results.Add(parsedCell);
 
             _currentPageIndex++;
             // Progress is measured relative to ProtocolStartIndex. For example, with a start of 1,
