@@ -156,7 +156,7 @@ namespace NorveLor.Meters.MIC.MIC10k1
             new NumericResultRangeFormat(9.995e8f, 9.995e9f, "GΩ", 1e9f, 2),
             new NumericResultRangeFormat(9.995e9f, 9.995e10f, "GΩ", 1e9f, 1),
             new NumericResultRangeFormat(9.995e10f, 9.995e11f, "GΩ", 1e9f, 0),
-            new NumericResultRangeFormat(9.995e11f, 1.005e12f, "TΩ", 1e9f, 0),
+            new NumericResultRangeFormat(9.995e11f, 1.005e12f, "TΩ", 1e12f, 0),
         };
 
         /// <summary>
