@@ -117,10 +117,10 @@ namespace NorveLor.Meters.MIC.MIC15k1
 			{
 				m_index = BitConverter.ToUInt16(data, 0);
 				// Builds a BitArray from byte 2, so only its low bits are tested below.
-				m_flags = new BitArray((int)data[2]);
+				m_flags = new BitArray(new int[] { (int)data[2] });
 				// Bytes 8 down to 3 are read as year, month, day, hour, minute, second; an invalid
 				// date throws and marks the header unparsed.
-				m_dateTime = new DateTime((int)data[8], (int)data[7], (int)data[6], (int)data[5], (int)data[4], (int)data[3]);
+				m_dateTime = new DateTime(2000 + (int)data[8], (int)data[7], (int)data[6], (int)data[5], (int)data[4], (int)data[3]);
 				m_timeSampling = BitConverter.ToUInt16(data, 10);
 
 				bool flag1_1 = m_flags.Get(1);
