@@ -57,9 +57,7 @@ namespace NorveLor.Meters
 
                     resultTemp = new Result();
 
-                    resultTemp.Identificator = ResultIdentificator.BURNRISO_LIMIT;
-                    // The two-wire record reports its limit flag under BURNRISO_LIMIT, while the
-                    // sequence branches use DDRISO_LIMIT.
+                    resultTemp.Identificator = ResultIdentificator.DDRISO_LIMIT;
                     resultTemp.Value = data.Wire2.Limit ? "YES" : "NO";
                     resultset.Results.Add(resultTemp);
 
