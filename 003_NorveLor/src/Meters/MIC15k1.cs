@@ -68,6 +68,7 @@ namespace NorveLor.Meters
             if (_isOperationInProgress)
                 return;
             _isOperationInProgress = true;
+            _isMarkedForAbort = false;
             //instantiate other utility classes needed
             SearchObject.Initialize(MeterModel.MIC15k1);
 
@@ -78,6 +79,10 @@ namespace NorveLor.Meters
             {
                 case MemoryStructure.MemoryType.BANKSANDCELLS:
                     _currentStructure = new BanksAndCellsStructure((BanksAndCellsConfig)config);
+                    List_Banks = new List<int>(); List_CellsInBank = new List<int>(); results = new List<MIC.MIC15k1.CellStructure>();
+                    BankCount = 0; CellsCount = 0; progress = 0; progressBar = 0;
+                    Result0 = new List<ResultSet>(); Result1 = new List<ResultSet>(); Result2 = new List<ResultSet>(); Result3 = new List<ResultSet>(); Result4 = new List<ResultSet>();
+                    Result5 = new List<ResultSet>(); Result6 = new List<ResultSet>(); Result7 = new List<ResultSet>(); Result8 = new List<ResultSet>(); Result9 = new List<ResultSet>();
 
            
 
@@ -131,11 +136,13 @@ namespace NorveLor.Meters
                     }
                     else
                     {
+                        _isOperationInProgress = false;
                         InvokeStructureReadingFinished(this, new StructureReadEventArgs(_currentStructure));
                     }
                     
                     break;
                 default:
+                    _isOperationInProgress = false;
                     throw new OperationIsNotSupportedException();
             }
         }
@@ -153,6 +160,11 @@ namespace NorveLor.Meters
         /// </summary>
         private void readCellsInBank()
         {
+            if (_isMarkedForAbort)
+            {
+                RaiseCommunicationError(OperationErrorEventArgs.OperationErrorType.Aborted);
+                return;
+            }
             // progress cannot be zero here, because a bank is only queued when its last cell is
             // above zero.
             float percent = ((float)progressBar / (float)progress) * 100;
@@ -314,7 +326,7 @@ namespace NorveLor.Meters
             }
             catch (Exception)
             {
-
+                RaiseCommunicationError(OperationErrorEventArgs.OperationErrorType.ConnectionLost);
             }
 
 
@@ -485,6 +497,8 @@ namespace NorveLor.Meters
             // The occupancy map is rebuilt for each config retrieval. ReadStructure relies on it
             // to skip empty cells.
             m_occupanceBank = new OccupancyBank();        
+            bank = 1;
+            LastInBank = new List<int>();
 
             SearchObject.Initialize(MeterModel.MIC15k1);
 
@@ -506,12 +520,14 @@ namespace NorveLor.Meters
 
                             break;
                         default:
+                            _isOperationInProgress = false;
                             throw new OperationIsNotSupportedException();
                     }
                     break;
 
 
                 default:
+                    _isOperationInProgress = false;
                     throw new OperationIsNotSupportedException();
             }
 
@@ -638,8 +654,9 @@ namespace NorveLor.Meters
         /// </summary>
         public override void AbortOperation()
         {
-            // Only sets a flag. It takes effect when a communication error arrives, which is then
-            // reported as Aborted instead of ConnectionLost.
+            // Only sets a flag. It takes effect before the next cell is read, or when a
+            // communication error arrives, which is then reported as Aborted instead of
+            // ConnectionLost.
             _isMarkedForAbort = true;
         }
 
@@ -662,6 +679,7 @@ namespace NorveLor.Meters
             SearchObject.DataManager.DataFrameReceived -= OnRetrieveStructureConfigDataFrameReceived;
             SearchObject.DataManager.DataFrameReceived -= OnReadBanksAndCellsStructureDataFrameReceived;
             SearchObject.DataManager.DataFrameReceived -= onOccupanceBankReceived;
+            SearchObject.DataManager.DataFrameReceived -= OnReadLoggerFirstFrameReceived;
             SearchObject.DataManager.CommunicationErrorOccured -= OnCommunicationErrorOccured;
             SearchObject.DataManager.StopCommunication();
             _isOperationInProgress = false;
