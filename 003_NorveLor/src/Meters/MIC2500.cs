@@ -36,8 +36,8 @@ namespace NorveLor.Meters
         private int endcells;
         private bool EnableMeter = false;
         /// <summary>
-        /// Cell results collect here across the whole read and are never cleared in this class, so
-        /// a second ReadStructure on the same instance appends to the earlier results.
+        /// Cell results collect here across the whole read and are cleared when a new cell read
+        /// starts, so a second ReadStructure on the same instance holds only its own results.
         /// </summary>
         private List<ResultSet> result = new List<ResultSet>();
         /// <summary>
@@ -155,6 +155,9 @@ namespace NorveLor.Meters
                     // reported without opening the port.
                     if (((CellsConfig)_currentReadingConfig).Range.LastCellInBank > 0)
                     {
+                        _isOperationInProgress = true;
+                        result.Clear();
+                        data.Clear();
                         startcells = ((CellsConfig)_currentReadingConfig).Range.FirstCellInBank;
                         // Cells are numbered from 1, so a first cell of 0 is moved up to 1.
                         if(startcells == 0)
@@ -257,7 +260,7 @@ namespace NorveLor.Meters
                 {
                     InvokeOperationProgress(this, new OperationProgressEventArgs(0));
                     _currentReadingConfig = new CellsConfig(MeterModel.MIC2500);
-                    // The busy flag is set here, but ReadStructure does not set it, and both flows
+                    // The busy flag is set here and in ReadStructure, and both flows
                     // clear it when they finish.
                     _isOperationInProgress = true;
 
@@ -277,7 +280,7 @@ namespace NorveLor.Meters
                 }
                 else throw new OperationIsNotSupportedException();
             }
-            else RaiseCommunicationError(OperationErrorEventArgs.OperationErrorType.ConnectionLost);
+            else InvokeOperationError(this, new OperationErrorEventArgs(OperationErrorEventArgs.OperationErrorType.ConnectionLost));
         }
 
         private void TimeEvent(Object source, ElapsedEventArgs e)
