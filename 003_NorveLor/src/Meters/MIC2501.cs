@@ -106,6 +106,24 @@ namespace NorveLor.Meters
                 _isOperationInProgress = true;
 
                 _currentReadingConfig = config;
+                structType = config.MemoryType;
+                List_Banks.Clear();
+                List_CellsInBank.Clear();
+                progress = 0;
+                progressBar = 0;
+                BankCount = 0;
+                CellsCount = 0;
+                iteratorRead = 0;
+                Result0 = new List<ResultSet>();
+                Result1 = new List<ResultSet>();
+                Result2 = new List<ResultSet>();
+                Result3 = new List<ResultSet>();
+                Result4 = new List<ResultSet>();
+                Result5 = new List<ResultSet>();
+                Result6 = new List<ResultSet>();
+                Result7 = new List<ResultSet>();
+                Result8 = new List<ResultSet>();
+                Result9 = new List<ResultSet>();
                 if (config.MemoryType == MemoryStructure.MemoryType.BANKSANDCELLS)
                 {
                     _currentStructure = new BanksAndCellsStructure((BanksAndCellsConfig)config);
@@ -141,7 +159,7 @@ namespace NorveLor.Meters
                     }
                     
                     // Without any non-empty bank the empty structure is reported as finished right
-                    // away, and _isOperationInProgress stays set.
+                    // away, and _isOperationInProgress is cleared.
                     if (List_Banks.Count != default(int))
                     {
                         switch (SearchObject.Type)
@@ -169,6 +187,7 @@ namespace NorveLor.Meters
                                 readCellsInBank();
                                 break;
                             default:
+                                _isOperationInProgress = false;
                                 InvokeStructureReadingFinished(this, new StructureReadEventArgs(_currentStructure));
                                 break;
                         }
@@ -176,11 +195,13 @@ namespace NorveLor.Meters
                     }
                     else
                     {
+                        _isOperationInProgress = false;
                         InvokeStructureReadingFinished(this, new StructureReadEventArgs(_currentStructure));
                     }
                 }
                 else
                 {
+                    _isOperationInProgress = false;
                     throw new OperationIsNotSupportedException();
                 }
             }
@@ -273,7 +294,7 @@ namespace NorveLor.Meters
                 case InterfaceType.SerialPort:
                     SearchObject.DataManager.StopCommunication();
                     SearchObject.DataManager.DataFrameReceived -= OnReadBanksAndCellsStructureDataFrameReceived;
-                    SearchObject.DataManager.CommunicationErrorOccured -= OnCommunicationErrorOccured;
+                    SearchObject.DataManager.CommunicationErrorOccured -= OnCommunicationErrorRead;
                     break;
                 case InterfaceType.OR1:
                     ((OR1Manager)SearchObject.DataManager).StopCommunication();
@@ -315,9 +336,8 @@ namespace NorveLor.Meters
             // OR1-specific cast used when attaching.
             SearchObject.DataManager.DataFrameReceived -= OnReadBanksAndCellsStructureDataFrameReceived;
             MIC2501Parser parser = new MIC2501Parser();
-            // structType is only set by RetrieveStructureConfig; when that did not run first on
-            // this instance, no results are stored here but the read still moves on to the next
-            // cell.
+            // structType is set by RetrieveStructureConfig and ReadStructure; replies are stored
+            // only when it is BANKSANDCELLS.
             if (structType == MemoryStructure.MemoryType.BANKSANDCELLS)
             {
                 BanksAndCellsConfig config = (BanksAndCellsConfig)_currentReadingConfig;
@@ -379,6 +399,8 @@ namespace NorveLor.Meters
             if (!_isOperationInProgress)
             {
                 _isOperationInProgress = true;
+                banks = 1;
+                LastInBank.Clear();
                 SearchObject.Initialize(MeterModel.MIC2510);
 
                 if (structureType == MemoryStructure.MemoryType.BANKSANDCELLS)
@@ -473,11 +495,13 @@ namespace NorveLor.Meters
 
                             break;
                         default:
+                            _isOperationInProgress = false;
                             throw new OperationIsNotSupportedException();
                     }
                 }
                 else
                 {
+                    _isOperationInProgress = false;
                     throw new OperationIsNotSupportedException();
                 }
             }
