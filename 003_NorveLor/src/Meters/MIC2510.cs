@@ -40,22 +40,21 @@ namespace NorveLor.Meters
             _basicInformation.PinCode = "123";
         }
         /// <summary>
-        /// Written only by RetrieveStructureConfig. Replies are stored only when this is
-        /// BANKSANDCELLS, so a read run without a config retrieval on this instance first adds
-        /// nothing to Result0..Result9.
+        /// Written by RetrieveStructureConfig and ReadStructure. Replies are stored only when this
+        /// is BANKSANDCELLS.
         /// </summary>
         MemoryStructure.MemoryType structType;
         #endregion
 
         #region Methods
         /// <summary>
-        /// Next bank to query for its last cell, 1 to 10. It is never reset, so a second config
-        /// retrieval on the same instance sends no request, because banks is already 11.
+        /// Next bank to query for its last cell, 1 to 10. It is reset to 1 when a config
+        /// retrieval starts.
         /// </summary>
         int banks = 1;
         /// <summary>
-        /// One entry per config reply, in bank order, copied into CellRanges by index. It is never
-        /// cleared, so a repeated retrieval would append to the old entries.
+        /// One entry per config reply, in bank order, copied into CellRanges by index. It is
+        /// cleared when a retrieval starts.
         /// </summary>
         List<int> LastInBank = new List<int>();
         #region Public methods
@@ -71,6 +70,24 @@ namespace NorveLor.Meters
             {
                 _isOperationInProgress = true;
                 _currentReadingConfig = config;
+                structType = config.MemoryType;
+                List_Banks.Clear();
+                List_CellsInBank.Clear();
+                BankCount = 0;
+                CellsCount = 0;
+                count = 0;
+                progress = 0;
+                progressBar = 0;
+                Result0 = new List<ResultSet>();
+                Result1 = new List<ResultSet>();
+                Result2 = new List<ResultSet>();
+                Result3 = new List<ResultSet>();
+                Result4 = new List<ResultSet>();
+                Result5 = new List<ResultSet>();
+                Result6 = new List<ResultSet>();
+                Result7 = new List<ResultSet>();
+                Result8 = new List<ResultSet>();
+                Result9 = new List<ResultSet>();
                 if (config.MemoryType == MemoryStructure.MemoryType.BANKSANDCELLS)
                 {
                     _currentStructure = new BanksAndCellsStructure((BanksAndCellsConfig)config);
@@ -134,6 +151,7 @@ namespace NorveLor.Meters
                                 break;
 
                             default:
+                                _isOperationInProgress = false;
                                 InvokeStructureReadingFinished(this, new StructureReadEventArgs(_currentStructure));
                                 break;
                         }
@@ -141,11 +159,13 @@ namespace NorveLor.Meters
                     }
                     else
                     {
+                        _isOperationInProgress = false;
                         InvokeStructureReadingFinished(this, new StructureReadEventArgs(_currentStructure));
                     }
                 }
                 else
                 {
+                    _isOperationInProgress = false;
                     throw new OperationIsNotSupportedException();
                 }
             }
@@ -349,6 +369,8 @@ namespace NorveLor.Meters
             {
                 _isOperationInProgress = true;
                 SearchObject.Initialize(MeterModel.MIC2510);
+                banks = 1;
+                LastInBank.Clear();
 
                 if (structureType == MemoryStructure.MemoryType.BANKSANDCELLS)
                 {
@@ -456,11 +478,13 @@ namespace NorveLor.Meters
                             }
                             break;
                         default:
+                            _isOperationInProgress = false;
                             throw new OperationIsNotSupportedException();
                     }
                 }
                 else
                 {
+                    _isOperationInProgress = false;
                     throw new OperationIsNotSupportedException();
                 }
             }
