@@ -735,7 +735,7 @@ namespace NorveLor.Meters
             idResult.Identificator = ResultID + 7;
             idResult.Value = dane.Noise == true ? "YES" : "NO";
             ResultSet.Results.Add(idResult);
-            if (RISO.wiresPair[0].Time >= 3600)
+            if (dane.Time >= 3600)
             {
                 idResult = new Result();
                 idResult.Identificator = ResultID + 8;
@@ -745,7 +745,7 @@ namespace NorveLor.Meters
             {
                 idResult = new Result();
                 idResult.Identificator = ResultID + 8;
-                idResult.Value = RISO.wiresPair[0].Time.ToString() + " s";
+                idResult.Value = dane.Time.ToString() + " s";
             }
             ResultSet.Results.Add(idResult);
             if (!dane.MesPoint_t1.Empty)
