@@ -75,6 +75,24 @@ namespace NorveLor.Meters
             {
                 _currentStructure = new BanksAndCellsStructure((BanksAndCellsConfig)config);
 
+                List_Banks.Clear();
+                List_CellsInBank.Clear();
+                progress = 0;
+                progressBar = 0;
+                BankCount = 0;
+                CellsCount = 0;
+                data.Clear();
+                Result0 = new List<ResultSet>();
+                Result1 = new List<ResultSet>();
+                Result2 = new List<ResultSet>();
+                Result3 = new List<ResultSet>();
+                Result4 = new List<ResultSet>();
+                Result5 = new List<ResultSet>();
+                Result6 = new List<ResultSet>();
+                Result7 = new List<ResultSet>();
+                Result8 = new List<ResultSet>();
+                Result9 = new List<ResultSet>();
+
                 for (int i = 0; i < ((BanksAndCellsConfig)config).CellRanges.Count; i++)
                 {
                     InvokeOperationProgress(this, new OperationProgressEventArgs(0));
@@ -377,6 +395,8 @@ namespace NorveLor.Meters
             {
                 if (structureType == MemoryStructure.MemoryType.BANKSANDCELLS)
                 {
+                    banks = 1;
+                    LastInBank.Clear();
 
                     if (SearchObject.Type == InterfaceType.OR1)
                     {
@@ -604,7 +624,7 @@ namespace NorveLor.Meters
             {
                 ((OR1Manager)SearchObject.DataManager).DataFrameReceived -= OnReadBanksAndCellsStructureDataFrameReceived;
                 ((OR1Manager)SearchObject.DataManager).DataFrameReceived -= ReceivedEnableMeter;
-                ((OR1Manager)SearchObject.DataManager).DataFrameReceived -= ReceivedEnableMeter;
+                ((OR1Manager)SearchObject.DataManager).DataFrameReceived -= OnRetrieveStructureConfigDataFrameReceived;
                 ((OR1Manager)SearchObject.DataManager).CommunicationErrorOccured -= OnCommunicationErrorOccured;
                 ((OR1Manager)SearchObject.DataManager).Disconnect();
                 ((OR1Manager)SearchObject.DataManager).StopCommunication();
@@ -613,7 +633,7 @@ namespace NorveLor.Meters
             {
                 SearchObject.DataManager.DataFrameReceived -= OnReadBanksAndCellsStructureDataFrameReceived;
                 SearchObject.DataManager.DataFrameReceived -= ReceivedEnableMeter;
-                SearchObject.DataManager.DataFrameReceived -= ReceivedEnableMeter;
+                SearchObject.DataManager.DataFrameReceived -= OnRetrieveStructureConfigDataFrameReceived;
                 SearchObject.DataManager.CommunicationErrorOccured -= OnCommunicationErrorOccured;
                 SearchObject.DataManager.StopCommunication();
             }
