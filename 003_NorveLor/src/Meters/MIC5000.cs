@@ -49,6 +49,9 @@ namespace NorveLor.Meters
                         // Cell numbering starts at 1, so a first cell of 0 is moved to 1.
                         if (startcells == 0) startcells++;
                         endcells = ((CellsConfig)_currentReadingConfig).Range.LastCellInBank;
+                        _isOperationInProgress = true;
+                        _isMarkedForAbort = false;
+                        wyniki = new List<ResultSet>();
                         Thread.Sleep(100);
                         SearchObject.Initialize(MeterModel.MIC5000);
                         SearchObject.DataManager.StartCommunication();
@@ -107,6 +110,11 @@ namespace NorveLor.Meters
         {
             // startcells is both the loop counter and the next cell to request; it only grows, one
             // step per answered cell.
+            if (_isMarkedForAbort)
+            {
+                RaiseCommunicationError(OperationErrorEventArgs.OperationErrorType.Aborted);
+                return;
+            }
             if (startcells <= endcells)
             {
                 Program_Log.LogError("Read Data: Cells - " + startcells.ToString());
@@ -261,6 +269,7 @@ namespace NorveLor.Meters
             SearchObject.DataManager.StopCommunication();
             _isOperationInProgress = false;
             SearchObject.DataManager.DataFrameReceived -= OnRetrieve254;
+            SearchObject.DataManager.DataFrameReceived -= OnRetrieveStructureConfigDataFrameReceived;
             SearchObject.DataManager.CommunicationErrorOccured -=
                                      OnCommunicationErrorOccured;
             _currentReadingConfig = new CellsConfig(MeterModel.MIC5000);
@@ -306,6 +315,7 @@ namespace NorveLor.Meters
                                       OnCommunicationErrorOccured;
             SearchObject.DataManager.StopCommunication();
             _isOperationInProgress = false;
+            data = new List<byte>();
             InvokeOperationError(this, new OperationErrorEventArgs(errorType));
             // The abort mark is cleared only after the error is raised, so the recursive call
             // above still sees it.
