@@ -95,6 +95,16 @@ namespace NorveLor.Meters
             {
                 _currentStructure = new BanksAndCellsStructure((BanksAndCellsConfig)config);
 
+                List_Banks.Clear();
+                List_CellsInBank.Clear();
+                Data.Clear();
+                Result0.Clear(); Result1.Clear(); Result2.Clear(); Result3.Clear(); Result4.Clear();
+                Result5.Clear(); Result6.Clear(); Result7.Clear(); Result8.Clear(); Result9.Clear();
+                BankCount = 0;
+                CellsCount = 0;
+                progress = 0;
+                progressBar = 0;
+
                 // Stel lys van banke saam.
                 for (var i = 0; i < ((BanksAndCellsConfig)config).CellRanges.Count; i++)
                 {
@@ -156,17 +166,20 @@ namespace NorveLor.Meters
                             break;
 
                         default:
+                            _isOperationInProgress = false;
                             InvokeStructureReadingFinished(this, new StructureReadEventArgs(_currentStructure));
                             break;
                     }
                 }
                 else
                 {
+                    _isOperationInProgress = false;
                     InvokeStructureReadingFinished(this, new StructureReadEventArgs(_currentStructure));
                 }
             }
             else
             {
+                _isOperationInProgress = false;
                 throw new OperationIsNotSupportedException();
             }
         }
@@ -264,16 +277,16 @@ namespace NorveLor.Meters
                         ((OR1Manager)SearchObject.DataManager).CommunicationErrorOccured -= OnCommunicationErrorOccured;
                         break;
                 } 
-                ((BanksAndCellsStructure)_currentStructure).Structure.Add(Result0);
-                ((BanksAndCellsStructure)_currentStructure).Structure.Add(Result1);
-                ((BanksAndCellsStructure)_currentStructure).Structure.Add(Result2);
-                ((BanksAndCellsStructure)_currentStructure).Structure.Add(Result3);
-                ((BanksAndCellsStructure)_currentStructure).Structure.Add(Result4);
-                ((BanksAndCellsStructure)_currentStructure).Structure.Add(Result5);
-                ((BanksAndCellsStructure)_currentStructure).Structure.Add(Result6);
-                ((BanksAndCellsStructure)_currentStructure).Structure.Add(Result7);
-                ((BanksAndCellsStructure)_currentStructure).Structure.Add(Result8);
-                ((BanksAndCellsStructure)_currentStructure).Structure.Add(Result9);
+                ((BanksAndCellsStructure)_currentStructure).Structure.Add(new List<ResultSet>(Result0));
+                ((BanksAndCellsStructure)_currentStructure).Structure.Add(new List<ResultSet>(Result1));
+                ((BanksAndCellsStructure)_currentStructure).Structure.Add(new List<ResultSet>(Result2));
+                ((BanksAndCellsStructure)_currentStructure).Structure.Add(new List<ResultSet>(Result3));
+                ((BanksAndCellsStructure)_currentStructure).Structure.Add(new List<ResultSet>(Result4));
+                ((BanksAndCellsStructure)_currentStructure).Structure.Add(new List<ResultSet>(Result5));
+                ((BanksAndCellsStructure)_currentStructure).Structure.Add(new List<ResultSet>(Result6));
+                ((BanksAndCellsStructure)_currentStructure).Structure.Add(new List<ResultSet>(Result7));
+                ((BanksAndCellsStructure)_currentStructure).Structure.Add(new List<ResultSet>(Result8));
+                ((BanksAndCellsStructure)_currentStructure).Structure.Add(new List<ResultSet>(Result9));
 
                 _isMarkedForAbort = false;
                 _isOperationInProgress = false;
@@ -400,6 +413,9 @@ namespace NorveLor.Meters
             else
                 _isOperationInProgress = true; 
 
+            banks = 1;
+            LastInBank.Clear();
+
             SearchObject.Initialize(MeterModel.MIC5005);
 
             if (structureType == MemoryStructure.MemoryType.BANKSANDCELLS)
@@ -489,11 +505,13 @@ namespace NorveLor.Meters
                         break;
 
                     default:
+                        _isOperationInProgress = false;
                         throw new OperationIsNotSupportedException();
                 }
             }
             else
             {
+                _isOperationInProgress = false;
                 throw new OperationIsNotSupportedException();
             }
         }
