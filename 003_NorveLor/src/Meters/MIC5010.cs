@@ -67,9 +67,28 @@ namespace NorveLor.Meters
             if (_isOperationInProgress == false)
             {
                 _isOperationInProgress = true;
+                _isMarkedForAbort = false;
                 SearchObject.Initialize(MeterModel.MIC5010);
 
                 _currentReadingConfig = config;
+                structType = config.MemoryType;
+                List_Banks.Clear();
+                List_CellsInBank.Clear();
+                BankCount = 0;
+                CellsCount = 0;
+                count = 0;
+                progress = 0;
+                progressBar = 0;
+                Result0 = new List<ResultSet>();
+                Result1 = new List<ResultSet>();
+                Result2 = new List<ResultSet>();
+                Result3 = new List<ResultSet>();
+                Result4 = new List<ResultSet>();
+                Result5 = new List<ResultSet>();
+                Result6 = new List<ResultSet>();
+                Result7 = new List<ResultSet>();
+                Result8 = new List<ResultSet>();
+                Result9 = new List<ResultSet>();
                 if (config.MemoryType == MemoryStructure.MemoryType.BANKSANDCELLS)
                 {
                     _currentStructure = new BanksAndCellsStructure((BanksAndCellsConfig)config);
@@ -134,11 +153,13 @@ namespace NorveLor.Meters
                     {
                         // When no bank was selected, the empty structure is reported at once and
                         // communication is never opened.
+                        _isOperationInProgress = false;
                         InvokeStructureReadingFinished(this, new StructureReadEventArgs(_currentStructure));
                     }
                 }
                 else
                 {
+                    _isOperationInProgress = false;
                     throw new OperationIsNotSupportedException();
                 }
 
@@ -147,6 +168,11 @@ namespace NorveLor.Meters
 
         private void readCellsInBank()
         {
+            if (_isMarkedForAbort)
+            {
+                RaiseCommunicationError(OperationErrorEventArgs.OperationErrorType.Aborted);
+                return;
+            }
             // progress is the sum of LastCellInBank over the selected banks. progressBar counts
             // every call, including the calls that switch banks. For example, 50 calls against a
             // total of 200 report 25 percent. If progress is 0, no bank was selected, and this
@@ -315,9 +341,8 @@ namespace NorveLor.Meters
 
             Program_Log.LogError(e.Data, "");
             MIC5010Parser parser = new MIC5010Parser();
-            // structType is set only by RetrieveStructureConfig. A structure read on an instance
-            // where that has not run as BANKSANDCELLS stores no records, but it still walks
-            // through every cell.
+            // structType is set by RetrieveStructureConfig and ReadStructure; records are stored
+            // only when it is BANKSANDCELLS.
             if (structType == MemoryStructure.MemoryType.BANKSANDCELLS)
             {
                 // Bank numbers 1 to 10 map to Result0 to Result9. Replies for any other bank
@@ -394,6 +419,8 @@ namespace NorveLor.Meters
                 SearchObject.Initialize(MeterModel.MIC5010);
                 InvokeOperationProgress(this, new OperationProgressEventArgs(0));
                 _currentReadingConfig = new BanksAndCellsConfig(MeterModel.MIC5010);
+                bank = 1;
+                LastInBank.Clear();
                 if (structureType == MemoryStructure.MemoryType.BANKSANDCELLS)
                 {
                     switch (SearchObject.Type)
@@ -494,11 +521,13 @@ namespace NorveLor.Meters
                             }
                             break;
                     default:
+                            _isOperationInProgress = false;
                             throw new OperationIsNotSupportedException();
                     }
                 }
                 else
                 {
+                    _isOperationInProgress = false;
                     throw new OperationIsNotSupportedException();
                 }
 
@@ -627,8 +656,8 @@ namespace NorveLor.Meters
 
         public override void AbortOperation()
         {
-            // This only sets a flag. The running exchange continues until a communication error
-            // surfaces it.
+            // This only sets a flag. A cell read stops before its next cell; any other exchange
+            // continues until a communication error surfaces it.
             _isMarkedForAbort = true;
         }
 
