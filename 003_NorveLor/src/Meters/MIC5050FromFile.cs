@@ -493,6 +493,19 @@ namespace NorveLor.Meters
                 }
             }
 
+            if (id_klient != 0 && countMeas != 0)
+            {
+                for (int d = 0; d < InstrumentTree.Results.Count; d++)
+                {
+                    if (InstrumentTree.Results[d].ID == id_klient)
+                    {
+                        InstrumentTree.Results[d].MeasCount = countMeas/4;
+                        countMeas = 0;
+                        break;
+                    }
+                }
+            }
+
             return InstrumentTree;
         }
 
