@@ -47,7 +47,7 @@ namespace NorveLor.Meters
 					result.Value = MemoryStructure.ResultIdentificator.function.ToString();
 					resultset.Results.Add(result);
 					result = new Result();
-					result.Identificator = MemoryStructure.ResultIdentificator.BURNRISO_LIMIT;
+					result.Identificator = MemoryStructure.ResultIdentificator.DDRISO_LIMIT;
 					// The limit switch is recorded as YES or NO. The verdict entry below reads the
 					// same flag.
 					result.Value = (data.Wire2.Limit ? "YES" : "NO");
