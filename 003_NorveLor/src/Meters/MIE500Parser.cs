@@ -32,6 +32,8 @@ namespace NorveLor.Meters
             // Leading '?' characters are dropped so the name check starts at the first real
             // character of the reply.
             tmpData = tmpData.TrimStart('?');
+            if (tmpData.Length < 13)
+                return null;
 
             // A frame with another model name is not this meter; returning null lets the caller
             // try the next parser.
@@ -42,8 +44,8 @@ namespace NorveLor.Meters
             }
             result.MeterName = tmpData.Substring(0, 7);
             // The version is the 4 characters after the 7-character name and a 2-character gap,
-            // e.g. "MIE-500 v1.23" gives "1.23". If trimming left fewer than 13 characters, this
-            // throws.
+            // e.g. "MIE-500 v1.23" gives "1.23". Replies left with fewer than 13 characters after
+            // trimming were rejected above.
             result.SoftwareVersion = tmpData.Substring(9, 4);
             return result;
         }
