@@ -177,6 +177,8 @@ namespace NorveLor.Meters
             {
                 // An empty or null base is taken as the current working directory.
                 string root = Path.GetFullPath(string.IsNullOrEmpty(baseFolder) ? "." + Path.DirectorySeparatorChar : baseFolder);
+                if (!root.EndsWith(Path.DirectorySeparatorChar.ToString()))
+                    root += Path.DirectorySeparatorChar;
                 string full = Path.GetFullPath(destination);
                 // Case is ignored, so names in a different letter case still count as inside the
                 // base.
