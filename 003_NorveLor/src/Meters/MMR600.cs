@@ -75,6 +75,20 @@ namespace NorveLor.Meters
                 if (config.MemoryType == MemoryStructure.MemoryType.BANKSANDCELLS)
                 {
                     _currentStructure = new BanksAndCellsStructure((BanksAndCellsConfig)config);
+                    List_Banks.Clear();
+                    List_CellsInBank.Clear();
+                    data.Clear();
+                    progress = 0; BankCount = 0; CellsCount = 0; progressBar = 0;
+                    Result0 = new System.Collections.Generic.List<ResultSet>();
+                    Result1 = new System.Collections.Generic.List<ResultSet>();
+                    Result2 = new System.Collections.Generic.List<ResultSet>();
+                    Result3 = new System.Collections.Generic.List<ResultSet>();
+                    Result4 = new System.Collections.Generic.List<ResultSet>();
+                    Result5 = new System.Collections.Generic.List<ResultSet>();
+                    Result6 = new System.Collections.Generic.List<ResultSet>();
+                    Result7 = new System.Collections.Generic.List<ResultSet>();
+                    Result8 = new System.Collections.Generic.List<ResultSet>();
+                    Result9 = new System.Collections.Generic.List<ResultSet>();
 
                     for (int i = 0; i < ((BanksAndCellsConfig)config).CellRanges.Count; i++)
                     {
@@ -306,6 +320,9 @@ namespace NorveLor.Meters
                 {
                     InvokeOperationProgress(this, new OperationProgressEventArgs(0));
                     _currentReadingConfig = new BanksAndCellsConfig(MeterModel.MMR600);
+                    bank = 1;
+                    LastInBank.Clear();
+                    enable_count = 0;
                     _isOperationInProgress = true;
                     Program_Log.LogError("EnableMeter");
                     SearchObject.Initialize(MeterModel.MMR600);
@@ -397,12 +414,13 @@ namespace NorveLor.Meters
 
         /// <summary>
         /// When an abort has been requested, the call reissues itself as Aborted. The flag is
-        /// cleared only in the else branch, so the cleanup below is what finally runs.
+        /// cleared first, so the nested call runs the cleanup below.
         /// </summary>
         private void RaiseCommunicationError(OperationErrorEventArgs.OperationErrorType errorType)
         {
             if (_isMarkedForAbort)
             {
+                _isMarkedForAbort = false;
                 RaiseCommunicationError(OperationErrorEventArgs.OperationErrorType.Aborted);
             }
             else
