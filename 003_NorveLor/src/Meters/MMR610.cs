@@ -77,6 +77,23 @@ namespace NorveLor.Meters
                 if (config.MemoryType == MemoryStructure.MemoryType.BANKSANDCELLS)
                 {
                     _currentStructure = new BanksAndCellsStructure((BanksAndCellsConfig)config);
+                    List_Banks.Clear();
+                    List_CellsInBank.Clear();
+                    BankCount = 0;
+                    CellsCount = 0;
+                    progress = 0;
+                    progressBar = 0;
+                    data.Clear();
+                    Result0 = new List<ResultSet>();
+                    Result1 = new List<ResultSet>();
+                    Result2 = new List<ResultSet>();
+                    Result3 = new List<ResultSet>();
+                    Result4 = new List<ResultSet>();
+                    Result5 = new List<ResultSet>();
+                    Result6 = new List<ResultSet>();
+                    Result7 = new List<ResultSet>();
+                    Result8 = new List<ResultSet>();
+                    Result9 = new List<ResultSet>();
                     for (int i = 0; i < ((BanksAndCellsConfig)config).CellRanges.Count; i++)
                     {
                         InvokeOperationProgress(this, new OperationProgressEventArgs(0));
@@ -300,6 +317,9 @@ namespace NorveLor.Meters
                 {
                     InvokeOperationProgress(this, new OperationProgressEventArgs(0));
                     _currentReadingConfig = (BanksAndCellsConfig)(new BanksAndCellsConfig(MeterModel.MMR610));
+                    bank = 1;
+                    LastInBank.Clear();
+                    enable_count = 0;
                     _isOperationInProgress = true;
                     Program_Log.LogError("EnableMeter");
                     SearchObject.Initialize(MeterModel.MMR610);
@@ -398,15 +418,13 @@ namespace NorveLor.Meters
 
         /// <summary>
         /// When an abort was requested, the error is reported as Aborted in place of the given
-        /// type. The recursion ends because the flag is still set and the nested call returns
-        /// before any cleanup.
+        /// type.
         /// </summary>
         private void RaiseCommunicationError(OperationErrorEventArgs.OperationErrorType errorType)
         {
             if (_isMarkedForAbort)
             {
-                RaiseCommunicationError(OperationErrorEventArgs.OperationErrorType.Aborted);
-                return;
+                errorType = OperationErrorEventArgs.OperationErrorType.Aborted;
             }
             SearchObject.DataManager.CommunicationErrorOccured -= OnCommunicationErrorOccured;
             SearchObject.DataManager.DataFrameReceived -= ReceivedConfigBanks;
