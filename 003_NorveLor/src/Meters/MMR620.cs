@@ -52,8 +52,8 @@ namespace NorveLor.Meters
         private List<ResultSet> Result8 = new List<ResultSet> { };
         private List<ResultSet> Result9 = new List<ResultSet> { };
         /// <summary>
-        /// This is 1-based and counts up to 10 during config reading; it is never reset, so a
-        /// second config read on the same instance sends no requests.
+        /// This is 1-based and counts up to 10 during config reading; it is reset to 1 at the
+        /// start of each config read.
         /// </summary>
         private int bank = 1;
         private List<int> LastInBank= new List<int> { };
@@ -74,6 +74,23 @@ namespace NorveLor.Meters
 				if (config.MemoryType == MemoryStructure.MemoryType.BANKSANDCELLS)
 				{
 					this._currentStructure = new BanksAndCellsStructure((BanksAndCellsConfig)config);
+					List_Banks.Clear();
+					List_CellsInBank.Clear();
+					data.Clear();
+					progress = 0;
+					progressBar = 0;
+					BankCount = 0;
+					CellsCount = 0;
+					Result0 = new List<ResultSet> { };
+					Result1 = new List<ResultSet> { };
+					Result2 = new List<ResultSet> { };
+					Result3 = new List<ResultSet> { };
+					Result4 = new List<ResultSet> { };
+					Result5 = new List<ResultSet> { };
+					Result6 = new List<ResultSet> { };
+					Result7 = new List<ResultSet> { };
+					Result8 = new List<ResultSet> { };
+					Result9 = new List<ResultSet> { };
 					for (int bank = 0; bank < ((BanksAndCellsConfig)config).CellRanges.Count; bank++)
 					{
 						this.InvokeOperationProgress((Meter)this, new OperationProgressEventArgs(0));
@@ -267,6 +284,9 @@ namespace NorveLor.Meters
             {
 				if (structureType == MemoryStructure.MemoryType.BANKSANDCELLS)
 				{
+					bank = 1;
+					LastInBank.Clear();
+					enable_count = 0;
 					InvokeOperationProgress(this, new OperationProgressEventArgs(0));
 					_currentReadingConfig = new BanksAndCellsConfig(Meter.MeterModel.MMR620);
 					this._isOperationInProgress = true;
@@ -368,8 +388,7 @@ namespace NorveLor.Meters
 		{
 			if (_isMarkedForAbort)
             {
-                RaiseCommunicationError(OperationErrorEventArgs.OperationErrorType.Aborted);
-                return;
+                errorType = OperationErrorEventArgs.OperationErrorType.Aborted;
             }
 			SearchObject.DataManager.CommunicationErrorOccured -= this.OnCommunicationErrorOccured;
 			SearchObject.DataManager.DataFrameReceived -= this.EnableMeter;
