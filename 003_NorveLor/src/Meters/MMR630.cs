@@ -70,6 +70,23 @@ namespace NorveLor.Meters
             if (config.MemoryType == MemoryStructure.MemoryType.BANKSANDCELLS)
             {
                 _currentStructure = new BanksAndCellsStructure((BanksAndCellsConfig)config);
+                List_Banks.Clear();
+                List_CellsInBank.Clear();
+                data.Clear();
+                progress = 0;
+                progressBar = 0;
+                BankCount = 0;
+                CellsCount = 0;
+                Result0 = new List<ResultSet>();
+                Result1 = new List<ResultSet>();
+                Result2 = new List<ResultSet>();
+                Result3 = new List<ResultSet>();
+                Result4 = new List<ResultSet>();
+                Result5 = new List<ResultSet>();
+                Result6 = new List<ResultSet>();
+                Result7 = new List<ResultSet>();
+                Result8 = new List<ResultSet>();
+                Result9 = new List<ResultSet>();
                 
                 for (int i = 0; i < ((BanksAndCellsConfig)config).CellRanges.Count; i++)
                 {
@@ -300,6 +317,9 @@ namespace NorveLor.Meters
                 
                 InvokeOperationProgress(this,new OperationProgressEventArgs(0));
                 _currentReadingConfig = new BanksAndCellsConfig(Meter.MeterModel.MMR630);
+                bank = 1;
+                enable_count = 0;
+                LastInBank.Clear();
                 _isOperationInProgress = true;
                 Program_Log.LogError("EnableMeter");
                 SearchObject.Initialize(Meter.MeterModel.MMR630);
@@ -399,8 +419,7 @@ namespace NorveLor.Meters
         {
             if (_isMarkedForAbort)
             {
-                RaiseCommunicationError(OperationErrorEventArgs.OperationErrorType.Aborted);
-                return;
+                errorType = OperationErrorEventArgs.OperationErrorType.Aborted;
             }
             // Removes every handler this class may have attached; removing one that is not
             // attached has no effect.
