@@ -45,9 +45,9 @@ namespace NorveLor.Meters.MPI.MPI505.Z
 
         public ZL_PE_RCD(byte[] data)
         {
-            // The complement is taken after masking and before shifting, so the result is negative
-            // rather than 0 or 1, e.g. a set bit gives ~0x80 >> 7 = -2 and a clear bit gives -1.
-            szum = (Noise)(~(data[1] & 0b10000000) >> 7);
+            // The complement is taken before masking, so the result is 0 or 1,
+            // e.g. a set bit gives 0 and a clear bit gives 1.
+            szum = (Noise)((~data[1] & 0b10000000) >> 7);
             Zl_PE = BitConverter.ToSingle(data, 2);
             fi = BitConverter.ToSingle(data, 6);
             UL_PE = BitConverter.ToUInt16(data, 10);
