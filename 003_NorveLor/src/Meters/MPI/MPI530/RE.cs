@@ -81,9 +81,9 @@ namespace NorveLor.Meters.MPI.MPI530
             this.Noise = (Detected)((Flags >> 9) & 0x01);
             this.Limit30 = (Detected)((Flags >> 10) & 0x01);
 
-            // This reads eight bits from bit 10, so it overlaps the Limit30 bit and spans bits
-            // 10-17.
-            this.delta = (char)((Flags >> 10) & 0x00FF);
+            // This reads eight bits from bit 11, right after the Limit30 bit, spanning bits
+            // 11-18.
+            this.delta = (char)((Flags >> 11) & 0x00FF);
 
             this.Limit = (Detected)((Flags >> 27) & 0x01);
             // Bits 28-29 hold the verdict, right after the limit bit at 27.
