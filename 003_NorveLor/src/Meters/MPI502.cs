@@ -30,6 +30,23 @@ namespace NorveLor.Meters
                 if (config.MemoryType == MemoryStructure.MemoryType.BANKSANDCELLS)
                 {
                     _currentStructure = new BanksAndCellsStructure((BanksAndCellsConfig)config);
+                    List_Banks.Clear();
+                    List_CellsInBank.Clear();
+                    data.Clear();
+                    progress = 0;
+                    BankCount = 0;
+                    CellsCount = 0;
+                    progressBar = 0;
+                    Result0 = new List<ResultSet>();
+                    Result1 = new List<ResultSet>();
+                    Result2 = new List<ResultSet>();
+                    Result3 = new List<ResultSet>();
+                    Result4 = new List<ResultSet>();
+                    Result5 = new List<ResultSet>();
+                    Result6 = new List<ResultSet>();
+                    Result7 = new List<ResultSet>();
+                    Result8 = new List<ResultSet>();
+                    Result9 = new List<ResultSet>();
                     for(int i =0; i<((BanksAndCellsConfig)config).CellRanges.Count; i++)
                     {
                         InvokeOperationProgress(this, new OperationProgressEventArgs(0));
@@ -306,6 +323,9 @@ namespace NorveLor.Meters
             {
                 if (structureType == MemoryStructure.MemoryType.BANKSANDCELLS)
                 {
+                    isReadBank = false;
+                    banks = 0;
+                    LastInBank.Clear();
                     if (SearchObject.Type == Meter.InterfaceType.OR1)
                     {
                         this._isOperationInProgress = true;
@@ -556,10 +576,10 @@ namespace NorveLor.Meters
                         ((OR1Manager)(SearchObject.DataManager)).DiscardBuffer();
                         ((OR1Manager)(SearchObject.DataManager)).DTR = false;
                         MPI502CommandBuilder Commands = new MPI502CommandBuilder();
-                        // After recovery the current bank and cell are requested again with part
-                        // 1, and both handlers are attached again before sending so the reply is
+                        // After recovery the current bank and cell are requested again from part
+                        // 0, and both handlers are attached again before sending so the reply is
                         // not missed.
-                        DataFrame frame2 = Commands.GetData(List_Banks[BankCount], CellsCount, 1);
+                        DataFrame frame2 = Commands.GetData(List_Banks[BankCount], CellsCount, 0);
                         this.SearchObject.DataManager.CommunicationErrorOccured += this.OnCommunicationErrorOccured;
                         SearchObject.DataManager.DataFrameReceived += this.OnRetrieveDataFrameReceived;
                         SearchObject.DataManager.Send(frame2);
@@ -586,6 +606,7 @@ namespace NorveLor.Meters
         {
             if (this._isMarkedForAbort)
             {
+                this._isMarkedForAbort = false;
                 RaiseCommunicationError(OperationErrorEventArgs.OperationErrorType.Aborted);
             }
             else
