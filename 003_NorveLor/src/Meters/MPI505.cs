@@ -67,8 +67,8 @@ namespace NorveLor.Meters
 /// </summary>
 int L_p_k;
 /// <summary>
-/// Next bank to query while reading the config; counts 0..10 and is never reset, so a second config
-/// read on the same instance sends nothing.
+/// Next bank to query while reading the config; counts 0..10 and is reset at the start of each config
+/// read.
 /// </summary>
 int banks;
 
@@ -94,6 +94,27 @@ int banks;
                 SearchObject.DataManager.StartCommunication();
 
                 _currentReadingConfig = config;
+
+                Banks.Clear();
+                CellsInBank.Clear();
+                Typy_pomiarow.Clear();
+                data_temp.Clear();
+                data.Clear();
+                Result0 = new List<ResultSet>();
+                Result1 = new List<ResultSet>();
+                Result2 = new List<ResultSet>();
+                Result3 = new List<ResultSet>();
+                Result4 = new List<ResultSet>();
+                Result5 = new List<ResultSet>();
+                Result6 = new List<ResultSet>();
+                Result7 = new List<ResultSet>();
+                Result8 = new List<ResultSet>();
+                Result9 = new List<ResultSet>();
+                BankCount = 0;
+                CellsCount = 0;
+                count = 0;
+                progress = 0;
+                progressBar = 0;
 
                 if (config.MemoryType == MemoryStructure.MemoryType.BANKSANDCELLS)
                 {
@@ -139,7 +160,10 @@ int banks;
                     else
                     {
                         // Nothing selected: report the empty structure right away. Communication
-                        // stays started and the in-progress flag stays set.
+                        // is stopped and the in-progress flag cleared first.
+                        SearchObject.DataManager.StopCommunication();
+                        SearchObject.DataManager.CommunicationErrorOccured -= OnCommunicationErrorOccured;
+                        _isOperationInProgress = false;
                         InvokeStructureReadingFinished(this, new StructureReadEventArgs(_currentStructure));
                         return;
                     }
@@ -574,12 +598,18 @@ int banks;
                 {
                     InvokeOperationProgress(this, new OperationProgressEventArgs(0));
                     _currentReadingConfig = new BanksAndCellsConfig(MeterModel.MPI505);
+                    banks = 0;
+                    LastInBank.Clear();
 
                     ReadConfig();
                     
                 }
                 else
                 {
+                    SearchObject.DataManager.StopCommunication();
+                    SearchObject.DataManager.DataFrameReceived -= OnRetrieveStructureConfigDataFrameReceived;
+                    SearchObject.DataManager.CommunicationErrorOccured -= OnCommunicationErrorOccured;
+                    _isOperationInProgress = false;
                     throw new OperationIsNotSupportedException();
                 }
             }
@@ -647,10 +677,7 @@ int banks;
             //if the operation is aborted, the eventArgs are overwritten
             if (_isMarkedForAbort)
             {
-                // Calls itself once with Aborted; the flag is still set then, so it recurses until
-                // the flag is cleared.
-                RaiseCommunicationError(OperationErrorEventArgs.OperationErrorType.Aborted);
-                return;
+                errorType = OperationErrorEventArgs.OperationErrorType.Aborted;
             }
 
             SearchObject.DataManager.DataFrameReceived -= OnRetrieveStructureConfigDataFrameReceived;
