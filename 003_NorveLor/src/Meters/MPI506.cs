@@ -91,8 +91,16 @@ namespace NorveLor.Meters
             {
                 m_currentStructure = new BanksAndCellsStructure((BanksAndCellsConfig)config);
                 var cellconfig = (BanksAndCellsConfig)config;
-                // Fields are not reset here, so a second ReadStructure on the same instance adds
-                // to the banks, cells and progress of the first.
+                // Fields left by an earlier read are reset here, so each ReadStructure on the same
+                // instance starts with empty banks, cells, progress and results.
+                m_list_Banks.Clear();
+                m_list_CellsInBank.Clear();
+                m_progress = 0;
+                m_progressBar = 0;
+                m_bankCount = 0;
+                m_cellsCount = 0;
+                Result0.Clear(); Result1.Clear(); Result2.Clear(); Result3.Clear(); Result4.Clear();
+                Result5.Clear(); Result6.Clear(); Result7.Clear(); Result8.Clear(); Result9.Clear();
                 for (int i = 0; i < cellconfig.CellRanges.Count; i++)
                 {
                     InvokeOperationProgress(this, new OperationProgressEventArgs(0));
@@ -162,7 +170,7 @@ namespace NorveLor.Meters
                     // The version is written with a dot; the dot is replaced with the current
                     // culture's separator so float.TryParse, which uses that culture, reads for
                     // example "1.0" as 1.0 and not as 10.
-                    char currentSymbol = CultureInfo.CurrentUICulture.NumberFormat.NumberDecimalSeparator.ToCharArray()[0];
+                    char currentSymbol = CultureInfo.CurrentCulture.NumberFormat.NumberDecimalSeparator.ToCharArray()[0];
 
                     // A version that does not parse leaves v2 at 0, which is below 1.1 and gives
                     // 528.
@@ -241,16 +249,16 @@ namespace NorveLor.Meters
 
                     
 
-                    ((BanksAndCellsStructure)m_currentStructure).Structure.Add(Result0);
-                    ((BanksAndCellsStructure)m_currentStructure).Structure.Add(Result1);
-                    ((BanksAndCellsStructure)m_currentStructure).Structure.Add(Result2);
-                    ((BanksAndCellsStructure)m_currentStructure).Structure.Add(Result3);
-                    ((BanksAndCellsStructure)m_currentStructure).Structure.Add(Result4);
-                    ((BanksAndCellsStructure)m_currentStructure).Structure.Add(Result5);
-                    ((BanksAndCellsStructure)m_currentStructure).Structure.Add(Result6);
-                    ((BanksAndCellsStructure)m_currentStructure).Structure.Add(Result7);
-                    ((BanksAndCellsStructure)m_currentStructure).Structure.Add(Result8);
-                    ((BanksAndCellsStructure)m_currentStructure).Structure.Add(Result9);
+                    ((BanksAndCellsStructure)m_currentStructure).Structure.Add(new List<ResultSet>(Result0));
+                    ((BanksAndCellsStructure)m_currentStructure).Structure.Add(new List<ResultSet>(Result1));
+                    ((BanksAndCellsStructure)m_currentStructure).Structure.Add(new List<ResultSet>(Result2));
+                    ((BanksAndCellsStructure)m_currentStructure).Structure.Add(new List<ResultSet>(Result3));
+                    ((BanksAndCellsStructure)m_currentStructure).Structure.Add(new List<ResultSet>(Result4));
+                    ((BanksAndCellsStructure)m_currentStructure).Structure.Add(new List<ResultSet>(Result5));
+                    ((BanksAndCellsStructure)m_currentStructure).Structure.Add(new List<ResultSet>(Result6));
+                    ((BanksAndCellsStructure)m_currentStructure).Structure.Add(new List<ResultSet>(Result7));
+                    ((BanksAndCellsStructure)m_currentStructure).Structure.Add(new List<ResultSet>(Result8));
+                    ((BanksAndCellsStructure)m_currentStructure).Structure.Add(new List<ResultSet>(Result9));
 
                     _isOperationInProgress = false;
 
@@ -372,6 +380,8 @@ namespace NorveLor.Meters
             }
            
             _isOperationInProgress = true;
+            bank = 1;
+            lastInBank.Clear();
 
             m_currentReadingConfig = new BanksAndCellsConfig(MeterModel.MPI506);
 
@@ -379,10 +389,11 @@ namespace NorveLor.Meters
 
             SearchObject.Initialize(MeterModel.MPI506);
 
-            // The busy flag is already set and the link initialized when this throws, so an
-            // unsupported type leaves _isOperationInProgress true.
+            // The link is already initialized when this throws; the busy flag is cleared first so
+            // later operations still run.
             if (structureType != MemoryStructure.MemoryType.BANKSANDCELLS)
             {
+                _isOperationInProgress = false;
                 throw new OperationIsNotSupportedException();
             }
 
@@ -422,8 +433,8 @@ namespace NorveLor.Meters
             // per bank can be reported.
             lastInBank.Add(e.Data[3]);
             SearchObject.DataManager.DataFrameReceived -= LastCellReceived;
-            // bank is never reset, so a second retrieval on the same instance starts at 11, sends
-            // one request and then fills only from the new reply.
+            // bank and lastInBank are reset when a retrieval starts, so each retrieval asks banks
+            // 1 to 10.
             bank++;
             if (bank < 11)
             {
