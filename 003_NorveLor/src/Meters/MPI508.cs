@@ -16,8 +16,6 @@ namespace NorveLor.Meters
     /// <summary>
     /// Reads banks-and-cells measurements and logger samples from an MPI508 through a chain of
     /// request/response handlers: each handler unsubscribes itself, then sends the next request.
-    /// Per-read fields are never reset, so a second read on the same instance starts from the
-    /// previous counters and lists.
     /// </summary>
     class MPI508 : Meter
     {
@@ -64,6 +62,8 @@ namespace NorveLor.Meters
         List<float> data_Logger_U_I = new List<float>();
         int ReadFrom = 0;
         int ReadTo = 0;
+        int LoggerReadFrom = 0;
+        int LoggerReadTo = 0;
         /// <summary>
         /// 1 when the logger holds periodic records (one sample per block request), 4 when it holds
         /// short-term records (four samples per block).
@@ -91,6 +91,25 @@ namespace NorveLor.Meters
                 {
                     case MemoryType.BANKSANDCELLS:
                         _currentStructure = new BanksAndCellsStructure((BanksAndCellsConfig)config);
+                        List_Banks.Clear();
+                        List_CellsInBank.Clear();
+                        progress = 0;
+                        progressBar = 0;
+                        BankCount = 0;
+                        CellsCount = 0;
+                        Typy_Pomiarow.Clear();
+                        data = new List<List<byte>>();
+                        measData = new List<byte>();
+                        Result0 = new List<ResultSet>();
+                        Result1 = new List<ResultSet>();
+                        Result2 = new List<ResultSet>();
+                        Result3 = new List<ResultSet>();
+                        Result4 = new List<ResultSet>();
+                        Result5 = new List<ResultSet>();
+                        Result6 = new List<ResultSet>();
+                        Result7 = new List<ResultSet>();
+                        Result8 = new List<ResultSet>();
+                        Result9 = new List<ResultSet>();
                         for (int i = 0; i < ((BanksAndCellsConfig)config).CellRanges.Count; i++)
                         {
                             InvokeOperationProgress(this, new OperationProgressEventArgs(0));
@@ -139,6 +158,10 @@ namespace NorveLor.Meters
                         {
                             ReadFrom = ((LoggerConfig)config).ReadFrom;
                             ReadTo = ((LoggerConfig)config).ReadTo;
+                            LoggerReadFrom = ReadFrom;
+                            LoggerReadTo = ReadTo;
+                            logger_result = new List<ResultSet>();
+                            data_Logger_U_I = new List<float>();
                             _isOperationInProgress = true;
                             SearchObject.Initialize(MeterModel.MPI508);
                             SearchObject.DataManager.CommunicationErrorOccured += OnCommunicationErrorOccured;
@@ -408,12 +431,14 @@ namespace NorveLor.Meters
                    }
                    ReadLoggerBlock();
                    break;
-                // Status 3 ends the read at once with an empty structure, leaving communication
-                // and handlers as they are.
+                // Status 3 or an unknown status ends the read at once with an empty structure.
                 case 3:
-                    InvokeStructureReadingFinished(this, new StructureReadEventArgs(_currentStructure));
-                    break;
                 default:
+                    SearchObject.DataManager.StopCommunication();
+                    SearchObject.DataManager.CommunicationErrorOccured -= OnCommunicationErrorOccured;
+                    _isMarkedForAbort = false;
+                    _isOperationInProgress = false;
+                    InvokeStructureReadingFinished(this, new StructureReadEventArgs(_currentStructure));
                     break;
             }
             
@@ -461,10 +486,10 @@ namespace NorveLor.Meters
                     else
                     {
                         MPI510Parser mPI510Parser = new MPI510Parser();
-                        // Uses the range from the retrieved config, not the fields advanced during
+                        // Uses the range passed to ReadStructure, not the fields advanced during
                         // reading, so the parser trims the padded sample list to the range the
                         // user chose.
-                        logger_result.AddRange(mPI510Parser.ParseLoggerU_I(data_Logger_U_I, status, ((LoggerConfig)_currentReadingConfig).ReadFrom, ((LoggerConfig)_currentReadingConfig).ReadTo));
+                        logger_result.AddRange(mPI510Parser.ParseLoggerU_I(data_Logger_U_I, status, LoggerReadFrom, LoggerReadTo));
                         SearchObject.DataManager.StopCommunication();
                         SearchObject.DataManager.DataFrameReceived -= ReceivedDataLogger;
                         SearchObject.DataManager.CommunicationErrorOccured -= OnCommunicationErrorOccured;
@@ -491,14 +516,14 @@ namespace NorveLor.Meters
             }
             else
             {
-                // Both branches move ReadFrom to the next multiple of 4, e.g. 5 becomes 8 and 8
-                // becomes 12.
+                // Both branches move ReadFrom to the last sample of the block just read, a
+                // multiple of 4, e.g. 5 becomes 8 after block 1.
                 if (start_logger_block == 0)
                 {
                     switch (ReadFrom % 4)
                     {
                         case 0:
-                            ReadFrom = ReadFrom + 4;
+                            ReadFrom = (start_logger_block + 1) * 4;
                             break;
                         case 1:
                             ReadFrom = ReadFrom + 3;
@@ -516,7 +541,7 @@ namespace NorveLor.Meters
                     switch (ReadFrom % 4)
                     {
                         case 0:
-                            ReadFrom = ReadFrom + 4;
+                            ReadFrom = (start_logger_block + 1) * 4;
                             break;
                         case 1:
                             ReadFrom = ReadFrom + 3;
@@ -553,6 +578,8 @@ namespace NorveLor.Meters
                     case MemoryType.BANKSANDCELLS:
                         InvokeOperationProgress(this, new OperationProgressEventArgs(0));
                         _currentReadingConfig = new BanksAndCellsConfig(MeterModel.MPI508);
+                        bank = 1;
+                        LastInBank.Clear();
                         _isOperationInProgress = true;
                         SearchObject.Initialize(MeterModel.MPI508);
                         SearchObject.DataManager.StartCommunication();
@@ -663,6 +690,7 @@ namespace NorveLor.Meters
             SearchObject.DataManager.CommunicationErrorOccured -= OnCommunicationErrorOccured;
             SearchObject.DataManager.DataFrameReceived -= ReceivedConfigBanks;
             SearchObject.DataManager.DataFrameReceived -= ReceivedMesType;
+            SearchObject.DataManager.DataFrameReceived -= ReceivedDataFrame;
             SearchObject.DataManager.DataFrameReceived -= ReceivedConfigLogger;
             SearchObject.DataManager.DataFrameReceived -= ReceivedDataLogger;
             SearchObject.DataManager.DataFrameReceived -= ReceivedStatusLogger;
