@@ -115,6 +115,29 @@ namespace NorveLor.Meters
                     case MemoryStructure.MemoryType.BANKSANDCELLS:
 
                         _currentStructure = new BanksAndCellsStructure((BanksAndCellsConfig)config);
+                        List_Banks.Clear();
+                        List_CellsInBank.Clear();
+                        progress = 0;
+                        progressBar = 0;
+                        BankCount = 0;
+                        CellsCount = 0;
+                        Meas_count = 0;
+                        count = 0;
+                        meas_type = new List<Meas_Type>();
+                        Typy_Pomiarow = new List<int>();
+                        data = new List<List<byte>>();
+                        measData = new List<byte>();
+                        DataTemp = new List<byte>();
+                        Result0 = new List<ResultSet>();
+                        Result1 = new List<ResultSet>();
+                        Result2 = new List<ResultSet>();
+                        Result3 = new List<ResultSet>();
+                        Result4 = new List<ResultSet>();
+                        Result5 = new List<ResultSet>();
+                        Result6 = new List<ResultSet>();
+                        Result7 = new List<ResultSet>();
+                        Result8 = new List<ResultSet>();
+                        Result9 = new List<ResultSet>();
                         // Only banks with a last cell above zero are queued. The sum of their last
                         // cells becomes the progress total for the first pass.
                         for (int i = 0; i < ((BanksAndCellsConfig)config).CellRanges.Count; i++)
@@ -173,6 +196,9 @@ namespace NorveLor.Meters
                         {
                             ReadFrom = ((LoggerConfig)config).ReadFrom;
                             ReadTo = ((LoggerConfig)config).ReadTo;
+                            _currentReadingConfig = config;
+                            logger_result = new List<ResultSet>();
+                            data_Logger_U_I = new List<float>();
                             _isOperationInProgress = true;
                             SearchObject.Initialize(MeterModel.MPI510);
                             SearchObject.DataManager.CommunicationErrorOccured += OnCommunicationErrorOccured;
@@ -317,6 +343,7 @@ namespace NorveLor.Meters
                 // Result lists stay aligned with meas_type.
                 if (meas_type[Meas_count].type.Count != 0)
                 {
+                    SearchObject.DataManager.CommunicationErrorOccured -= OnCommunicationErrorOccured;
                     SearchObject.DataManager.CommunicationErrorOccured += OnCommunicationErrorOccured;
                     SearchObject.DataManager.DataFrameReceived += ReceivedData;
                     MPI510CommandBuilder command = new MPI510CommandBuilder();
@@ -419,6 +446,7 @@ namespace NorveLor.Meters
                     {
                         measData = new List<byte>();
                         SearchObject.DataManager.DataFrameReceived += ReceivedData;
+                        SearchObject.DataManager.CommunicationErrorOccured -= OnCommunicationErrorOccured;
                         SearchObject.DataManager.CommunicationErrorOccured += OnCommunicationErrorOccured;
                         MPI510CommandBuilder command = new MPI510CommandBuilder();
                         SearchObject.DataManager.Send(command.GetData(meas_type[Meas_count].bank, meas_type[Meas_count].cells, meas_type[Meas_count].type[count]));
@@ -487,7 +515,8 @@ namespace NorveLor.Meters
 
         /// <summary>
         /// The status reply chooses the block layout. Status 0 has one sample per block. Status 1
-        /// and 2 have four samples per block. Status 3 means the logger is empty.
+        /// and 2 have four samples per block. Status 3 means the logger is empty; an unknown status
+        /// ends the read the same way.
         /// </summary>
         private void ReceivedStatusLogger(object sender, FetcherDataReceivedEventArgs e)
         {
@@ -531,7 +560,12 @@ namespace NorveLor.Meters
                     ReadLoggerBlock();
                     break;
                 case 3:
+                default:
                     Program_Log.LogError("EMPTY");
+                    SearchObject.DataManager.StopCommunication();
+                    SearchObject.DataManager.CommunicationErrorOccured -= OnCommunicationErrorOccured;
+                    _isMarkedForAbort = false;
+                    _isOperationInProgress = false;
                     InvokeStructureReadingFinished(this, new StructureReadEventArgs(_currentStructure));
                     break;
             }
@@ -584,7 +618,7 @@ namespace NorveLor.Meters
 
                         MPI510Parser dane = new MPI510Parser();
                         // Four-sample data is gathered raw and parsed once at the end, against the
-                        // ReadFrom and ReadTo range taken from the retrieved config.
+                        // ReadFrom and ReadTo range taken from the requested config.
                         logger_result.AddRange(dane.ParseLoggerU_I(data_Logger_U_I, status, ((LoggerConfig)_currentReadingConfig).ReadFrom, ((LoggerConfig)_currentReadingConfig).ReadTo));
                         SearchObject.DataManager.StopCommunication();
                         SearchObject.DataManager.DataFrameReceived -= ReceivedDataLogger;
@@ -620,11 +654,11 @@ namespace NorveLor.Meters
                 if (start_logger_block != 0)
                 {
 
-                    // ReadFrom is moved to the next multiple of four above it. For example, 5
-                    // becomes 8, and 8 becomes 12.
+                    // ReadFrom is moved to the last sample of the block just read. For example,
+                    // 5 becomes 8, and 8 becomes 12 after the block holding 9 to 12.
                     switch (ReadFrom % 4)
                     {
-                        case 0: ReadFrom += 4; break;
+                        case 0: ReadFrom = (start_logger_block + 1) * 4; break;
                         case 1: ReadFrom += 3; break;
                         case 2: ReadFrom += 2; break;
                         case 3: ReadFrom += 1; break;
@@ -635,7 +669,7 @@ namespace NorveLor.Meters
 
                     switch (ReadFrom % 4)
                     {
-                        case 0: ReadFrom += 4; break;
+                        case 0: ReadFrom = (start_logger_block + 1) * 4; break;
                         case 1: ReadFrom += 3; break;
                         case 2: ReadFrom += 2; break;
                         case 3: ReadFrom += 1; break;
@@ -661,6 +695,8 @@ namespace NorveLor.Meters
                     case MemoryStructure.MemoryType.BANKSANDCELLS:
                         InvokeOperationProgress(this, new OperationProgressEventArgs(0));
                         _currentReadingConfig = new BanksAndCellsConfig(MeterModel.MPI510);
+                        bank = 1;
+                        LastInBank.Clear();
                         _isOperationInProgress = true;
                         SearchObject.Initialize(MeterModel.MPI510);
                         SearchObject.DataManager.StartCommunication();
