@@ -40,6 +40,25 @@ namespace NorveLor.Meters
             if (config.MemoryType == MemoryStructure.MemoryType.BANKSANDCELLS)
             {
                 _currentStructure = new BanksAndCellsStructure((BanksAndCellsConfig)config);
+                List_Banks.Clear();
+                List_CellsInBank.Clear();
+                BankCount = 0;
+                progress = 0;
+                progressBar = 0;
+                temp.Clear();
+                MetaData.Clear();
+                Meas_data.Clear();
+                Meas_date.Clear();
+                Result0 = new List<ResultSet>();
+                Result1 = new List<ResultSet>();
+                Result2 = new List<ResultSet>();
+                Result3 = new List<ResultSet>();
+                Result4 = new List<ResultSet>();
+                Result5 = new List<ResultSet>();
+                Result6 = new List<ResultSet>();
+                Result7 = new List<ResultSet>();
+                Result8 = new List<ResultSet>();
+                Result9 = new List<ResultSet>();
 
 
                 // Only banks whose last cell is above 0 are queued. Their 1-based number goes to
@@ -92,6 +111,7 @@ namespace NorveLor.Meters
                             break;
                         default:
                             {
+                                _isOperationInProgress = false;
                                 InvokeStructureReadingFinished(this, new StructureReadEventArgs(_currentStructure));
                                 break;
                             }
@@ -540,6 +560,11 @@ namespace NorveLor.Meters
             else
             {
                 _isOperationInProgress = true;
+                banks = 1;
+                LastInBank.Clear();
+                first = true;
+                serialname.Clear();
+                versionReply.Clear();
                 _currentReadingConfig = new BanksAndCellsConfig(MeterModel.MPI520);
                 InvokeOperationProgress(this, new OperationProgressEventArgs(0));
 
@@ -552,7 +577,7 @@ namespace NorveLor.Meters
                         case Meter.InterfaceType.SerialPort:
                         case Meter.InterfaceType.Bluetooth:
                             SearchObject.DataManager.StartCommunication();
-                            SearchObject.DataManager.CommunicationErrorOccured += OnCommunicationSerialError;
+                            SearchObject.DataManager.CommunicationErrorOccured += OnCommunicationErrorOccured;
 
                             ReadConfig();
                             break;
@@ -609,12 +634,14 @@ namespace NorveLor.Meters
                                 break;
                             }
                         default:
+                            _isOperationInProgress = false;
                             InvokeConfigRetrievingFinished(this, new ConfigRetrievedEventArgs(_currentReadingConfig));
                             break;
                     }
                 }
                 else
                 {
+                    _isOperationInProgress = false;
                     throw new OperationIsNotSupportedException();
                 }
             }
@@ -632,13 +659,18 @@ namespace NorveLor.Meters
             ((OR1Manager)SearchObject.DataManager).DTR = false;
             ((OR1Manager)SearchObject.DataManager).Send(stanDataRead);
         }
+        List<byte> versionReply = new List<byte>();
         private void ReceivedEnableMeter(object sender, FetcherDataReceivedEventArgs e)
         {
             Program_Log.LogError(e.Data, "");
+            versionReply.AddRange(e.Data);
+            if (versionReply.Count < 11)
+                return;
             ((OR1Manager)SearchObject.DataManager).DataFrameReceived -= ReceivedEnableMeter;
-            string k = Encoding.ASCII.GetString(e.Data);
+            string k = Encoding.ASCII.GetString(versionReply.ToArray());
+            versionReply.Clear();
             // The version reply is read as ASCII: the name is characters 0 to 5 and the version is
-            // characters 7 to 10. A reply shorter than 11 characters makes Substring throw.
+            // characters 7 to 10. Bytes are gathered until at least 11 have arrived.
             _basicInformation.MeterName = k.Substring(0, 6);
             _basicInformation.SoftwareVersion = k.Substring(7, 4);
             GetSerial();
@@ -796,6 +828,9 @@ namespace NorveLor.Meters
             SearchObject.DataManager.DataFrameReceived -= OnDataMes;
             SearchObject.DataManager.DataFrameReceived -= OnDataMesContent;
             SearchObject.DataManager.DataFrameReceived -= OnDateReceived;
+            SearchObject.DataManager.DataFrameReceived -= OnDateReceivedMeas;
+            SearchObject.DataManager.DataFrameReceived -= Serial;
+            SearchObject.DataManager.DataFrameReceived -= ReceivedEnableMeter;
 
             SearchObject.DataManager.CommunicationErrorOccured -= OnCommunicationErrorOccured;
             SearchObject.DataManager.StopCommunication();
