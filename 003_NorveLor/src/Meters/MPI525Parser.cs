@@ -912,9 +912,8 @@ namespace NorveLor.Meters
             Result.Identificator = AB2_WIRE;
             if (!float.IsNaN(data.AB2))
             {
-                // AB2 here is formatted with the resistance ranges passed in, while AB1 uses the
-                // ratio table.
-                NumericResultFormat value = Format(ranges, data.AB2);
+                // AB2, like AB1, is a ratio and uses the ratio table.
+                NumericResultFormat value = Format(Ranges.RisoAB1AB2DARPIRanges, data.AB2);
                 Result.Value = value.Value + " " + value.Unit;
             }
             else
@@ -1888,9 +1887,9 @@ namespace NorveLor.Meters
                                         case 100: ranges = Ranges.RCDIaSin100mARanges; break;
                                         case 300: ranges = Ranges.RCDIaSin300mARanges; break;
                                         case 500: ranges = Ranges.RCDIaSin500mARanges; break;
-                                        // For a 1000 mA sinus test the Re 1000 mA table is used
-                                        // for the trip current.
-                                        case 1000: ranges = Ranges.RCDRe1000mARanges; break;
+                                        // For a 1000 mA sinus test the generic trip-current
+                                        // table is used for the trip current.
+                                        case 1000: ranges = Ranges.RCDIaRanges; break;
                                     }
                                     break;
                                 case RCDSHAPE.PULSE:
