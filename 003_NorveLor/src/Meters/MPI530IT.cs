@@ -42,11 +42,16 @@ namespace NorveLor.Meters
             {
                 if (text.Contains("MPI-530-IT"))
                 {
+                    var nameIndex = text.IndexOf("MPI-530-IT", StringComparison.Ordinal);
+                    if (text.Length < nameIndex + 15)
+                    {
+                        return null;
+                    }
                     meterBasicInformation.Disc = "AB";
-                    // The ten-character name form shifts the version to start at index 11 instead
-                    // of 10.
-                    meterBasicInformation.MeterName = text.Substring(0, 10);
-                    meterBasicInformation.SoftwareVersion = text.Substring(11, 4);
+                    // The ten-character name form shifts the version to start 11 characters after
+                    // the name instead of 10.
+                    meterBasicInformation.MeterName = text.Substring(nameIndex, 10);
+                    meterBasicInformation.SoftwareVersion = text.Substring(nameIndex + 11, 4);
                     return meterBasicInformation;
                 }
                 return null;
