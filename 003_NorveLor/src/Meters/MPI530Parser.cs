@@ -832,7 +832,7 @@ namespace NorveLor.Meters
             resultset.Results.Add(_inner_result);
 
             // The current table depends on the clamps. For an unknown clamp type ranges stays null
-            // and is passed on to FormatPlusMinus, which indexes into it.
+            // and the current rows show "---".
             switch (data.clampstype)
             {
                 case Logger.ClampsType.C3:
@@ -851,7 +851,7 @@ namespace NorveLor.Meters
 
             _inner_result = new Result();
             _inner_result.Identificator = MemoryStructure.ResultIdentificator.Logger_I_AVG;
-            if (!float.IsNaN(data.Iavg))
+            if (!float.IsNaN(data.Iavg) && ranges != null)
             {
                 format = FormatPlusMinus(ranges, data.Iavg);
                 if (format.Value != "UFL")
@@ -867,7 +867,7 @@ namespace NorveLor.Meters
 
             _inner_result = new Result();
             _inner_result.Identificator = MemoryStructure.ResultIdentificator.Logger_I_MIN;
-            if (!float.IsNaN(data.Imin))
+            if (!float.IsNaN(data.Imin) && ranges != null)
             {
                 format = FormatPlusMinus(ranges, data.Imin);
                 if (format.Value != "UFL")
@@ -883,7 +883,7 @@ namespace NorveLor.Meters
 
             _inner_result = new Result();
             _inner_result.Identificator = MemoryStructure.ResultIdentificator.Logger_I_MAX;
-            if (!float.IsNaN(data.Imax))
+            if (!float.IsNaN(data.Imax) && ranges != null)
             {
                 format = FormatPlusMinus(ranges, data.Imax);
                 if (format.Value != "UFL")
