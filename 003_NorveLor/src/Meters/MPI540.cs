@@ -37,6 +37,7 @@ namespace NorveLor.Meters
         private int m_repeatCount;
         private List<byte> partFrame;
         private Timer m_timer;
+        private readonly object m_partLock = new object();
 
         private FileStream m_fileStream;
         /// <summary>
@@ -240,6 +241,8 @@ namespace NorveLor.Meters
             SearchObject.DataManager.DataFrameReceived += new EventHandler<FetcherDataReceivedEventArgs>(onFilePart);
 
             m_partCount = Convert.ToInt32(xmlParser.ParametersDictionary["frameCount"]);
+            m_actualPart = 0;
+            m_repeatCount = 0;
             ReadFile(0, m_partCount);
         }
 
@@ -299,16 +302,22 @@ namespace NorveLor.Meters
         /// </summary>
         private void timeout(object sender, ElapsedEventArgs e)
         {
-            m_timer.Stop();
-
-            if (m_repeatCount < 3)
+            lock (m_partLock)
             {
-                m_repeatCount++;
-                Program_Log.LogError("timeout: " + m_repeatCount.ToString());
-                ReadFile(m_actualPart, m_partCount);
+                // A timeout queued while the last part was being written finds the download done.
+                if (m_fileStream == null)
+                    return;
+                m_timer.Stop();
+
+                if (m_repeatCount < 3)
+                {
+                    m_repeatCount++;
+                    Program_Log.LogError("timeout: " + m_repeatCount.ToString());
+                    ReadFile(m_actualPart, m_partCount);
+                }
+                else
+                    RaiseCommunicationError(OperationErrorEventArgs.OperationErrorType.TransferError);
             }
-            else
-                RaiseCommunicationError(OperationErrorEventArgs.OperationErrorType.TransferError);
         }
 
         private void stopTimer()
@@ -375,16 +384,28 @@ namespace NorveLor.Meters
                 RaiseCommunicationError(OperationErrorEventArgs.OperationErrorType.TransferError);
                 return;
             }
-            m_fileStream.Flush();
-            m_fileStream.Write(xmlParser.FileData, 0, xmlParser.FileData.Length);
+            lock (m_partLock)
+            {
+                if (m_fileStream == null)
+                    return;
+                // A late reply to a part already written (one re-requested after a timeout) is
+                // dropped, so no part is written twice.
+                if (Convert.ToInt32(xmlParser.ParametersDictionary["frameIndex"]) != m_actualPart)
+                {
+                    partFrame = new List<byte>();
+                    return;
+                }
+                m_fileStream.Flush();
+                m_fileStream.Write(xmlParser.FileData, 0, xmlParser.FileData.Length);
 
-            // The next index comes from the meter's frameIndex rather than a local counter, and
-            // frameCount is refreshed from each reply.
-            m_actualPart = Convert.ToInt32(xmlParser.ParametersDictionary["frameIndex"]);
-            m_partCount = Convert.ToInt32(xmlParser.ParametersDictionary["frameCount"]);
-            m_actualPart++;
-            m_repeatCount = 0;
-            ReadFile(m_actualPart, m_partCount);
+                // The next index comes from the meter's frameIndex rather than a local counter, and
+                // frameCount is refreshed from each reply.
+                m_actualPart = Convert.ToInt32(xmlParser.ParametersDictionary["frameIndex"]);
+                m_partCount = Convert.ToInt32(xmlParser.ParametersDictionary["frameCount"]);
+                m_actualPart++;
+                m_repeatCount = 0;
+                ReadFile(m_actualPart, m_partCount);
+            }
         }
 
         /// <summary>
@@ -488,6 +509,10 @@ namespace NorveLor.Meters
         {
             if (part == partCount)
             {
+                SearchObject.DataManager.DataFrameReceived -= new EventHandler<FetcherDataReceivedEventArgs>(onSendFile);
+                SearchObject.DataManager.CommunicationErrorOccured -=
+                    new EventHandler<FetcherCommunicationErrorEventArgs>(OnCommunicationErrorOccured);
+                SearchObject.DataManager.StopCommunication();
                 streamToSend.Close();
                 streamToSend.Dispose();
                 InvokeOperationProgress(this, new OperationProgressEventArgs(100));
@@ -563,6 +588,8 @@ namespace NorveLor.Meters
         /// </summary>
         private void RaiseCommunicationError(OperationErrorEventArgs.OperationErrorType errorType)
         {
+            stopTimer();
+            SearchObject.DataManager.DataFrameReceived -= new EventHandler<FetcherDataReceivedEventArgs>(onFilePart);
             try
             {
                 m_fileStream?.Close();
