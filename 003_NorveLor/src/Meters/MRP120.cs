@@ -115,6 +115,9 @@ namespace NorveLor.Meters
                     // once without talking to the meter.
                     if (((CellsConfig)_currentReadingConfig).Range.LastCellInBank > 0)
                     {
+                        _isOperationInProgress = true;
+                        result.Clear();
+                        data.Clear();
                         startcells = ((CellsConfig)_currentReadingConfig).Range.FirstCellInBank;
                         // Cell numbers start at 1, so a first cell of 0 is moved to 1.
                         if (startcells == 0)
