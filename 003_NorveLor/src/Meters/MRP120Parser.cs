@@ -26,11 +26,12 @@ namespace NorveLor.Meters
             // Leading '?' bytes are stripped so the model name starts at index 0 before it is
             // compared.
             str = str.TrimStart('?');
+            if (str.Length < 13)
+            {
+                return null;
+            }
             Program_Log.LogError("Search: " + str.ToString() + ": MRP-120");
 
-            // Assumes the reply trimmed of leading '?' still has at least 7 characters. The
-            // 14-byte check is taken before trimming, so a reply made mostly of '?' makes
-            // Substring throw.
             if (str.Substring(0, 7) != "MRP-120")
             {
                 // Pauses before giving up so the next probe is not sent straight into a line that
