@@ -139,6 +139,8 @@ namespace NorveLor.Meters
                             startcells++;
 
                         endcells = ((CellsConfig)_currentReadingConfig).Range.LastCellInBank;
+                        _isOperationInProgress = true;
+                        result.Clear();
                         System.Threading.Thread.Sleep(100);
                         SearchObject.Initialize(Meter.MeterModel.MRP200);
                         SearchObject.DataManager.StartCommunication();
@@ -224,6 +226,7 @@ namespace NorveLor.Meters
                 {
                     InvokeOperationProgress(this, new OperationProgressEventArgs(0));
                     _currentReadingConfig = new CellsConfig(Meter.MeterModel.MRP200);
+                    EnableCount = 0;
 
                     // Set before the link opens, so a second call while the link is open does
                     // nothing.
