@@ -27,6 +27,10 @@ namespace NorveLor.Meters
             // Leading '?' characters are dropped before the name is compared, so the offsets count
             // from the first other character.
             version = version.TrimStart('?');
+            if (version.Length < 13)
+            {
+                return null;
+            }
             Program_Log.LogError("Search: " + version.ToString() + ": MRP-200");
             if (version.Substring(0, 7) != "MRP-200")
             {
