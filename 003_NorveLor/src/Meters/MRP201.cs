@@ -39,6 +39,26 @@ namespace NorveLor.Meters
                 throw new OperationIsNotSupportedException();
             }
 
+            List_Banks.Clear();
+            List_CellsInBank.Clear();
+            progress = 0;
+            BankCount = 0;
+            CellsCount = 0;
+            progressBar = 0;
+            Meas = false;
+            Cela = 0;
+            data.Clear();
+            Result0 = new List<ResultSet>();
+            Result1 = new List<ResultSet>();
+            Result2 = new List<ResultSet>();
+            Result3 = new List<ResultSet>();
+            Result4 = new List<ResultSet>();
+            Result5 = new List<ResultSet>();
+            Result6 = new List<ResultSet>();
+            Result7 = new List<ResultSet>();
+            Result8 = new List<ResultSet>();
+            Result9 = new List<ResultSet>();
+
             // Only a BANKSANDCELLS config reaches this point, so the casts below cannot fail.
             _currentStructure = new BanksAndCellsStructure((BanksAndCellsConfig)config);
             for (int i = 0; i < ((BanksAndCellsConfig)config).CellRanges.Count; i++)
@@ -357,6 +377,9 @@ namespace NorveLor.Meters
             {
                 return;
             }
+
+            banks = 0;
+            LastInBank.Clear();
 
             if (SearchObject.Type == InterfaceType.OR1)
             {
