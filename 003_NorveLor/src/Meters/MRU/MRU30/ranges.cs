@@ -77,7 +77,7 @@ namespace NorveLor.Meters.MRU.MRU30
             new NumericResultRangeFormat(99.995f, 999.95f, "Ωft", 1f, 0),
             new NumericResultRangeFormat(999.995f, 9999.95f, "kΩft", 1000f, 2),
             new NumericResultRangeFormat(9999.995f, 99999.95f, "kΩft", 1000f, 1),
-            new NumericResultRangeFormat(99999.99f, 29999.95f, "kΩft", 1000f, 0)
+            new NumericResultRangeFormat(99999.99f, 299999.95f, "kΩft", 1000f, 0)
         };
         public static NumericResultRangeFormat[] LenghtM = new NumericResultRangeFormat[]
         {
@@ -86,7 +86,7 @@ namespace NorveLor.Meters.MRU.MRU30
             new NumericResultRangeFormat(99.995f, 999.95f, "Ωm", 1f, 0),
             new NumericResultRangeFormat(999.995f, 9999.95f, "kΩm", 1000f, 2),
             new NumericResultRangeFormat(9999.995f, 99999.95f, "kΩm", 1000f, 1),
-            new NumericResultRangeFormat(99999.99f, 29999.95f, "kΩm", 1000f, 0)
+            new NumericResultRangeFormat(99999.99f, 299999.95f, "kΩm", 1000f, 0)
         };
         /// <summary>
         /// These are the same bands as LenghtFT without the final row.
