@@ -27,8 +27,8 @@ namespace NorveLor.Meters
         private bool Enable_Meter = false;
         private int Enable_Meter_Count = 0;
         /// <summary>
-        /// Not cleared between reads, so a second ReadStructure on the same instance appends to the
-        /// previous results.
+        /// Cleared at the start of each cell read, so every ReadStructure returns only its own
+        /// results.
         /// </summary>
         List<ResultSet> result = new List<ResultSet>();
         /// <summary>
@@ -60,6 +60,9 @@ namespace NorveLor.Meters
                             startcells++;
                         }
                         endcells = ((CellsConfig)_currentReadingConfig).Range.LastCellInBank;
+                        result.Clear();
+                        data.Clear();
+                        _isOperationInProgress = true;
                         System.Threading.Thread.Sleep(100);
                         SearchObject.Initialize(MeterModel.MRU101);
                         SearchObject.DataManager.Timeout(3000);
@@ -151,6 +154,8 @@ namespace NorveLor.Meters
                     InvokeOperationProgress(this, new OperationProgressEventArgs(0));
                     _currentReadingConfig = new CellsConfig(MeterModel.MRU101);
                     _isOperationInProgress = true;
+                    Enable_Meter = false;
+                    Enable_Meter_Count = 0;
                     SearchObject.Initialize(MeterModel.MRU101);
                     SearchObject.DataManager.StartCommunication();
                     SearchObject.DataManager.CommunicationErrorOccured += OnCommunicationErrorOccured;
