@@ -27,8 +27,8 @@ namespace NorveLor.Meters
         private bool Enable_Meter = false;
         private int Enable_Meter_Count = 0;
         /// <summary>
-        /// Not cleared between reads, so a second ReadStructure on the same instance appends to the
-        /// previous results.
+        /// Cleared when a new cell download starts, so each ReadStructure returns only its own
+        /// results.
         /// </summary>
         List<ResultSet> result = new List<ResultSet>();
         /// <summary>
@@ -60,6 +60,7 @@ namespace NorveLor.Meters
                             startcells++;
                         }
                         endcells = ((CellsConfig)_currentReadingConfig).Range.LastCellInBank;
+                        _isOperationInProgress = true;
                         System.Threading.Thread.Sleep(100);
                         SearchObject.Initialize(MeterModel.MRU103);
                         SearchObject.DataManager.Timeout(3000);
@@ -67,6 +68,7 @@ namespace NorveLor.Meters
                         // Subscribed after StartCommunication, so an error raised during start-up
                         // does not reach this handler.
                         SearchObject.DataManager.CommunicationErrorOccured += OnCommunicationErrorOccured;
+                        result.Clear();
                         ReadData();
                         return;
                     }
@@ -154,6 +156,8 @@ namespace NorveLor.Meters
                     SearchObject.Initialize(MeterModel.MRU103);
                     SearchObject.DataManager.StartCommunication();
                     SearchObject.DataManager.CommunicationErrorOccured += OnCommunicationErrorOccured;
+                    Enable_Meter = false;
+                    Enable_Meter_Count = 0;
                     EnableMeter();
                 }
                 else
@@ -275,6 +279,7 @@ namespace NorveLor.Meters
             SearchObject.DataManager.DataFrameReceived -= OnRetrieveStructureConfigDataFrameReceived;
             SearchObject.DataManager.DataFrameReceived -= OnRetrieveReadDataFrameReceived;
             SearchObject.DataManager.StopCommunication();
+            data.Clear();
             _isOperationInProgress = false;
             InvokeOperationError(this, new OperationErrorEventArgs(errorType));
             _isMarkedForAbort = false;
