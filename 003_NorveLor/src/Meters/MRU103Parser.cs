@@ -11,8 +11,8 @@ namespace NorveLor.Meters
     {
         public MeterBasicInformation ParseVersionFrame(byte[] data)
         {
-            // Fewer than 14 raw bytes decode to under 7 characters, too short for the name check.
-            if (data.Length < 14)
+            // Fewer than 26 raw bytes decode to under 13 characters, too short for the name and version.
+            if (data.Length < 26)
             {
                 return null;
             }
