@@ -57,6 +57,8 @@ namespace NorveLor.Meters
                     startcells = ((Structures.CellsConfig)_currentReadingConfig).Range.FirstCellInBank;
 
                     if (startcells == 0) { startcells++;}
+                    _isOperationInProgress = true;
+                    result.Clear();
                     endcells = ((Structures.CellsConfig)_currentReadingConfig).Range.LastCellInBank;
 
                     // Short pause before opening the link so the meter is ready after the previous
@@ -172,6 +174,10 @@ namespace NorveLor.Meters
                     new OperationProgressEventArgs(0));
 
                 _currentReadingConfig = new Structures.CellsConfig(MeterModel.MRU105);
+                Enable_Meter = false;
+                EnableData.Clear();
+                Enable_Meter_Count = 0;
+                count = 0;
                 _isOperationInProgress = true;
                 SearchObject.Initialize(MeterModel.MRU105);
 
@@ -299,12 +305,14 @@ namespace NorveLor.Meters
         /// </summary>
         private void OnCommunicationEnableError(object sender, FetcherCommunicationErrorEventArgs e)
         {
-            // This counter is never reset, so retries are counted across every call on the same
-            // instance.
+            // The counter is reset when a config read starts, so retries are counted per call.
             ++count;
             Program_Log.LogError("Error" + count);
+            SearchObject.DataManager.DataFrameReceived -= Enable;
             if (count < 6)
             {
+                Enable_Meter = false;
+                EnableData.Clear();
                 System.Threading.Thread.Sleep(100);
                 EnableMeter();
             }
@@ -324,10 +332,11 @@ namespace NorveLor.Meters
 
         private void RaiseCommunicationError(OperationErrorEventArgs.OperationErrorType errorType)
         {
-            // When an abort was requested the call repeats itself with Aborted; the flag is still
-            // set, so it does not return through the else branch.
+            // When an abort was requested the call repeats itself with Aborted; the flag is cleared
+            // first, so the repeated call goes through the else branch.
             if (_isMarkedForAbort)
             {
+                _isMarkedForAbort = false;
                 RaiseCommunicationError(OperationErrorEventArgs.OperationErrorType.Aborted);
             }
             else
@@ -338,6 +347,7 @@ namespace NorveLor.Meters
                 SearchObject.DataManager.DataFrameReceived -= Enable;
                 SearchObject.DataManager.DataFrameReceived -= OnRetrieveStructureConfigDataFrameReceived;
                 SearchObject.DataManager.DataFrameReceived -= OnRetrieveReadDataFrameReceived;
+                data.Clear();
                 SearchObject.DataManager.StopCommunication();
                 _isOperationInProgress = false;
 
