@@ -53,6 +53,9 @@ internal class MRU106 : Meter
       if (this.startcells == 0)
         ++this.startcells;
       this.endcells = ((CellsConfig) this._currentReadingConfig).Range.LastCellInBank;
+      this.result.Clear();
+      this.data.Clear();
+      this._isOperationInProgress = true;
       // Short pause before reinitialising the link for the read pass.
       Thread.Sleep(100);
       SearchObject.Initialize(Meter.MeterModel.MRU106);
@@ -126,6 +129,8 @@ internal class MRU106 : Meter
     this._currentReadingConfig = (StructureConfig) new CellsConfig(Meter.MeterModel.MRU106);
     // Cleared when the last-cell reply arrives or an error is raised.
     this._isOperationInProgress = true;
+    this.Enable_Meter = false;
+    this.Enable_Meter_Count = 0;
     SearchObject.Initialize(Meter.MeterModel.MRU106);
     SearchObject.DataManager.StartCommunication();
     SearchObject.DataManager.CommunicationErrorOccured += new EventHandler<FetcherCommunicationErrorEventArgs>(this.OnCommunicationErrorOccured);
