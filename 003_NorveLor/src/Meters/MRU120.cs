@@ -52,16 +52,16 @@ namespace NorveLor.Meters
         /// One list per bank, from bank 1 to bank 10. All ten are always added to the structure, in
         /// order, even when they are empty.
         /// </summary>
-        private readonly List<ResultSet> Result0 = new List<ResultSet>();
-        private readonly List<ResultSet> Result1 = new List<ResultSet>();
-        private readonly List<ResultSet> Result2 = new List<ResultSet>();
-        private readonly List<ResultSet> Result3 = new List<ResultSet>();
-        private readonly List<ResultSet> Result4 = new List<ResultSet>();
-        private readonly List<ResultSet> Result5 = new List<ResultSet>();
-        private readonly List<ResultSet> Result6 = new List<ResultSet>();
-        private readonly List<ResultSet> Result7 = new List<ResultSet>();
-        private readonly List<ResultSet> Result8 = new List<ResultSet>();
-        private readonly List<ResultSet> Result9 = new List<ResultSet>();
+        private List<ResultSet> Result0 = new List<ResultSet>();
+        private List<ResultSet> Result1 = new List<ResultSet>();
+        private List<ResultSet> Result2 = new List<ResultSet>();
+        private List<ResultSet> Result3 = new List<ResultSet>();
+        private List<ResultSet> Result4 = new List<ResultSet>();
+        private List<ResultSet> Result5 = new List<ResultSet>();
+        private List<ResultSet> Result6 = new List<ResultSet>();
+        private List<ResultSet> Result7 = new List<ResultSet>();
+        private List<ResultSet> Result8 = new List<ResultSet>();
+        private List<ResultSet> Result9 = new List<ResultSet>();
 
         private List<byte> data = new List<byte>();
         private List<byte> date = new List<byte>();
@@ -101,6 +101,28 @@ namespace NorveLor.Meters
         {
             _model = Meter.MeterModel.MRU120;
         }
+
+        private void ResetReadState()
+        {
+            List_Banks.Clear();
+            List_CellsInBank.Clear();
+            progress = 0;
+            BankCount = 0;
+            CellsCount = 0;
+            progressBar = 0;
+            data.Clear();
+            date.Clear();
+            Result0 = new List<ResultSet>();
+            Result1 = new List<ResultSet>();
+            Result2 = new List<ResultSet>();
+            Result3 = new List<ResultSet>();
+            Result4 = new List<ResultSet>();
+            Result5 = new List<ResultSet>();
+            Result6 = new List<ResultSet>();
+            Result7 = new List<ResultSet>();
+            Result8 = new List<ResultSet>();
+            Result9 = new List<ResultSet>();
+        }
         
         /// <summary>
         /// Entry point for downloading results. Only the banks-and-cells layout is supported. When
@@ -114,6 +136,7 @@ namespace NorveLor.Meters
                 if (config.MemoryType == MemoryStructure.MemoryType.BANKSANDCELLS)
                 {
                     _currentStructure = new BanksAndCellsStructure((BanksAndCellsConfig)config);
+                    ResetReadState();
                     for (int i = 0; i < ((BanksAndCellsConfig)config).CellRanges.Count; i++)
                     {
                         InvokeOperationProgress(this, new OperationProgressEventArgs(0));
@@ -591,6 +614,8 @@ namespace NorveLor.Meters
             {
                 if (structureType == MemoryStructure.MemoryType.BANKSANDCELLS)
                 {
+                    banks = 1;
+                    LastInBank.Clear();
                     switch (SearchObject.Type)
                     {
                         case InterfaceType.SerialPort:
@@ -750,8 +775,8 @@ namespace NorveLor.Meters
                             SearchObject.DataManager.DataFrameReceived -= OnRetrieveStructureConfigDataFrameReceived;
                             SearchObject.DataManager.CommunicationErrorOccured -= OnCommunicationErrorOccured;
                             // LastInBank fills in bank order, so entry i belongs to CellRanges[i].
-                            // The list and the banks counter are never reset, so a second read on
-                            // the same instance starts past bank 10.
+                            // The list and the banks counter are reset when a new config read
+                            // starts.
                             for (int i = 0; i < LastInBank.Count; i++)
                             {
                                 ((BanksAndCellsConfig)_currentReadingConfig).CellRanges[i].LastCellInBank = LastInBank[i];
@@ -830,6 +855,7 @@ namespace NorveLor.Meters
             SearchObject.DataManager.DataFrameReceived -= DataFrameReceived;
             SearchObject.DataManager.DataFrameReceived -= OnRetrieveContentCellsDataFrameReceived;
             SearchObject.DataManager.DataFrameReceived -= GetDate;
+            SearchObject.DataManager.DataFrameReceived -= ReceivedEnableMeter;
             SearchObject.DataManager.StopCommunication();
             _isOperationInProgress = false;
             InvokeOperationError(this, new OperationErrorEventArgs(errorType));
