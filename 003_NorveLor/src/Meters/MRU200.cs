@@ -174,6 +174,12 @@ namespace NorveLor.Meters
                 if (config.MemoryType == MemoryStructure.MemoryType.BANKSANDCELLS)
                 {
                     _currentStructure = new Structures.BanksAndCellsStructure((BanksAndCellsConfig)config);
+                    List_Banks.Clear();
+                    List_CellsInBank.Clear();
+                    progress = 0; BankCount = 0; CellsCount = 0; progressBar = 0;
+                    data.Clear(); date.Clear();
+                    Result0 = new List<ResultSet>(); Result1 = new List<ResultSet>(); Result2 = new List<ResultSet>(); Result3 = new List<ResultSet>(); Result4 = new List<ResultSet>();
+                    Result5 = new List<ResultSet>(); Result6 = new List<ResultSet>(); Result7 = new List<ResultSet>(); Result8 = new List<ResultSet>(); Result9 = new List<ResultSet>();
                     for (int i = 0; i < ((BanksAndCellsConfig)config).CellRanges.Count; i++)
                     {
                         InvokeOperationProgress(this, new OperationProgressEventArgs(0));
@@ -804,6 +810,8 @@ namespace NorveLor.Meters
             {
                 if (structureType == MemoryStructure.MemoryType.BANKSANDCELLS)
                 {
+                    banks = 1;
+                    LastInBank.Clear();
                     switch (SearchObject.Type)
                     {
                         case InterfaceType.SerialPort:
@@ -1140,6 +1148,10 @@ namespace NorveLor.Meters
                 SearchObject.DataManager.DataFrameReceived -= OnRetrieveContentCellsDataFrameReceived;
                 SearchObject.DataManager.DataFrameReceived -= Serial;
                 SearchObject.DataManager.DataFrameReceived -= GetDate;
+                if (SearchObject.Type == InterfaceType.OR1)
+                {
+                    ((OR1.OR1Manager)SearchObject.DataManager).DataFrameReceived -= ReceivedEnableMeter;
+                }
 
                 SearchObject.DataManager.StopCommunication();
                 _isOperationInProgress = false;
