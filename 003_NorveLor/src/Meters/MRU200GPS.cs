@@ -120,8 +120,8 @@ namespace NorveLor.Meters
         bool first = true;
         List<byte> serialname = new List<byte>();
         /// <summary>
-        /// 1-based number of the next bank ReadConfig queries. It only grows, so it stays past 10
-        /// after one config read.
+        /// 1-based number of the next bank ReadConfig queries. It is set back to 1 when a config
+        /// read starts.
         /// </summary>
         int banks = 1;
 
@@ -148,6 +148,24 @@ namespace NorveLor.Meters
                 if (config.MemoryType == MemoryStructure.MemoryType.BANKSANDCELLS)
                 {
                     _currentStructure = new BanksAndCellsStructure((BanksAndCellsConfig)config);
+                    List_Banks.Clear();
+                    List_CellsInBank.Clear();
+                    progress = 0;
+                    BankCount = 0;
+                    CellsCount = 0;
+                    progressBar = 0;
+                    data.Clear();
+                    date.Clear();
+                    Result0 = new List<ResultSet>();
+                    Result1 = new List<ResultSet>();
+                    Result2 = new List<ResultSet>();
+                    Result3 = new List<ResultSet>();
+                    Result4 = new List<ResultSet>();
+                    Result5 = new List<ResultSet>();
+                    Result6 = new List<ResultSet>();
+                    Result7 = new List<ResultSet>();
+                    Result8 = new List<ResultSet>();
+                    Result9 = new List<ResultSet>();
                     for (int i = 0; i < ((BanksAndCellsConfig)config).CellRanges.Count; i++)
                     {
                         InvokeOperationProgress(this, new OperationProgressEventArgs(0));
@@ -611,6 +629,8 @@ namespace NorveLor.Meters
             {
                 if (structureType == MemoryStructure.MemoryType.BANKSANDCELLS)
                 {
+                    banks = 1;
+                    LastInBank.Clear();
                     switch (SearchObject.Type)
                     {
                         case InterfaceType.SerialPort:
@@ -877,9 +897,8 @@ namespace NorveLor.Meters
         private void RaiseCommunicationError(OperationErrorEventArgs.OperationErrorType errorType)
         {
             // After an abort request, every error is reported as Aborted instead. The recursive
-            // call then runs with the original flag still set, but it returns only after the
-            // cleanup below, so it does not loop.
-            if (_isMarkedForAbort)
+            // call passes Aborted, so it skips this branch and runs the cleanup below.
+            if (_isMarkedForAbort && errorType != OperationErrorEventArgs.OperationErrorType.Aborted)
             {
                 RaiseCommunicationError(OperationErrorEventArgs.OperationErrorType.Aborted);
                 return;
@@ -895,6 +914,7 @@ namespace NorveLor.Meters
                 ((OR1Manager)SearchObject.DataManager).DataFrameReceived -= OnRetrieveContentCellsDataFrameReceived;
                 ((OR1Manager)SearchObject.DataManager).DataFrameReceived -= Serial;
                 ((OR1Manager)SearchObject.DataManager).DataFrameReceived -= GetDate;
+                ((OR1Manager)SearchObject.DataManager).DataFrameReceived -= ReceivedEnableMeter;
                 ((OR1Manager)SearchObject.DataManager).StopCommunication();
             }
             else
