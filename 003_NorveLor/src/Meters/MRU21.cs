@@ -92,6 +92,15 @@ namespace NorveLor.Meters
                 {
                     BanksAndCellsConfig temp = (BanksAndCellsConfig)config;
                     _currentStructure = new BanksAndCellsStructure((BanksAndCellsConfig)config);
+                    List_Banks.Clear();
+                    List_CellsInBank.Clear();
+                    data.Clear();
+                    BankCount = 0; CellsCount = 0; progressBar = 0; progress = 0;
+                    Result0 = new List<ResultSet> { }; Result1 = new List<ResultSet> { };
+                    Result2 = new List<ResultSet> { }; Result3 = new List<ResultSet> { };
+                    Result4 = new List<ResultSet> { }; Result5 = new List<ResultSet> { };
+                    Result6 = new List<ResultSet> { }; Result7 = new List<ResultSet> { };
+                    Result8 = new List<ResultSet> { }; Result9 = new List<ResultSet> { };
 
                     for (int i = 0; i < temp.CellRanges.Count; i++)
                     {
@@ -368,15 +377,22 @@ namespace NorveLor.Meters
                 {
                     InvokeOperationProgress(this, new OperationProgressEventArgs(0));
                     _currentReadingConfig = new BanksAndCellsConfig(MeterModel.MRU21);
+                    banks = 0;
+                    LastInBank.Clear();
                     ReadConfig();
                 }
                 else
+                {
+                    SearchObject.DataManager.StopCommunication();
+                    SearchObject.DataManager.DataFrameReceived -= OnRetrieveStructureConfigDataFrameReceived;
+                    SearchObject.DataManager.CommunicationErrorOccured -= OnCommunicationErrorOccured;
+                    _isOperationInProgress = false;
                     throw new OperationIsNotSupportedException();
+                }
             }
         }
         /// <summary>
-        /// Number of banks answered so far. It is never reset, so a second config read on the same
-        /// instance skips straight to finishing.
+        /// Number of banks answered so far in the current config read.
         /// </summary>
         int banks;
         List<int> LastInBank = new List<int>();
