@@ -57,6 +57,11 @@ namespace NorveLor.Meters
                 if (!_isOperationInProgress && (config.MemoryType == MemoryStructure.MemoryType.BANKSANDCELLS))
                 {
                     _currentStructure = new BanksAndCellsStructure((BanksAndCellsConfig)config);
+                    List_Banks.Clear();
+                    List_CellsInBank.Clear();
+                    Result0 = new List<ResultSet>(); Result1 = new List<ResultSet>(); Result2 = new List<ResultSet>(); Result3 = new List<ResultSet>(); Result4 = new List<ResultSet>();
+                    Result5 = new List<ResultSet>(); Result6 = new List<ResultSet>(); Result7 = new List<ResultSet>(); Result8 = new List<ResultSet>(); Result9 = new List<ResultSet>();
+                    progress = 0; progressBar = 0; BankCount = 0; CellsCount = 0;
 
                     for (var i = 0; i < ((BanksAndCellsConfig)config).CellRanges.Count; i++)
                     {
@@ -102,7 +107,7 @@ namespace NorveLor.Meters
             }
             catch (Exception ex)
             {
-
+                RaiseCommunicationError(OperationErrorEventArgs.OperationErrorType.ConnectionLost);
             }
         }
 
@@ -137,8 +142,8 @@ namespace NorveLor.Meters
                     System.Threading.Thread.Sleep(500);
                     Program_Log.LogError("(1) Read Data : Bank - " + List_Banks[BankCount] + " Cells - " + CellsCount);
                     DataFrame dataFrame = builder.GetDate(List_Banks[BankCount], CellsCount); // pošiljanje
-                    // The handler is attached once per request and detaches itself on each
-                    // received frame, so a frame is never handled twice.
+                    // The handler is attached once per request and detaches itself once the
+                    // full reply has been received, so a frame is never handled twice.
                     SearchObject.DataManager.DataFrameReceived += OnRetrieveContentCellsDataFrameReceived;
                     SearchObject.DataManager.Send(dataFrame);
 
@@ -193,6 +198,7 @@ namespace NorveLor.Meters
             }catch (Exception ex)
             {
                 Program_Log.LogError("(4)Exception:" + ex.Message);
+                RaiseCommunicationError(OperationErrorEventArgs.OperationErrorType.ConnectionLost);
             }
         }
 
@@ -206,9 +212,6 @@ namespace NorveLor.Meters
         {
             try
             {
-                // Detaching here means the next piece of the same reply is not collected. The
-                // handler is attached again only by the next GetData call.
-                SearchObject.DataManager.DataFrameReceived -= OnRetrieveContentCellsDataFrameReceived;
                 SearchObject.DataManager.Clear();
                 data.AddRange(e.Data);
                 Program_Log.LogInfo("Data count: " + data.Count + "/" + 264);
@@ -217,6 +220,7 @@ namespace NorveLor.Meters
                 Program_Log.LogError(e.Data, "");
   
                 if (data.Count == 264) {
+                    SearchObject.DataManager.DataFrameReceived -= OnRetrieveContentCellsDataFrameReceived;
                     // Because && binds tighter than ||, this test is either the three-byte header
                     // or the two-byte trailer. A match stores an empty ResultSet, which keeps the
                     // cell's position in its bank's list.
@@ -342,7 +346,13 @@ namespace NorveLor.Meters
                 {
                 SearchObject.DataManager.StartCommunication();
                 SearchObject.DataManager.CommunicationErrorOccured += OnCommunicationErrorOccured;
+                    banks = 0;
+                    LastInBank.Clear();
                     ReadConfig();
+                }
+                else
+                {
+                    _isOperationInProgress = false;
                 }
             }
         }
