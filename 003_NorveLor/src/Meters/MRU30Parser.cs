@@ -280,7 +280,7 @@ namespace NorveLor.Meters
                 {
                     // Error is rounded to a whole percent; any value above 100 is shown as ">100
                     // %".
-                    if (Convert.ToInt32(data.Error) > 100)
+                    if (float.IsPositiveInfinity(data.Error) || Convert.ToInt32(data.Error) > 100)
                     {
                         result.Value = ">100 %";
                     }
@@ -719,7 +719,7 @@ namespace NorveLor.Meters
                 result.Identificator = ResultIdentificator.RE_DELTA;
                 if (!float.IsNaN(data.Error))
                 {
-                    if (Convert.ToInt32(data.Error) > 100)
+                    if (float.IsPositiveInfinity(data.Error) || Convert.ToInt32(data.Error) > 100)
                     {
                         result.Value = ">100 %";
                     }
