@@ -120,6 +120,22 @@ namespace NorveLor.Meters
                 {
                     _currentStructure = new BanksAndCellsStructure((BanksAndCellsConfig)config);
 
+                    List_Banks.Clear();
+                    List_CellsInBank.Clear();
+                    progress = 0;
+                    progressBar = 0;
+                    BankCount = 0;
+                    Result0 = new List<ResultSet>();
+                    Result1 = new List<ResultSet>();
+                    Result2 = new List<ResultSet>();
+                    Result3 = new List<ResultSet>();
+                    Result4 = new List<ResultSet>();
+                    Result5 = new List<ResultSet>();
+                    Result6 = new List<ResultSet>();
+                    Result7 = new List<ResultSet>();
+                    Result8 = new List<ResultSet>();
+                    Result9 = new List<ResultSet>();
+
                     for (int bank = 0; bank < ((BanksAndCellsConfig)config).CellRanges.Count; bank++)
                     {
                         InvokeOperationProgress(this, new OperationProgressEventArgs(0));
@@ -182,6 +198,7 @@ namespace NorveLor.Meters
             {
                 Program_Log.LogError("Read Data: Bank - " + List_Banks[BankCount].ToString() + " Cells - " + CellsCount.ToString());
 
+                SearchObject.DataManager.DataFrameReceived -= ReceiverReadData;
                 SearchObject.DataManager.DataFrameReceived += ReceiverReadData;
                 MZC303ECommandBuilder builder = new MZC303ECommandBuilder();
                 DataFrame df = builder.GetData(List_Banks[BankCount], CellsCount);
@@ -200,6 +217,7 @@ namespace NorveLor.Meters
                         CellsCount = List_CellsInBank[BankCount * 2];
 
                     Program_Log.LogError("Read Data: Bank - " + List_Banks[BankCount].ToString() + " Cells - " + CellsCount.ToString());
+                    SearchObject.DataManager.DataFrameReceived -= ReceiverReadData;
                     SearchObject.DataManager.DataFrameReceived += ReceiverReadData;
                     MZC303ECommandBuilder builder = new MZC303ECommandBuilder();
                     DataFrame df = builder.GetData(List_Banks[BankCount], CellsCount);
@@ -302,6 +320,8 @@ namespace NorveLor.Meters
                     InvokeOperationProgress(this, new OperationProgressEventArgs(0));
                     _currentReadingConfig = new BanksAndCellsConfig(MeterModel.MZC303E);
                     _isOperationInProgress = true;
+                    banks = 0;
+                    LastInBank.Clear();
 
                     SearchObject.Initialize(MeterModel.MZC303E);
 
@@ -329,6 +349,7 @@ namespace NorveLor.Meters
             Program_Log.LogError("EnableMeter");
             SearchObject.DataManager.DataFrameReceived -= ReadEnable;
             SearchObject.DataManager.DataFrameReceived += Enable;
+            SearchObject.DataManager.CommunicationErrorOccured -= OnCommunicationErrorOccured;
             SearchObject.DataManager.CommunicationErrorOccured += OnCommunicationErrorOccured;
             MZC303ECommandBuilder builder = new MZC303ECommandBuilder();
 
@@ -421,6 +442,7 @@ namespace NorveLor.Meters
         {
             if (_isMarkedForAbort)
             {
+                _isMarkedForAbort = false;
                 RaiseCommunicationError(OperationErrorEventArgs.OperationErrorType.Aborted);
                 return;
             }
