@@ -61,6 +61,10 @@ namespace NorveLor.Meters
                 {
                     Program_Log.LogError("Meter model:  " + _model.ToString());
                     _currentStructure = new BanksAndCellsStructure((BanksAndCellsConfig)config);
+                    List_Banks.Clear(); List_CellsInBank.Clear(); data.Clear();
+                    Result0 = new List<ResultSet>(); Result1 = new List<ResultSet>(); Result2 = new List<ResultSet>(); Result3 = new List<ResultSet>(); Result4 = new List<ResultSet>();
+                    Result5 = new List<ResultSet>(); Result6 = new List<ResultSet>(); Result7 = new List<ResultSet>(); Result8 = new List<ResultSet>(); Result9 = new List<ResultSet>();
+                    progress = 0; BankCount = 0; CellsCount = 0; progressBar = 0;
                     
                     for (int i = 0; i < ((BanksAndCellsConfig)config).CellRanges.Count;i++)
                     {
@@ -289,6 +293,7 @@ namespace NorveLor.Meters
             {
                 if (structureType == MemoryStructure.MemoryType.BANKSANDCELLS)
                 {
+                    banks = 0; LastInBank.Clear();
                     if (SearchObject.Type == InterfaceType.OR1)
                     {
                         _isOperationInProgress = true;
@@ -369,9 +374,9 @@ namespace NorveLor.Meters
                         ReadConfig();
                     }
                 }
+                else
+                    throw new OperationIsNotSupportedException();
             }
-            else
-                throw new OperationIsNotSupportedException();
         }
 
         void GetVersion()
@@ -400,8 +405,7 @@ namespace NorveLor.Meters
         }
 
         /// <summary>
-        /// banks and LastInBank are never reset here, so they carry over between config reads on
-        /// the same instance.
+        /// banks and LastInBank are reset when a config read starts.
         /// </summary>
         int banks;
         /// <summary>
@@ -446,7 +450,7 @@ namespace NorveLor.Meters
             Program_Log.LogError(e.Data, "");
 
             banks++;
-            LastInBank.Add(e.Data[0]);
+            LastInBank.Add(e.Data != null ? e.Data[0] : 0);
             // Unsubscribing before the next request keeps each reply from being handled twice.
             SearchObject.DataManager.DataFrameReceived -= OnRetrieveStructureConfigDataFrameReceived;
 
@@ -465,14 +469,15 @@ namespace NorveLor.Meters
 
         #region Private Methods
         /// <summary>
-        /// When an abort is pending, any error is reported as Aborted instead. The recursive call
-        /// returns through the same path because the flag is still set on re-entry. All handlers
-        /// are detached so a late frame cannot continue the sequence.
+        /// When an abort is pending, any error is reported as Aborted instead. The flag is cleared
+        /// before the recursive call, so it runs the teardown once. All handlers are detached so a
+        /// late frame cannot continue the sequence.
         /// </summary>
         void RaiseCommunicationError(OperationErrorEventArgs.OperationErrorType errorType)
         {
             if (_isMarkedForAbort)
             {
+                _isMarkedForAbort = false;
                 RaiseCommunicationError(OperationErrorEventArgs.OperationErrorType.Aborted);
                 return;
             }
