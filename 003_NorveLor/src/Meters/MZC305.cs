@@ -65,6 +65,23 @@ namespace NorveLor.Meters
 
             _currentStructure = new BanksAndCellsStructure((BanksAndCellsConfig)config);
 
+            List_Banks.Clear();
+            List_CellsInBank.Clear();
+            Typy_pomiarow.Clear();
+            progress = 0;
+            BankCount = 0;
+            CellsCount = 0;
+            Result0 = new List<ResultSet>();
+            Result1 = new List<ResultSet>();
+            Result2 = new List<ResultSet>();
+            Result3 = new List<ResultSet>();
+            Result4 = new List<ResultSet>();
+            Result5 = new List<ResultSet>();
+            Result6 = new List<ResultSet>();
+            Result7 = new List<ResultSet>();
+            Result8 = new List<ResultSet>();
+            Result9 = new List<ResultSet>();
+
             //metoda określa jakie są banki i komórki
             for (int i = 0; i < ((BanksAndCellsConfig)config).CellRanges.Count; i++)
             {
@@ -171,10 +188,11 @@ namespace NorveLor.Meters
                 for (int i = 0; i < 43; i++)
                     if (baData[i])
                         Typy_pom.Add(i);
-                // A null frame adds no entry, so Typy_pomiarow then holds fewer entries than cells
-                // and every later lookup by progressBar - 1 is shifted.
+                // One entry is stored per cell, so later lookups by progressBar - 1 stay aligned.
                 Typy_pomiarow.Add(Typy_pom);
             }
+            else
+                Typy_pomiarow.Add(new List<int>());
 
             ContentsOfCells();
         }
@@ -444,6 +462,9 @@ namespace NorveLor.Meters
             if (_isOperationInProgress)
                 return;
 
+            if (structureType != MemoryStructure.MemoryType.BANKSANDCELLS)
+                throw new Exceptions.OperationIsNotSupportedException();
+
             _isOperationInProgress = true;
             SearchObject.Initialize(MeterModel.MZC305);
             SearchObject.DataManager.StartCommunication();
@@ -451,10 +472,8 @@ namespace NorveLor.Meters
             SearchObject.DataManager.CommunicationErrorOccured += OnCommunicationErrorOccured;
             SearchObject.DataManager.DataFrameReceived += OnRetrieveStructureConfigDataFrameReceived;
 
-            // The unsupported-type exception is thrown after communication started and handlers
-            // were attached, leaving _isOperationInProgress set.
-            if (structureType != MemoryStructure.MemoryType.BANKSANDCELLS)
-                throw new Exceptions.OperationIsNotSupportedException();
+            banks = 0;
+            LastInBank.Clear();
 
 
             InvokeOperationProgress(this, new OperationProgressEventArgs(0));
@@ -505,7 +524,7 @@ namespace NorveLor.Meters
             banks++;
             // Only the first reply byte is kept as the bank's last used cell, so indices are
             // limited to 0 to 255; 0 marks a bank that ReadStructure skips.
-            LastInBank.Add(e.Data[0]);
+            LastInBank.Add(e.Data != null ? e.Data[0] : 0);
             ReadConfig();
         }
 
@@ -520,6 +539,7 @@ namespace NorveLor.Meters
             // of the type passed in.
             if (_isMarkedForAbort)
             {
+                _isMarkedForAbort = false;
                 RaiseCommunicationError(OperationErrorEventArgs.OperationErrorType.Aborted);
                 return;
             }
