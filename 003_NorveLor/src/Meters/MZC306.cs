@@ -88,6 +88,21 @@ namespace NorveLor.Meters
                 if (config.MemoryType == MemoryStructure.MemoryType.BANKSANDCELLS)
                 {
                     _currentStructure = new BanksAndCellsStructure((BanksAndCellsConfig)config);
+                    List_Banks.Clear();
+                    List_CellsInBank.Clear();
+                    Typy_pomiarow.Clear();
+                    Result0 = new List<ResultSet>();
+                    Result1 = new List<ResultSet>();
+                    Result2 = new List<ResultSet>();
+                    Result3 = new List<ResultSet>();
+                    Result4 = new List<ResultSet>();
+                    Result5 = new List<ResultSet>();
+                    Result6 = new List<ResultSet>();
+                    Result7 = new List<ResultSet>();
+                    Result8 = new List<ResultSet>();
+                    Result9 = new List<ResultSet>();
+                    progress = 0;
+                    BankCount = 0;
 
                     // Only banks whose last cell is above zero are kept. Their first and last
                     // cells go into List_CellsInBank as a pair, so bank k in List_Banks uses
@@ -207,10 +222,14 @@ namespace NorveLor.Meters
                         z.Add(i);
                     }
                 }
-                // One entry per cell reply, in request order. A null reply adds no entry, which
-                // shifts the index of every later cell.
+                // One entry per cell reply, in request order. A null reply adds an empty entry, so
+                // the index of every later cell is kept.
                 Typy_pomiarow.Add(z);
 
+            }
+            else
+            {
+                Typy_pomiarow.Add(new List<int>());
             }
             // Runs on every reply, including a null one, so the walk always advances.
             ContentsOfCells();
@@ -258,7 +277,7 @@ namespace NorveLor.Meters
 
             CellsCount++;
             //tutaj przypiszemy komórkę jeśli jest pusta
-            if (progressBar <= Typy_pomiarow.Count)
+            while (progressBar <= Typy_pomiarow.Count && Typy_pomiarow[progressBar - 1].Count == 0)
             {
                 // A cell with no measurement types gets an empty ResultSet and is skipped. This
                 // keeps each bank's result list aligned with its cells. If the skipped cell lies
@@ -536,10 +555,16 @@ namespace NorveLor.Meters
                 {
                     InvokeOperationProgress(this, new OperationProgressEventArgs(0));
                     _currentReadingConfig = new BanksAndCellsConfig(MeterModel.MZC306);
+                    banks = 0;
+                    LastInBank.Clear();
                     ReadConfig();
                 }
                 else
                 {
+                    SearchObject.DataManager.StopCommunication();
+                    SearchObject.DataManager.DataFrameReceived -= OnRetrieveStructureConfigDataFrameReceived;
+                    SearchObject.DataManager.CommunicationErrorOccured -= OnCommunicationErrorOccured;
+                    _isOperationInProgress = false;
                     throw new OperationIsNotSupportedException();
                 }
             }
@@ -582,7 +607,7 @@ namespace NorveLor.Meters
         {
             banks++;
             // Only the first reply byte is used, so a last cell value is at most 255.
-            LastInBank.Add(e.Data[0]);
+            LastInBank.Add(e.Data != null ? e.Data[0] : 0);
 
             ReadConfig();
         }
@@ -598,6 +623,7 @@ namespace NorveLor.Meters
             // in.
             if (_isMarkedForAbort)
             {
+                _isMarkedForAbort = false;
                 RaiseCommunicationError(OperationErrorEventArgs.OperationErrorType.Aborted);
                 return;
             }
