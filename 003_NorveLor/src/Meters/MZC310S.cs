@@ -76,6 +76,16 @@ namespace NorveLor.Meters
                 if (config.MemoryType == MemoryStructure.MemoryType.BANKSANDCELLS)
                 {
                     this._currentStructure = new BanksAndCellsStructure((BanksAndCellsConfig)config);
+                    List_Banks.Clear();
+                    List_CellsInBank.Clear();
+                    BankCount = 0;
+                    CellsCount = 0;
+                    progress = 0;
+                    progressBar = 0;
+                    Result0 = new List<ResultSet>(); Result1 = new List<ResultSet>(); Result2 = new List<ResultSet>();
+                    Result3 = new List<ResultSet>(); Result4 = new List<ResultSet>(); Result5 = new List<ResultSet>();
+                    Result6 = new List<ResultSet>(); Result7 = new List<ResultSet>(); Result8 = new List<ResultSet>();
+                    Result9 = new List<ResultSet>();
 
                     for (int i = 0; i < ((BanksAndCellsConfig)config).CellRanges.Count; i++)
                     {
@@ -350,6 +360,8 @@ namespace NorveLor.Meters
                     InvokeOperationProgress(this, new OperationProgressEventArgs(0));
 
                     this._currentReadingConfig = (StructureConfig)new BanksAndCellsConfig(MeterModel.MZC310S);
+                    banks = 1;
+                    LastInBank.Clear();
                     ReadConfig();
                 }
                 else
@@ -360,8 +372,7 @@ namespace NorveLor.Meters
 
         }
         /// <summary>
-        /// One-based index of the next bank to query; never reset here, so a second config read
-        /// starts from where the first ended.
+        /// One-based index of the next bank to query; reset to 1 when a config read starts.
         /// </summary>
         int banks = 1;
         List<int> LastInBank = new List<int>();
@@ -552,14 +563,15 @@ namespace NorveLor.Meters
         }
 
         /// <summary>
-        /// When marked for abort, recurses once with Aborted; the flag stays set so the recursion
-        /// continues. Otherwise all handlers are detached before raising the error, so no further
+        /// When marked for abort, clears the flag and recurses once with Aborted. Otherwise all
+        /// handlers are detached before raising the error, so no further
         /// replies drive either read chain.
         /// </summary>
         private void RaiseCommunicationError(OperationErrorEventArgs.OperationErrorType errorType)
         {
             if (this._isMarkedForAbort == true)
             {
+                this._isMarkedForAbort = false;
                 RaiseCommunicationError(OperationErrorEventArgs.OperationErrorType.Aborted);
             }
             else
