@@ -657,10 +657,11 @@ namespace NorveLor.Meters.PAT.PAT10
         {
             List<byte> tempList = new List<byte>();
             Structures.Base.ResultSet result;
-            // Starts at -1 so that the first PRCD slot asks for occurrence 0. The counter
-            // increases once for every PRCD slot of either current, so it tracks the slot's
-            // position among all PRCD slots.
+            // Start at -1 so that the first PRCD slot of each current asks for occurrence 0. Each
+            // counter increases once for every PRCD slot of its own current, so it tracks the
+            // slot's position among PRCD slots of that current.
             int counter = -1;
+            int counter30 = -1;
             foreach (var slot in slots)
             {
                 tempList = new List<byte>();
@@ -852,8 +853,8 @@ namespace NorveLor.Meters.PAT.PAT10
                     case TestParameter.MeasurmentType.PRCD_30MA:
                         try
                         {
-                            counter++;
-                            result = SearchResultSet(Structures.Base.MemoryStructure.ResultIdentificator.PRCD_30mA, counter);
+                            counter30++;
+                            result = SearchResultSet(Structures.Base.MemoryStructure.ResultIdentificator.PRCD_30mA, counter30);
                             if (result.Results.Count == 2)
                             {
                                 tempList.Add(slot[0]);
