@@ -399,7 +399,7 @@ namespace NorveLor.Meters.PAT.PAT10
                         break;
                     case 0x06: _isub = new ISub(temp, (dataFlag>>10 & 0x01)==0x01); 
                         break;
-                    case 0x07: _idelta = new IDelta(temp, (dataFlag>>16 & 0x01)==0x01); 
+                    case 0x07: _idelta = new IDelta(temp, (dataFlag>>12 & 0x01)==0x01); 
                         break;
                     case 0x08: _it = new IT(temp, (dataFlag>>14 & 0x01)==0x01); 
                         break;
