@@ -21,7 +21,7 @@ namespace NorveLor.Meters.PAT.PAT806
             ResultSet.Results.Add(result);
             result = new Result();
             result.Identificator = MemoryStructure.ResultIdentificator.LIMIT;
-            // Raw 1..199 maps to 0.01..1.99. Any other value falls back to "0,1".
+            // Raw 1..199 maps to 0.01..1.99. Any other value falls back to 0.1.
             result.Value = GetLimit(BitConverter.ToUInt16(data, 0));
             ResultSet.Results.Add(result);
             result = new Result();
@@ -40,16 +40,16 @@ namespace NorveLor.Meters.PAT.PAT806
                 dataIT.Add(0);
             }
             if (resultit.Results[0].Value == "true") aktywny = true;
-            // There is no rounding before the cast, so the value is truncated. For example, 1.5
+            // The value is rounded to the nearest whole number before the cast. For example, 1.5
             // becomes 150.
             double hi = Convert.ToDouble(resultit.Results[1].Value)*100; //sprowadzenie do uint 16
-            dataIT[0] = (byte)hi;
+            dataIT[0] = (byte)Math.Round(hi);
             dataIT[2] = (byte)Convert.ToInt32(resultit.Results[2].Value);
         }
         private string GetLimit(UInt32 limit)
         {
             if (limit >= 1 && limit <= 199) return (limit * 0.01).ToString();
-            return "0,1";
+            return (0.1).ToString();
         }
         private string GetTime(byte time)
         {
