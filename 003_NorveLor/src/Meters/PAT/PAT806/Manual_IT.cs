@@ -34,7 +34,7 @@ namespace NorveLor.Meters.PAT.PAT806
         }
         /// <summary>
         /// The expected order is LIMIT, TIME, TIME_UNL. The limit is written as a single byte at
-        /// index 2, with no rounding.
+        /// index 2, rounded to the nearest hundredth.
         /// </summary>
         public Manual_IT(ResultSet resultit)
         {
@@ -44,7 +44,7 @@ namespace NorveLor.Meters.PAT.PAT806
                 dataIT.Add(0);
             }
             double ip = Convert.ToDouble(resultit.Results[0].Value)*100; //sprowadzenie do uint 16
-            dataIT[2] = (byte)ip;
+            dataIT[2] = (byte)Math.Round(ip);
             // When TIME_UNL is "true", the marker 3 replaces the TIME value.
             if (resultit.Results[2].Value == "true") //jesli ustawiony czas nieograniczony
                 dataIT[4] = 3;
@@ -54,7 +54,7 @@ namespace NorveLor.Meters.PAT.PAT806
         private string GetLimit(UInt32 limit)
         {
             if (limit >= 1 && limit <= 199) return (limit * 0.01).ToString();
-            return "0,1";
+            return (0.1).ToString();
         }
         private string GetTime(byte time)
         {
