@@ -56,8 +56,8 @@ namespace NorveLor.Meters.PAT.PAT806
         public List<byte> dataIEC;
 
         /// <summary>
-        /// Raw 1..199 means 0.01..1.99; otherwise the comma-formatted default "0,1" is returned
-        /// regardless of current culture.
+        /// Raw 1..199 means 0.01..1.99; otherwise the default 0.1 is returned, formatted
+        /// in the current culture.
         /// </summary>
         private string GetLimit1(uint limit)
         {  
@@ -65,7 +65,7 @@ namespace NorveLor.Meters.PAT.PAT806
             {
                 return (limit * 0.01).ToString();
             }
-            return "0,1";
+            return (0.1).ToString();
         }
         /// <summary>
         /// First time accepts 1..60 seconds, defaulting to 5.
@@ -87,7 +87,7 @@ namespace NorveLor.Meters.PAT.PAT806
             {
                 return (limit * 0.1).ToString();
             }
-            return "0,1";
+            return (0.1).ToString();
         }
         /// <summary>
         /// Second time accepts 4..180, but its fallback is also 5, which is outside that range.
