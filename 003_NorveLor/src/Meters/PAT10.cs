@@ -89,6 +89,22 @@ namespace NorveLor.Meters
                 {
                     case MemoryStructure.MemoryType.BANKSANDCELLS: //read the actual data
                         _currentStructure = new BanksAndCellsStructure((BanksAndCellsConfig)config);
+                        List_Banks = new List<int>();
+                        List_CellsInBank = new List<int>();
+                        BankCount = 0;
+                        CellsCount = 0;
+                        progress = 0;
+                        progressBar = 0;
+                        Result0 = new List<ResultSet>();
+                        Result1 = new List<ResultSet>();
+                        Result2 = new List<ResultSet>();
+                        Result3 = new List<ResultSet>();
+                        Result4 = new List<ResultSet>();
+                        Result5 = new List<ResultSet>();
+                        Result6 = new List<ResultSet>();
+                        Result7 = new List<ResultSet>();
+                        Result8 = new List<ResultSet>();
+                        Result9 = new List<ResultSet>();
 
                         for (int i = 0; i < ((BanksAndCellsConfig)config).CellRanges.Count; ++i)
                         {
@@ -147,6 +163,8 @@ namespace NorveLor.Meters
                         
                     case MemoryStructure.MemoryType.Settings://read settings
                         _currentSettingsStructure = new SettingsStructure((SettingsConfig)config);
+                        GetSettingsCount = 1;
+                        MeterConfigutation = new Dictionary<string, ResultSet>();
                         ReadSettings();
                         break;
 
@@ -229,6 +247,7 @@ namespace NorveLor.Meters
                 ((BanksAndCellsStructure)_currentStructure).Structure.Add(Result8);
                 ((BanksAndCellsStructure)_currentStructure).Structure.Add(Result9);
 
+                SearchObject.DataManager.StopCommunication();
                 _isMarkedForAbort = false;
                 _isOperationInProgress = false;
                 InvokeStructureReadingFinished(this, new StructureReadEventArgs(_currentStructure));
@@ -330,6 +349,8 @@ namespace NorveLor.Meters
                 {
                     _isOperationInProgress = true;
                     _currentReadingConfig = new BanksAndCellsConfig(_model);
+                    banks = 1;
+                    LastInBank.Clear();
                     InvokeOperationProgress(this, new OperationProgressEventArgs(0));
 
                     SearchObject.Initialize(_model);
@@ -719,6 +740,7 @@ namespace NorveLor.Meters
         {
             if (_isMarkedForAbort)
             {
+                _isMarkedForAbort = false;
                 RaiseCommunicationError(OperationErrorEventArgs.OperationErrorType.Aborted);
             }
             else
