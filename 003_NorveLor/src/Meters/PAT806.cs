@@ -48,6 +48,22 @@ namespace NorveLor.Meters
             {
                 case MemoryStructure.MemoryType.BANKSANDCELLS:
                     _currentStructure = new BanksAndCellsStructure((BanksAndCellsConfig)config);
+                    List_Banks.Clear();
+                    List_CellsInBank.Clear();
+                    progress = 0;
+                    progressBar = 0;
+                    BankCount = 0;
+                    CellsCount = 0;
+                    Result0 = new List<ResultSet>();
+                    Result1 = new List<ResultSet>();
+                    Result2 = new List<ResultSet>();
+                    Result3 = new List<ResultSet>();
+                    Result4 = new List<ResultSet>();
+                    Result5 = new List<ResultSet>();
+                    Result6 = new List<ResultSet>();
+                    Result7 = new List<ResultSet>();
+                    Result8 = new List<ResultSet>();
+                    Result9 = new List<ResultSet>();
                     // Only ranges whose last cell is above zero are queued. The bank number stored
                     // is the 1-based range index, so the first range is bank 1.
                     for (int i = 0; i < ((BanksAndCellsConfig)config).CellRanges.Count; i++)
@@ -96,6 +112,10 @@ namespace NorveLor.Meters
                 // Settings are read as a fixed chain of requests; see ReadSettings.
                 case MemoryStructure.MemoryType.Settings:
                     _currentSettingsStructure = new SettingsStructure((SettingsConfig)config);
+                    GetSettingsCount = 1;
+                    nrsekwencji = 1;
+                    _printerData = new List<byte[]>();
+                    MeterConfigutation = new Dictionary<String, ResultSet>();
                     ReadSettings();
 
 
@@ -153,7 +173,7 @@ namespace NorveLor.Meters
         /// <summary>
         /// Settings read from the tester, keyed by the SettingsEnumPAT806 name or its numeric
         /// string. Dictionary.Add throws on a repeated key, so each key can be filled only once per
-        /// instance.
+        /// read.
         /// </summary>
         private Dictionary<String, ResultSet> MeterConfigutation = new Dictionary<String, ResultSet>();
 
@@ -173,7 +193,7 @@ namespace NorveLor.Meters
         /// </summary>
         public override void SendStructure(MemoryStructure structure)
         {
-            // auto is rebuilt on every call, but manual is a field that is only appended to.
+            // auto and manual are rebuilt on every call.
             auto = new List<List<byte>>();
             if (structure.StructureType == MemoryStructure.MemoryType.Settings)
             {
@@ -242,6 +262,7 @@ namespace NorveLor.Meters
 
                 // Manual frame: command 104 followed by the thirteen test blocks. The order must
                 // match the offset and ConfigurationSize tables used when reading.
+                manual = new List<byte>();
                 manual.Add((byte)104);
 
                 // Keys for the manual blocks are Manual_RPE plus i, so the enum members must stay
@@ -346,7 +367,7 @@ namespace NorveLor.Meters
                                 switch (a)
                                 {
                                     case 0:
-                                        if (asdasd.Results[0].Value == "true")
+                                        if (structura.Structure[0][man + j * 13 + ""].Results[0].Value == "true")
                                         {
                                             temps.Add(true);
                                         }
@@ -436,8 +457,10 @@ namespace NorveLor.Meters
                     auto.Add(sequency);
                 }
             }
-            // SendCount and SendAutoCount are never reset here, so the send chain resumes from
-            // wherever they already stand.
+            // SendCount and SendAutoCount are reset here, so the send chain starts from the first
+            // frame.
+            SendCount = 0;
+            SendAutoCount = 0;
             SendConfiguration();
         }
         /// <summary>
@@ -514,6 +537,7 @@ namespace NorveLor.Meters
                         SearchObject.DataManager.StopCommunication();
                         SearchObject.DataManager.CommunicationErrorOccured -= OnCommunicationErrorOccured;
                         SearchObject.DataManager.DataFrameReceived -= DataManager_DataFrameReceived;
+                        _isOperationInProgress = false;
                         this.InvokeSendingStructureFinished(this, null);
                     }
                     break;
@@ -521,6 +545,7 @@ namespace NorveLor.Meters
                     SearchObject.DataManager.StopCommunication();
                     SearchObject.DataManager.CommunicationErrorOccured -= OnCommunicationErrorOccured;
                     SearchObject.DataManager.DataFrameReceived -= DataManager_DataFrameReceived;
+                    _isOperationInProgress = false;
                     this.InvokeSendingStructureFinished(this, null);
                     break;
             }
@@ -709,6 +734,8 @@ namespace NorveLor.Meters
             {
                 return;
             }
+            if (structureType != MemoryStructure.MemoryType.BANKSANDCELLS)
+                throw new OperationIsNotSupportedException();
             _isOperationInProgress = true;
 
             SearchObject.Initialize(MeterModel.PAT806);
@@ -720,6 +747,8 @@ namespace NorveLor.Meters
             {
                 InvokeOperationProgress(this, new OperationProgressEventArgs(0));
                 _currentReadingConfig = new BanksAndCellsConfig(MeterModel.PAT806);
+                banks = 0;
+                LastInBank = new List<int>();
                 // The serial number request is built with the PAT805 command builder.
                 PAT805CommandBuilder commandBuilder = new PAT805CommandBuilder();
                 DataFrame readFirstBytesFrame = commandBuilder.SerialNumber();
@@ -1274,6 +1303,7 @@ namespace NorveLor.Meters
             // given type.
             if (this._isMarkedForAbort)
             {
+                this._isMarkedForAbort = false;
                 this.RaiseCommunicationError(OperationErrorEventArgs.OperationErrorType.Aborted);
             }
             else
