@@ -252,9 +252,11 @@ namespace NorveLor.Meters
                     }
                     catch (Exception ex)
                     {
-                        // A failure here is only logged; no operation error is raised, so the
-                        // caller gets no completion event for this upload.
+                        // A failure here is logged and reported as a transfer error, so the
+                        // caller gets a completion event for this upload.
                         CommunicationLogger.LogInfo("Exception occured: " + ex.Message + " " + ex.StackTrace);
+                        Disconnect();
+                        InvokeOperationError(this, new OperationErrorEventArgs(OperationErrorEventArgs.OperationErrorType.TransferError));
                     }
                     break;
 
@@ -271,8 +273,8 @@ namespace NorveLor.Meters
                 case "DATABASEINFO":
                     CommunicationLogger.LogInfo("Executing DATABASEINFO command");
                     _currentStructureConfig = commandParser.ParseDatabaseInfoStructureConfigFrame(parser.Parameters);
-                    // Both waits are released even when parsing failed. SendStructure then goes on
-                    // with a null config, and RetrieveStructureConfig does not retry.
+                    // Both waits are released even when parsing failed. SendStructure then stops
+                    // if it needs the config, and RetrieveStructureConfig does not retry.
                     _structureSendingResetEvent.Set();
 
                     
@@ -456,6 +458,10 @@ namespace NorveLor.Meters
 
                 // The first layout entry of the matching type wins; if none matches, the path
                 // stays as it was.
+                if (_currentStructureConfig == null)
+                {
+                    return;
+                }
                 foreach (FileParameters availableFile in _currentStructureConfig.AvailableFiles)
                 {
                     if (availableFile.Type == destinitionType)
