@@ -352,6 +352,7 @@ namespace NorveLor.Meters
             // call does not end.
             if (_isMarkedForAbort)
             {
+                _isMarkedForAbort = false;
                 RaiseCommunicationError(OperationErrorEventArgs.OperationErrorType.Aborted);
                 return;
             }
