@@ -88,6 +88,7 @@ namespace NorveLor.Meters
             SearchObject.DataManager.DataFrameReceived += OnRetrieveStructureConfigDataFrameReceived;
 
             m_lastCellInBank = new List<byte[]>();
+            banks = 1;
             ReadConfig();
         }
 
@@ -146,6 +147,13 @@ namespace NorveLor.Meters
             {
 
                 _currentStructure = new BanksAndCellsStructure((BanksAndCellsConfig)config);
+                List_Banks.Clear();
+                AvailableZeroCell.Clear();
+                List_CellsInBank.Clear();
+                progress = 0;
+                BankCount = 0;
+                CellsCount = 0;
+                progressBar = 0;
 
 
                 for (int i = 0; i < ((BanksAndCellsConfig)config).CellRanges.Count; i++)
@@ -347,14 +355,15 @@ namespace NorveLor.Meters
             // type.
             if (_isMarkedForAbort)
             {
+                _isMarkedForAbort = false;
                 RaiseCommunicationError(OperationErrorEventArgs.OperationErrorType.Aborted);
                 return;
             }
 
-            // Only the config-pass frame handler is detached here; OnRetrieveDataFrame stays
-            // attached.
+            // Both the config-pass and the data-pass frame handlers are detached here.
             SearchObject.DataManager.CommunicationErrorOccured -= OnCommunicationErrorOccured;
             SearchObject.DataManager.DataFrameReceived -= OnRetrieveStructureConfigDataFrameReceived; 
+            SearchObject.DataManager.DataFrameReceived -= OnRetrieveDataFrame;
             Thread.Sleep(1000);
             SearchObject.DataManager.StopCommunication();
             _isOperationInProgress = false;
