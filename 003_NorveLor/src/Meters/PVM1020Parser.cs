@@ -45,9 +45,9 @@ namespace NorveLor.Meters
         {
             List<EMeasurementType> measTypes = new List<EMeasurementType>();
 
-            // Only when all four tests pass are the flags decoded; otherwise no types are found
+            // The flags are decoded when any of the four tests passes; otherwise no types are found
             // and an empty ResultSet is returned.
-            if (data[0] != 0x21 && data[1] != 0x43 && data[2] != 0x34 && data[445] != 0)
+            if (data[0] != 0x21 || data[1] != 0x43 || data[2] != 0x34 || data[445] != 0)
             {
                 // Bytes 0 to 3 form a flag word, with bit 0 being the lowest bit of byte 0; only
                 // bits 0 to 13 are read.
