@@ -40,6 +40,12 @@ namespace KryptonMessageBoxEx
                 case "Abort":
                     return DialogResult.Abort;
 
+                case "Retry":
+                    return DialogResult.Retry;
+
+                case "Ignore":
+                    return DialogResult.Ignore;
+
                 // Any other returned name gives Abort, the same result as an Abort click.
                 default:
                     return DialogResult.Abort;
