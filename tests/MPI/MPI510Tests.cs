@@ -129,6 +129,36 @@ namespace Tests.MPI
         }
 
         [Fact]
+        public void BanksAndCellsReadTwiceGiveTheSameResults()
+        {
+            var banks = new Dictionary<int, Dictionary<int, byte[][]>>
+            {
+                [2] = new Dictionary<int, byte[][]>
+                {
+                    [1] = new[] { Record(4, 0x00, 0, 1.25f, 1.2f, 1.3f) },
+                    [2] = new[] { Record(27, 0x80, 500, 25e6f, 520f, 0f) },
+                },
+            };
+            FakeLink link = new FakeLink(Meter510(banks, null, null));
+            MPI510 meter = new MPI510();
+            meter.SearchObject = new FakeSearchObject(link);
+
+            ConfigRetrievedEventArgs config = MeterRun.Until<ConfigRetrievedEventArgs>(meter, h => meter.ConfigRetrievingFinished += h, h => meter.ConfigRetrievingFinished -= h,
+                () => meter.RetrieveStructureConfig(MemoryType.BANKSANDCELLS));
+            BanksAndCellsConfig cells = (BanksAndCellsConfig)config.Config;
+            for (int run = 0; run < 2; run++)
+            {
+                StructureReadEventArgs read = MeterRun.Until<StructureReadEventArgs>(meter, h => meter.StructureReadingFinished += h, h => meter.StructureReadingFinished -= h,
+                    () => meter.ReadStructure(cells));
+                List<List<ResultSet>> structure = ((BanksAndCellsStructure)read.Structure).Structure;
+                Assert.Equal(10, structure.Count);
+                Assert.Equal(2, structure[1].Count);
+                Assert.Equal("1.25 Ω", Value(structure[1][0], ResultIdentificator.RCONT_R));
+                Assert.Equal("25.0 MΩ", Value(structure[1][1], ResultIdentificator.AUTOISO_RL1PE_RISO));
+            }
+        }
+
+        [Fact]
         public void PeriodicLoggerIsConfiguredAndRead()
         {
             // Two samples, 60 s apart, from 2020-01-01 00:00:00 UTC.
