@@ -159,6 +159,32 @@ namespace Tests.MPI
         }
 
         [Fact]
+        public void ShortTermLoggerIsReadFromAMultipleOfFour()
+        {
+            // Ten samples in blocks of four; sample n is 200 + n volts.
+            List<byte[]> blocks = new List<byte[]>();
+            for (int block = 0; block < 3; block++)
+                blocks.Add(Enumerable.Range(block * 4 + 1, 4).SelectMany(n => Be(200f + n)).ToArray());
+            FakeLink link = new FakeLink(Meter510(new Dictionary<int, Dictionary<int, byte[][]>>(), LoggerStatus(1, 60, 10, 1577836800, 230f), blocks));
+            MPI510 meter = new MPI510();
+            meter.SearchObject = new FakeSearchObject(link);
+
+            ConfigRetrievedEventArgs config = MeterRun.Until<ConfigRetrievedEventArgs>(meter, h => meter.ConfigRetrievingFinished += h, h => meter.ConfigRetrievingFinished -= h,
+                () => meter.RetrieveStructureConfig(MemoryType.LOGGER));
+            LoggerConfig logger = (LoggerConfig)config.Config;
+            Assert.Equal(10, logger.ReadTo);
+            logger.ReadFrom = 4;
+
+            StructureReadEventArgs read = MeterRun.Until<StructureReadEventArgs>(meter, h => meter.StructureReadingFinished += h, h => meter.StructureReadingFinished -= h,
+                () => meter.ReadStructure(logger));
+            List<ResultSet> samples = ((LoggerStructure)read.Structure).Structure;
+            Assert.Equal(7, samples.Count);
+            Assert.Equal("204 V", Value(samples[0], ResultIdentificator.LOGGER_U));
+            Assert.Equal("210 V", Value(samples[6], ResultIdentificator.LOGGER_U));
+            Assert.Equal("2020-01-01 00:09:00", Value(samples[6], ResultIdentificator.LOGGER_DATETIME));
+        }
+
+        [Fact]
         public void PeriodicLoggerIsConfiguredAndRead()
         {
             // Two samples, 60 s apart, from 2020-01-01 00:00:00 UTC.
