@@ -129,6 +129,25 @@ namespace NorveLor.Meters
 
 
             _currentStructure = new BanksAndCellsStructure((BanksAndCellsConfig)config);
+            List_Banks.Clear();
+            List_CellsInBank.Clear();
+            BankCount = 0;
+            progress = 0;
+            progressBar = 0;
+            temp.Clear();
+            MetaData.Clear();
+            Meas_data.Clear();
+            Meas_date.Clear();
+            Result0 = new List<ResultSet>();
+            Result1 = new List<ResultSet>();
+            Result2 = new List<ResultSet>();
+            Result3 = new List<ResultSet>();
+            Result4 = new List<ResultSet>();
+            Result5 = new List<ResultSet>();
+            Result6 = new List<ResultSet>();
+            Result7 = new List<ResultSet>();
+            Result8 = new List<ResultSet>();
+            Result9 = new List<ResultSet>();
 
             // Only banks with LastCellInBank above zero are queued. List_CellsInBank keeps a
             // (first, last) pair per queued bank, so bank k's pair is at indices 2k and 2k + 1.
@@ -189,6 +208,7 @@ namespace NorveLor.Meters
                     GetMeasInCell();
                     break;
                 default:
+                    _isOperationInProgress = false;
                     InvokeStructureReadingFinished(this, new StructureReadEventArgs(_currentStructure));
                     break;
             }
@@ -577,6 +597,9 @@ namespace NorveLor.Meters
                 throw new Exceptions.OperationIsNotSupportedException();
 
             _isOperationInProgress = true;
+            banks = 1;
+            LastInBank.Clear();
+            versionReply.Clear();
 
             this._currentReadingConfig = new BanksAndCellsConfig(MeterModel.MPI525);
 
@@ -679,14 +702,19 @@ namespace NorveLor.Meters
             manager.Send(version);
         }
 
+        List<byte> versionReply = new List<byte>();
         private void ReceivedEnableMeter(object sender, NorveLor.CommunicationHandlers.FetcherEventArgs.FetcherDataReceivedEventArgs e)
         {
             Program_Log.LogError(e.Data);
+            versionReply.AddRange(e.Data);
+            if (versionReply.Count < 11)
+                return;
             OR1Manager manager = (OR1Manager)SearchObject.DataManager;
             manager.DataFrameReceived -= ReceivedEnableMeter;
-            string sw = System.Text.Encoding.ASCII.GetString(e.Data);
-            // The reply must be at least 11 ASCII characters: characters 0 to 5 are the name, and
-            // characters 7 to 10 are the version. A shorter reply throws here.
+            string sw = System.Text.Encoding.ASCII.GetString(versionReply.ToArray());
+            versionReply.Clear();
+            // Characters 0 to 5 are the name and characters 7 to 10 the version. Bytes are
+            // gathered until at least 11 have arrived.
             this._basicInformation.MeterName = sw.Substring(0, 6);
             this._basicInformation.SoftwareVersion = sw.Substring(7, 4);
             ReadConfig();
@@ -782,6 +810,10 @@ namespace NorveLor.Meters
             SearchObject.DataManager.DataFrameReceived -= OnRetrieveContentCellsDataFrameReceived;
             SearchObject.DataManager.DataFrameReceived -= OnRetrieveMeasCellsDataFrameReceived;
             SearchObject.DataManager.DataFrameReceived -= OnDataMes;
+            SearchObject.DataManager.DataFrameReceived -= OnDataMesContent;
+            SearchObject.DataManager.DataFrameReceived -= OnDateReceived;
+            SearchObject.DataManager.DataFrameReceived -= OnDateReceivedMeas;
+            SearchObject.DataManager.DataFrameReceived -= ReceivedEnableMeter;
             SearchObject.DataManager.StopCommunication();
             _isOperationInProgress = false;
             InvokeOperationError(this, new OperationErrorEventArgs(errorType));
