@@ -7,12 +7,12 @@ namespace NorveLor.Meters;
 internal class MRU106Parser
 {
   /// <summary>
-  /// The reply is nibble-encoded, so at least 14 raw bytes are required before decoding to 7
-  /// characters.
+  /// The reply is nibble-encoded, so at least 26 raw bytes are required before decoding to the 13
+  /// characters that the name and version take.
   /// </summary>
   public MeterBasicInformation ParseVersionFrame(byte[] data)
   {
-    if (data.Length < 14)
+    if (data.Length < 26)
       return (MeterBasicInformation) null;
     MeterBasicInformation version = new MeterBasicInformation();
     data = this.ConvertToSingleByteFormat(data, data.Length);
