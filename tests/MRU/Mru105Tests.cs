@@ -91,5 +91,20 @@ namespace Tests.MRU
             Assert.Equal("62.8 Ωm", cells[2].Results[1].Value);
             Assert.Equal("5 m", cells[2].Results[2].Value);
         }
+
+        [Fact]
+        public void SecondReadOnTheSameMeterGivesTheSameCells()
+        {
+            MRU105 meter = new MRU105();
+            Assert.True(MeterRun.Search(meter, new FakeLink(Meter)));
+            ConfigRetrievedEventArgs config = MeterRun.Until<ConfigRetrievedEventArgs>(meter, h => meter.ConfigRetrievingFinished += h,
+                h => meter.ConfigRetrievingFinished -= h, () => meter.RetrieveStructureConfig(MemoryStructure.MemoryType.CELLS));
+            for (int read = 0; read < 2; read++)
+            {
+                StructureReadEventArgs e = MeterRun.Until<StructureReadEventArgs>(meter, h => meter.StructureReadingFinished += h,
+                    h => meter.StructureReadingFinished -= h, () => meter.ReadStructure(config.Config));
+                Assert.Equal(3, ((CellsStructure)e.Structure).Structure.Count);
+            }
+        }
     }
 }
