@@ -70,5 +70,27 @@ namespace Tests.MRU
                 bank[0].Results.Skip(1).Select(r => r.Identificator + "=" + r.Value).ToArray());
             Assert.Empty(bank[1].Results);
         }
+
+        [Fact]
+        public void SecondRetrieveAndReadStartAfresh()
+        {
+            // bank 2 holds 2 cells at the first run and 3 at the second
+            int lastInBank2 = 2;
+            FakeLink link = new FakeLink(request => (char)request[0] == 'O' && request[1] == 2 ? Crc.Add((byte)lastInBank2) : Meter(request));
+            MMR620 meter = new MMR620();
+            Assert.True(MeterRun.Search(meter, link));
+
+            for (int run = 0; run < 2; run++)
+            {
+                ConfigRetrievedEventArgs config = MeterRun.Until<ConfigRetrievedEventArgs>(meter, h => meter.ConfigRetrievingFinished += h,
+                    h => meter.ConfigRetrievingFinished -= h, () => meter.RetrieveStructureConfig(MemoryStructure.MemoryType.BANKSANDCELLS));
+                Assert.Equal(new[] { 0, lastInBank2, 0, 0, 0, 0, 0, 0, 0, 0 }, ((BanksAndCellsConfig)config.Config).CellRanges.Select(r => r.LastCellInBank).ToArray());
+
+                StructureReadEventArgs read = MeterRun.Until<StructureReadEventArgs>(meter, h => meter.StructureReadingFinished += h,
+                    h => meter.StructureReadingFinished -= h, () => meter.ReadStructure(config.Config));
+                Assert.Equal(lastInBank2, ((BanksAndCellsStructure)read.Structure).Structure[1].Count);
+                lastInBank2 = 3;
+            }
+        }
     }
 }
