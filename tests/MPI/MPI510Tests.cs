@@ -213,5 +213,23 @@ namespace Tests.MPI
             Assert.Equal("1.00 kVA", Value(samples[1], ResultIdentificator.LOGGER_S));
             Assert.Equal("0.50", Value(samples[1], ResultIdentificator.LOGGER_COS_FI).Trim());
         }
+
+        [Fact]
+        public void Mpi505ConfigIsRetrievedTwiceOnOneMeter()
+        {
+            // MPI-505: 'O' gives the last cell of a bank; bank 1 holds 2 cells at the first run and 3 at the second
+            int lastInBank1 = 2;
+            FakeLink link = new FakeLink(request => (char)request[0] == 'O' ? Crc.Add((byte)(request[1] == 1 ? lastInBank1 : 0)) : null);
+            MPI505 meter = new MPI505();
+            meter.SearchObject = new FakeSearchObject(link);
+
+            for (int run = 0; run < 2; run++)
+            {
+                ConfigRetrievedEventArgs config = MeterRun.Until<ConfigRetrievedEventArgs>(meter, h => meter.ConfigRetrievingFinished += h, h => meter.ConfigRetrievingFinished -= h,
+                    () => meter.RetrieveStructureConfig(MemoryType.BANKSANDCELLS));
+                Assert.Equal(new[] { 0, lastInBank1, 0, 0, 0, 0, 0, 0, 0, 0 }, ((BanksAndCellsConfig)config.Config).CellRanges.Select(r => r.LastCellInBank));
+                lastInBank1 = 3;
+            }
+        }
     }
 }
