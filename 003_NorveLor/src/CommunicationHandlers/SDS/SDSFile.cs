@@ -166,6 +166,7 @@ namespace NorveLor.CommunicationHandlers.SDS
                         result = new byte[bytesToRead];
                         Marshal.Copy(unmanagedPointer, result, 0, (int)bytesToRead);
                     }
+                    Marshal.FreeHGlobal(unmanagedPointer);
                 }
                 catch
                 {
@@ -191,6 +192,7 @@ namespace NorveLor.CommunicationHandlers.SDS
                     Marshal.Copy(data, 0, unmanagedPointer, data.Length);
 
                     DOSStatus status = (DOSStatus)SDS.writeEntry(path, unmanagedPointer, (uint)data.Length);
+                    Marshal.FreeHGlobal(unmanagedPointer);
 
                     if (status == DOSStatus.STATUS_OK)
                     {
@@ -224,7 +226,10 @@ namespace NorveLor.CommunicationHandlers.SDS
                     if (Exists(path))
                     {
                         var oldData = ReadAllBytes(path);
-                        memoryStream.Write(oldData, 0, oldData.Length);
+                        if (oldData != null)
+                        {
+                            memoryStream.Write(oldData, 0, oldData.Length);
+                        }
                     }
 
                     BinaryWriter binWriter = new BinaryWriter(memoryStream);
@@ -235,9 +240,10 @@ namespace NorveLor.CommunicationHandlers.SDS
                     binWriter.Seek((int)seek, SeekOrigin.Begin);
                     binWriter.Write(data);
 
-                    WriteAllBytes(path, memoryStream.ToArray());
+                    bool written = WriteAllBytes(path, memoryStream.ToArray());
 
                     binWriter.Close();
+                    return written;
                 }
                 catch 
                 {
