@@ -35,7 +35,7 @@ namespace NorveLor.CommunicationHandlers.Sockets
 
 			// PacketParser
 			_receivedPacketsParserThread = new Thread( ReceivedFrameParserThreadHandler );
-			_receivedPacketsQueue = new Queue();
+			_receivedPacketsQueue = Queue.Synchronized( new Queue() );
 			_receivedPacketsParserThread.Start();
 
 			Reset();
@@ -98,10 +98,9 @@ namespace NorveLor.CommunicationHandlers.Sockets
 
 		void ReceivedFrameParserThreadHandler()
 		{
+			byte[] rawData = new byte[ 0 ];
 			while ( _isParserThreadRunning )
 			{
-				byte[] rawData = new byte[ 0 ];
-
 				while ( _receivedPacketsQueue.Count > 0 )
 				{
 					// Prve naplnenie v celom rade
@@ -280,6 +279,7 @@ namespace NorveLor.CommunicationHandlers.Sockets
 
 							if (mmrParser.IndexPart == 1)
 							{
+								if (_fileStream != null) { _fileStream.Close(); }
 								_fileStream = new FileStream(mmrParser.FileDestination, FileMode.Create);
 							}
 
@@ -300,6 +300,10 @@ namespace NorveLor.CommunicationHandlers.Sockets
 							while (leftoverByte.Length >= _receivedFileHandler.ExpectedMemoryStreamLength)
 							{
 								memoryStreamLength = Encoding.UTF8.GetString(leftoverByte, 56, 12);
+								if (leftoverByte.Length < long.Parse(memoryStreamLength))
+								{
+									break;
+								}
 
 								_receivedFileHandler = new StreamTransferFinishedEventArgs();
 								_receivedFileHandler.ExpectedMemoryStreamLength = long.Parse(memoryStreamLength);
@@ -310,6 +314,11 @@ namespace NorveLor.CommunicationHandlers.Sockets
 								if (_receivedFileHandler.Stream.Length >= _receivedFileHandler.ExpectedMemoryStreamLength)
 								{
 									mmrParser = new MMRXmlParser(_receivedFileHandler.Stream);
+									if (mmrParser.IndexPart == 1)
+									{
+										if (_fileStream != null) { _fileStream.Close(); }
+										_fileStream = new FileStream(mmrParser.FileDestination, FileMode.Create);
+									}
 									_fileStream.Write(mmrParser.FileData, 0, mmrParser.FileData.Length);
 
 									if(mmrParser.IndexPart == mmrParser.IndexCount)
@@ -491,9 +500,10 @@ namespace NorveLor.CommunicationHandlers.Sockets
 					else//file frame and not in progress
 					{
 						//dosiel drz celu IF, aj trocha filu
-						if (dataBytes.Length > _receivedFileHandler.ExpectedMemoryStreamLength)
+						int headerRemaining = (int)_receivedFileHandler.ExpectedMemoryStreamLength - (int)_receivedFileHandler.Stream.Length;
+						if (dataBytes.Length > headerRemaining)
 						{
-							_receivedFileHandler.Stream.Write(dataBytes, 0, (int)_receivedFileHandler.ExpectedMemoryStreamLength);
+							_receivedFileHandler.Stream.Write(dataBytes, 0, headerRemaining);
 							_isFileTransmissionInProgress = true;
 							XmlParser parsedInfFrame = new XmlParser(_receivedFileHandler.Stream);
 							if (parsedInfFrame.Parameters["fileDestinition"] != null)
@@ -509,7 +519,7 @@ namespace NorveLor.CommunicationHandlers.Sockets
 								return new byte[0];
 							}
 							CommunicationLogger.LogInfo("#09# ParseTransmissionFrame - writing to file");
-							_receivedFileHandler.File.Write(dataBytes, (int)_receivedFileHandler.ExpectedMemoryStreamLength - (int)_receivedFileHandler.Stream.Length, (int)(dataBytes.Length - _receivedFileHandler.ExpectedMemoryStreamLength + _receivedFileHandler.Stream.Length));
+							_receivedFileHandler.File.Write(dataBytes, headerRemaining, dataBytes.Length - headerRemaining);
 							if (_receivedFileHandler.File.Length >= _receivedFileHandler.ExpectedFileStreamLength)
 							{
 								_isFileTransmissionInProgress = false;
@@ -552,6 +562,7 @@ namespace NorveLor.CommunicationHandlers.Sockets
 
 							if (mmrParser.IndexPart == 1)
 							{
+								if (_fileStream != null) { _fileStream.Close(); }
 								_fileStream = new FileStream(mmrParser.FileDestination, FileMode.Create);
 							}
 
