@@ -1,8 +1,12 @@
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Net;
+using System.Net.Sockets;
 using System.Threading;
+using NorveLor.CommunicationHandlers.Sockets;
 using NorveLor.Meters;
+using SocketXmlServices;
 using Xunit;
 using MeterFetcher = NorveLor.DataProviders.Fetcher;
 
@@ -72,6 +76,54 @@ namespace Tests.Fetcher
                     Assert.Single(Search(new MeterFetcher()));
                     Assert.Equal(1, finished);
                 });
+        }
+
+        /// <summary>A SocketsManager connected to a listener of the test's own on the loopback; the meter's side of it comes back.</summary>
+        static TcpClient ConnectLoopback(TcpListener listener, SocketsManager manager)
+        {
+            manager.Connect(IPAddress.Loopback.ToString());
+            return listener.AcceptTcpClient();
+        }
+
+        [Fact]
+        public void AConnectionThatTheMeterClosesIsReportedAsDisconnected()
+        {
+            TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            SocketsManager manager = new SocketsManager(new SocketSettings { TcpPort = ((IPEndPoint)listener.LocalEndpoint).Port });
+            ManualResetEvent disconnected = new ManualResetEvent(false);
+            manager.SocketDisconnected += (s, e) => disconnected.Set();
+            ConnectLoopback(listener, manager).Close();
+            Assert.True(disconnected.WaitOne(5000), "the closed connection was not reported");
+            manager.Disconnect();
+            listener.Stop();
+        }
+
+        [Fact]
+        public void AFrameWhoseFirstPacketIsShortStillArrivesWhole()
+        {
+            TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            SocketsManager manager = new SocketsManager(new SocketSettings { TcpPort = ((IPEndPoint)listener.LocalEndpoint).Port });
+            PATDataBuilder builder = new PATDataBuilder(manager);
+            string command = null;
+            ManualResetEvent finished = new ManualResetEvent(false);
+            builder.IncomingTransferFinished += (s, e) => { command = new XmlParser(e.Stream).Command; finished.Set(); };
+            builder.TransferError += (s, e) => finished.Set();
+            using (TcpClient meter = ConnectLoopback(listener, manager))
+            {
+                meter.NoDelay = true;
+                byte[] frame = new XmlBuilder { Command = "CONNECTED", Parameters = new Dictionary<string, string>() }.Stream.ToArray();
+                // TCP keeps no message boundaries: the frame comes as 50 bytes, then the rest.
+                meter.GetStream().Write(frame, 0, 50);
+                Thread.Sleep(500);
+                meter.GetStream().Write(frame, 50, frame.Length - 50);
+                Assert.True(finished.WaitOne(5000), "no frame was parsed");
+                Assert.Equal("CONNECTED", command);
+            }
+            builder.Dispose();
+            manager.Disconnect();
+            listener.Stop();
         }
     }
 }
