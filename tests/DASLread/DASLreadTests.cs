@@ -66,6 +66,35 @@ namespace Tests.DASLread
         }
 
         [Fact]
+        public void AMeterWithNoResultsLeavesEarlierDataInTheFile()
+        {
+            NorveLor.DataProviders.Fetcher.ParentControl = null;
+            string dataFile = Path.GetTempFileName();
+            File.WriteAllLines(dataFile, new[] { "earlier header", "\t\t\tMeas: ID=<IMPEDANCE_IMPEDANCE> Name=<IMPEDANCE IMPEDANCE> Value=<0.733> " });
+            byte[] earlier = File.ReadAllBytes(dataFile);
+            string deviceFile = Path.Combine(Path.GetTempPath(), "bt120-" + Guid.NewGuid().ToString("N") + ".txt");
+            File.WriteAllLines(deviceFile, new[]
+            {
+                "address 00:1A:7D:DA:72:05",
+                "idn Telbetor,BT-120,BT00078,1.07,B,2025",
+            });
+            Environment.SetEnvironmentVariable("NORVELOR_BLE_DEVICES", deviceFile);
+            try
+            {
+                using (ClosedNetwork network = new ClosedNetwork())
+                    network.Run(() => Assert.Equal((int)PROGRES.PROGRES_NO_DATA, Download(dataFile)));
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("NORVELOR_BLE_DEVICES", null);
+                File.Delete(deviceFile);
+            }
+
+            Assert.Equal(earlier, File.ReadAllBytes(dataFile));
+            File.Delete(dataFile);
+        }
+
+        [Fact]
         public void WithNoMeterEndsInNoMeter()
         {
             NorveLor.DataProviders.Fetcher.ParentControl = null;
