@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Windows.Forms;
@@ -97,6 +98,60 @@ namespace Tests.UI
             Assert.Null(returned.Get(ApplicationSettingClass.settingKey.main_WiFi_ON));
             Assert.False(returned.Get(ApplicationSettingClass.settingKey.main_SoundMessage, true));
             returned.Dispose();
+        }
+
+        [Fact]
+        public void AReplacedAutoProcedureIsDeletedOnTheMeterBeforeItsNewFileIsSent()
+        {
+            FilesStructure[] files =
+            {
+                File("settings.sqlite", FileParameters.FileType.Settings),
+                File("autoProcedure.proc", FileParameters.FileType.DefaultAutotestsConfig),
+            };
+            pat8xxConfigurator configurator = new pat8xxConfigurator(files, "EN");
+            configurator.serviceMode = true;
+            Form form = new Form();
+            form.Controls.Add(configurator);
+            form.Show();
+            // Answers the language box with "pl" and the box asking to replace the file with Yes.
+            Timer timer = new Timer();
+            timer.Interval = 100;
+            timer.Tick += delegate
+            {
+                foreach (Form open in Application.OpenForms)
+                {
+                    if (open.Name == "frmCreateNewAutoprocedureLang")
+                    {
+                        ((ComboBox)open.Controls.Find("comboLang", true)[0]).SelectedItem = "pl";
+                        ((Button)open.Controls.Find("buttonOK", true)[0]).PerformClick();
+                        return;
+                    }
+                    if (open != form && open.Modal)
+                    {
+                        open.DialogResult = DialogResult.Yes;
+                        return;
+                    }
+                }
+            };
+            timer.Start();
+            Func<Control, IEnumerable<Control>> all = null;
+            all = c => c.Controls.Cast<Control>().SelectMany(k => new[] { k }.Concat(all(k)));
+            Button add = all(configurator).OfType<Button>().First(b => b.Text == "Add");
+            // Brings the procedures page to the front, so that its button can be clicked.
+            for (Control c = add; c.Parent != null; c = c.Parent)
+                if (c.Parent is TabControl) ((TabControl)c.Parent).SelectedTab = (TabPage)c;
+            ((RadioButton)configurator.Controls.Find("radioAutoProcedure", true)[0]).Checked = true;
+            add.PerformClick();
+            add.PerformClick();
+            timer.Dispose();
+            FilesStructure[] result = configurator.GetConfiguration();
+            form.Dispose();
+            System.IO.File.Delete(Path.GetTempPath() + "autoProcedure_pl.proc");
+
+            string destination = @"\Storage Card\mainInterface\Data\autoProcedure_pl.proc";
+            int deleted = Array.FindIndex(result, fs => fs.Delete && fs.Destinition == destination);
+            int sent = Array.FindIndex(result, fs => !fs.Delete && fs.Destinition == destination);
+            Assert.True(deleted >= 0 && sent > deleted, "delete at " + deleted + ", new file at " + sent);
         }
 
         [Fact]
