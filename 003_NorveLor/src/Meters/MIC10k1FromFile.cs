@@ -512,6 +512,19 @@ namespace NorveLor.Meters
                 }
             }
 
+            if (id_klient != 0 && countMeas != 0)
+            {
+                for(int o = 0; o < tree.Results.Count;o++)
+                {
+                    if(tree.Results[o].ID == id_klient)
+                    {
+                        tree.Results[o].MeasCount = countMeas / 4;
+                        countMeas = 0;
+                        break;
+                    }
+                }
+            }
+
             return tree;
         }
 //-----------------------------------Get Logger Structure-----------------------------------
