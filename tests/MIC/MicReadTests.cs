@@ -76,6 +76,21 @@ namespace Tests.MIC
             Assert.Equal("GOOD", Value(rcont, Id.RCONT_VERDICT));
         }
 
+        [Fact]
+        public void Mic5010ReadsTheSameCellsAgainOnASecondRead()
+        {
+            MIC5010 meter = new MIC5010();
+            Assert.True(MeterRun.Search(meter, new FakeLink(Mic5010)));
+            BanksAndCellsConfig config = (BanksAndCellsConfig)Config(meter, MemoryStructure.MemoryType.BANKSANDCELLS);
+            Read(meter, config);
+
+            List<List<ResultSet>> banks = ((BanksAndCellsStructure)Read(meter, config)).Structure;
+            Assert.Equal(10, banks.Count);
+            Assert.Equal(2, banks[0].Count);
+            Assert.Equal("function", Value(banks[0][0], Id.RISO));
+            Assert.Equal("1.23 Ω", Value(banks[0][1], Id.RCONT_R));
+        }
+
         private static readonly DateTime First = new DateTime(2024, 5, 6, 7, 8, 9);
 
         /// <summary>
