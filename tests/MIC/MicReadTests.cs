@@ -152,6 +152,19 @@ namespace Tests.MIC
         }
 
         [Fact]
+        public void Irm1ReadsTheSameCellsAgainOnASecondRead()
+        {
+            IRM1 meter = new IRM1();
+            Assert.True(MeterRun.Search(meter, new FakeLink(Irm1)));
+            CellsConfig config = (CellsConfig)Config(meter, MemoryStructure.MemoryType.CELLS);
+            Read(meter, config);
+
+            List<ResultSet> cells = ((CellsStructure)Read(meter, config)).Structure;
+            Assert.Equal(2, cells.Count);
+            Assert.Equal("500.002 ", Value(cells[0], Id.IRM_IRRADIANCE));
+        }
+
+        [Fact]
         public void Irm1ReadsTheLoggerUpToItsEndMarker()
         {
             IRM1 meter = new IRM1();
