@@ -54,6 +54,24 @@ namespace NorveLor.Meters
                 _isOperationInProgress = true;
 
                 _currentReadingConfig = config;
+                structType = config.MemoryType;
+                List_Banks.Clear();
+                List_CellsInBank.Clear();
+                progress = 0;
+                progressBar = 0;
+                BankCount = 0;
+                CellsCount = 0;
+                iteratorRead = 0;
+                Result0 = new List<ResultSet>();
+                Result1 = new List<ResultSet>();
+                Result2 = new List<ResultSet>();
+                Result3 = new List<ResultSet>();
+                Result4 = new List<ResultSet>();
+                Result5 = new List<ResultSet>();
+                Result6 = new List<ResultSet>();
+                Result7 = new List<ResultSet>();
+                Result8 = new List<ResultSet>();
+                Result9 = new List<ResultSet>();
 
                 if (config.MemoryType == MemoryStructure.MemoryType.BANKSANDCELLS)
                 {
@@ -114,18 +132,23 @@ namespace NorveLor.Meters
                         }
                         else
                         {
+                            _isOperationInProgress = false;
                             this.InvokeStructureReadingFinished(this, new StructureReadEventArgs(_currentStructure));
                         }
                     }
                     else
                     {
+                        _isOperationInProgress = false;
                         this.InvokeStructureReadingFinished(this, new StructureReadEventArgs(_currentStructure));
                         return;
                     }
 
                 }
                 else
+                {
+                    _isOperationInProgress = false;
                     throw new OperationIsNotSupportedException();
+                }
             }
         }
 
@@ -223,7 +246,8 @@ namespace NorveLor.Meters
         }
         /// <summary>
         /// Per-bank result lists, filled by OnReadBanksAndCellsStructureDataFrameReceived. They are
-        /// never cleared, so a second read on the same instance keeps the earlier rows.
+        /// replaced when a read starts, so a second read on the same instance holds only its own
+        /// rows.
         /// </summary>
         private List<ResultSet> Result0 = new List<ResultSet>();
         private List<ResultSet> Result1 = new List<ResultSet>();
@@ -247,8 +271,8 @@ namespace NorveLor.Meters
             SearchObject.DataManager.DataFrameReceived -= OnReadBanksAndCellsStructureDataFrameReceived;
             MIC5001Parser parser = new MIC5001Parser();
 
-            // structType is only set in RetrieveStructureConfig. So replies are stored only if
-            // that ran earlier on this instance with banks-and-cells memory.
+            // structType is set by RetrieveStructureConfig and ReadStructure; replies are stored
+            // only when it is BANKSANDCELLS.
             if (structType == MemoryStructure.MemoryType.BANKSANDCELLS)
             {
 
@@ -316,6 +340,8 @@ namespace NorveLor.Meters
             if (_isOperationInProgress == false)
             {
                 _isOperationInProgress = true;
+                banks = 1;
+                LastInBank.Clear();
 
                 SearchObject.Initialize(MeterModel.MIC5001);
 
@@ -333,10 +359,16 @@ namespace NorveLor.Meters
                         this.ReadConfig();
                     }
                     else
+                    {
+                        _isOperationInProgress = false;
                         throw new OperationIsNotSupportedException();
+                    }
                 }
                 else
+                {
+                    _isOperationInProgress = false;
                     throw new OperationIsNotSupportedException();
+                }
             }
         }
 
@@ -379,8 +411,7 @@ namespace NorveLor.Meters
             // The first byte of the reply is taken as that bank's last cell index. LastInBank
             // fills in bank order, so LastInBank[i] belongs to CellRanges[i].
             banks++;
-            // `banks` and LastInBank are never reset, so a second retrieval on the same instance
-            // sends nothing more.
+            // `banks` and LastInBank are reset when a retrieval starts.
             LastInBank.Add((int)e.Data[0]);
 
             if (banks < 11)
