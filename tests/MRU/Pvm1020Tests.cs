@@ -34,15 +34,15 @@ namespace Tests.MRU
             return value;
         }
 
-        private static byte[] Record()
+        private static byte[] Record(byte kinds = 0x20)
         {
             byte[] record = new byte[444];
-            record[0] = 0x20;                                  // continuity only
+            record[0] = kinds;                                 // 0x20: continuity only
             BitConverter.GetBytes(1000UL).CopyTo(record, 184); // time
             Reading(1234, 0x70, 3).CopyTo(record, 192);        // R 12.34 Ω
             Reading(5, 0x60, 3).CopyTo(record, 200);           // forward 0.005 Ω
             Reading(1, 0xB0, 3).CopyTo(record, 208);           // reverse 1 × 100
-            // the parser reads the record only when its last byte (the CRC's high byte) is not 0
+            // the parser skips a record that starts 21 43 34 and ends in 0; its last byte (the CRC's high byte) is kept non-zero
             while (Crc.Add(record)[445] == 0)
             {
                 record[443]++;
@@ -50,7 +50,7 @@ namespace Tests.MRU
             return Crc.Add(record);
         }
 
-        private static byte[] MeterSide(byte[] request)
+        private static byte[] MeterSide(byte[] request, byte kinds)
         {
             Assert.True(Crc.Check(request));
             switch ((char)request[0])
@@ -61,15 +61,31 @@ namespace Tests.MRU
                     return Crc.Add(0, (byte)(request[1] == 3 ? 1 : 0));
                 case 'D':
                     Assert.Equal(new byte[] { 1, 3 }, request.Skip(1).Take(2).ToArray());
-                    return Record();
+                    return Record(kinds);
             }
             return null;
         }
 
         [Fact]
+        public void ARecordOfOpenCircuitVoltageAndContinuityKeepsItsContinuity()
+        {
+            // flag byte 0x21: open-circuit voltage and continuity
+            FakeLink link = new FakeLink(r => MeterSide(r, 0x21));
+            PVM1020 meter = new PVM1020();
+            Assert.True(MeterRun.Search(meter, link));
+            meter.SearchObject = new BluetoothLink(link);
+            ConfigRetrievedEventArgs config = MeterRun.Until<ConfigRetrievedEventArgs>(meter, h => meter.ConfigRetrievingFinished += h,
+                h => meter.ConfigRetrievingFinished -= h, () => meter.RetrieveStructureConfig(MemoryStructure.MemoryType.BANKSANDCELLS));
+            StructureReadEventArgs read = MeterRun.Until<StructureReadEventArgs>(meter, h => meter.StructureReadingFinished += h,
+                h => meter.StructureReadingFinished -= h, () => meter.ReadStructure(config.Config));
+            var cell = ((BanksAndCellsStructure)read.Structure).Structure[2][1];
+            Assert.Contains("RCONT_R=12.34 Ω", cell.Results.Select(r => r.Identificator + "=" + r.Value));
+        }
+
+        [Fact]
         public void SearchRetrieveAndReadBanks()
         {
-            FakeLink link = new FakeLink(MeterSide);
+            FakeLink link = new FakeLink(r => MeterSide(r, 0x20));
             PVM1020 meter = new PVM1020();
             Assert.True(MeterRun.Search(meter, link));
             Assert.Equal("1.23", meter.BasicInformation.SoftwareVersion);
