@@ -55,5 +55,26 @@ namespace Tests.PAT
             Assert.Equal(new[] { "1.5", "2.5", "3.5", "30", "250" }, riso3x.GetRange(1, 5).ConvertAll(x => x.Value));
             Assert.Equal("1", settings["Auto_2_ClassI_RISO3x"].Results[1].Value);
         }
+
+        [Fact]
+        public void SettingsSentTwiceGoOutTheSameBothTimes()
+        {
+            // time, config, printer page, manual and sequence frames are acknowledged
+            FakeLink link = new FakeLink(r => Array.IndexOf(new byte[] { 0x74, 0x67, 0x63, 0x68, 0x71 }, r[0]) >= 0 ? Crc.Add(new byte[] { 0x06 }) : Settings(r));
+            PAT806 meter = new PAT806();
+            meter.SearchObject = new FakeSearchObject(link);
+            StructureReadEventArgs read = MeterRun.Until<StructureReadEventArgs>(meter, h => meter.StructureReadingFinished += h,
+                h => meter.StructureReadingFinished -= h, () => meter.ReadStructure(new SettingsConfig(Meter.MeterModel.PAT806)));
+
+            List<List<byte[]>> sent = new List<List<byte[]>>();
+            for (int i = 0; i < 2; i++)
+            {
+                int before = link.Sent.Count;
+                MeterRun.Until(meter, h => meter.SendingStructureFinished += h, h => meter.SendingStructureFinished -= h, () => meter.SendStructure(read.Structure));
+                sent.Add(link.Sent.GetRange(before, link.Sent.Count - before));
+            }
+            Assert.Equal(9 + 20, sent[0].Count);
+            Assert.Equal(sent[0], sent[1]);
+        }
     }
 }
