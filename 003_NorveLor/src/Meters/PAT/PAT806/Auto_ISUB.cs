@@ -21,7 +21,7 @@ namespace NorveLor.Meters.PAT.PAT806
             ResultSet.Results.Add(result);
             result = new Result();
             result.Identificator = MemoryStructure.ResultIdentificator.LIMIT;
-            // Raw 1..990 maps to 0.01..9.9. Any other value falls back to "0,1".
+            // Raw 1..990 maps to 0.01..9.9. Any other value falls back to 0.1.
             result.Value = GetLimit(BitConverter.ToUInt16(data, 0));
             ResultSet.Results.Add(result);
             result = new Result();
@@ -48,7 +48,7 @@ namespace NorveLor.Meters.PAT.PAT806
         private string GetLimit(UInt32 limit)
         {
             if (limit >= 1 && limit <= 990) return (limit * 0.01).ToString();
-            return "0,1";
+            return (0.1).ToString();
         }
         private string GetTime(byte time)
         {
