@@ -419,7 +419,7 @@ namespace NorveLor.Meters.PAT.PAT806
 
             result = new Result();
             result.Identificator = ResultIdentificator.LIMIT;
-            // Codes 1-990 become code×0.01, e.g. 30 gives 0.3; others fall back to "0,1". ToString
+            // Codes 1-990 become code×0.01, e.g. 30 gives 0.3; others fall back to 0.1. ToString
             // follows the current culture.
             result.Value = GetLimit(BitConverter.ToUInt16(data, 0));
             ResultSet.Results.Add(result);
@@ -465,7 +465,7 @@ namespace NorveLor.Meters.PAT.PAT806
             if ((limit >= 1) && (limit <= 990))
                 return (limit * 0.01).ToString();
             else
-                return "0,1";
+                return (0.1).ToString();
         }
 
         private string GetTime(byte time)
@@ -548,7 +548,7 @@ namespace NorveLor.Meters.PAT.PAT806
             if ((limit >= 1) && (limit <= 990))
                 return (limit * 0.01).ToString();
             else
-                return "0,1";
+                return (0.1).ToString();
         }
 
         /// <summary>
@@ -628,14 +628,14 @@ namespace NorveLor.Meters.PAT.PAT806
         }
 
         /// <summary>
-        /// Codes 1-149 give 0.1-14.9; others fall back to "0,1".
+        /// Codes 1-149 give 0.1-14.9; others fall back to 0.1.
         /// </summary>
         private string GetLimit(UInt32 limit)
         {
             if ((limit >= 1) && (limit <= 149))
                 return (limit * 0.1).ToString();
             else
-                return "0,1";
+                return (0.1).ToString();
         }
 
         private string GetTime(byte time)
