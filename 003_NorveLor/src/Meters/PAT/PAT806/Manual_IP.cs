@@ -55,7 +55,7 @@ namespace NorveLor.Meters.PAT.PAT806
         private string GetLimit(UInt32 limit)
         {
             if (limit >= 1 && limit <= 149) return (limit * 0.1).ToString();
-            return "0,1";
+            return (0.1).ToString();
         }
         private string GetTime(byte time)
         {
