@@ -57,7 +57,7 @@ namespace NorveLor.Meters.PAT.PAT806
         private string GetLimit(UInt32 limit)
         {
             if (limit >= 1 && limit <= 990) return (limit * 0.01).ToString();
-            return "0,1";
+            return (0.1).ToString();
         }
         private string GetTime(byte time)
         {
