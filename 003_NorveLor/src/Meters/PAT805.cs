@@ -178,6 +178,22 @@ namespace NorveLor.Meters
                 {
                     case MemoryStructure.MemoryType.BANKSANDCELLS:
                         _currentStructure = new BanksAndCellsStructure((BanksAndCellsConfig)config);
+                        List_Banks.Clear();
+                        List_CellsInBank.Clear();
+                        progress = 0;
+                        progressBar = 0;
+                        BankCount = 0;
+                        CellsCount = 0;
+                        Result0 = new List<ResultSet>();
+                        Result1 = new List<ResultSet>();
+                        Result2 = new List<ResultSet>();
+                        Result3 = new List<ResultSet>();
+                        Result4 = new List<ResultSet>();
+                        Result5 = new List<ResultSet>();
+                        Result6 = new List<ResultSet>();
+                        Result7 = new List<ResultSet>();
+                        Result8 = new List<ResultSet>();
+                        Result9 = new List<ResultSet>();
                         for (int i = 0; i < ((BanksAndCellsConfig)config).CellRanges.Count; i++)
                         {
                             InvokeOperationProgress(this, new OperationProgressEventArgs(0));
@@ -227,6 +243,10 @@ namespace NorveLor.Meters
                     case MemoryStructure.MemoryType.Settings:
 
                         _currentSettingsStructure = new SettingsStructure((SettingsConfig)config);
+                        GetSettingsCount = 1;
+                        nrsekwencji = 1;
+                        _printerData = new List<byte[]>();
+                        MeterConfigutation = new Dictionary<string, ResultSet>();
                         ReadSettings();
 
 
@@ -312,6 +332,7 @@ namespace NorveLor.Meters
 
                 //Manualne config
 
+                manual = new List<byte>();
                 manual.Add(0x68);
                 SettingsEnumPAT805 attribute = SettingsEnumPAT805.Manual_RPE;
                 // Manual fields are taken by enum position from Manual_RPE, so the eight manual
@@ -362,6 +383,7 @@ namespace NorveLor.Meters
 
                 //Auto sequence
 
+                auto = new List<List<byte>>();
                 for (int i = 0; i < 20; i++)
                 {
                     // Sequence i + 1 has its first key at enum value i * 24 + 11, which assumes 24
@@ -398,9 +420,9 @@ namespace NorveLor.Meters
                                     case 0:
 
                                         // Test 0 of each class takes its on/off state from the
-                                        // sequence's first key as the text "true". Any other value
+                                        // class's first key as the text "true". Any other value
                                         // counts as off.
-                                        if (res.Results[0].Value == "true")
+                                        if (Structure.Structure[0][(attribute + (x * 8)).ToString()].Results[0].Value == "true")
                                         {
                                             status.Add(true);
                                         }
@@ -468,6 +490,8 @@ namespace NorveLor.Meters
                 }
             }
 
+            SendCount = 0;
+            SendAutoCount = 0;
             SendConfiguration();
 
        }
@@ -544,6 +568,7 @@ namespace NorveLor.Meters
                         SearchObject.DataManager.StopCommunication();
                         SearchObject.DataManager.CommunicationErrorOccured -= new EventHandler<FetcherCommunicationErrorEventArgs>(OnCommunicationErrorOccured);
                         SearchObject.DataManager.DataFrameReceived -= new EventHandler<FetcherDataReceivedEventArgs>(DataManager_DataFrameReceived);
+                        _isOperationInProgress = false;
                         InvokeSendingStructureFinished(this, null);
                     }
                     break;
@@ -553,6 +578,7 @@ namespace NorveLor.Meters
                     SearchObject.DataManager.StopCommunication();
                     SearchObject.DataManager.CommunicationErrorOccured -= new EventHandler<FetcherCommunicationErrorEventArgs>(OnCommunicationErrorOccured);
                     SearchObject.DataManager.DataFrameReceived -= new EventHandler<FetcherDataReceivedEventArgs>(DataManager_DataFrameReceived);
+                    _isOperationInProgress = false;
                     InvokeSendingStructureFinished(this, null);
                     break;
 
@@ -731,6 +757,8 @@ namespace NorveLor.Meters
 
             if (!_isOperationInProgress)
             {
+                if (structureType != MemoryStructure.MemoryType.BANKSANDCELLS)
+                    throw new OperationIsNotSupportedException();
                 _isOperationInProgress = true;
 
                 SearchObject.Initialize(MeterModel.PAT805);
@@ -744,6 +772,8 @@ namespace NorveLor.Meters
                 {
                     InvokeOperationProgress(this, new OperationProgressEventArgs(0));
                     _currentReadingConfig = new BanksAndCellsConfig(MeterModel.PAT805);
+                    banks = 0;
+                    LastInBank.Clear();
                     PAT805CommandBuilder builder = new PAT805CommandBuilder();
                     DataFrame frame = builder.SerialNumber();
                     SearchObject.DataManager.Send(frame);
@@ -1388,7 +1418,7 @@ namespace NorveLor.Meters
         {
             if (_isMarkedForAbort)
             {
-
+                _isMarkedForAbort = false;
                 RaiseCommunicationError(OperationErrorEventArgs.OperationErrorType.Aborted);
             }
             else
