@@ -268,7 +268,7 @@ namespace NorveLor.Meters.PAT.PAT805
         }
         /// <summary>
         /// Raw values 1 to 990 map to 0.01 to 9.9 (250 gives 2.5). Anything else falls back to the
-        /// default text "0,1", written with a comma as the decimal mark.
+        /// default 0.1, formatted in the current culture.
         /// </summary>
         private string GetLimit(uint limit)
         {
@@ -279,7 +279,7 @@ namespace NorveLor.Meters.PAT.PAT805
             }
             else
             {
-                return "0,1";
+                return (0.1).ToString();
             }
         }
         /// <summary>
@@ -369,7 +369,7 @@ namespace NorveLor.Meters.PAT.PAT805
             }
             else
             {
-                return "0,1";
+                return (0.1).ToString();
             }
         }
         /// <summary>
@@ -450,7 +450,7 @@ namespace NorveLor.Meters.PAT.PAT805
             }
             else
             {
-                return "0,1";
+                return (0.1).ToString();
             }
         }
         private string GetTime(byte time)
@@ -528,7 +528,7 @@ namespace NorveLor.Meters.PAT.PAT805
             }
             else
             {
-                return "0,1";
+                return (0.1).ToString();
             }
         }
         /// <summary>
@@ -604,7 +604,7 @@ namespace NorveLor.Meters.PAT.PAT805
             }
             else
             {
-                return "0,1";
+                return (0.1).ToString();
             }
         }
         /// <summary>
@@ -686,7 +686,7 @@ namespace NorveLor.Meters.PAT.PAT805
             }
             else
             {
-                return "0,1";
+                return (0.1).ToString();
             }
         }
         /// <summary>
@@ -762,7 +762,7 @@ namespace NorveLor.Meters.PAT.PAT805
             }
             else
             {
-                return "0,1";
+                return (0.1).ToString();
             }
         }
         /// <summary>
@@ -842,7 +842,7 @@ namespace NorveLor.Meters.PAT.PAT805
             }
             else
             {
-                return "0,1";
+                return (0.1).ToString();
             }
         }
         /// <summary>
