@@ -54,14 +54,14 @@ namespace NorveLor.Meters.PAT.PAT805
         }
 
         /// <summary>
-        /// Raw 1 to 199 gives 0.01 to 1.99; anything else reads as "0,1".
+        /// Raw 1 to 199 gives 0.01 to 1.99; anything else reads as 0.1, in the current culture.
         /// </summary>
         private string GetLimit1(uint limit)
         {
             if (limit >= 1 && limit <= 199)
                 return (limit * 0.01).ToString();
             else
-                return "0,1";
+                return (0.1).ToString();
         }
 
         private string GetTime1(byte time)
@@ -77,7 +77,7 @@ namespace NorveLor.Meters.PAT.PAT805
             if (limit >= 1 && limit <= 99)
                 return (limit * 0.1).ToString();
             else
-                return "0,1";
+                return (0.1).ToString();
         }
 
         /// <summary>
