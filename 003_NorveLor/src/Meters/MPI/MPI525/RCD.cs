@@ -4,7 +4,7 @@ using System.Collections.Generic;
 namespace NorveLor.Meters.MPI.MPI525
 {
     /// <summary>
-    /// The MPI-525 RCD record has the MPI-520 layout (212 bytes, MPI/MPI520/RCD/Class3.cs).
+    /// The MPI-525 RCD record has the MPI-520 layout (212 bytes, MPI/MPI520/RCD/RCD.cs).
     /// </summary>
     class RCD
     {

@@ -3,7 +3,7 @@ using System;
 namespace NorveLor.Meters.MPI.MPI525
 {
     /// <summary>
-    /// The MPI-525 loop records have the MPI-520 layout (26 bytes, MPI/MPI520/Z/Class1.cs).
+    /// The MPI-525 loop records have the MPI-520 layout (26 bytes, MPI/MPI520/Z/ZLPE.cs).
     /// Loop impedance result decoded from a fixed binary record; the timestamp is supplied by the
     /// caller, not read from data.
     /// </summary>
