@@ -18,15 +18,13 @@ namespace NorveLor.Meters.MPI.MPI502
         private BitVector32 flags;
 
         /// <summary>
-        /// Only byte 3 is used for flags: bit 0 gives noise and bit 8 gives ovl, the seven bits
+        /// Only byte 3 is used for flags: bit 0 gives noise and bit 4 gives ovl, the three bits
         /// between are skipped.
         /// </summary>
         public RCONT(byte[] data)
         {
             flags = new BitVector32((Int32)data[3]);
             noise = (Noise)flags[flag1];
-            // Since only one byte is loaded, bit 8 is always zero here, so ovl always casts from
-            // 0.
             ovl = (OVL)flags[flag10];
             Rf = BitConverter.ToSingle(data, 4);
             Rr = BitConverter.ToSingle(data, 8);
