@@ -284,50 +284,50 @@ namespace NorveLor.Meters
                 PrinterSettings printersettings = new PrinterSettings(Structure.Structure[0]["Printer"]);
                 printer = new List<List<byte>>();
 
-                List<byte> fuck = new List<byte>();
-                fuck.Add(0x63);
-                fuck.Add(0x04);
-                fuck.Add(0x00);
+                List<byte> printerPage = new List<byte>();
+                printerPage.Add(0x63);
+                printerPage.Add(0x04);
+                printerPage.Add(0x00);
                 // Each printer page frame is a command byte, a page number from 0x04 to 0x09, a
                 // zero byte and the page bytes. The page numbers match the ones ReadSettings asks
                 // for.
-                fuck.AddRange(printersettings.PrinterPage[0]);
-                printer.Add(fuck);
+                printerPage.AddRange(printersettings.PrinterPage[0]);
+                printer.Add(printerPage);
 
-                fuck = new List<byte>();
-                fuck.Add(0x63);
-                fuck.Add(0x05);
-                fuck.Add(0x00);
-                fuck.AddRange(printersettings.PrinterPage[1]);
-                printer.Add(fuck);
+                printerPage = new List<byte>();
+                printerPage.Add(0x63);
+                printerPage.Add(0x05);
+                printerPage.Add(0x00);
+                printerPage.AddRange(printersettings.PrinterPage[1]);
+                printer.Add(printerPage);
 
-                fuck = new List<byte>();
-                fuck.Add(0x63);
-                fuck.Add(0x06);
-                fuck.Add(0x00);
-                fuck.AddRange(printersettings.PrinterPage[2]);
-                printer.Add(fuck);
+                printerPage = new List<byte>();
+                printerPage.Add(0x63);
+                printerPage.Add(0x06);
+                printerPage.Add(0x00);
+                printerPage.AddRange(printersettings.PrinterPage[2]);
+                printer.Add(printerPage);
 
-                fuck = new List<byte>();
-                fuck.Add(0x63);
-                fuck.Add(0x07);
-                fuck.Add(0x00);
-                fuck.AddRange(printersettings.PrinterPage[3]);
-                printer.Add(fuck);
+                printerPage = new List<byte>();
+                printerPage.Add(0x63);
+                printerPage.Add(0x07);
+                printerPage.Add(0x00);
+                printerPage.AddRange(printersettings.PrinterPage[3]);
+                printer.Add(printerPage);
 
-                fuck = new List<byte>();
-                fuck.Add(0x63);
-                fuck.Add(0x08);
-                fuck.Add(0x00);
-                fuck.AddRange(printersettings.PrinterPage[4]);
-                printer.Add(fuck);
+                printerPage = new List<byte>();
+                printerPage.Add(0x63);
+                printerPage.Add(0x08);
+                printerPage.Add(0x00);
+                printerPage.AddRange(printersettings.PrinterPage[4]);
+                printer.Add(printerPage);
 
-                fuck = new List<byte>();
-                fuck.Add(0x63);
-                fuck.Add(0x09);
-                fuck.Add(0x00);
-                fuck.AddRange(printersettings.PrinterPage[5]);
-                printer.Add(fuck);
+                printerPage = new List<byte>();
+                printerPage.Add(0x63);
+                printerPage.Add(0x09);
+                printerPage.Add(0x00);
+                printerPage.AddRange(printersettings.PrinterPage[5]);
+                printer.Add(printerPage);
 
 
                 //Manualne config
@@ -477,9 +477,9 @@ namespace NorveLor.Meters
                             // byte temp[2] and into that class's own status byte temp[3 + x]. So
                             // temp[2] builds up across the three passes and must not be reset
                             // inside the loop.
-                            ContentClassX zzz = new ContentClassX(x + 1, temp[2], temp[3 + x], status);
-                            temp[2] = (byte)zzz._CLASSdef;
-                            temp[3 + x] = (byte)zzz._Status;
+                            ContentClassX classContent = new ContentClassX(x + 1, temp[2], temp[3 + x], status);
+                            temp[2] = (byte)classContent._CLASSdef;
+                            temp[3 + x] = (byte)classContent._Status;
                             // A checksum is appended to each class block on its own, so the frame
                             // carries three separately checked blocks after the six-byte header.
                             value = new List<byte>(Crc.Add(value.ToArray()));
