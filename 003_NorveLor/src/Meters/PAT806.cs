@@ -337,11 +337,11 @@ namespace NorveLor.Meters
                     man = (PAT.Enum.SettingsEnumPAT806)(16 + i * 39);
                     List<byte> sequency = new List<byte>();
 
-                    ResultSet asdasd = new ResultSet();
+                    ResultSet sequenceEntry = new ResultSet();
 
                     // If the base key is missing, an empty list is still added, so auto always
                     // ends up with 20 entries in sequence order.
-                    if (structura.Structure[0].TryGetValue(man + "", out asdasd))
+                    if (structura.Structure[0].TryGetValue(man + "", out sequenceEntry))
                     {
                         // The header is command 113, the sequence number 1 to 20, then zeros up to
                         // 10 bytes. Bytes 2, 4+2j and 5+2j are then overwritten with the class and
