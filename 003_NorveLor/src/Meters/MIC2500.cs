@@ -301,8 +301,8 @@ namespace NorveLor.Meters
             Thread.Sleep(100);
             EnableMeter = true;
             MIC2500CommandBuilder df = new MIC2500CommandBuilder();
-            DataFrame dfq = df.EnableMeter();
-            SearchObject.DataManager.Send(dfq);
+            DataFrame enableFrame = df.EnableMeter();
+            SearchObject.DataManager.Send(enableFrame);
         }
 
         /// <summary>
@@ -322,8 +322,8 @@ namespace NorveLor.Meters
                 Thread.Sleep(100);
                 EnableMeter = true;
                 MIC2500CommandBuilder df = new MIC2500CommandBuilder();
-                DataFrame dfq = df.EnableMeter();
-                SearchObject.DataManager.Send(dfq);
+                DataFrame enableFrame = df.EnableMeter();
+                SearchObject.DataManager.Send(enableFrame);
             }
             else
             {
@@ -332,8 +332,8 @@ namespace NorveLor.Meters
                 SearchObject.DataManager.DataFrameReceived -= ReadOneByte;
                 SearchObject.DataManager.DataFrameReceived += Enable;
                 MIC2500CommandBuilder df = new MIC2500CommandBuilder();
-                DataFrame dfq = df.EnableMeter(e.Data);
-                SearchObject.DataManager.Send(dfq);
+                DataFrame enableFrame = df.EnableMeter(e.Data);
+                SearchObject.DataManager.Send(enableFrame);
             }
            
         }

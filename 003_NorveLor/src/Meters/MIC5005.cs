@@ -438,9 +438,9 @@ namespace NorveLor.Meters
                         _isOperationInProgress = true;
                         // OR1 start sequence: send 'u', pulse Reset for 25 ms, raise DTR, then
                         // connect with serial number and PIN.
-                        var dfbv = new DataFrame(new byte[1] { (byte)'u' }, 0, 0);
+                        var wakeFrame = new DataFrame(new byte[1] { (byte)'u' }, 0, 0);
                         ((OR1Manager)SearchObject.DataManager).StartCommunication();
-                        ((OR1Manager)SearchObject.DataManager).Send(dfbv);
+                        ((OR1Manager)SearchObject.DataManager).Send(wakeFrame);
                         ((OR1Manager)SearchObject.DataManager).Reset = true;
                         Thread.Sleep(25);
                         ((OR1Manager)SearchObject.DataManager).Reset = false;

@@ -227,7 +227,7 @@ namespace NorveLor.Meters
 
                     Program_Log.LogError("Read Data: Bank - " + List_Banks[BankCount].ToString() + " Cells - " + CellsCount.ToString());
                     MIC5010CommandBuilder mb = new MIC5010CommandBuilder();
-                    DataFrame dff = mb.ReadSelectedCellFrame(List_Banks[BankCount], CellsCount);
+                    DataFrame cellFrame = mb.ReadSelectedCellFrame(List_Banks[BankCount], CellsCount);
                     
                     switch (SearchObject.Type)
                     {
@@ -235,13 +235,13 @@ namespace NorveLor.Meters
                         case InterfaceType.Bluetooth:
                             {
                                 SearchObject.DataManager.DataFrameReceived += OnReadBanksAndCellsStructureDataFrameReceived;
-                                SearchObject.DataManager.Send(dff);
+                                SearchObject.DataManager.Send(cellFrame);
                             }
                             break;
                         case InterfaceType.OR1:
                             {
                                 ((OR1.OR1Manager)SearchObject.DataManager).DataFrameReceived += OnReadBanksAndCellsStructureDataFrameReceived;                              
-                                ((OR1.OR1Manager)SearchObject.DataManager).Send(dff);
+                                ((OR1.OR1Manager)SearchObject.DataManager).Send(cellFrame);
                             }
                             break;                      
                     }              
