@@ -463,8 +463,8 @@ namespace NorveLor.Meters
                 }
                 
                 MPI502CommandBuilder Commands = new MPI502CommandBuilder();
-                DataFrame firmwareVersion = Commands.LastSelectedCellIndex(banks);
-                SearchObject.DataManager.Send(firmwareVersion);
+                DataFrame lastCellFrame = Commands.LastSelectedCellIndex(banks);
+                SearchObject.DataManager.Send(lastCellFrame);
             }
             else
             {

@@ -745,17 +745,17 @@ namespace NorveLor.Meters
                 Program_Log.LogError("Read Config: Bank - " + banks.ToString());
                 InvokeOperationProgress(this, new OperationProgressEventArgs(banks * 10));
                 MPI520CommandBuilder builder = new MPI520CommandBuilder();
-                DataFrame file = builder.LastSelectedCellIndex(banks);
+                DataFrame lastCellFrame = builder.LastSelectedCellIndex(banks);
 
                 if (SearchObject.Type == Meter.InterfaceType.SerialPort || SearchObject.Type == Meter.InterfaceType.Bluetooth)
                 {
                     SearchObject.DataManager.DataFrameReceived += OnRetrieveStructureConfigDataFrameReceived;
-                    SearchObject.DataManager.Send(file);
+                    SearchObject.DataManager.Send(lastCellFrame);
                 }
                 else
                 {
                     ((OR1Manager)SearchObject.DataManager).DataFrameReceived += OnRetrieveStructureConfigDataFrameReceived;
-                    ((OR1Manager)SearchObject.DataManager).Send(file);
+                    ((OR1Manager)SearchObject.DataManager).Send(lastCellFrame);
                 }
             }
         }
