@@ -50,24 +50,24 @@ internal class ApplicationDataAndAccesInSystem
         get
         {
             // Uses the parent of the common application data path.
-            String one = Path.GetFullPath(Application.CommonAppDataPath + "\\..\\");
+            String path = Path.GetFullPath(Application.CommonAppDataPath + "\\..\\");
             // A trailing backslash is ensured because callers join names by plain string
             // concatenation.
-            if (!one.EndsWith("\\")) one += "\\";
-            return one;
+            if (!path.EndsWith("\\")) path += "\\";
+            return path;
         }
     }
 
     internal static String CreatePublicDirectory(String DirectoryName)
     {
-        String one = null;
+        String path = null;
         if (!Directory.Exists(CurrentPublicDataDirectory + DirectoryName))
         {
             Directory.CreateDirectory(CurrentPublicDataDirectory + DirectoryName);
-            one = CurrentPublicDataDirectory + DirectoryName;
+            path = CurrentPublicDataDirectory + DirectoryName;
         }
-        else one = CurrentPublicDataDirectory + DirectoryName;
-        return one;
+        else path = CurrentPublicDataDirectory + DirectoryName;
+        return path;
     }
 
     public static void CopyFolderRecursively(string sourceFolder, string destFolder)
@@ -97,48 +97,48 @@ internal class ApplicationDataAndAccesInSystem
     /// </summary>
     internal static String CreatePublicDataFile(String sourceFile, String destinationFile)
     {
-        String one = CurrentPublicDataDirectory;
-        if (!File.Exists(one + destinationFile))
+        String path = CurrentPublicDataDirectory;
+        if (!File.Exists(path + destinationFile))
         {
             if (File.Exists(sourceFile))
             {
-                if (!Directory.Exists(Path.GetDirectoryName(one + destinationFile)))
+                if (!Directory.Exists(Path.GetDirectoryName(path + destinationFile)))
                 {
-                    Directory.CreateDirectory(Path.GetDirectoryName(one + destinationFile));
+                    Directory.CreateDirectory(Path.GetDirectoryName(path + destinationFile));
                     // SetFileAttributes needs File.Exists, so on a directory path it returns
                     // without changing anything.
-                    SetFileAttributes(Path.GetDirectoryName(one + destinationFile));
+                    SetFileAttributes(Path.GetDirectoryName(path + destinationFile));
                 }
-                File.Copy(sourceFile, one + destinationFile);
-                SetFileAttributes(one + destinationFile);
+                File.Copy(sourceFile, path + destinationFile);
+                SetFileAttributes(path + destinationFile);
             }
         }
-        return one;
+        return path;
     }
 
     internal static String CurrentUserDataDirectory
     {
         get
         {
-            String one = Path.GetFullPath(Application.LocalUserAppDataPath + "\\..\\");
-            if (!one.EndsWith("\\")) one += "\\";
-            return one;
+            String path = Path.GetFullPath(Application.LocalUserAppDataPath + "\\..\\");
+            if (!path.EndsWith("\\")) path += "\\";
+            return path;
         }
     }
 
 
     internal static String CreateCurrentUserDataFile(String sourceFile, String destinationFile)
     {
-        String one = CurrentUserDataDirectory;
-        if (!File.Exists(one + destinationFile))
+        String path = CurrentUserDataDirectory;
+        if (!File.Exists(path + destinationFile))
         {
             if (File.Exists(sourceFile))
             {
-                File.Copy(sourceFile, one + destinationFile);
-                SetFileAttributes(one + destinationFile);
+                File.Copy(sourceFile, path + destinationFile);
+                SetFileAttributes(path + destinationFile);
             }
         }
-        return one;
+        return path;
     }
 
     /// <summary>
