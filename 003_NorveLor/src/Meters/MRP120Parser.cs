@@ -53,8 +53,8 @@ namespace NorveLor.Meters
             // same as an empty cell.
             if (data.Length == 16)
             {
-                RCD grp120 = new RCD(data);
-                if (grp120.idn == RCD.IDN.Empty)
+                RCD rcd = new RCD(data);
+                if (rcd.idn == RCD.IDN.Empty)
                 {
                     return new ResultSet();
                 }
@@ -67,7 +67,7 @@ namespace NorveLor.Meters
                 // Re and Ia ranges depend on the rated residual current. An IDN outside these five
                 // cases leaves both arrays null, and Format would then throw when it reads
                 // ranges[0].
-                switch (grp120.idn)
+                switch (rcd.idn)
                 {
                     case RCD.IDN.mA_10:
                         rangesRe = Ranges.RCDRe10mARanges;
@@ -98,56 +98,56 @@ namespace NorveLor.Meters
                 results.Results.Add(result);
 
                 // ta×½ SIN(+)
-                if (!Single.IsNaN(grp120.taSin_Plus))
+                if (!Single.IsNaN(rcd.taSin_Plus))
                 {
                     result = new Result();
                     result.Identificator = MemoryStructure.ResultIdentificator.RCD_ta1xSINplus;
                     // A non-null Value_ field marks a reading that cannot be shown as a number, so
                     // "---" is written instead. The row is still added.
-                    if (grp120.Value_taSin_Plus == null)
+                    if (rcd.Value_taSin_Plus == null)
                     {
                         // Trip time uses the same range table whatever the rated current. Only Ia
                         // and RE depend on IDN.
-                        formatRe = Format(Ranges.RCDtaRanges, grp120.taSin_Plus);
+                        formatRe = Format(Ranges.RCDtaRanges, rcd.taSin_Plus);
                         result.Value = formatRe.Value + " " + formatRe.Unit;
                     }
                     else result.Value = "---";
                     results.Results.Add(result);
                 }
                 // ta×½ SIN(−)
-                if (!Single.IsNaN(grp120.taSin_Min))
+                if (!Single.IsNaN(rcd.taSin_Min))
                 {
                     result = new Result();
                     result.Identificator = MemoryStructure.ResultIdentificator.RCD_ta1xSINmin;
-                    if (grp120.Value_taSin_Min == null)
+                    if (rcd.Value_taSin_Min == null)
                     {
-                        formatRe = Format(Ranges.RCDtaRanges, grp120.taSin_Min);
+                        formatRe = Format(Ranges.RCDtaRanges, rcd.taSin_Min);
                         result.Value = formatRe.Value + " " + formatRe.Unit;
                     }
                     else result.Value = "---";
                     results.Results.Add(result);
                 }
                 // Ia×½ SIN(+)
-                if (!Single.IsNaN(grp120.iaSin_Plus))
+                if (!Single.IsNaN(rcd.iaSin_Plus))
                 {
                     result = new Result();
                     result.Identificator = MemoryStructure.ResultIdentificator.RCD_IaSINplus;
-                    if (grp120.Value_iaSin_Plus == null)
+                    if (rcd.Value_iaSin_Plus == null)
                     {
-                        formatRe = Format(rangesIa, grp120.iaSin_Plus);
+                        formatRe = Format(rangesIa, rcd.iaSin_Plus);
                         result.Value = formatRe.Value + " " + formatRe.Unit;
                     }
                     else result.Value = "---";
                     results.Results.Add(result);
                 }
                 // Ia×½ SIN(−)
-                if (!Single.IsNaN(grp120.iaSin_Min))
+                if (!Single.IsNaN(rcd.iaSin_Min))
                 {
                     result = new Result();
                     result.Identificator = MemoryStructure.ResultIdentificator.RCD_IaSINminus;
-                    if (grp120.Value_iaSin_Min == null)
+                    if (rcd.Value_iaSin_Min == null)
                     {
-                        formatRe = Format(rangesIa, grp120.iaSin_Min);
+                        formatRe = Format(rangesIa, rcd.iaSin_Min);
                         result.Value = formatRe.Value + " " + formatRe.Unit;
                     }
                     else result.Value = "---";
@@ -156,12 +156,12 @@ namespace NorveLor.Meters
                 // S (SE)
                 result = new Result();
                 result.Identificator = MemoryStructure.ResultIdentificator.RCD_SE;
-                result.Value = grp120.Selective ? "YES" : "NO";
+                result.Value = rcd.Selective ? "YES" : "NO";
                 results.Results.Add(result);
                 // IDN
                 result = new Result();
                 result.Identificator = MemoryStructure.ResultIdentificator.RCD_IDN;
-                switch (grp120.idn)
+                switch (rcd.idn)
                 {
                     case RCD.IDN.mA_10:
                         result.Value = "10 mA";
@@ -185,26 +185,26 @@ namespace NorveLor.Meters
                 results.Results.Add(result);
 
                 // RE
-                if (!Single.IsNaN(grp120.RE))
+                if (!Single.IsNaN(rcd.RE))
                 {
                     result = new Result();
                     result.Identificator = MemoryStructure.ResultIdentificator.RCD_RE;
-                    if (grp120.Value_RE == null)
+                    if (rcd.Value_RE == null)
                     {
-                        formatRe = Format(rangesRe, grp120.RE);
+                        formatRe = Format(rangesRe, rcd.RE);
                         result.Value = formatRe.Value + " " + formatRe.Unit;
                     }
                     else result.Value = "---";
                     results.Results.Add(result);
                 }
                 // UB
-                if (!Single.IsNaN(grp120.UB))
+                if (!Single.IsNaN(rcd.UB))
                 {
                     result = new Result();
                     result.Identificator = MemoryStructure.ResultIdentificator.RCD_UB;
-                    if (grp120.Value_UB == null)
+                    if (rcd.Value_UB == null)
                     {
-                        formatRe = Format(Ranges.RCDUbRanges, grp120.UB);
+                        formatRe = Format(Ranges.RCDUbRanges, rcd.UB);
                         result.Value = formatRe.Value + " " + formatRe.Unit;
                     }
                     else result.Value = "---";
@@ -214,7 +214,7 @@ namespace NorveLor.Meters
                 // UL
                 result = new Result();
                 result.Identificator = MemoryStructure.ResultIdentificator.RCD_UL;
-                switch (grp120.ul)
+                switch (rcd.ul)
                 {
                     case RCD.UL.V_12_5:
                         result.Value = "12.5 V";

@@ -232,8 +232,8 @@ namespace NorveLor.Meters
             // 100.
             if (progressBar < progress)
             {
-                float spr = ((float)progressBar / (float)progress) * 100;
-                InvokeOperationProgress(this, new OperationProgressEventArgs((int)spr));
+                float percent = ((float)progressBar / (float)progress) * 100;
+                InvokeOperationProgress(this, new OperationProgressEventArgs((int)percent));
             }
 
             //sprawdza czy komorka posiada typy pomiaru
