@@ -1,4 +1,3 @@
-using _CHC = NorveLor.CommunicationHandlers.Crc;
 using NorveLor.CommunicationHandlers.MessageHandlers;
 
 namespace NorveLor.Meters
