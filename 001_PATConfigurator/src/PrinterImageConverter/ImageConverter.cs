@@ -270,7 +270,7 @@ namespace PrinterImageConverter
                 uint colorPaletteSize = CalcPaletteSize(info.biBitCount);
                 // 54 is the 14-byte file header plus the 40-byte info header. With a 1-bpp palette
                 // this is 62.
-                bfOffBits = (uint)(54 + colorPaletteSize);
+                bfOffBits = 54 + colorPaletteSize;
                 // For a width of 305 at 1 bpp, the row size is (305+31)/32*4 = 40 bytes. With a
                 // height of 100 that gives 4000 bytes, so bfSize is 4062.
                 sizeOfImageData = (uint)CalcRowSize(info.biWidth * info.biBitCount) * (uint)info.biHeight;

@@ -186,7 +186,7 @@ namespace NorveLor.Meters
                     if (formated.Value != "0.00")
                     {
                         // Has the side effect of changing the caller's RISOpoint.
-                        data.Rt1Formatted = (float)(formated.rawValue * formated.Multiplicity); //update rt1 value
+                        data.Rt1Formatted = formated.rawValue * formated.Multiplicity; //update rt1 value
                     }
                     result.Value = formated.Value + " " + formated.Unit;
                 }
@@ -214,7 +214,7 @@ namespace NorveLor.Meters
                 {
                     if (formated.Value != "0.00")
                     {
-                        data.Rt2Formatted = (float)(formated.rawValue * formated.Multiplicity); //update rt2 value
+                        data.Rt2Formatted = formated.rawValue * formated.Multiplicity; //update rt2 value
                     }
                     result.Value = formated.Value + " " + formated.Unit;
                 }
@@ -242,7 +242,7 @@ namespace NorveLor.Meters
                 {
                     if (formated.Value != "0.00")
                     {
-                        data.Rt3Formatted = (float)(formated.rawValue * formated.Multiplicity); //update rt3 value
+                        data.Rt3Formatted = formated.rawValue * formated.Multiplicity; //update rt3 value
                     }
                     result.Value = formated.Value + " " + formated.Unit;
                 }

@@ -457,13 +457,13 @@ namespace NorveLor.Meters
                         {
                             rezultat = Format(Risoranges, RISO.characteristic[i].Resistance);
                             Rezultat = new Result();
-                            Rezultat.Identificator = (ResultIdentificator)(res + i * 3);
+                            Rezultat.Identificator = res + i * 3;
                             Rezultat.Value = rezultat.Value + " " + rezultat.Unit;
                             ResultSet.Results.Add(Rezultat);
 
                             rezultat = Format(Ranges.MIC2510CurrentRanges, RISO.characteristic[i].Current);
                             Rezultat = new Result();
-                            Rezultat.Identificator = (ResultIdentificator)(cur + i * 3);
+                            Rezultat.Identificator = cur + i * 3;
                             Rezultat.Value = rezultat.Value + " " + rezultat.Unit;
                             ResultSet.Results.Add(Rezultat);
 
@@ -473,7 +473,7 @@ namespace NorveLor.Meters
                                 rezultat.Unit = string.Empty;
                             }
                             Rezultat = new Result();
-                            Rezultat.Identificator = (ResultIdentificator)(tim + i * 3);
+                            Rezultat.Identificator = tim + i * 3;
                             Rezultat.Value = RISO.characteristic[i].Time.ToString() + " s";
                             ResultSet.Results.Add(Rezultat);
                         }

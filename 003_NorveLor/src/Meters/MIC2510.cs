@@ -382,7 +382,7 @@ namespace NorveLor.Meters
                             SearchObject.DataManager.StartCommunication();
                             SearchObject.DataManager.CommunicationErrorOccured += OnCommunicationErrorOccured;
                             InvokeOperationProgress(this, new OperationProgressEventArgs(0));
-                            _currentReadingConfig = (BanksAndCellsConfig)new BanksAndCellsConfig(_model);
+                            _currentReadingConfig = new BanksAndCellsConfig(_model);
                             ReadConfig();
                             break;
 
@@ -404,7 +404,7 @@ namespace NorveLor.Meters
                             ((OR1Manager)SearchObject.DataManager).Connect(_basicInformation.SerialNumber, _basicInformation.PinCode);
                             System.Threading.Thread.Sleep(20);
                             InvokeOperationProgress(this, new OperationProgressEventArgs(0));
-                            _currentReadingConfig = (BanksAndCellsConfig)new BanksAndCellsConfig(_model);
+                            _currentReadingConfig = new BanksAndCellsConfig(_model);
                             int pinCodeTrial1 = 0;
                             bool isStatus = false;
                             // Connect attempts poll every 200 ms, for at most 80 seconds. The loop

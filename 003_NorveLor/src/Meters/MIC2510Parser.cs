@@ -106,7 +106,7 @@ namespace NorveLor.Meters
                         {
                             // The temperature is stored as a signed 16-bit value in tenths of a
                             // degree. For example, a raw 235 gives 23.5 and a raw -50 gives -5.0.
-                            TEMP = (short)(BitConverter.ToInt16(rsec.Data, 0));
+                            TEMP = BitConverter.ToInt16(rsec.Data, 0);
                             TEMP /= 10.0f;
                         }
                         break;
@@ -388,12 +388,12 @@ namespace NorveLor.Meters
                         {
                             NumericResultFormat rsf = Format(risoRanges, RISO.characteristic[i].Resistance);
                             idResult = new Result();
-                            idResult.Identificator = (ResultIdentificator)(baseRriso + i * 3);
+                            idResult.Identificator = baseRriso + i * 3;
                             idResult.Value = rsf.Value + " " + rsf.Unit;
                             resultSet.Results.Add(idResult);
                             NumericResultFormat il = Format(MIC.MIC2510.Ranges.MIC2510CurrentRanges, RISO.characteristic[i].Current);
                             idResult = new Result();
-                            idResult.Identificator = (ResultIdentificator)(baseIl + i * 3);
+                            idResult.Identificator = baseIl + i * 3;
                             idResult.Value = il.Value + " " + il.Unit;
                             resultSet.Results.Add(idResult);
 
@@ -403,7 +403,7 @@ namespace NorveLor.Meters
                                 il.Unit = String.Empty;
                             }
                             idResult = new Result();
-                            idResult.Identificator = (ResultIdentificator)(baseTime + i * 3);
+                            idResult.Identificator = baseTime + i * 3;
                             idResult.Value = RISO.characteristic[i].Time.ToString() + " s";
                             resultSet.Results.Add(idResult);
                         }

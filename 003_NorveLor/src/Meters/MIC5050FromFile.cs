@@ -218,7 +218,7 @@ namespace NorveLor.Meters
                     {
                         tree_idx.entry = new List<Enrty>();
 
-                        byte[] buffer = raw.ReadPage("A:/", (uint)tree_idx.PageIdxLeaf);
+                        byte[] buffer = raw.ReadPage("A:/", tree_idx.PageIdxLeaf);
 
                         for (int j = 0; j < tree_idx.Count * 2 && j + 2 <= buffer.Length; j += 2)
                         {

@@ -205,7 +205,7 @@ namespace NorveLor.Meters
                                 // data is overwritten with each logger page. The first page must
                                 // therefore be parsed before this loop, which it is. Reassigning
                                 // the parameter does not change the caller's array.
-                                data = raw.ReadPageBlock(pathLogger, (uint)(FirstPage + LoggerStruct[idxLoggerStruct][x]) - 3); //bo pierwsze 3 strony to standardowe pomiary (oscylo i falitte ret, DC) !
+                                data = raw.ReadPageBlock(pathLogger, FirstPage + LoggerStruct[idxLoggerStruct][x] - 3); //bo pierwsze 3 strony to standardowe pomiary (oscylo i falitte ret, DC) !
                                 // Logger pages are read only up to 32 bytes before their end,
                                 // while the first page is read to its end. For a 512-byte page
                                 // this gives records at bytes 32 to 472, that is 56 records,
@@ -469,7 +469,7 @@ namespace NorveLor.Meters
                             {
                                 // The first page must already be parsed, because data is
                                 // overwritten here. The caller's array is not changed.
-                                data = raw.ReadPageBlock(pathLogger, (uint)(FirstPage + LoggerStruct[idxLoggerStruct][x]) - 3); //bo pierwsze 3 strony to standardowe pomiary (oscylo i falitte ret, DC) !
+                                data = raw.ReadPageBlock(pathLogger, FirstPage + LoggerStruct[idxLoggerStruct][x] - 3); //bo pierwsze 3 strony to standardowe pomiary (oscylo i falitte ret, DC) !
                                 // Logger pages stop 32 bytes before their end. For a 512-byte page
                                 // this gives 56 records.
                                 for (Int32 x1 = 32; x1 < data.Length - 32; x1 += 8)
@@ -753,7 +753,7 @@ namespace NorveLor.Meters
                             {
                                 // The first page must already be parsed, because data is
                                 // overwritten here.
-                                data = raw.ReadPageBlock(pathLogger, (uint)(FirstPage + LoggerStruct[idxLoggerStruct][x]) - 3); //bo pierwsze 3 strony to standardowe pomiary (oscylo i falitte ret, DC) !
+                                data = raw.ReadPageBlock(pathLogger, FirstPage + LoggerStruct[idxLoggerStruct][x] - 3); //bo pierwsze 3 strony to standardowe pomiary (oscylo i falitte ret, DC) !
                                 // Logger pages stop 32 bytes before their end.
                                 for (Int32 x1 = 32; x1 < data.Length - 32; x1 += 8)
                                 {
@@ -1083,7 +1083,7 @@ namespace NorveLor.Meters
                             {
                                 // The first page must already be parsed, because data is
                                 // overwritten here.
-                                data = raw.ReadPageBlock(pathLogger, (uint)(FirstPage + LoggerStruct[idxLoggerStruct][x]) - 3); //bo pierwsze 3 strony to standardowe pomiary (oscylo i falitte ret, DC) !
+                                data = raw.ReadPageBlock(pathLogger, FirstPage + LoggerStruct[idxLoggerStruct][x] - 3); //bo pierwsze 3 strony to standardowe pomiary (oscylo i falitte ret, DC) !
                                 // Logger pages stop 32 bytes before their end.
                                 for (Int32 x1 = 32; x1 < data.Length - 32; x1 += 8)
                                 {
@@ -1318,7 +1318,7 @@ namespace NorveLor.Meters
                             {
                                 // The first page must already be parsed, because data is
                                 // overwritten here.
-                                data = raw.ReadPageBlock(pathLogger, (uint)(FirstPage + LoggerStruct[idxLoggerStruct][x]) - 3); //bo pierwsze 3 strony to standardowe pomiary (oscylo i falitte ret, DC) !
+                                data = raw.ReadPageBlock(pathLogger, FirstPage + LoggerStruct[idxLoggerStruct][x] - 3); //bo pierwsze 3 strony to standardowe pomiary (oscylo i falitte ret, DC) !
                                 // Logger pages stop 32 bytes before their end.
                                 for (Int32 x1 = 32; x1 < data.Length - 32; x1 += 8)
                                 {
@@ -1692,7 +1692,7 @@ namespace NorveLor.Meters
                             {
                                 // The first page must already be parsed, because data is
                                 // overwritten here.
-                                data = raw.ReadPageBlock(pathLogger, (uint)(FirstPage + LoggerStruct[idxLoggerStruct][x]) - 3); //bo pierwsze 3 strony to standardowe pomiary (oscylo i falitte ret, DC) !
+                                data = raw.ReadPageBlock(pathLogger, FirstPage + LoggerStruct[idxLoggerStruct][x] - 3); //bo pierwsze 3 strony to standardowe pomiary (oscylo i falitte ret, DC) !
                                 // Logger pages stop 32 bytes before their end.
                                 for (Int32 x1 = 32; x1 < data.Length - 32; x1 += 8)
                                 {

@@ -40,17 +40,17 @@ namespace NorveLor.Meters
         {
             // Only 0 to 6 map to named currents. The values 7 and unknown 0 are handled separately
             // below.
-            Ip type = (Ip)((int)data[1] & (int)0x07);
-            DETECTED Noise = (DETECTED)((int)data[0] >> 2 & (int)0x01);
-            DETECTED Limit = (DETECTED)((int)data[0] >> 3 & (int)0x01);
-            bool valid_battery = ((int)data[0] >> 4 & (int)0x01) == 0;
-            bool ResistanceAndLikelyOpen = ((int)data[0] >> 1 & (int)0x01) == 0;
+            Ip type = (Ip)((int)data[1] & 0x07);
+            DETECTED Noise = (DETECTED)((int)data[0] >> 2 & 0x01);
+            DETECTED Limit = (DETECTED)((int)data[0] >> 3 & 0x01);
+            bool valid_battery = ((int)data[0] >> 4 & 0x01) == 0;
+            bool ResistanceAndLikelyOpen = ((int)data[0] >> 1 & 0x01) == 0;
             // A clear bit 5 sets old_firmware, and formatting then passes !old_firmware as
             // lowerPrecision. The clear bit therefore keeps full resolution, while a set bit drops
             // one digit.
-            bool old_firmware = ((int)data[0] >> 5 & (int)0x01) == 0;
-            DELTA delta = (DELTA)((int)data[0] >> 6 & (int)0x01);
-            bool order = ((int)data[0] >> 7 & (int)0x01) == 0;
+            bool old_firmware = ((int)data[0] >> 5 & 0x01) == 0;
+            DELTA delta = (DELTA)((int)data[0] >> 6 & 0x01);
+            bool order = ((int)data[0] >> 7 & 0x01) == 0;
             float mainValue = MsbBytesToFloat(data, 4);
             float rfValue = MsbBytesToFloat(data, 8);
             float rrValue = MsbBytesToFloat(data, 12);

@@ -316,7 +316,7 @@ namespace NorveLor.Meters
                 if (structureType == MemoryStructure.MemoryType.BANKSANDCELLS)
                 {
                     InvokeOperationProgress(this, new OperationProgressEventArgs(0));
-                    _currentReadingConfig = (BanksAndCellsConfig)(new BanksAndCellsConfig(MeterModel.MMR610));
+                    _currentReadingConfig = new BanksAndCellsConfig(MeterModel.MMR610);
                     bank = 1;
                     LastInBank.Clear();
                     enable_count = 0;

@@ -38,7 +38,7 @@ namespace NorveLor.Meters
             try
             {
                 return new DataFrame(Crc.Add(
-                new byte[] { 111, (byte)serialAddress[value], (byte)0x00 }),
+                new byte[] { 111, serialAddress[value], (byte)0x00 }),
                 6);
             }
             catch{

@@ -16,14 +16,14 @@ namespace NorveLor.Meters
             Program_Log.LogError("Search: " + ba + ": MZC-305");
 
 
-            if ((string)ba.Substring(0, 6) != "MZC305")
+            if (ba.Substring(0, 6) != "MZC305")
                 return null;
 
-            mbi.MeterName = (string)ba.Substring(0, 6);
+            mbi.MeterName = ba.Substring(0, 6);
             // Version is the four characters after the separator at index 6; any reply of 11 bytes
             // or more passes the length check, but fewer than 11 characters would make Substring
             // throw.
-            mbi.SoftwareVersion = (string)ba.Substring(7, 4);
+            mbi.SoftwareVersion = ba.Substring(7, 4);
 
             return mbi;
         }

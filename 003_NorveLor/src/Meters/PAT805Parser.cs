@@ -304,7 +304,7 @@ namespace NorveLor.Meters
                         NumericResultFormat RPEForm = Format(rpe.ranges_rpe == 0 ? Ranges.PAT80XR200mARanges : Ranges.PAT80XRPERanges, rpe.rpe); //formatowanie odpowiedzi do stringa i jednotki
                         // Format returns "error" for infinite input, so that case is also shown as
                         // "---" with no unit.
-                        if (float.IsNaN(rpe.rpe) || (string)RPEForm.Value == "error")
+                        if (float.IsNaN(rpe.rpe) || RPEForm.Value == "error")
                         {
                             RPEForm.Value = "---";
                             RPEForm.Unit = "";

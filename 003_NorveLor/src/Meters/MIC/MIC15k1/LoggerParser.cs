@@ -129,7 +129,7 @@ namespace NorveLor.Meters.MIC.MIC15k1
 				if (flag2_16)
 				{
 					// The flag adds 65536 to the 16-bit sampling value, extending it past 65535.
-					m_timeSampling += (int)m_flags2_16;
+					m_timeSampling += m_flags2_16;
 				}
 				m_timeSampleBeforeDis = BitConverter.ToUInt32(data, 12);
 				m_timeSampleAfterDis = BitConverter.ToUInt32(data, 16);

@@ -64,9 +64,9 @@ namespace NorveLor.Meters.MPI.MPI502
                 tryb = (Tryb)((z >> 7) & 0x0003);
                 // OFL is true when bit 9 is clear, not when it is set.
                 OFL = ((z >> 9) & 0x0001) == 0;
-                UB = (float)(BitConverter.ToSingle(data, 4));
-                RE = (float)(BitConverter.ToSingle(data, 8));
-                idn = (ushort)BitConverter.ToUInt16(data, 14);
+                UB = BitConverter.ToSingle(data, 4);
+                RE = BitConverter.ToSingle(data, 8);
+                idn = BitConverter.ToUInt16(data, 14);
             }
             // Two 96-byte blocks start at offsets 16 and 112, so data must hold at least 208 bytes
             // or Array.Copy throws.

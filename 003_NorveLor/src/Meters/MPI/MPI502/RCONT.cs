@@ -30,7 +30,7 @@ namespace NorveLor.Meters.MPI.MPI502
             Rr = BitConverter.ToSingle(data, 8);
             // R is the mean of the two readings, e.g. 0.20 and 0.30 give 0.25; a NaN in either
             // makes R NaN.
-            R = ((float)Rf + (float)Rr) / 2;
+            R = (Rf + Rr) / 2;
         }
     }
 }

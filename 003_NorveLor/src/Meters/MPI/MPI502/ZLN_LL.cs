@@ -42,7 +42,7 @@ namespace NorveLor.Meters.MPI.MPI502
             byte[] wall = new byte[4];
             Array.Copy(data, wall, wall.Length);
             Array.Reverse(wall);
-            flags = new BitVector32((Int32)BitConverter.ToInt32(wall, 0));
+            flags = new BitVector32(BitConverter.ToInt32(wall, 0));
             Typ = (TypPomiaru)flags[flaga3];
             Cable = (CableType)flags[flaga11];
             Z = BitConverter.ToSingle(data, 4);
@@ -50,12 +50,12 @@ namespace NorveLor.Meters.MPI.MPI502
             // U and UN are stored in tenths of a volt, e.g. 2305 becomes 230.5.
             U = (float)BitConverter.ToUInt16(data, 12);
             UN = (float)BitConverter.ToUInt16(data, 14);
-            U = (float)U / 10;
+            U = U / 10;
             // 0xffff in UN is checked before scaling because after division it no longer matches;
             // it marks Loop_Circuit and suppresses IK.
             if (UN == 0xffff)
                 Loop_Circuit = true;
-            UN = (float)UN / 10;
+            UN = UN / 10;
             if (Z > 0 && !Loop_Circuit)
             {
                 // IK is UN divided by Z, e.g. 230 V over 0.5 ohm gives 460 A; Z of zero or below

@@ -42,7 +42,7 @@ namespace NorveLor.Meters.MPI.MPI502
             byte[] wall = new byte[4];
             Array.Copy(data, wall, wall.Length);
             Array.Reverse(wall);
-            flags = new BitVector32((Int32)BitConverter.ToInt32(wall, 0));
+            flags = new BitVector32(BitConverter.ToInt32(wall, 0));
             // Type comes from bit 7, noise from bit 0 and cable type from the top byte.
             Typ = (TypPomiaru_RCD)flags[flaga8];
             Cable = (CableType)flags[flaga11];
@@ -53,11 +53,11 @@ namespace NorveLor.Meters.MPI.MPI502
             // Voltages arrive as tenths of a volt, e.g. 2300 is 230.0 V.
             U = (float)BitConverter.ToUInt16(data, 12);
             UN = (float)BitConverter.ToUInt16(data, 14);
-            U = (float)U / 10;
+            U = U / 10;
             // The 0xffff marker must be tested on the raw value before scaling by 10.
             if (UN == 0xffff)
                 Loop_Circuit = true;
-            UN = (float)UN / 10;
+            UN = UN / 10;
             if (Z > 0 && !Loop_Circuit)
             {
                 // Prospective current is UN over Z, e.g. 230 V and 1.15 ohm give 200 A; skipped

@@ -139,7 +139,7 @@ namespace NorveLor.Meters.MRP.MRP120
             }
 
             // Bits 0-2 of the same byte select IΔN and overlap Flaga1-Flaga3.
-            int nadajnik = (int)(data[1] & 7);
+            int nadajnik = data[1] & 7;
             switch (nadajnik)
             {
                 case 0:

@@ -28,8 +28,8 @@ namespace NorveLor.Meters.MRU.MRU200
             Limit = (MRU120.Detected)(data[1] >> 7 & 1);
             delta = (int)data[3];
             // RS and RH arrive as 16-bit integers rather than floats.
-            RS = (ushort)BitConverter.ToUInt16(data, 4);
-            RH = (ushort)BitConverter.ToUInt16(data, 6);
+            RS = BitConverter.ToUInt16(data, 4);
+            RH = BitConverter.ToUInt16(data, 6);
             RE = BitConverter.ToSingle(data, 8);
             UN = BitConverter.ToSingle(data, 12);
             FN = BitConverter.ToSingle(data, 16);

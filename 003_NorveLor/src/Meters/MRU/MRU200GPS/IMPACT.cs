@@ -29,8 +29,8 @@ namespace NorveLor.Meters.MRU.MRU200GPS
             Noise = (Detected)(data[1] >> 6 & 1);
             Limit = (Detected)(data[1] >> 7 & 1);
             delta = (int)data[3];
-            RS = (ushort)BitConverter.ToUInt16(data, 4);
-            RH = (ushort)BitConverter.ToUInt16(data, 6);
+            RS = BitConverter.ToUInt16(data, 4);
+            RH = BitConverter.ToUInt16(data, 6);
             RE = BitConverter.ToSingle(data, 8);
             UN = BitConverter.ToSingle(data, 12);
             FN = BitConverter.ToSingle(data, 16);
