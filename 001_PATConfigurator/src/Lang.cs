@@ -660,8 +660,7 @@ public class Lang
     internal string WczytajJezyk()
     {
         // Key "Lang" in section "Lang". Returns "??" when the file has no such entry.
-        string json = langfile.ReadString("Lang", "Lang", "??");
-        return json;
+        return langfile.ReadString("Lang", "Lang", "??");
     }
 
     /// <summary>

@@ -609,13 +609,12 @@ namespace NorveLor.MeterDetection
 		{
 			public static ConnectionOptions ProcessConnectionOptions()
 			{
-				ConnectionOptions options = new ConnectionOptions
+				return new ConnectionOptions
 				{
 					Impersonation = ImpersonationLevel.Impersonate,
 					Authentication = AuthenticationLevel.Default,
 					EnablePrivileges = true
 				};
-				return options;
 			}
 
 			public static ManagementScope ConnectionScope(string machineName, ConnectionOptions options, string path)

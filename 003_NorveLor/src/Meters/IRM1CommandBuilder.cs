@@ -24,8 +24,7 @@ namespace NorveLor.Meters
 
             // A version reply is 29 bytes long, which matches the length check in
             // ParseVersionFrame.
-            DataFrame dfFrame = new DataFrame(frameData, 29);
-            return dfFrame;
+            return new DataFrame(frameData, 29);
         }
 
         public DataFrame ReadFlashPageCell(string Serialnumber, Int16 pageIndex)
@@ -53,8 +52,7 @@ namespace NorveLor.Meters
 
             //add crc
             frameData = CommunicationHandlers.Crc.Add(frameData);
-            DataFrame dfFrame = new DataFrame(frameData, 59);
-            return dfFrame;
+            return new DataFrame(frameData, 59);
 
         }
         public DataFrame ReadFlashPageLogger(string Serialnumber, int pageIndex)
@@ -81,8 +79,7 @@ namespace NorveLor.Meters
             //add crc
             frameData = CommunicationHandlers.Crc.Add(frameData);
             // A logger page reply is 61 bytes, against 59 for a cell page.
-            DataFrame dfFrame = new DataFrame(frameData, 61);
-            return dfFrame;
+            return new DataFrame(frameData, 61);
 
         }
         private void FromShort(short number, out byte byte1, out byte byte2)
@@ -114,8 +111,7 @@ namespace NorveLor.Meters
 
             //add crc
             frameData = CommunicationHandlers.Crc.Add(frameData);
-            DataFrame dfFrame = new DataFrame(frameData, 59);
-            return dfFrame;
+            return new DataFrame(frameData, 59);
 
         }
     }

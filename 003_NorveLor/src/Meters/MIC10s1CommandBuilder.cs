@@ -16,8 +16,7 @@ namespace NorveLor.Meters
         public DataFrame VersionFrame()
         {
             byte[] frame = Crc.Add(new byte[] { 0x01, 0x56 });
-            DataFrame f = new DataFrame(frame, 18);
-            return f;
+            return new DataFrame(frame, 18);
         }
     }
 }

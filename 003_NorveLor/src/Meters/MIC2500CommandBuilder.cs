@@ -12,15 +12,13 @@ namespace NorveLor.Meters
             // One command byte plus CRC; the reply is expected to be 18 bytes, which matches the
             // length check in the search callback.
             byte[] data = Crc.Add(new byte[] { 0x56});
-            DataFrame df = new DataFrame(data, 18);
-            return df;
+            return new DataFrame(data, 18);
         }
         public DataFrame EnableMeter()
         {
             byte[] code = new byte[] { 0x6f, 0x70, 0x00 };
             byte[] data = Crc.Add(code);
-            DataFrame df = new DataFrame(data, 6);
-            return df;
+            return new DataFrame(data, 6);
         }
 
         public DataFrame EnableMeter(byte[] data)
@@ -29,8 +27,7 @@ namespace NorveLor.Meters
             byte[] Data = Crc.Add(new byte[] { 0x4E, code[0],code[1],code[2],code[3],code[4]});
             // Only one byte, the acknowledge checked in Enable, is expected back from the security
             // frame.
-            DataFrame df = new DataFrame(Data, 1, true);
-            return df;
+            return new DataFrame(Data, 1, true);
         }
 
         /// <summary>
@@ -56,8 +53,7 @@ namespace NorveLor.Meters
         {
             byte[] code = new byte[] { 0x6F, 0xFC, 0x02 };
             byte[] data = Crc.Add(code);
-            DataFrame df = new DataFrame(data, 6);
-            return df;
+            return new DataFrame(data, 6);
         }
 
         public DataFrame GetData(int cell)
@@ -66,8 +62,7 @@ namespace NorveLor.Meters
             // throws OverflowException for cells outside 0 to 65535.
             byte[] indexBytes = BitConverter.GetBytes(Convert.ToUInt16(cell));
             byte[] data = Crc.Add(new byte[] { 0x44, indexBytes[0], indexBytes[1]});
-            DataFrame df = new DataFrame(data, 26, true);
-            return df;
+            return new DataFrame(data, 26, true);
         }
     }
 }

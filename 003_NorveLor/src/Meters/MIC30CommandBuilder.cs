@@ -12,11 +12,10 @@ namespace NorveLor.Meters
         /// </summary>
         public DataFrame VersionFrame()
         {
-            var frame = new DataFrame(Crc.Add(new Byte[]
+            return new DataFrame(Crc.Add(new Byte[]
                 {
                     0x56, //V
                 }), 18);
-            return frame;
         }
 
         /// <summary>
@@ -24,13 +23,11 @@ namespace NorveLor.Meters
         /// </summary>
         public DataFrame LastCellinBank(int bank)
         {
-            var frame = new DataFrame(Crc.Add(new Byte[]
+            return new DataFrame(Crc.Add(new Byte[]
                 {
                     0x4f, //O
                     (byte)bank, //bank
                 }), 3);
-                
-            return frame;
         }
 
         /// <summary>
@@ -38,14 +35,12 @@ namespace NorveLor.Meters
         /// </summary>
         public DataFrame GetData(int bank, int cell)
         {
-            var frame = new DataFrame(Crc.Add(new Byte[]
+            return new DataFrame(Crc.Add(new Byte[]
                 {
                     0x44, //D
                     (byte)cell, //cell
                     (byte)bank, //bank
                 }), 214, true);
-                
-            return frame;
         }
     }
 }

@@ -20,8 +20,7 @@ namespace NorveLor.Meters
             byte[] paramsFrame = { 0x56 };
             // The second DataFrame argument is the reply length expected for this command: 18
             // here, 3 for the cell index, and 528 for a cell read.
-            DataFrame dataframe = new DataFrame(Crc.Add(paramsFrame), 18);
-            return dataframe;
+            return new DataFrame(Crc.Add(paramsFrame), 18);
         }
 
         /// <summary>
@@ -34,8 +33,7 @@ namespace NorveLor.Meters
             // The bank is cast to a byte, so only values from 0 to 255 are sent unchanged. The
             // callers use 1 to 10.
             byte[] paramsFrame = { 0x4F, (byte)bank };
-            DataFrame dataframe = new DataFrame(Crc.Add(paramsFrame), 3);
-            return dataframe;
+            return new DataFrame(Crc.Add(paramsFrame), 3);
         }
 
 
@@ -47,8 +45,7 @@ namespace NorveLor.Meters
         {
             //                    D(0x44)
             byte[] paramsFrame = { 0x44, (byte)cell, (byte)bank };
-            DataFrame dataframe = new DataFrame(Crc.Add(paramsFrame), 528);
-            return dataframe;
+            return new DataFrame(Crc.Add(paramsFrame), 528);
         }
     }
 }

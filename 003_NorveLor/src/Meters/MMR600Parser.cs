@@ -217,8 +217,7 @@ namespace NorveLor.Meters
         {
             System.IO.MemoryStream Stream = new System.IO.MemoryStream(new byte[] { data[index + 3], data[index + 2], data[index + 1], data[index] });
             BinaryReader reader = new BinaryReader(Stream);
-            float result = reader.ReadSingle();
-            return result;
+            return reader.ReadSingle();
         }
 
         /// <summary>

@@ -27,8 +27,7 @@ namespace NorveLor.Meters
         {
             // The bank number is truncated to one byte, so banks above 255 wrap.
             var bytes = Crc.Add(new byte[] { 0x03, 0x4B, 0x6C, (byte)bank });
-            var dataFrame = new DataFrame(bytes, 3);
-            return dataFrame;
+            return new DataFrame(bytes, 3);
         }
 
 

@@ -18,8 +18,7 @@ namespace NorveLor.Meters
 
             // The second argument is the expected reply length in characters, e.g. 16 for one cell
             // and 2 for the handshake answer.
-            DataFrame ret = new DataFrame(data,36);
-            return ret;
+            return new DataFrame(data,36);
         }
 
         public DataFrame EnableMeter()
@@ -27,9 +26,7 @@ namespace NorveLor.Meters
             byte[] data = Crc.Add(new byte[] { 0x6f, 0x04, 0xfa, 0x07 });
             data = ConvertToDoubleByteFormat(data);
 
-            DataFrame ret = new DataFrame(data, 12, false, false);
-            
-            return ret;  
+            return new DataFrame(data, 12, false, false);
         }
 
         /// <summary>
@@ -44,9 +41,7 @@ namespace NorveLor.Meters
             byte[] frame = Crc.Add(new byte[] { 0x4E, sequrityCode[0], sequrityCode[1], sequrityCode[2], sequrityCode[3], sequrityCode[4] });
             frame = ConvertToDoubleByteFormat(frame);
             
-            DataFrame ret = new DataFrame(frame, 2, true);
-           
-            return ret;
+            return new DataFrame(frame, 2, true);
         }
 
         public DataFrame LastCell()
@@ -54,9 +49,7 @@ namespace NorveLor.Meters
             byte[] data = Crc.Add(new byte[] { 0x4F, 0xAA, 0x55 });
             data = ConvertToDoubleByteFormat(data);
 
-            DataFrame ret = new DataFrame(data, 8);
-
-            return ret;
+            return new DataFrame(data, 8);
         }
 
         /// <summary>
@@ -69,9 +62,7 @@ namespace NorveLor.Meters
             byte[] data = Crc.Add(new byte[] { 0x44, cell2[0], cell2[1] });
             data = ConvertToDoubleByteFormat(data);
 
-            DataFrame ret = new DataFrame(data, 16, true);
-
-            return ret;
+            return new DataFrame(data, 16, true);
         }
         
 

@@ -850,8 +850,7 @@ namespace NorveLor.Meters
             if (float.IsInfinity(value) || float.IsNaN(value))
             {
                 string unknown = "unknown";
-                NumericResultFormat NRFerror = new NumericResultFormat("error", unknown, 0);
-                return NRFerror;
+                return new NumericResultFormat("error", unknown, 0);
             }
 
             int index;
@@ -876,8 +875,7 @@ namespace NorveLor.Meters
             {
                 if (value < underflow)
                 {
-                    NumericResultFormat NRFUFL = new NumericResultFormat("UFL", "", 1.0f);
-                    return NRFUFL;
+                    return new NumericResultFormat("UFL", "", 1.0f);
                 }
                 else
                 {
@@ -888,16 +886,14 @@ namespace NorveLor.Meters
                     // multiplicity 1 and resolution 2 gives 0.005 and shows ">1999.99".
                     float roundUp = 0.5f / (float)(Math.Pow(10, overflowRange.Resolution));
 
-                    NumericResultFormat NRFOFL = new NumericResultFormat(">" + (overflowRange.MaxValue / overflowRange.Multiplicity - roundUp).ToString("N" + overflowRange.Resolution, tmp), overflowRange.Unit, 1.0f);
-                    return NRFOFL;
+                    return new NumericResultFormat(">" + (overflowRange.MaxValue / overflowRange.Multiplicity - roundUp).ToString("N" + overflowRange.Resolution, tmp), overflowRange.Unit, 1.0f);
                 }
             }
             else
             {
                 value /= ranges[index].Multiplicity;
 
-                NumericResultFormat NRF = new NumericResultFormat(value.ToString("N" + ranges[index].Resolution, tmp), ranges[index].Unit, ranges[index].Multiplicity);
-                return NRF;
+                return new NumericResultFormat(value.ToString("N" + ranges[index].Resolution, tmp), ranges[index].Unit, ranges[index].Multiplicity);
             }
         }
     }
