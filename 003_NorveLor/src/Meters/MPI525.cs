@@ -824,14 +824,14 @@ namespace NorveLor.Meters
         {
             // End offset of a cell record: a 16-byte header, then 99 slots per bank of 527 bytes
             // each. Bank 1, cell 1 gives 16 + 527 = 543.
-            int Meas = 16 + ((99 * (bank - 1) + (cell)) * CELL_DATA_SIZE);
+            int Meas = HEADER_SIZE + ((99 * (bank - 1) + (cell)) * CELL_DATA_SIZE);
             return Meas;
         }
         private int GetExpectedMeasDataCount(int bank, int cell) // allows count the data
         {
             // Same layout for the dates file, with 28-byte records. Bank 1, cell 1 gives 16 + 28 =
             // 44.
-            int Meas = 16 + ((99 * (bank - 1) + (cell)) * 28);
+            int Meas = HEADER_SIZE + ((99 * (bank - 1) + (cell)) * 28);
             return Meas;
         }
 

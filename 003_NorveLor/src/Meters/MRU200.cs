@@ -1166,7 +1166,7 @@ namespace NorveLor.Meters
         {
             // Each bank takes 99 record slots of 32 bytes. The result is the end offset of the
             // cell's record.
-            return HEADER_SIZE + (((99 * (bank - 1)) + cell) * 32);
+            return HEADER_SIZE + (((99 * (bank - 1)) + cell) * RESULT_SET_SIZE);
         }
 
         int GetExpectedMeasDataCount(int bank, int cell)

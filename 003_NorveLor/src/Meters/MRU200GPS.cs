@@ -555,8 +555,8 @@ namespace NorveLor.Meters
                 // The 4-byte timestamp sits after the same 5-byte prefix that Empty skips in the
                 // data reply.
                 DateTime date1 = parser.ParseDate(BitConverter.ToUInt32(date.ToArray(), 5));
-                Byte[] data1 = new Byte[40];
-                Array.Copy(data.ToArray(), 5, data1, 0, 40);
+                Byte[] data1 = new Byte[RESULT_SET_SIZE];
+                Array.Copy(data.ToArray(), 5, data1, 0, RESULT_SET_SIZE);
 
                 // The bank number is 1-based, so bank 1 goes to Result0 and bank 10 to Result9. A
                 // bank outside 1 to 10 is dropped without error.
@@ -953,10 +953,10 @@ namespace NorveLor.Meters
 
         private bool Empty(byte[] data)
         {
-            byte[] Data = new byte[40];
+            byte[] Data = new byte[RESULT_SET_SIZE];
             // Skips the first 5 bytes of the assembled reply and checks the next 40, which is one
             // RESULT_SET_SIZE record. The input must hold at least 45 bytes or Array.Copy throws.
-            Array.Copy(data, 5, Data, 0, 40);
+            Array.Copy(data, 5, Data, 0, RESULT_SET_SIZE);
             for (int i = 0; i < Data.Length; i++)
             {
                 if (Data[i] != 0)

@@ -283,13 +283,13 @@ namespace NorveLor.Meters.MPI.MPI530
             try
             {
                 byte[] configData = _file.ReadAllBytes(_disc + _archSettings);
-                int records = (configData.Length - DataSizeHeader) / 8;
+                int records = (configData.Length - DataSizeHeader) / DataSizeRecord;
                 System.IO.MemoryStream msConfgData = new System.IO.MemoryStream(configData);
                 System.IO.BinaryReader bwConfigData = new System.IO.BinaryReader(msConfgData);
                 bwConfigData.ReadBytes(DataSizeHeader);
                 for (ushort i = 0; i < records; i++)
                 {
-                    var bestRecord = bwConfigData.ReadBytes(8);
+                    var bestRecord = bwConfigData.ReadBytes(DataSizeRecord);
                     // Only records whose tag decodes to ul are used; the language code is taken
                     // from bytes 4-7 of such a record.
                     SetRecordType type = getTypeRecord(bestRecord);
