@@ -76,6 +76,21 @@ namespace Tests.MIC
             Assert.Equal("GOOD", Value(rcont, Id.RCONT_VERDICT));
         }
 
+        [Fact]
+        public void Mic5010ReadsTheSameCellsAgainOnASecondRead()
+        {
+            MIC5010 meter = new MIC5010();
+            Assert.True(MeterRun.Search(meter, new FakeLink(Mic5010)));
+            BanksAndCellsConfig config = (BanksAndCellsConfig)Config(meter, MemoryStructure.MemoryType.BANKSANDCELLS);
+            Read(meter, config);
+
+            List<List<ResultSet>> banks = ((BanksAndCellsStructure)Read(meter, config)).Structure;
+            Assert.Equal(10, banks.Count);
+            Assert.Equal(2, banks[0].Count);
+            Assert.Equal("function", Value(banks[0][0], Id.RISO));
+            Assert.Equal("1.23 Ω", Value(banks[0][1], Id.RCONT_R));
+        }
+
         private static readonly DateTime First = new DateTime(2024, 5, 6, 7, 8, 9);
 
         /// <summary>
@@ -134,6 +149,19 @@ namespace Tests.MIC
             Assert.Equal("500.002 ", Value(cells[0], Id.IRM_IRRADIANCE));
             Assert.Equal("500.001 ", Value(cells[1], Id.IRM_IRRADIANCE));
             Assert.Equal(First.ToString(), Value(cells[1], Id.IRM_TIME));
+        }
+
+        [Fact]
+        public void Irm1ReadsTheSameCellsAgainOnASecondRead()
+        {
+            IRM1 meter = new IRM1();
+            Assert.True(MeterRun.Search(meter, new FakeLink(Irm1)));
+            CellsConfig config = (CellsConfig)Config(meter, MemoryStructure.MemoryType.CELLS);
+            Read(meter, config);
+
+            List<ResultSet> cells = ((CellsStructure)Read(meter, config)).Structure;
+            Assert.Equal(2, cells.Count);
+            Assert.Equal("500.002 ", Value(cells[0], Id.IRM_IRRADIANCE));
         }
 
         [Fact]

@@ -129,6 +129,62 @@ namespace Tests.MPI
         }
 
         [Fact]
+        public void BanksAndCellsReadTwiceGiveTheSameResults()
+        {
+            var banks = new Dictionary<int, Dictionary<int, byte[][]>>
+            {
+                [2] = new Dictionary<int, byte[][]>
+                {
+                    [1] = new[] { Record(4, 0x00, 0, 1.25f, 1.2f, 1.3f) },
+                    [2] = new[] { Record(27, 0x80, 500, 25e6f, 520f, 0f) },
+                },
+            };
+            FakeLink link = new FakeLink(Meter510(banks, null, null));
+            MPI510 meter = new MPI510();
+            meter.SearchObject = new FakeSearchObject(link);
+
+            ConfigRetrievedEventArgs config = MeterRun.Until<ConfigRetrievedEventArgs>(meter, h => meter.ConfigRetrievingFinished += h, h => meter.ConfigRetrievingFinished -= h,
+                () => meter.RetrieveStructureConfig(MemoryType.BANKSANDCELLS));
+            BanksAndCellsConfig cells = (BanksAndCellsConfig)config.Config;
+            for (int run = 0; run < 2; run++)
+            {
+                StructureReadEventArgs read = MeterRun.Until<StructureReadEventArgs>(meter, h => meter.StructureReadingFinished += h, h => meter.StructureReadingFinished -= h,
+                    () => meter.ReadStructure(cells));
+                List<List<ResultSet>> structure = ((BanksAndCellsStructure)read.Structure).Structure;
+                Assert.Equal(10, structure.Count);
+                Assert.Equal(2, structure[1].Count);
+                Assert.Equal("1.25 Ω", Value(structure[1][0], ResultIdentificator.RCONT_R));
+                Assert.Equal("25.0 MΩ", Value(structure[1][1], ResultIdentificator.AUTOISO_RL1PE_RISO));
+            }
+        }
+
+        [Fact]
+        public void ShortTermLoggerIsReadFromAMultipleOfFour()
+        {
+            // Ten samples in blocks of four; sample n is 200 + n volts.
+            List<byte[]> blocks = new List<byte[]>();
+            for (int block = 0; block < 3; block++)
+                blocks.Add(Enumerable.Range(block * 4 + 1, 4).SelectMany(n => Be(200f + n)).ToArray());
+            FakeLink link = new FakeLink(Meter510(new Dictionary<int, Dictionary<int, byte[][]>>(), LoggerStatus(1, 60, 10, 1577836800, 230f), blocks));
+            MPI510 meter = new MPI510();
+            meter.SearchObject = new FakeSearchObject(link);
+
+            ConfigRetrievedEventArgs config = MeterRun.Until<ConfigRetrievedEventArgs>(meter, h => meter.ConfigRetrievingFinished += h, h => meter.ConfigRetrievingFinished -= h,
+                () => meter.RetrieveStructureConfig(MemoryType.LOGGER));
+            LoggerConfig logger = (LoggerConfig)config.Config;
+            Assert.Equal(10, logger.ReadTo);
+            logger.ReadFrom = 4;
+
+            StructureReadEventArgs read = MeterRun.Until<StructureReadEventArgs>(meter, h => meter.StructureReadingFinished += h, h => meter.StructureReadingFinished -= h,
+                () => meter.ReadStructure(logger));
+            List<ResultSet> samples = ((LoggerStructure)read.Structure).Structure;
+            Assert.Equal(7, samples.Count);
+            Assert.Equal("204 V", Value(samples[0], ResultIdentificator.LOGGER_U));
+            Assert.Equal("210 V", Value(samples[6], ResultIdentificator.LOGGER_U));
+            Assert.Equal("2020-01-01 00:09:00", Value(samples[6], ResultIdentificator.LOGGER_DATETIME));
+        }
+
+        [Fact]
         public void PeriodicLoggerIsConfiguredAndRead()
         {
             // Two samples, 60 s apart, from 2020-01-01 00:00:00 UTC.
@@ -156,6 +212,24 @@ namespace Tests.MPI
             Assert.Equal("500 W", Value(samples[1], ResultIdentificator.LOGGER_P));
             Assert.Equal("1.00 kVA", Value(samples[1], ResultIdentificator.LOGGER_S));
             Assert.Equal("0.50", Value(samples[1], ResultIdentificator.LOGGER_COS_FI).Trim());
+        }
+
+        [Fact]
+        public void Mpi505ConfigIsRetrievedTwiceOnOneMeter()
+        {
+            // MPI-505: 'O' gives the last cell of a bank; bank 1 holds 2 cells at the first run and 3 at the second
+            int lastInBank1 = 2;
+            FakeLink link = new FakeLink(request => (char)request[0] == 'O' ? Crc.Add((byte)(request[1] == 1 ? lastInBank1 : 0)) : null);
+            MPI505 meter = new MPI505();
+            meter.SearchObject = new FakeSearchObject(link);
+
+            for (int run = 0; run < 2; run++)
+            {
+                ConfigRetrievedEventArgs config = MeterRun.Until<ConfigRetrievedEventArgs>(meter, h => meter.ConfigRetrievingFinished += h, h => meter.ConfigRetrievingFinished -= h,
+                    () => meter.RetrieveStructureConfig(MemoryType.BANKSANDCELLS));
+                Assert.Equal(new[] { 0, lastInBank1, 0, 0, 0, 0, 0, 0, 0, 0 }, ((BanksAndCellsConfig)config.Config).CellRanges.Select(r => r.LastCellInBank));
+                lastInBank1 = 3;
+            }
         }
     }
 }

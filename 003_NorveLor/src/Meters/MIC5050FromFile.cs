@@ -218,7 +218,7 @@ namespace NorveLor.Meters
                     {
                         tree_idx.entry = new List<Enrty>();
 
-                        byte[] buffer = raw.ReadPage("A:/", (uint)tree_idx.PageIdxLeaf);
+                        byte[] buffer = raw.ReadPage("A:/", tree_idx.PageIdxLeaf);
 
                         for (int j = 0; j < tree_idx.Count * 2 && j + 2 <= buffer.Length; j += 2)
                         {
@@ -490,6 +490,19 @@ namespace NorveLor.Meters
                     }
 
                     Meas_Entry.Add(data.AllEntry[i]);
+                }
+            }
+
+            if (id_klient != 0 && countMeas != 0)
+            {
+                for (int d = 0; d < InstrumentTree.Results.Count; d++)
+                {
+                    if (InstrumentTree.Results[d].ID == id_klient)
+                    {
+                        InstrumentTree.Results[d].MeasCount = countMeas/4;
+                        countMeas = 0;
+                        break;
+                    }
                 }
             }
 

@@ -174,6 +174,12 @@ namespace NorveLor.Meters
                 if (config.MemoryType == MemoryStructure.MemoryType.BANKSANDCELLS)
                 {
                     _currentStructure = new Structures.BanksAndCellsStructure((BanksAndCellsConfig)config);
+                    List_Banks.Clear();
+                    List_CellsInBank.Clear();
+                    progress = 0; BankCount = 0; CellsCount = 0; progressBar = 0;
+                    data.Clear(); date.Clear();
+                    Result0 = new List<ResultSet>(); Result1 = new List<ResultSet>(); Result2 = new List<ResultSet>(); Result3 = new List<ResultSet>(); Result4 = new List<ResultSet>();
+                    Result5 = new List<ResultSet>(); Result6 = new List<ResultSet>(); Result7 = new List<ResultSet>(); Result8 = new List<ResultSet>(); Result9 = new List<ResultSet>();
                     for (int i = 0; i < ((BanksAndCellsConfig)config).CellRanges.Count; i++)
                     {
                         InvokeOperationProgress(this, new OperationProgressEventArgs(0));
@@ -804,6 +810,8 @@ namespace NorveLor.Meters
             {
                 if (structureType == MemoryStructure.MemoryType.BANKSANDCELLS)
                 {
+                    banks = 1;
+                    LastInBank.Clear();
                     switch (SearchObject.Type)
                     {
                         case InterfaceType.SerialPort:
@@ -1140,6 +1148,10 @@ namespace NorveLor.Meters
                 SearchObject.DataManager.DataFrameReceived -= OnRetrieveContentCellsDataFrameReceived;
                 SearchObject.DataManager.DataFrameReceived -= Serial;
                 SearchObject.DataManager.DataFrameReceived -= GetDate;
+                if (SearchObject.Type == InterfaceType.OR1)
+                {
+                    ((OR1.OR1Manager)SearchObject.DataManager).DataFrameReceived -= ReceivedEnableMeter;
+                }
 
                 SearchObject.DataManager.StopCommunication();
                 _isOperationInProgress = false;
@@ -1154,7 +1166,7 @@ namespace NorveLor.Meters
         {
             // Each bank takes 99 record slots of 32 bytes. The result is the end offset of the
             // cell's record.
-            return HEADER_SIZE + (((99 * (bank - 1)) + cell) * 32);
+            return HEADER_SIZE + (((99 * (bank - 1)) + cell) * RESULT_SET_SIZE);
         }
 
         int GetExpectedMeasDataCount(int bank, int cell)

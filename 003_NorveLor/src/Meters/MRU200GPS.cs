@@ -120,8 +120,8 @@ namespace NorveLor.Meters
         bool first = true;
         List<byte> serialname = new List<byte>();
         /// <summary>
-        /// 1-based number of the next bank ReadConfig queries. It only grows, so it stays past 10
-        /// after one config read.
+        /// 1-based number of the next bank ReadConfig queries. It is set back to 1 when a config
+        /// read starts.
         /// </summary>
         int banks = 1;
 
@@ -148,6 +148,24 @@ namespace NorveLor.Meters
                 if (config.MemoryType == MemoryStructure.MemoryType.BANKSANDCELLS)
                 {
                     _currentStructure = new BanksAndCellsStructure((BanksAndCellsConfig)config);
+                    List_Banks.Clear();
+                    List_CellsInBank.Clear();
+                    progress = 0;
+                    BankCount = 0;
+                    CellsCount = 0;
+                    progressBar = 0;
+                    data.Clear();
+                    date.Clear();
+                    Result0 = new List<ResultSet>();
+                    Result1 = new List<ResultSet>();
+                    Result2 = new List<ResultSet>();
+                    Result3 = new List<ResultSet>();
+                    Result4 = new List<ResultSet>();
+                    Result5 = new List<ResultSet>();
+                    Result6 = new List<ResultSet>();
+                    Result7 = new List<ResultSet>();
+                    Result8 = new List<ResultSet>();
+                    Result9 = new List<ResultSet>();
                     for (int i = 0; i < ((BanksAndCellsConfig)config).CellRanges.Count; i++)
                     {
                         InvokeOperationProgress(this, new OperationProgressEventArgs(0));
@@ -537,8 +555,8 @@ namespace NorveLor.Meters
                 // The 4-byte timestamp sits after the same 5-byte prefix that Empty skips in the
                 // data reply.
                 DateTime date1 = parser.ParseDate(BitConverter.ToUInt32(date.ToArray(), 5));
-                Byte[] data1 = new Byte[40];
-                Array.Copy(data.ToArray(), 5, data1, 0, 40);
+                Byte[] data1 = new Byte[RESULT_SET_SIZE];
+                Array.Copy(data.ToArray(), 5, data1, 0, RESULT_SET_SIZE);
 
                 // The bank number is 1-based, so bank 1 goes to Result0 and bank 10 to Result9. A
                 // bank outside 1 to 10 is dropped without error.
@@ -611,6 +629,8 @@ namespace NorveLor.Meters
             {
                 if (structureType == MemoryStructure.MemoryType.BANKSANDCELLS)
                 {
+                    banks = 1;
+                    LastInBank.Clear();
                     switch (SearchObject.Type)
                     {
                         case InterfaceType.SerialPort:
@@ -877,9 +897,8 @@ namespace NorveLor.Meters
         private void RaiseCommunicationError(OperationErrorEventArgs.OperationErrorType errorType)
         {
             // After an abort request, every error is reported as Aborted instead. The recursive
-            // call then runs with the original flag still set, but it returns only after the
-            // cleanup below, so it does not loop.
-            if (_isMarkedForAbort)
+            // call passes Aborted, so it skips this branch and runs the cleanup below.
+            if (_isMarkedForAbort && errorType != OperationErrorEventArgs.OperationErrorType.Aborted)
             {
                 RaiseCommunicationError(OperationErrorEventArgs.OperationErrorType.Aborted);
                 return;
@@ -895,6 +914,7 @@ namespace NorveLor.Meters
                 ((OR1Manager)SearchObject.DataManager).DataFrameReceived -= OnRetrieveContentCellsDataFrameReceived;
                 ((OR1Manager)SearchObject.DataManager).DataFrameReceived -= Serial;
                 ((OR1Manager)SearchObject.DataManager).DataFrameReceived -= GetDate;
+                ((OR1Manager)SearchObject.DataManager).DataFrameReceived -= ReceivedEnableMeter;
                 ((OR1Manager)SearchObject.DataManager).StopCommunication();
             }
             else
@@ -933,10 +953,10 @@ namespace NorveLor.Meters
 
         private bool Empty(byte[] data)
         {
-            byte[] Data = new byte[40];
+            byte[] Data = new byte[RESULT_SET_SIZE];
             // Skips the first 5 bytes of the assembled reply and checks the next 40, which is one
             // RESULT_SET_SIZE record. The input must hold at least 45 bytes or Array.Copy throws.
-            Array.Copy(data, 5, Data, 0, 40);
+            Array.Copy(data, 5, Data, 0, RESULT_SET_SIZE);
             for (int i = 0; i < Data.Length; i++)
             {
                 if (Data[i] != 0)

@@ -178,6 +178,22 @@ namespace NorveLor.Meters
                 {
                     case MemoryStructure.MemoryType.BANKSANDCELLS:
                         _currentStructure = new BanksAndCellsStructure((BanksAndCellsConfig)config);
+                        List_Banks.Clear();
+                        List_CellsInBank.Clear();
+                        progress = 0;
+                        progressBar = 0;
+                        BankCount = 0;
+                        CellsCount = 0;
+                        Result0 = new List<ResultSet>();
+                        Result1 = new List<ResultSet>();
+                        Result2 = new List<ResultSet>();
+                        Result3 = new List<ResultSet>();
+                        Result4 = new List<ResultSet>();
+                        Result5 = new List<ResultSet>();
+                        Result6 = new List<ResultSet>();
+                        Result7 = new List<ResultSet>();
+                        Result8 = new List<ResultSet>();
+                        Result9 = new List<ResultSet>();
                         for (int i = 0; i < ((BanksAndCellsConfig)config).CellRanges.Count; i++)
                         {
                             InvokeOperationProgress(this, new OperationProgressEventArgs(0));
@@ -227,6 +243,10 @@ namespace NorveLor.Meters
                     case MemoryStructure.MemoryType.Settings:
 
                         _currentSettingsStructure = new SettingsStructure((SettingsConfig)config);
+                        GetSettingsCount = 1;
+                        nrsekwencji = 1;
+                        _printerData = new List<byte[]>();
+                        MeterConfigutation = new Dictionary<string, ResultSet>();
                         ReadSettings();
 
 
@@ -264,54 +284,55 @@ namespace NorveLor.Meters
                 PrinterSettings printersettings = new PrinterSettings(Structure.Structure[0]["Printer"]);
                 printer = new List<List<byte>>();
 
-                List<byte> fuck = new List<byte>();
-                fuck.Add(0x63);
-                fuck.Add(0x04);
-                fuck.Add(0x00);
+                List<byte> printerPage = new List<byte>();
+                printerPage.Add(0x63);
+                printerPage.Add(0x04);
+                printerPage.Add(0x00);
                 // Each printer page frame is a command byte, a page number from 0x04 to 0x09, a
                 // zero byte and the page bytes. The page numbers match the ones ReadSettings asks
                 // for.
-                fuck.AddRange(printersettings.PrinterPage[0]);
-                printer.Add(fuck);
+                printerPage.AddRange(printersettings.PrinterPage[0]);
+                printer.Add(printerPage);
 
-                fuck = new List<byte>();
-                fuck.Add(0x63);
-                fuck.Add(0x05);
-                fuck.Add(0x00);
-                fuck.AddRange(printersettings.PrinterPage[1]);
-                printer.Add(fuck);
+                printerPage = new List<byte>();
+                printerPage.Add(0x63);
+                printerPage.Add(0x05);
+                printerPage.Add(0x00);
+                printerPage.AddRange(printersettings.PrinterPage[1]);
+                printer.Add(printerPage);
 
-                fuck = new List<byte>();
-                fuck.Add(0x63);
-                fuck.Add(0x06);
-                fuck.Add(0x00);
-                fuck.AddRange(printersettings.PrinterPage[2]);
-                printer.Add(fuck);
+                printerPage = new List<byte>();
+                printerPage.Add(0x63);
+                printerPage.Add(0x06);
+                printerPage.Add(0x00);
+                printerPage.AddRange(printersettings.PrinterPage[2]);
+                printer.Add(printerPage);
 
-                fuck = new List<byte>();
-                fuck.Add(0x63);
-                fuck.Add(0x07);
-                fuck.Add(0x00);
-                fuck.AddRange(printersettings.PrinterPage[3]);
-                printer.Add(fuck);
+                printerPage = new List<byte>();
+                printerPage.Add(0x63);
+                printerPage.Add(0x07);
+                printerPage.Add(0x00);
+                printerPage.AddRange(printersettings.PrinterPage[3]);
+                printer.Add(printerPage);
 
-                fuck = new List<byte>();
-                fuck.Add(0x63);
-                fuck.Add(0x08);
-                fuck.Add(0x00);
-                fuck.AddRange(printersettings.PrinterPage[4]);
-                printer.Add(fuck);
+                printerPage = new List<byte>();
+                printerPage.Add(0x63);
+                printerPage.Add(0x08);
+                printerPage.Add(0x00);
+                printerPage.AddRange(printersettings.PrinterPage[4]);
+                printer.Add(printerPage);
 
-                fuck = new List<byte>();
-                fuck.Add(0x63);
-                fuck.Add(0x09);
-                fuck.Add(0x00);
-                fuck.AddRange(printersettings.PrinterPage[5]);
-                printer.Add(fuck);
+                printerPage = new List<byte>();
+                printerPage.Add(0x63);
+                printerPage.Add(0x09);
+                printerPage.Add(0x00);
+                printerPage.AddRange(printersettings.PrinterPage[5]);
+                printer.Add(printerPage);
 
 
                 //Manualne config
 
+                manual = new List<byte>();
                 manual.Add(0x68);
                 SettingsEnumPAT805 attribute = SettingsEnumPAT805.Manual_RPE;
                 // Manual fields are taken by enum position from Manual_RPE, so the eight manual
@@ -362,6 +383,7 @@ namespace NorveLor.Meters
 
                 //Auto sequence
 
+                auto = new List<List<byte>>();
                 for (int i = 0; i < 20; i++)
                 {
                     // Sequence i + 1 has its first key at enum value i * 24 + 11, which assumes 24
@@ -398,9 +420,9 @@ namespace NorveLor.Meters
                                     case 0:
 
                                         // Test 0 of each class takes its on/off state from the
-                                        // sequence's first key as the text "true". Any other value
+                                        // class's first key as the text "true". Any other value
                                         // counts as off.
-                                        if (res.Results[0].Value == "true")
+                                        if (Structure.Structure[0][(attribute + (x * 8)).ToString()].Results[0].Value == "true")
                                         {
                                             status.Add(true);
                                         }
@@ -455,9 +477,9 @@ namespace NorveLor.Meters
                             // byte temp[2] and into that class's own status byte temp[3 + x]. So
                             // temp[2] builds up across the three passes and must not be reset
                             // inside the loop.
-                            ContentClassX zzz = new ContentClassX(x + 1, temp[2], temp[3 + x], status);
-                            temp[2] = (byte)zzz._CLASSdef;
-                            temp[3 + x] = (byte)zzz._Status;
+                            ContentClassX classContent = new ContentClassX(x + 1, temp[2], temp[3 + x], status);
+                            temp[2] = (byte)classContent._CLASSdef;
+                            temp[3 + x] = (byte)classContent._Status;
                             // A checksum is appended to each class block on its own, so the frame
                             // carries three separately checked blocks after the six-byte header.
                             value = new List<byte>(Crc.Add(value.ToArray()));
@@ -468,6 +490,8 @@ namespace NorveLor.Meters
                 }
             }
 
+            SendCount = 0;
+            SendAutoCount = 0;
             SendConfiguration();
 
        }
@@ -544,6 +568,7 @@ namespace NorveLor.Meters
                         SearchObject.DataManager.StopCommunication();
                         SearchObject.DataManager.CommunicationErrorOccured -= new EventHandler<FetcherCommunicationErrorEventArgs>(OnCommunicationErrorOccured);
                         SearchObject.DataManager.DataFrameReceived -= new EventHandler<FetcherDataReceivedEventArgs>(DataManager_DataFrameReceived);
+                        _isOperationInProgress = false;
                         InvokeSendingStructureFinished(this, null);
                     }
                     break;
@@ -553,6 +578,7 @@ namespace NorveLor.Meters
                     SearchObject.DataManager.StopCommunication();
                     SearchObject.DataManager.CommunicationErrorOccured -= new EventHandler<FetcherCommunicationErrorEventArgs>(OnCommunicationErrorOccured);
                     SearchObject.DataManager.DataFrameReceived -= new EventHandler<FetcherDataReceivedEventArgs>(DataManager_DataFrameReceived);
+                    _isOperationInProgress = false;
                     InvokeSendingStructureFinished(this, null);
                     break;
 
@@ -731,6 +757,8 @@ namespace NorveLor.Meters
 
             if (!_isOperationInProgress)
             {
+                if (structureType != MemoryStructure.MemoryType.BANKSANDCELLS)
+                    throw new OperationIsNotSupportedException();
                 _isOperationInProgress = true;
 
                 SearchObject.Initialize(MeterModel.PAT805);
@@ -744,6 +772,8 @@ namespace NorveLor.Meters
                 {
                     InvokeOperationProgress(this, new OperationProgressEventArgs(0));
                     _currentReadingConfig = new BanksAndCellsConfig(MeterModel.PAT805);
+                    banks = 0;
+                    LastInBank.Clear();
                     PAT805CommandBuilder builder = new PAT805CommandBuilder();
                     DataFrame frame = builder.SerialNumber();
                     SearchObject.DataManager.Send(frame);
@@ -1388,7 +1418,7 @@ namespace NorveLor.Meters
         {
             if (_isMarkedForAbort)
             {
-
+                _isMarkedForAbort = false;
                 RaiseCommunicationError(OperationErrorEventArgs.OperationErrorType.Aborted);
             }
             else
