@@ -262,6 +262,10 @@ namespace NorveLor.CommunicationHandlers.Sockets
         {
             try
             {
+                // The receive loop's flag is cleared first, so the 0-byte read that Shutdown
+                // causes ends the loop without a second SocketDisconnected.
+                _isReceiveDataThreadRunning = false;
+
                 if (_tcpSocket != null)
                 {
                     try
@@ -285,11 +289,8 @@ namespace NorveLor.CommunicationHandlers.Sockets
                     }
                 }
 
-                // The receive thread is stopped after Close. Closing makes the blocking Receive
-                // throw, which clears the flag and ends the loop, so the join normally succeeds
-                // without Abort.
-                _isReceiveDataThreadRunning = false;
-
+                // The receive thread is joined after Close. Closing makes the blocking Receive
+                // return or throw, which ends the loop, so the join normally succeeds without Abort.
                 if (_receiveDataThread != null)
                 {
                     if (!_receiveDataThread.Join(2000))
@@ -369,8 +370,9 @@ namespace NorveLor.CommunicationHandlers.Sockets
                             DataFrameReceived(this, new FetcherDataReceivedEventArgs(frameHandler));
                         }
                     }
-                    else
+                    else if (_isReceiveDataThreadRunning)
                     {
+                        // The meter closed the connection.
                         _isReceiveDataThreadRunning = false;
                         if (SocketDisconnected != null)
                         {
