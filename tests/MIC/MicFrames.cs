@@ -111,6 +111,27 @@ namespace Tests.MIC
         }
 
         /// <summary>
+        /// One MIC-15k1 cell of a three-terminal measurement: the 122-byte result (the V cell or
+        /// the S cell, 1000 V, PI/DAR set, R(t1..t3) 1, 1.5 and 3 GΩ) and an unwritten logger.
+        /// </summary>
+        public static NorveLor.Meters.MIC.MIC15k1.CellStructure Mic15k1ComplexCell(bool vol)
+        {
+            byte[] result = new byte[122];
+            Put(result, 0, (ushort)(vol ? 0x0300 : 0x0100));
+            Put(result, 16, (ushort)(vol ? 0x0210 : 0x0A10));
+            float[] points = { 1e9f, 1.5e9f, 3e9f };
+            for (int i = 0; i < 3; i++)
+            {
+                Put(result, 32 + 16 * i + 4, points[i]);
+            }
+            Put(result, 120, (ushort)1000);
+            byte[] logger = new byte[5 + 802];
+            Put(logger, 1, (ushort)802);
+            return new NorveLor.Meters.MIC.MIC15k1.CellStructure(new NorveLor.Meters.MIC.MIC15k1.ResultStructure(result),
+                new NorveLor.Meters.MIC.MIC15k1.LoggerParser(new List<byte[]> { logger }));
+        }
+
+        /// <summary>
         /// Where MIC10k1Parser finds the sections of the joined 4 x 1052-byte record.
         /// </summary>
         public const int Mic10k1Riso = 70;

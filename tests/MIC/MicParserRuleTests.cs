@@ -89,6 +89,16 @@ namespace Tests.MIC
         }
 
         [Fact]
+        public void ThreeTerminalPiAndDarAreTheSameRatiosInTheVAndSParts()
+        {
+            ResultSet complex = new MIC15k1Parser().parseMeasurement(new List<NorveLor.Meters.MIC.MIC15k1.CellStructure> { Mic15k1ComplexCell(true), Mic15k1ComplexCell(false) });
+            Assert.Equal("2.000 ", Value(complex, Id.RISO_PI_S));
+            Assert.Equal("1.500 ", Value(complex, Id.RISO_DAR_S));
+            Assert.Equal("2.000 ", Value(complex, Id.RISO_PI_V));
+            Assert.Equal("1.500 ", Value(complex, Id.RISO_DAR_V));
+        }
+
+        [Fact]
         public void WireSettingChoosesTheInsulationGroup()
         {
             ResultSet twoWire = Mic10k1(Mic10k1Record("2 wire", new KeyValuePair<int, byte[]>(Mic10k1Riso, Mic10k1Insulation(6, 0))));

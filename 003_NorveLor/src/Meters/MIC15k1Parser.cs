@@ -238,12 +238,12 @@ namespace NorveLor.Meters
 
             value = new Result();
             value.Identificator = MemoryStructure.ResultIdentificator.RISO_PI_V;
-            value.Value = structure.MainStructure.isPI_DAR ? generateAbsorptionCoefPoint(structure.Points[0], structure.Points[1], ranges) : "---";
+            value.Value = structure.MainStructure.isPI_DAR ? generateAbsorptionCoefPoint(structure.Points[1], structure.Points[2], ranges) : "---";
             result.Results.Add(value);
 
             value = new Result();
             value.Identificator = MemoryStructure.ResultIdentificator.RISO_DAR_V;
-            value.Value = structure.MainStructure.isPI_DAR ? generateAbsorptionCoefPoint(structure.Points[1], structure.Points[2], ranges) : "---";
+            value.Value = structure.MainStructure.isPI_DAR ? generateAbsorptionCoefPoint(structure.Points[0], structure.Points[1], ranges) : "---";
             result.Results.Add(value);
 
             value = new Result();
