@@ -74,8 +74,8 @@ namespace Tests.MIC
             Assert.Equal("---", Value(ab, Id.RISO_DAR));
             ResultSet piDar = Mic5010(Mic5010RisoCell(true, 1e8f, 1.5e8f, 3e8f));
             Assert.Equal("---", Value(piDar, Id.RISO_AB1));
-            Assert.Equal("1.500 ", Value(piDar, Id.RISO_PI));
-            Assert.Equal("2.000 ", Value(piDar, Id.RISO_DAR));
+            Assert.Equal("1.500 ", Value(piDar, Id.RISO_DAR));
+            Assert.Equal("2.000 ", Value(piDar, Id.RISO_PI));
 
             ResultSet abDisc = Mic10k1(Mic10k1Record("AB", new KeyValuePair<int, byte[]>(Mic10k1Riso, Mic10k1Insulation(6, 0))));
             Assert.StartsWith("1.5", Value(abDisc, Id.RISO_AB1));

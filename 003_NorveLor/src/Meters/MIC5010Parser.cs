@@ -313,7 +313,7 @@ namespace NorveLor.Meters
             }
             resultset.Results.Add(res);
             res = new Result();
-            res.Identificator = MemoryStructure.ResultIdentificator.RISO_PI;
+            res.Identificator = MemoryStructure.ResultIdentificator.RISO_DAR;
             if (flag.Coefficient)
             {
                 if (points[0].Resistance  != 0 && points[1].Resistance != 0)
@@ -332,7 +332,7 @@ namespace NorveLor.Meters
             }
             resultset.Results.Add(res);
             res = new Result();
-            res.Identificator = MemoryStructure.ResultIdentificator.RISO_DAR;
+            res.Identificator = MemoryStructure.ResultIdentificator.RISO_PI;
             if (flag.Coefficient)
             {
                 if (points[2].Resistance != 0 && points[1].Resistance != 0)
@@ -865,7 +865,7 @@ namespace NorveLor.Meters
             }
             resultset.Results.Add(res);
             res = new Result();
-            res.Identificator = MemoryStructure.ResultIdentificator.RISO_PI;
+            res.Identificator = MemoryStructure.ResultIdentificator.RISO_DAR;
             if (flag.Coefficient)
             {
                 if (points[0].Resistance  != 0 && points[1].Resistance != 0)
@@ -881,7 +881,7 @@ namespace NorveLor.Meters
             }
             resultset.Results.Add(res);
             res = new Result();
-            res.Identificator = MemoryStructure.ResultIdentificator.RISO_DAR;
+            res.Identificator = MemoryStructure.ResultIdentificator.RISO_PI;
             if (flag.Coefficient)
             {
                 if (points[2].Resistance != 0 && points[1].Resistance != 0)
