@@ -13,7 +13,7 @@ using static Tests.MPI.MPI510Tests;
 namespace Tests.MPI
 {
     /// <summary>
-    /// The record rules the MPI-508/510/511 reads rest on.
+    /// The record rules the MPI-506/508/510/511 reads rest on.
     /// </summary>
     public class MPI510ParserTests
     {
@@ -88,6 +88,22 @@ namespace Tests.MPI
             Assert.False(single.ContainsKey(ResultIdentificator.AUTOISO));
             Assert.Equal("500 kΩ", single[ResultIdentificator.RISO_RISO]);
             Assert.Equal("BAD", single[ResultIdentificator.RISO_LIMITI]);
+        }
+
+        [Fact]
+        public void Mpi506LoopReportsLNInversionFromItsOwnBitNotFromThe240VMainsBit()
+        {
+            // One L-N loop record (type bit 8) after the 3-byte reply head and the record count.
+            Func<int, string> lnInv = globalFlags =>
+            {
+                byte[] reply = new byte[3 + 2 + 50];
+                BitConverter.GetBytes((short)NorveLor.Meters.MPI.MPI506.MeasureType.zLoop).CopyTo(reply, 5);
+                BitConverter.GetBytes(globalFlags).CopyTo(reply, 7);
+                reply[12] = 0x01;
+                return new MPI506Parser().ParseDate(reply.ToList(), 2 + 50).Results.Single(r => r.Identificator == ResultIdentificator.ZLN_LN_INV).Value;
+            };
+            Assert.Equal("NO", lnInv(1 << 15));
+            Assert.Equal("YES", lnInv(1 << 22));
         }
 
         [Fact]

@@ -96,8 +96,7 @@ namespace NorveLor.Meters.MPI.MPI506
             {
                 m_global.Add(NorveLor.Meters.MPI.MPI506.EGlobalFlags.IK_CALC_UN);
             }
-            // Bit 15 is tested twice, so whenever MAINS_240V is set LOOP_LN_INV is also added.
-            if (m_bits[15])
+            if (m_bits[22])
             {
                 m_global.Add(NorveLor.Meters.MPI.MPI506.EGlobalFlags.LOOP_LN_INV);
             }
