@@ -25,6 +25,11 @@ namespace NorveLor.CommunicationHandlers.OR1
         /// constructor (which has no DTR, RTS or CD lines).
         /// </summary>
         private ICommunicationManager _link;
+        /// <summary>
+        /// Reply timeout last given to Timeout, in ms; Send waits no longer for carrier detect.
+        /// The port's own default is 1000.
+        /// </summary>
+        private int _timeout = 1000;
 
         /// <summary>
         /// Default constructor.
@@ -158,6 +163,7 @@ namespace NorveLor.CommunicationHandlers.OR1
 
         public void Timeout(int time)
         {
+            _timeout = time;
             _link.Timeout(time);
         }
 
@@ -263,13 +269,14 @@ namespace NorveLor.CommunicationHandlers.OR1
             {
                 _OR1SerialPort.DiscardOutBuffer();
                 _OR1SerialPort.DiscardInBuffer();
-                // Waits with no limit until carrier detect goes high, so a head that never raises
-                // CD blocks this thread.
+                // Waits until carrier detect goes high, at most the reply timeout; a head that
+                // never raises CD gets the frame anyway and the port reports it as not responding.
+                DateTime timeout = DateTime.Now.AddMilliseconds(_timeout);
                 do
                 {
                     Thread.Sleep(5);
                 }
-                while (!DCD);
+                while (!DCD && DateTime.Now < timeout);
                 Thread.Sleep(10);
                 _link.Send(frame);
             }
