@@ -124,5 +124,17 @@ namespace Tests.SDS
             Assert.False(new SDSFile().Exists("A0:/set/other.cfg"));
             Assert.False(new SDSver2File().Delete("A0:/set/other.cfg"));
         }
+
+        [Fact]
+        public void BytesWrittenIntoAnEmptyEntryAreReadBack()
+        {
+            string image = Mic10k1Disc.Write(Path.Combine(_dir, "empty-entry.img"), new SDSImage(4096, 2048));
+            byte[] data = Encoding.ASCII.GetBytes("settings");
+
+            Assert.True(SDSver2.MountImage(image, 'A'));
+            Assert.True(new SDSFile().Create("A0:/set/meter.cfg", Permission.PERM_WRITE));
+            Assert.True(new SDSFile().WriteBytes("A0:/set/meter.cfg", data, 0));
+            Assert.Equal(data, new SDSFile().ReadAllBytes("A0:/set/meter.cfg"));
+        }
     }
 }
