@@ -71,6 +71,21 @@ namespace Tests.UI
         }
 
         [Fact]
+        public void ASecondGetConfigurationReturnsTheFilesAgain()
+        {
+            FilesStructure[] files =
+            {
+                File("settings.sqlite", FileParameters.FileType.Settings),
+                File("userProcedure.proc", FileParameters.FileType.UsersAutotestsConfig),
+            };
+            pat8xxConfigurator configurator = new pat8xxConfigurator(files, "EN");
+            FilesStructure[] first = configurator.GetConfiguration();
+            // A host that saves twice asks again; the files of the first save come back.
+            Assert.Equal(first, configurator.GetConfiguration());
+            configurator.Dispose();
+        }
+
+        [Fact]
         public void WithNoFileTheSettingsPageReturnsWhatItShows()
         {
             // A settings file left in the temp folder by an earlier run, with Wi-Fi on.

@@ -20,6 +20,7 @@ namespace PATConfigurator
      private PATConfigurator.MeterSetting.meterSetingControl meterSetingControl;
      private PATConfigurator.MeterSetting.developerMeterSettingControl developerMeterSettingControl;
      private FilesStructure[] _structures = null;
+     private FilesStructure[] _configuration = null;
      private Boolean _serwiceMode = false;
      private System.ComponentModel.IContainer components = null;
 
@@ -205,6 +206,8 @@ namespace PATConfigurator
       //Get files to save
       public FilesStructure[] GetConfiguration()
       {
+         // The children are released by the first call, so later calls return its files again.
+         if (_configuration != null) return _configuration;
          List<FilesStructure> toRetunr = new List<FilesStructure>();
          
             if (pageSettings.Visible)
@@ -226,8 +229,7 @@ namespace PATConfigurator
             }
     
 
-            // The children are disposed here, so GetConfiguration works only once per instance. A
-            // second call throws on the nulled fields.
+            // The children are disposed here, so their files are closed and complete for sending.
             controlAutoProceduresListViewer1.Dispose();
             controlAutoProceduresListViewer1 = null;
 
@@ -238,7 +240,8 @@ namespace PATConfigurator
             developerMeterSettingControl = null;
          
 
-         return toRetunr.ToArray();
+         _configuration = toRetunr.ToArray();
+         return _configuration;
       }
 
         protected override void DestroyHandle()
