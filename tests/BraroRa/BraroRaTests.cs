@@ -2,6 +2,7 @@ using System;
 using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
+using BraroRa.Controls;
 using KryptonMessageBoxEx;
 using Xunit;
 
@@ -35,6 +36,25 @@ namespace Tests.BraroRa
             DialogResult result = MessageBoxHelper.Show("Keep the changes?", "Test", MessageBoxButtons.YesNo, MessageBoxIcon.Question, null, null);
             timer.Dispose();
             Assert.Equal(DialogResult.No, result);
+        }
+
+        [Fact]
+        public void TreeViewFlatDrawsTheSelectedNodeInItsColour()
+        {
+            Form form = new Form();
+            KryptonTreeViewFlat tree = new KryptonTreeViewFlat();
+            tree.Dock = DockStyle.Fill;
+            tree.HideSelection = false;
+            tree.SelectedBackColor = Color.Red;
+            form.Controls.Add(tree);
+            tree.SelectedNode = tree.Nodes.Add("Meters");
+            form.Show();
+            Bitmap bitmap = new Bitmap(tree.Width, tree.Height);
+            tree.DrawToBitmap(bitmap, new Rectangle(0, 0, tree.Width, tree.Height));
+            Rectangle row = tree.Nodes[0].Bounds;
+            form.Dispose();
+            // Past the text the row is filled only when the tree draws its nodes itself.
+            Assert.Equal(Color.Red.ToArgb(), bitmap.GetPixel(row.Right + 5, row.Top + row.Height / 2).ToArgb());
         }
 
         [Fact]

@@ -55,7 +55,6 @@ namespace BraroRa.Controls
         }
 
         private bool noPaint;
-        private readonly TreeViewDrawMode DrawMode = TreeViewDrawMode.OwnerDrawAll;
 
         public KryptonTreeViewFlat()
         {
