@@ -58,6 +58,28 @@ namespace Tests.BraroRa
         }
 
         [Fact]
+        public void TreeViewFlatStillDrawsAfterAnExpansionIsCancelled()
+        {
+            Form form = new Form();
+            KryptonTreeViewFlat tree = new KryptonTreeViewFlat();
+            tree.Dock = DockStyle.Fill;
+            tree.HideSelection = false;
+            tree.SelectedBackColor = Color.Red;
+            form.Controls.Add(tree);
+            tree.SelectedNode = tree.Nodes.Add("Meters");
+            tree.Nodes[0].Nodes.Add("PAT-815");
+            tree.BeforeExpand += (sender, e) => e.Cancel = true;
+            form.Show();
+            tree.Nodes[0].Expand();
+            Bitmap bitmap = new Bitmap(tree.Width, tree.Height);
+            tree.DrawToBitmap(bitmap, new Rectangle(0, 0, tree.Width, tree.Height));
+            Rectangle row = tree.Nodes[0].Bounds;
+            form.Dispose();
+            Assert.False(tree.Nodes[0].IsExpanded);
+            Assert.Equal(Color.Red.ToArgb(), bitmap.GetPixel(row.Right + 5, row.Top + row.Height / 2).ToArgb());
+        }
+
+        [Fact]
         public void ImageConverterMakesA1BitBitmap()
         {
             // 8 x 2: the top row black, the bottom row white.

@@ -162,7 +162,7 @@ namespace BraroRa.Controls
 
         /// <summary>
         /// Layout and painting are held from here until OnAfterExpand, so the new child rows appear
-        /// in one repaint.
+        /// in one repaint. A cancelled expansion never reaches OnAfterExpand, so it ends the hold here.
         /// </summary>
         protected override void OnBeforeExpand(TreeViewCancelEventArgs e)
         {
@@ -170,6 +170,11 @@ namespace BraroRa.Controls
             SuspendLayout();
             noPaint = true;
             base.OnBeforeExpand(e);
+            if (e.Cancel)
+            {
+                ResumeLayout();
+                noPaint = false;
+            }
         }
 
         protected override void OnAfterExpand(TreeViewEventArgs e)
