@@ -80,6 +80,23 @@ namespace Tests.BraroRa
         }
 
         [Fact]
+        public void TreeViewFlatDrawsANodeWithNoImageChosen()
+        {
+            Form form = new Form();
+            KryptonTreeViewFlat tree = new KryptonTreeViewFlat();
+            tree.Dock = DockStyle.Fill;
+            tree.ImageList = new ImageList();
+            tree.ImageList.Images.Add(new Bitmap(16, 16));
+            form.Controls.Add(tree);
+            // Neither the node nor the tree chooses an image; drawing the node must not throw.
+            tree.Nodes.Add("Meters");
+            form.Show();
+            Bitmap bitmap = new Bitmap(tree.Width, tree.Height);
+            tree.DrawToBitmap(bitmap, new Rectangle(0, 0, tree.Width, tree.Height));
+            form.Dispose();
+        }
+
+        [Fact]
         public void ImageConverterMakesA1BitBitmap()
         {
             // 8 x 2: the top row black, the bottom row white.

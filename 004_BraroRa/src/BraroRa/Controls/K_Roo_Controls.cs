@@ -393,7 +393,7 @@ namespace BraroRa.Controls
             {
                 imgP.Y = imgP.Y + (ItemHeight - ImageList.ImageSize.Height) / 2; //ALIGN CENTER
                 // Order of choice: the node's ImageIndex, then its ImageKey, then the tree's
-                // ImageIndex.
+                // ImageIndex. With none of them set, no image is drawn.
                 if (e.Node.ImageIndex >= 0)
                 {
                     ImageList.Draw(e.Graphics, imgP.X, imgP.Y,
@@ -405,7 +405,7 @@ namespace BraroRa.Controls
                          ImageList.ImageSize.Width, ImageList.ImageSize.Height,
                          ImageList.Images.IndexOfKey(e.Node.ImageKey));
                 }
-                else if (ImageList != null)
+                else if (ImageIndex >= 0)
                 {
                     ImageList.Draw(e.Graphics, imgP.X, imgP.Y,
                          ImageList.ImageSize.Width, ImageList.ImageSize.Height, ImageIndex);
