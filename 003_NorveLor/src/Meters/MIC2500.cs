@@ -392,10 +392,11 @@ namespace NorveLor.Meters
 
         private void RaiseCommunicationError(OperationErrorEventArgs.OperationErrorType errorType)
         {
-            // While an abort is pending, every error is reported as Aborted. The method calls
-            // itself once with that type, and that call clears the flag at its end.
+            // While an abort is pending, every error is reported as Aborted. The flag is cleared
+            // first, so the method calls itself only once with that type.
             if (_isMarkedForAbort)
             {
+                _isMarkedForAbort = false;
                 RaiseCommunicationError(OperationErrorEventArgs.OperationErrorType.Aborted);
                 return;
             }

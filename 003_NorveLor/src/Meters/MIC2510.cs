@@ -600,11 +600,11 @@ namespace NorveLor.Meters
         }
         private void RaiseCommunicationError(OperationErrorEventArgs.OperationErrorType errorType)
         {
-            // While an abort is marked, every error is reported as Aborted. The recursive call
-            // then goes past this branch, because the flag is still set but the requested type is
-            // now Aborted. As written, this recursion would loop forever.
+            // While an abort is marked, every error is reported as Aborted. The flag is cleared
+            // before the recursive call, so that call goes past this branch.
             if (_isMarkedForAbort)
             {
+                _isMarkedForAbort = false;
                 RaiseCommunicationError(OperationErrorEventArgs.OperationErrorType.Aborted);
                 return;
             }

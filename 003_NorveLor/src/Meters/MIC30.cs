@@ -609,13 +609,14 @@ namespace NorveLor.Meters
         }
 
         /// <summary>
-        /// While an abort is marked, any error is reported as Aborted instead. The recursive call
-        /// returns before the flag is cleared, so its own check repeats the Aborted call.
+        /// While an abort is marked, any error is reported as Aborted instead. The flag is cleared
+        /// before the recursive call, so that call reports Aborted once.
         /// </summary>
         private void RaiseCommunicationError(OperationErrorEventArgs.OperationErrorType errorType)
         {
             if (_isMarkedForAbort)
             {
+                _isMarkedForAbort = false;
                 RaiseCommunicationError(OperationErrorEventArgs.OperationErrorType.Aborted);
                 return;
             }

@@ -519,6 +519,7 @@ namespace NorveLor.Meters
         {
             if (_isMarkedForAbort)
             {
+                _isMarkedForAbort = false;
                 this.RaiseCommunicationError(OperationErrorEventArgs.OperationErrorType.Aborted);
             }
             else

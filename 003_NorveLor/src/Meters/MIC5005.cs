@@ -640,6 +640,7 @@ namespace NorveLor.Meters
         {
             if (_isMarkedForAbort)
             {
+                _isMarkedForAbort = false;
                 RaiseCommunicationError(OperationErrorEventArgs.OperationErrorType.Aborted);
             }
             else

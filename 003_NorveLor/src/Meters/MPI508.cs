@@ -682,6 +682,7 @@ namespace NorveLor.Meters
             // through one recursive call.
             if (_isMarkedForAbort)
             {
+                _isMarkedForAbort = false;
                 RaiseCommunicationError(OperationErrorEventArgs.OperationErrorType.Aborted);
                 return;
             }

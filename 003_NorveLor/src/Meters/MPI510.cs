@@ -794,6 +794,7 @@ namespace NorveLor.Meters
         {
             if (_isMarkedForAbort)
             {
+                _isMarkedForAbort = false;
                 RaiseCommunicationError(OperationErrorEventArgs.OperationErrorType.Aborted);
                 return;
             }

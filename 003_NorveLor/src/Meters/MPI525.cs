@@ -802,6 +802,7 @@ namespace NorveLor.Meters
         {
             if (this._isMarkedForAbort)
             {
+                this._isMarkedForAbort = false;
                 RaiseCommunicationError(OperationErrorEventArgs.OperationErrorType.Aborted);
                 return;
             }

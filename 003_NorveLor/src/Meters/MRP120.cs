@@ -282,10 +282,11 @@ namespace NorveLor.Meters
             RaiseCommunicationError(OperationErrorEventArgs.OperationErrorType.ConnectionLost);
         private void RaiseCommunicationError(OperationErrorEventArgs.OperationErrorType errorType)
         {
-            // On abort the error is raised again as Aborted; the flag is cleared only at the end
-            // of that nested call.
+            // On abort the error is raised again as Aborted; the flag is cleared before that
+            // nested call, so it runs the teardown below.
             if (_isMarkedForAbort)
             {
+                _isMarkedForAbort = false;
                 RaiseCommunicationError(OperationErrorEventArgs.OperationErrorType.Aborted);
                 return;
             }

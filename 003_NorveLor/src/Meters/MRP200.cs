@@ -361,10 +361,11 @@ namespace NorveLor.Meters
 
         private void RaiseCommunicationError(OperationErrorEventArgs.OperationErrorType errorType)
         {
-            // An abort request turns any error into Aborted. The recursive call sees the same flag
-            // and hands on the same type, so it never ends while the flag is set.
+            // An abort request turns any error into Aborted. The flag is cleared before the
+            // recursive call, so that call runs the teardown below.
             if (_isMarkedForAbort)
             {
+                _isMarkedForAbort = false;
                 RaiseCommunicationError(OperationErrorEventArgs.OperationErrorType.Aborted);
                 return;
             }
@@ -376,8 +377,7 @@ namespace NorveLor.Meters
             SearchObject.DataManager.StopCommunication();
             _isOperationInProgress = false;
             InvokeOperationError(this, new OperationErrorEventArgs(errorType));
-            // The flag is cleared only after the error has been reported, so handlers that run
-            // during reporting still see the abort.
+            // Any pending abort was already cleared before the Aborted call above.
             _isMarkedForAbort = false;
         }
     }

@@ -560,12 +560,13 @@ namespace NorveLor.Meters
 
         /// <summary>
         /// If an abort is pending, the call repeats itself with Aborted. Because _isMarkedForAbort
-        /// is still set, that repeat also lands in this branch.
+        /// is cleared first, that repeat runs the cleanup in the else branch.
         /// </summary>
         private void RaiseCommunicationError(OperationErrorEventArgs.OperationErrorType errorType)
         {
             if (_isMarkedForAbort)
             {
+                _isMarkedForAbort = false;
                 RaiseCommunicationError(OperationErrorEventArgs.OperationErrorType.Aborted);
             }
             else

@@ -268,6 +268,7 @@ namespace NorveLor.Meters
             //abort read
             if (_isMarkedForAbort)
             {
+                _isMarkedForAbort = false;
                 // Recurses with Aborted; that call performs the teardown, so this path returns
                 // right away.
                 RaiseCommunicationError(OperationErrorEventArgs.OperationErrorType.Aborted);

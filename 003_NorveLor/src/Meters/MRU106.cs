@@ -217,10 +217,11 @@ internal class MRU106 : Meter
   private void RaiseCommunicationError(
     OperationErrorEventArgs.OperationErrorType errorType)
   {
-    // When an abort is pending, the error is reported as Aborted; the recursive call then takes
-    // the else branch only if the flag has been cleared.
+    // When an abort is pending, the error is reported as Aborted; the flag is cleared first, so
+    // the recursive call takes the else branch.
     if (this._isMarkedForAbort)
     {
+      this._isMarkedForAbort = false;
       this.RaiseCommunicationError(OperationErrorEventArgs.OperationErrorType.Aborted);
     }
     else

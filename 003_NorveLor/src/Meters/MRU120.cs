@@ -839,12 +839,13 @@ namespace NorveLor.Meters
         }
         /// <summary>
         /// On abort the method calls itself with Aborted. That call reaches teardown because the
-        /// flag is still set only for the first call.
+        /// flag is cleared before it.
         /// </summary>
         private void RaiseCommunicationError(OperationErrorEventArgs.OperationErrorType errorType)
         {
             if (_isMarkedForAbort)
             {
+                _isMarkedForAbort = false;
                 RaiseCommunicationError(OperationErrorEventArgs.OperationErrorType.Aborted);
                 return;
             }

@@ -426,6 +426,7 @@ namespace NorveLor.Meters
                 // goes through the normal teardown below.
                 if (_isMarkedForAbort)
                 {
+                    _isMarkedForAbort = false;
                     RaiseCommunicationError(OperationErrorEventArgs.OperationErrorType.Aborted);
                     return;
                 }
@@ -438,8 +439,7 @@ namespace NorveLor.Meters
 
                 _isOperationInProgress = false;
                 InvokeOperationError(this, new OperationErrorEventArgs(errorType));
-                // The abort flag is cleared only after the error event, so handlers still see the
-                // abort state when the event is raised.
+                // Any pending abort was already cleared before the Aborted call above.
                 _isMarkedForAbort = false;
             }
             catch (Exception ex)
