@@ -549,8 +549,7 @@ namespace NorveLor.Meters
             _isOperationInProgress = false;
 
             InvokeOperationError(this, new OperationErrorEventArgs(errorType));
-            // The abort flag is cleared only after the error event, so handlers of that event
-            // still see it set.
+            // Any pending abort was already cleared before the Aborted call above.
             _isMarkedForAbort = false;
         }
     }

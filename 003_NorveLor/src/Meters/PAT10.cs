@@ -756,8 +756,7 @@ namespace NorveLor.Meters
                 SearchObject.DataManager.StopCommunication();
                 _isOperationInProgress = false;
                 InvokeOperationError(this, new OperationErrorEventArgs(errorType));
-                // The abort flag is cleared after the event so a handler can still see that the
-                // stop was requested.
+                // Any pending abort was already cleared before the Aborted call above.
                 _isMarkedForAbort = false;
             }
         }
