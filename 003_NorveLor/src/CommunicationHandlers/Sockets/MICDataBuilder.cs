@@ -314,7 +314,8 @@ namespace NorveLor.CommunicationHandlers.Sockets
                             if (mmrParser.IndexPart == 1)
                             {
                                 if (_fileStream != null) { _fileStream.Close(); }
-                                _fileStream = new FileStream(mmrParser.FileDestination, FileMode.Create);
+                                //no destination is requested through this builder, so a received file keeps its name in the working folder
+                                _fileStream = new FileStream(PATDataBuilder.KeepInFolder(null, mmrParser.FileDestination), FileMode.Create);
                             }
 
                             _fileStream.Write(mmrParser.FileData, 0, mmrParser.FileData.Length);
@@ -350,7 +351,7 @@ namespace NorveLor.CommunicationHandlers.Sockets
                                     if (mmrParser.IndexPart == 1)
                                     {
                                         if (_fileStream != null) { _fileStream.Close(); }
-                                        _fileStream = new FileStream(mmrParser.FileDestination, FileMode.Create);
+                                        _fileStream = new FileStream(PATDataBuilder.KeepInFolder(null, mmrParser.FileDestination), FileMode.Create);
                                     }
                                     _fileStream.Write(mmrParser.FileData, 0, mmrParser.FileData.Length);
 
@@ -422,10 +423,11 @@ namespace NorveLor.CommunicationHandlers.Sockets
 
                         if (reader.Parameters["fileDestinition"] != null)
                         {
-                            Directory.CreateDirectory(Path.GetDirectoryName(reader.Parameters["fileDestinition"]));
+                            string destination = PATDataBuilder.KeepInFolder(null, reader.Parameters["fileDestinition"]);
+                            Directory.CreateDirectory(Path.GetDirectoryName(destination));
 
                             CommunicationLogger.LogInfo("#01# ParseBeginTransmissionFrame - creating file");
-                            _receivedFileHandler.File = new FileStream(reader.Parameters["fileDestinition"], FileMode.Create);
+                            _receivedFileHandler.File = new FileStream(destination, FileMode.Create);
                         }
                         else
                         {
@@ -543,10 +545,11 @@ namespace NorveLor.CommunicationHandlers.Sockets
 
                             if (reader.Parameters["fileDestinition"] != null)
                             {
-                                Directory.CreateDirectory(Path.GetDirectoryName(reader.Parameters["fileDestinition"]));
+                                string destination = PATDataBuilder.KeepInFolder(null, reader.Parameters["fileDestinition"]);
+                                Directory.CreateDirectory(Path.GetDirectoryName(destination));
 
                                 CommunicationLogger.LogInfo("#08# ParseTransmissionFrame - creating file");
-                                _receivedFileHandler.File = new FileStream(reader.Parameters["fileDestinition"], FileMode.Create);
+                                _receivedFileHandler.File = new FileStream(destination, FileMode.Create);
                             }
                             else
                             {
@@ -602,7 +605,7 @@ namespace NorveLor.CommunicationHandlers.Sockets
                             if (mmrParser.IndexPart == 1)
                             {
                                 if (_fileStream != null) { _fileStream.Close(); }
-                                _fileStream = new FileStream(mmrParser.FileDestination, FileMode.Create);
+                                _fileStream = new FileStream(PATDataBuilder.KeepInFolder(null, mmrParser.FileDestination), FileMode.Create);
                             }
 
                             _fileStream.Write(mmrParser.FileData, 0, mmrParser.FileData.Length);

@@ -27,6 +27,7 @@ namespace NorveLor.CommunicationHandlers.Sockets
 		Queue _receivedPacketsQueue;
 		StreamTransferFinishedEventArgs _receivedFileHandler;
 		FileStream _fileStream;
+		string _requestedDestination;
 
 		public PATDataBuilder( SocketsManager socket )
 		{
@@ -228,6 +229,17 @@ namespace NorveLor.CommunicationHandlers.Sockets
 		#endregion -------------------------------------------------------
 
 		#region --- Receiving methods ---------------------------------------
+		/// <summary>
+		/// Where a file the peer sends is kept: only the name it gives, in the folder of the destination
+		/// this side requested (the working folder when none was requested), so a frame cannot place
+		/// the file anywhere else on the disc.
+		/// </summary>
+		internal static string KeepInFolder( string requested, string destination )
+		{
+			string folder = Path.GetDirectoryName( Path.GetFullPath( string.IsNullOrEmpty( requested ) ? "." + Path.DirectorySeparatorChar : requested ) );
+			return Path.Combine( folder, Path.GetFileName( destination ) );
+		}
+
 		byte[] ParseBeginTransmissionFrame( byte[] dataBytes )
 		{
 			try
@@ -280,7 +292,7 @@ namespace NorveLor.CommunicationHandlers.Sockets
 							if (mmrParser.IndexPart == 1)
 							{
 								if (_fileStream != null) { _fileStream.Close(); }
-								_fileStream = new FileStream(mmrParser.FileDestination, FileMode.Create);
+								_fileStream = new FileStream(KeepInFolder(_requestedDestination, mmrParser.FileDestination), FileMode.Create);
 							}
 
 							_fileStream.Write(mmrParser.FileData, 0, mmrParser.FileData.Length);
@@ -317,7 +329,7 @@ namespace NorveLor.CommunicationHandlers.Sockets
 									if (mmrParser.IndexPart == 1)
 									{
 										if (_fileStream != null) { _fileStream.Close(); }
-										_fileStream = new FileStream(mmrParser.FileDestination, FileMode.Create);
+										_fileStream = new FileStream(KeepInFolder(_requestedDestination, mmrParser.FileDestination), FileMode.Create);
 									}
 									_fileStream.Write(mmrParser.FileData, 0, mmrParser.FileData.Length);
 
@@ -385,9 +397,10 @@ namespace NorveLor.CommunicationHandlers.Sockets
 						XmlParser parsedInfFrame = new XmlParser(_receivedFileHandler.Stream);
 						if (parsedInfFrame.Parameters["fileDestinition"] != null)
 						{
-							Directory.CreateDirectory(Path.GetDirectoryName(parsedInfFrame.Parameters["fileDestinition"]));
+							string destination = KeepInFolder(_requestedDestination, parsedInfFrame.Parameters["fileDestinition"]);
+							Directory.CreateDirectory(Path.GetDirectoryName(destination));
 							CommunicationLogger.LogInfo("#01# ParseBeginTransmissionFrame - creating file");
-							_receivedFileHandler.File = new FileStream(parsedInfFrame.Parameters["fileDestinition"], FileMode.Create);
+							_receivedFileHandler.File = new FileStream(destination, FileMode.Create);
 						}
 						else
 						{
@@ -508,9 +521,10 @@ namespace NorveLor.CommunicationHandlers.Sockets
 							XmlParser parsedInfFrame = new XmlParser(_receivedFileHandler.Stream);
 							if (parsedInfFrame.Parameters["fileDestinition"] != null)
 							{
-								Directory.CreateDirectory(Path.GetDirectoryName(parsedInfFrame.Parameters["fileDestinition"]));
+								string destination = KeepInFolder(_requestedDestination, parsedInfFrame.Parameters["fileDestinition"]);
+								Directory.CreateDirectory(Path.GetDirectoryName(destination));
 								CommunicationLogger.LogInfo("#08# ParseTransmissionFrame - creating file");
-								_receivedFileHandler.File = new FileStream(parsedInfFrame.Parameters["fileDestinition"], System.IO.FileMode.Create);
+								_receivedFileHandler.File = new FileStream(destination, System.IO.FileMode.Create);
 							}
 							else
 							{
@@ -563,7 +577,7 @@ namespace NorveLor.CommunicationHandlers.Sockets
 							if (mmrParser.IndexPart == 1)
 							{
 								if (_fileStream != null) { _fileStream.Close(); }
-								_fileStream = new FileStream(mmrParser.FileDestination, FileMode.Create);
+								_fileStream = new FileStream(KeepInFolder(_requestedDestination, mmrParser.FileDestination), FileMode.Create);
 							}
 
 							_fileStream.Write(mmrParser.FileData, 0, mmrParser.FileData.Length);
@@ -656,6 +670,11 @@ namespace NorveLor.CommunicationHandlers.Sockets
 		}
 		public void Send( string command, Dictionary<string,string> parameters )
 		{
+			// A file that comes back for this request is kept in the folder of its destination.
+			if ( command == "FILEREQUEST" )
+			{
+				_requestedDestination = parameters["fileDestinition"];
+			}
 			Thread t = new Thread( ()=>
 			{
 				try
