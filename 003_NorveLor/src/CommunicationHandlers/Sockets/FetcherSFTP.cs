@@ -128,7 +128,7 @@ namespace NorveLor.CommunicationHandlers.Sockets
                 // throws a FormatException, which is reported as TCPListenerCouldNotBeEnabled.
                 IPAddress ip = IPAddress.Parse(address);
 
-                _SFTPSocket = new SftpClient(ip.ToString(), 2222, "test", "test");
+                _SFTPSocket = new SftpClient(ip.ToString(), _settings.SftpPort, _settings.SftpUser, _settings.SftpPassword);
 
                 // Connect blocks the calling thread until the session is up or fails.
                 // SocketConnected is not raised here.
