@@ -2,6 +2,7 @@ using System;
 using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
+using BraroRa.Controls;
 using KryptonMessageBoxEx;
 using Xunit;
 
@@ -35,6 +36,64 @@ namespace Tests.BraroRa
             DialogResult result = MessageBoxHelper.Show("Keep the changes?", "Test", MessageBoxButtons.YesNo, MessageBoxIcon.Question, null, null);
             timer.Dispose();
             Assert.Equal(DialogResult.No, result);
+        }
+
+        [Fact]
+        public void TreeViewFlatDrawsTheSelectedNodeInItsColour()
+        {
+            Form form = new Form();
+            KryptonTreeViewFlat tree = new KryptonTreeViewFlat();
+            tree.Dock = DockStyle.Fill;
+            tree.HideSelection = false;
+            tree.SelectedBackColor = Color.Red;
+            form.Controls.Add(tree);
+            tree.SelectedNode = tree.Nodes.Add("Meters");
+            form.Show();
+            Bitmap bitmap = new Bitmap(tree.Width, tree.Height);
+            tree.DrawToBitmap(bitmap, new Rectangle(0, 0, tree.Width, tree.Height));
+            Rectangle row = tree.Nodes[0].Bounds;
+            form.Dispose();
+            // Past the text the row is filled only when the tree draws its nodes itself.
+            Assert.Equal(Color.Red.ToArgb(), bitmap.GetPixel(row.Right + 5, row.Top + row.Height / 2).ToArgb());
+        }
+
+        [Fact]
+        public void TreeViewFlatStillDrawsAfterAnExpansionIsCancelled()
+        {
+            Form form = new Form();
+            KryptonTreeViewFlat tree = new KryptonTreeViewFlat();
+            tree.Dock = DockStyle.Fill;
+            tree.HideSelection = false;
+            tree.SelectedBackColor = Color.Red;
+            form.Controls.Add(tree);
+            tree.SelectedNode = tree.Nodes.Add("Meters");
+            tree.Nodes[0].Nodes.Add("PAT-815");
+            tree.BeforeExpand += (sender, e) => e.Cancel = true;
+            form.Show();
+            tree.Nodes[0].Expand();
+            Bitmap bitmap = new Bitmap(tree.Width, tree.Height);
+            tree.DrawToBitmap(bitmap, new Rectangle(0, 0, tree.Width, tree.Height));
+            Rectangle row = tree.Nodes[0].Bounds;
+            form.Dispose();
+            Assert.False(tree.Nodes[0].IsExpanded);
+            Assert.Equal(Color.Red.ToArgb(), bitmap.GetPixel(row.Right + 5, row.Top + row.Height / 2).ToArgb());
+        }
+
+        [Fact]
+        public void TreeViewFlatDrawsANodeWithNoImageChosen()
+        {
+            Form form = new Form();
+            KryptonTreeViewFlat tree = new KryptonTreeViewFlat();
+            tree.Dock = DockStyle.Fill;
+            tree.ImageList = new ImageList();
+            tree.ImageList.Images.Add(new Bitmap(16, 16));
+            form.Controls.Add(tree);
+            // Neither the node nor the tree chooses an image; drawing the node must not throw.
+            tree.Nodes.Add("Meters");
+            form.Show();
+            Bitmap bitmap = new Bitmap(tree.Width, tree.Height);
+            tree.DrawToBitmap(bitmap, new Rectangle(0, 0, tree.Width, tree.Height));
+            form.Dispose();
         }
 
         [Fact]

@@ -55,7 +55,6 @@ namespace BraroRa.Controls
         }
 
         private bool noPaint;
-        private readonly TreeViewDrawMode DrawMode = TreeViewDrawMode.OwnerDrawAll;
 
         public KryptonTreeViewFlat()
         {
@@ -163,7 +162,7 @@ namespace BraroRa.Controls
 
         /// <summary>
         /// Layout and painting are held from here until OnAfterExpand, so the new child rows appear
-        /// in one repaint.
+        /// in one repaint. A cancelled expansion never reaches OnAfterExpand, so it ends the hold here.
         /// </summary>
         protected override void OnBeforeExpand(TreeViewCancelEventArgs e)
         {
@@ -171,6 +170,11 @@ namespace BraroRa.Controls
             SuspendLayout();
             noPaint = true;
             base.OnBeforeExpand(e);
+            if (e.Cancel)
+            {
+                ResumeLayout();
+                noPaint = false;
+            }
         }
 
         protected override void OnAfterExpand(TreeViewEventArgs e)
@@ -389,7 +393,7 @@ namespace BraroRa.Controls
             {
                 imgP.Y = imgP.Y + (ItemHeight - ImageList.ImageSize.Height) / 2; //ALIGN CENTER
                 // Order of choice: the node's ImageIndex, then its ImageKey, then the tree's
-                // ImageIndex.
+                // ImageIndex. With none of them set, no image is drawn.
                 if (e.Node.ImageIndex >= 0)
                 {
                     ImageList.Draw(e.Graphics, imgP.X, imgP.Y,
@@ -401,7 +405,7 @@ namespace BraroRa.Controls
                          ImageList.ImageSize.Width, ImageList.ImageSize.Height,
                          ImageList.Images.IndexOfKey(e.Node.ImageKey));
                 }
-                else if (ImageList != null)
+                else if (ImageIndex >= 0)
                 {
                     ImageList.Draw(e.Graphics, imgP.X, imgP.Y,
                          ImageList.ImageSize.Width, ImageList.ImageSize.Height, ImageIndex);
