@@ -41,59 +41,60 @@ namespace Tests.BraroRa
         [Fact]
         public void TreeViewFlatDrawsTheSelectedNodeInItsColour()
         {
-            Form form = new Form();
-            KryptonTreeViewFlat tree = new KryptonTreeViewFlat();
-            tree.Dock = DockStyle.Fill;
-            tree.HideSelection = false;
-            tree.SelectedBackColor = Color.Red;
-            form.Controls.Add(tree);
-            tree.SelectedNode = tree.Nodes.Add("Meters");
-            form.Show();
-            Bitmap bitmap = new Bitmap(tree.Width, tree.Height);
-            tree.DrawToBitmap(bitmap, new Rectangle(0, 0, tree.Width, tree.Height));
-            Rectangle row = tree.Nodes[0].Bounds;
-            form.Dispose();
+            KryptonTreeViewFlat tree = RedSelectedTree();
             // Past the text the row is filled only when the tree draws its nodes itself.
-            Assert.Equal(Color.Red.ToArgb(), bitmap.GetPixel(row.Right + 5, row.Top + row.Height / 2).ToArgb());
+            Assert.Equal(Color.Red.ToArgb(), DrawnPastTheText(tree, null).ToArgb());
         }
 
         [Fact]
         public void TreeViewFlatStillDrawsAfterAnExpansionIsCancelled()
         {
-            Form form = new Form();
-            KryptonTreeViewFlat tree = new KryptonTreeViewFlat();
-            tree.Dock = DockStyle.Fill;
-            tree.HideSelection = false;
-            tree.SelectedBackColor = Color.Red;
-            form.Controls.Add(tree);
-            tree.SelectedNode = tree.Nodes.Add("Meters");
+            KryptonTreeViewFlat tree = RedSelectedTree();
             tree.Nodes[0].Nodes.Add("PAT-815");
             tree.BeforeExpand += (sender, e) => e.Cancel = true;
-            form.Show();
-            tree.Nodes[0].Expand();
-            Bitmap bitmap = new Bitmap(tree.Width, tree.Height);
-            tree.DrawToBitmap(bitmap, new Rectangle(0, 0, tree.Width, tree.Height));
-            Rectangle row = tree.Nodes[0].Bounds;
-            form.Dispose();
+            Color colour = DrawnPastTheText(tree, () => tree.Nodes[0].Expand());
             Assert.False(tree.Nodes[0].IsExpanded);
-            Assert.Equal(Color.Red.ToArgb(), bitmap.GetPixel(row.Right + 5, row.Top + row.Height / 2).ToArgb());
+            Assert.Equal(Color.Red.ToArgb(), colour.ToArgb());
         }
 
         [Fact]
         public void TreeViewFlatDrawsANodeWithNoImageChosen()
         {
-            Form form = new Form();
             KryptonTreeViewFlat tree = new KryptonTreeViewFlat();
-            tree.Dock = DockStyle.Fill;
             tree.ImageList = new ImageList();
             tree.ImageList.Images.Add(new Bitmap(16, 16));
-            form.Controls.Add(tree);
             // Neither the node nor the tree chooses an image; drawing the node must not throw.
             tree.Nodes.Add("Meters");
+            DrawnPastTheText(tree, null);
+        }
+
+        private static KryptonTreeViewFlat RedSelectedTree()
+        {
+            KryptonTreeViewFlat tree = new KryptonTreeViewFlat();
+            tree.HideSelection = false;
+            tree.SelectedBackColor = Color.Red;
+            tree.Nodes.Add("Meters");
+            return tree;
+        }
+
+        // Shows the tree in a window (the first node selected), runs 'shown', draws the tree and
+        // returns the colour just past the first node's text.
+        private static Color DrawnPastTheText(KryptonTreeViewFlat tree, Action shown)
+        {
+            Form form = new Form();
+            tree.Dock = DockStyle.Fill;
+            form.Controls.Add(tree);
+            tree.SelectedNode = tree.Nodes[0];
             form.Show();
+            if (shown != null)
+            {
+                shown();
+            }
             Bitmap bitmap = new Bitmap(tree.Width, tree.Height);
             tree.DrawToBitmap(bitmap, new Rectangle(0, 0, tree.Width, tree.Height));
+            Rectangle row = tree.Nodes[0].Bounds;
             form.Dispose();
+            return bitmap.GetPixel(row.Right + 5, row.Top + row.Height / 2);
         }
 
         [Fact]
