@@ -91,6 +91,32 @@ namespace Tests.MIC
             Assert.Equal("1.23 Ω", Value(banks[0][1], Id.RCONT_R));
         }
 
+        /// <summary>
+        /// MIC-5001 with one insulation cell in bank 1: the first config request and the cell
+        /// request each go unanswered until the link reports the error, and the read still ends.
+        /// </summary>
+        [Fact]
+        public void Mic5001ReadsTheCellAfterAConfigRequestWentUnanswered()
+        {
+            int configLost = 4, cellLost = 4;
+            byte[] cell = new byte[526];
+            Put(cell, 0, (ushort)0x0040);
+            Put(cell, 2, (ushort)1000);
+            MIC5001 meter = new MIC5001();
+            Assert.True(MeterRun.Search(meter, new FakeLink(request =>
+            {
+                if (Is(request, 0x56)) return Reply(Ascii("MIC-5001  1.07  "));
+                if (Is(request, 0x4F)) return configLost-- > 0 ? null : Reply(new byte[] { (byte)(request[1] == 1 ? 1 : 0) });
+                return Is(request, 0x44) && cellLost-- > 0 ? null : Reply(cell);
+            })));
+            BanksAndCellsConfig config = (BanksAndCellsConfig)Config(meter, MemoryStructure.MemoryType.BANKSANDCELLS);
+
+            List<List<ResultSet>> banks = ((BanksAndCellsStructure)Read(meter, config)).Structure;
+            Assert.Single(banks[0]);
+            Assert.Equal("function", Value(banks[0][0], Id.RISO));
+            Assert.Equal("1000 V", Value(banks[0][0], Id.RISO_UN));
+        }
+
         private static readonly DateTime First = new DateTime(2024, 5, 6, 7, 8, 9);
 
         /// <summary>

@@ -465,8 +465,9 @@ namespace NorveLor.Meters
                 Program_Log.LogError("Error Config~~ 2");
                 SearchObject.DataManager.Clear();
                 System.Threading.Thread.Sleep(100);
-                // The reply handler is removed before ReadConfig, which subscribes it again. This
-                // keeps a single subscription.
+                // Both handlers are removed before they are subscribed again (the reply handler by
+                // ReadConfig). This keeps a single subscription each.
+                SearchObject.DataManager.CommunicationErrorOccured -= OnCommunicationErrorConfig;
                 SearchObject.DataManager.DataFrameReceived -= OnRetrieveStructureConfigDataFrameReceived;
                 SearchObject.DataManager.StartCommunication();
                 Program_Log.LogError("Error Config~~ 3");
