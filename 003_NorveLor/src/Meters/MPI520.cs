@@ -169,7 +169,8 @@ namespace NorveLor.Meters
             temp.AddRange(e.Data);
             // The reply to a file request is a 10-byte header starting 0x53 0x00. Bytes 2 to 5
             // hold the file size and bytes 6 and 7 hold the chunk count, both read little-endian
-            // by BitConverter on this platform.
+            // by BitConverter on this platform. Any other 10-byte reply is an error status and
+            // ends the read with TransferError.
             if (temp.Count == 10 && temp[0] == 0x53 && temp[1] == 0x00)
             {
                 System.Threading.Thread.Sleep(20);
@@ -195,6 +196,10 @@ namespace NorveLor.Meters
                         ((OR1Manager)SearchObject.DataManager).Send(file);
                         break;
                 }
+            }
+            else if (temp.Count == 10)
+            {
+                RaiseCommunicationError(OperationErrorEventArgs.OperationErrorType.TransferError);
             }
         }
         private void OnRetrieveMeasCellsDataFrameReceived(object sender, FetcherDataReceivedEventArgs e)
@@ -239,8 +244,8 @@ namespace NorveLor.Meters
         {
             temp.AddRange(e.Data);
             // The header is accepted at 10 or 13 accumulated bytes, but it is parsed only when it
-            // starts 0x53 0x00. temp is shared with other steps, so it is cleared only after a
-            // valid header.
+            // starts 0x53 0x00; any other is an error status and ends the read with TransferError.
+            // temp is shared with other steps, so it is cleared only after a valid header.
             if (temp.Count == 10 || temp.Count == 13)
             {
                 Program_Log.LogError(temp.ToArray(), "");
@@ -269,6 +274,10 @@ namespace NorveLor.Meters
                             ((OR1Manager)SearchObject.DataManager).Send(file);
                             break;
                     }
+                }
+                else
+                {
+                    RaiseCommunicationError(OperationErrorEventArgs.OperationErrorType.TransferError);
                 }
             }
         }
@@ -451,6 +460,10 @@ namespace NorveLor.Meters
                             ((OR1Manager)SearchObject.DataManager).Send(file);
                             break;
                     }
+                }
+                else
+                {
+                    RaiseCommunicationError(OperationErrorEventArgs.OperationErrorType.TransferError);
                 }
             }
         }

@@ -244,7 +244,7 @@ namespace NorveLor.Meters
             temp.AddRange(e.Data);
             // A 10-byte reply starting 0x53, 0x00 is taken as the file header. Bytes 2 to 5 give
             // the file size as a UInt32, and bytes 6 and 7 give the chunk count as a UInt16. Any
-            // other data stays in temp and is never matched here.
+            // other 10-byte reply is an error status and ends the read with TransferError.
             if (temp.Count == 10 && 0x53 == temp[0] && temp[1] == 0x00)
             {
                 MPI525CommandBuilder getMetadeta = new MPI525CommandBuilder();
@@ -272,6 +272,10 @@ namespace NorveLor.Meters
                     default:
                         break;
                 }
+            }
+            else if (temp.Count == 10)
+            {
+                RaiseCommunicationError(OperationErrorEventArgs.OperationErrorType.TransferError);
             }
         }
 
@@ -416,8 +420,8 @@ namespace NorveLor.Meters
         private void OnDataMes(object sender, NorveLor.CommunicationHandlers.FetcherEventArgs.FetcherDataReceivedEventArgs e)
         {
             temp.AddRange(e.Data);
-            // Header replies are only examined at exactly 10 or 13 bytes. A 13-byte reply is
-            // logged but does not advance the sequence unless it starts with 0x53, 0x00.
+            // Header replies are only examined at exactly 10 or 13 bytes. One that does not start
+            // with 0x53, 0x00 is an error status and ends the read with TransferError.
             if (temp.Count == 10 || temp.Count == 13)
             {
                 Program_Log.LogError(temp.ToArray());
@@ -449,6 +453,10 @@ namespace NorveLor.Meters
                         default:
                             break;
                     }
+                }
+                else
+                {
+                    RaiseCommunicationError(OperationErrorEventArgs.OperationErrorType.TransferError);
                 }
             }
         }
@@ -515,6 +523,10 @@ namespace NorveLor.Meters
                         default:
                             break;
                     }
+                }
+                else
+                {
+                    RaiseCommunicationError(OperationErrorEventArgs.OperationErrorType.TransferError);
                 }
             }
 
