@@ -125,5 +125,32 @@ namespace Tests.Fetcher
             manager.Disconnect();
             listener.Stop();
         }
+
+        [Fact]
+        public void ASendErrorLeavesTheFileBeingReceivedWhole()
+        {
+            PATDataBuilder builder = new PATDataBuilder(new SocketsManager(new SocketSettings()));
+            string name = "incoming" + System.Diagnostics.Process.GetCurrentProcess().Id + ".bin", received = PATDataBuilder.KeepInFolder(null, name);
+            byte[] content = Enumerable.Range(0, 3000).Select(i => (byte)i).ToArray();
+            File.WriteAllBytes(name + ".src", content);
+            byte[] header;
+            using (FileStream source = File.OpenRead(name + ".src"))
+                header = new XmlBuilder { Command = "FILE", File = source, Parameters = new Dictionary<string, string> { { "fileDestinition", name } } }.Stream.ToArray();
+            byte[] frame = header.Concat(content).ToArray();
+            ManualResetEvent error = new ManualResetEvent(false), finished = new ManualResetEvent(false);
+            builder.TransferError += (s, e) => error.Set();
+            builder.IncomingTransferFinished += (s, e) => finished.Set();
+            // The file's data comes in two packets; between them a file to send can't be opened.
+            builder.AddDataFrame(frame.Take(header.Length + 1000).ToArray());
+            Assert.True(SpinWait.SpinUntil(() => File.Exists(received), 5000), "the file was not begun");
+            builder.SendFile("FILE", new Dictionary<string, string>(), name + ".missing");
+            Assert.True(error.WaitOne(5000), "the send error was not reported");
+            builder.AddDataFrame(frame.Skip(header.Length + 1000).ToArray());
+            Assert.True(finished.WaitOne(5000), "the file was not received");
+            Assert.Equal(content, File.ReadAllBytes(received));
+            builder.Dispose();
+            File.Delete(received);
+            File.Delete(name + ".src");
+        }
     }
 }

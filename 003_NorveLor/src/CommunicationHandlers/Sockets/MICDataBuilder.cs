@@ -254,7 +254,16 @@ namespace NorveLor.CommunicationHandlers.Sockets
 
         void OnTransferError(FetcherCommunicationErrorEventArgs args)
         {
-            Reset();
+            // A send error or abort comes on a sender thread: it ends only the sending, the file being received stays open.
+            if (Thread.CurrentThread == _receivedPacketsParserThread)
+            {
+                Reset();
+            }
+            else
+            {
+                _isOutgoingTransferInProgress = false;
+                _isSendingMarkedForAbort = false;
+            }
             if (TransferError != null)
             {
                 TransferError(this, args);
