@@ -4,6 +4,7 @@ using System.Text;
 using NorveLor.CommunicationHandlers;
 using NorveLor.Meters;
 using NorveLor.Structures;
+using Tests.MIC;
 using Tests.Support;
 using Xunit;
 using static NorveLor.Structures.Base.MemoryStructure;
@@ -39,12 +40,9 @@ namespace Tests.MPI
 
             Assert.True(MeterRun.Search(meter, link));
             Assert.Equal("123456", meter.BasicInformation.SerialNumber);
-            ConfigRetrievedEventArgs config = MeterRun.Until<ConfigRetrievedEventArgs>(meter, h => meter.ConfigRetrievingFinished += h, h => meter.ConfigRetrievingFinished -= h,
-                () => meter.RetrieveStructureConfig(MemoryType.BANKSANDCELLS));
-            BanksAndCellsConfig cells = (BanksAndCellsConfig)config.Config;
+            BanksAndCellsConfig cells = (BanksAndCellsConfig)MicReadTests.Config(meter, MemoryType.BANKSANDCELLS);
 
-            InvalidOperationException error = Assert.Throws<InvalidOperationException>(() => MeterRun.Until<StructureReadEventArgs>(meter, h => meter.StructureReadingFinished += h, h => meter.StructureReadingFinished -= h,
-                () => meter.ReadStructure(cells)));
+            InvalidOperationException error = Assert.Throws<InvalidOperationException>(() => MicReadTests.Read(meter, cells));
             Assert.Equal("OperationError: TransferError", error.Message);
         }
     }
